@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Gives BattleLogListData a concrete, non-generic scroll list type.
+/// </summary>
+public class BattleLogScrollList : ScrollListBase<BattleLogListData>
+{
+}

@@ -1,0 +1,9 @@
+public enum ClearStateFilter
+{
+	All,
+	Selectable,
+	NotClear,
+	NotScoreS,
+	NotComboS,
+	NotClearS,
+}

@@ -1,0 +1,7 @@
+public enum Difficulty
+{
+	none,
+	easy,
+	normal,
+	hard,
+}

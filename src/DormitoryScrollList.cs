@@ -1,0 +1,7 @@
+using Donuts;
+using Donuts.Master;
+using Donuts.Network;
+
+public class DormitoryScrollList : ScrollListBase<DormitoryListData>
+{
+}

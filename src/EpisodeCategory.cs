@@ -1,0 +1,6 @@
+public enum EpisodeCategory
+{
+	Main,
+	Sub,
+	Event,
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// ガシャボーナスアイテムボックス画面
+/// </summary>
+public class GachaBonusItemBoxPopup : FlatPopup<GachaBonusItemBoxPopup>
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// ガシャボーナスアイテム画面のポップアップ
+/// </summary>
+public class GachaBonusItemPopup : FlatPopup<GachaBonusItemPopup>
+{
+}

@@ -1,0 +1,4 @@
+public interface ICardSortFilterState
+{
+	void Save();
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// アイテム用リスト
+/// </summary>
+public class ItemScrollList : ScrollListBase<ItemListData>
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// プレゼント画面のスクロールリストクラス
+/// </summary>
+public class PresentScrollList : ScrollListBase<PresentParentListData> { }

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Donuts.Common;
+
+/// <summary>
+/// Empty class.
+/// </summary>
+public class PrivateLessonGame04MarkData
+{
+}

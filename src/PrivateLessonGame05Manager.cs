@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Donuts.Common;
+
+/// <summary>
+/// Empty scene manager using the shared base.
+/// </summary>
+public class PrivateLessonGame05Manager : PrivateLessonGameSceneBaseManager
+{
+}

@@ -1,0 +1,19 @@
+using Donuts;
+
+
+/// <summary>
+/// Each Show adds another OnShow handler.
+/// </summary>
+public class PrivateLessonSelectPopup : FlatPopup<PrivateLessonSelectPopup>
+{
+	public override void Show()
+	{
+		this.OnShow += () =>
+		{
+			this.setUnderAdvOrder();
+			// setUnderAdvOrder runs before any first-view scenario check.
+			AdvPlayer.CheckFirstView(OpenAdvId.PrivateLesson);
+		};
+		base.Show();
+	}
+}

@@ -1,0 +1,36 @@
+/// <summary>
+/// rev is 0, so an unassigned SaveKey field reads as rev. Members run 0 to 29 with no gaps.
+/// </summary>
+public enum SaveKey : int
+{
+	rev = 0,
+	tutorialrev = 1,
+	FirstViewFlag = 2,
+	subRev = 3,
+	downloadrev = 4,
+	downloadprogress = 5,
+	TrackedFirstDownload = 6,
+	DownloadLastViewedIndex = 7,
+	imageRev = 8,
+	perforMatchStatus = 9,
+	liveStageStatus = 10,
+	songSelectStatus = 11,
+	panicTuneRuleFlag = 12,
+	panicTuneUpdateRev = 13,
+	cardLocked = 14,
+	UnitEditIsIng = 15,
+	privateLessonMiniGameRule = 16,
+	privateLessonStatus = 17,
+	CharacterSelectFilter = 18,
+	OrnamentSelectFilter = 19,
+	reviewerInfo = 20,
+	BackgroundID = 21,
+	UpdateInfoCheckVersion = 22,
+	message = 23,
+	greetingMessage = 24,
+	option = 25,
+	JackEventEndTime = 26,
+	JackEventFisrtShow = 27,
+	JackEventInfo = 28,
+	JackBattleStatus = 29,
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup type only; its contents are handled by SortPopupManager.
+/// </summary>
+public class SortPopup : BasePopUp<SortPopup> {
+}

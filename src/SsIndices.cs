@@ -1,0 +1,9 @@
+public struct SsIndices {
+    public int ImageFile;
+    public int Material;
+
+    public SsIndices(int i, int m) {
+        ImageFile = i;
+        Material = m;
+    }
+}
