@@ -1,0 +1,11 @@
+namespace Donuts.Network
+{
+	/// <summary>
+	/// Base of every response model. Each model declares its own static ApiName (the path after
+	/// the base URL); ApiClient reads the one nearest to the model's type.
+	/// </summary>
+	public class BaseResponse
+	{
+		public static string ApiName = string.Empty;
+	}
+}
