@@ -39,7 +39,7 @@ public class AddTakeButtonBase : MonoBehaviour
     /// </summary>
     /// <param name="prop"></param>
     /// <param name="value"></param>
-    protected virtual void addValue(ReactiveProperty<long> prop, long value)
+    protected virtual void addValue(ReactiveProperty<long> prop, long value = 1)
     {
         // Negative amounts are ignored, so addValue can never subtract.
         if (value < 0) return;
@@ -51,7 +51,7 @@ public class AddTakeButtonBase : MonoBehaviour
     /// </summary>
     /// <param name="prop"></param>
     /// <param name="value"></param>
-    protected virtual void takeValue(ReactiveProperty<long> prop, long value)
+    protected virtual void takeValue(ReactiveProperty<long> prop, long value = 1)
     {
         // Negative amounts are ignored, so takeValue can never add.
         if (value < 0) return;

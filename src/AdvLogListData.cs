@@ -7,7 +7,7 @@ public class AdvLogListData : IListData {
 	public string Text;
 	public string VoiceFileName;
 
-	public AdvLogListData(string name, string text, string voiceFileName) {
+	public AdvLogListData(string name, string text, string voiceFileName = null) {
 		this.Name = name;
 		this.Text = text;
 		this.VoiceFileName = voiceFileName;

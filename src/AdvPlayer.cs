@@ -114,7 +114,7 @@ public class AdvPlayer : MonoBehaviour
         BasePopUp<SimplePopup>.CreateInstance((popup) =>
         {
             MessageID messageId = (this.skipType == SkipType.HasRecollection) ?
-                MessageID.AdvSkipButtonPopupHasRecollection : MessageID.AdvSkipButtonPopup;
+                MessageID.ScenarioSkipConfirmWithRecollection : MessageID.ScenarioSkipConfirm;
             popup.AddTitle();
             popup.AddTopInformation(messageId);
             popup.AddButton(MessageID.ButtonLabelYes, () =>

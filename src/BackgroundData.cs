@@ -7,7 +7,10 @@ public enum Background {
     Lesson = 6,
     Stage = 7,
     SeventhStreet = 8,
-    PrivateLessonGame = 9
+    PrivateLessonGame = 9,
+    None = 10,
+    White = WhiteOnly,
+    Gray = 11
 }
 
 public static class BackgroundExt {
@@ -25,6 +28,7 @@ public static class BackgroundExt {
             case Background.Stage: return "bg_014.jpg";
             case Background.SeventhStreet: return "bg_023.jpg";
             case Background.PrivateLessonGame: return "bg_900.jpg";
+            case Background.Gray: return "bg_gray.jpg";
             default: return null;
         }
     }

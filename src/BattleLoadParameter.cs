@@ -11,6 +11,6 @@ public class BattleLoadParameter : ISceneLoadParameter
 		this.response		= response;
 		this.type			= type;
 		// Without a name, the audition background is used.
-		this.bgImageName	= bgImageName ?? Donuts.Common.BackgroundExt.GetFileName(Donuts.Common.Background.Audition);
+		this.bgImageName	= bgImageName ?? BackgroundExt.GetFileName(Background.Audition);
 	}
 }

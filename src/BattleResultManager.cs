@@ -261,7 +261,7 @@ public class BattleResultManager : SceneBase
 	{
 		var key = SessionKey.LegendBossScenarioFileName;
 		// consume:true removes the session value, so the scenario is offered only once.
-		var fileName = SingletonBase<Player>.Instance.GetSession<string>(key, null, consume:true);
+		var fileName = SingletonBase<Player>.Instance.GetSession<string>(key, null, delete:true);
 
 		// The my-page button is hidden only while a scenario is waiting to be played.
 		this.hasMyPageButton = string.IsNullOrEmpty(fileName);

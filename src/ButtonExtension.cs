@@ -14,16 +14,25 @@ public static class ButtonExtension {
     /// Null arguments leave that sprite unchanged; the struct is copied, edited and written back
     /// because spriteState is a value type.
     /// </summary>
-    public static void ChangeSpriteState(this Button button, Sprite pressedSprite = null, Sprite disabledSprite = null, Sprite highlightedSprite = null) {
+    public static void ChangeSpriteState(this Button button, Sprite pressed = null, Sprite disabled = null, Sprite highlighted = null) {
         var spriteState = button.spriteState;
-        if (pressedSprite != null) spriteState.pressedSprite = pressedSprite;
-        if (disabledSprite != null) spriteState.disabledSprite = disabledSprite;
-        if (highlightedSprite != null) spriteState.highlightedSprite = highlightedSprite;
+        if (pressed != null) spriteState.pressedSprite = pressed;
+        if (disabled != null) spriteState.disabledSprite = disabled;
+        if (highlighted != null) spriteState.highlightedSprite = highlighted;
         button.spriteState = spriteState;
     }
 
-    public static void AddTapSE(this Button button) {
-        button.onClick.AddListener(playTapSE);
+    /// <summary>
+    /// Plays se on tap (the tap sound when none is given) and returns the button for chained calls.
+    /// </summary>
+    public static Button AddTapSE(this Button button, SE? se = null) {
+        if (se.HasValue) {
+            var sound = se.Value;
+            button.onClick.AddListener(() => SoundManager.Instance.PlaySE(sound));
+        } else {
+            button.onClick.AddListener(playTapSE);
+        }
+        return button;
     }
 
     public static void RemoveTapSE(this Button button) {
@@ -33,7 +42,8 @@ public static class ButtonExtension {
     /// <summary>
     /// Each call adds a fresh lambda, so this listener cannot be removed the way the tap sound can.
     /// </summary>
-    public static void AddCancelSE(this Button button) {
+    public static Button AddCancelSE(this Button button) {
         button.onClick.AddListener(() => SoundManager.Instance.PlaySE(SE.ButtonCancel));
+        return button;
     }
 }

@@ -14,8 +14,8 @@ public class CardFilterButton : CardSortFilterButtonBase<CardFilterState>
 	protected override void updateLabel()
 	{
 		var messageId = ActiveState.IsDefaultValue ?
-			MessageID.FilterLabelDefault :
-			MessageID.FilterLabel;
+			MessageID.ButtonLabelFilterOff :
+			MessageID.ButtonLabelFilterOn;
 		var text = MessageManager.GetMessage(messageId);
 		setLabel(text);
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using NetworkModel;
 
 public static class RarityExtension
 {
@@ -69,7 +70,7 @@ public static class OtherFilterItemExtension
 		{
 			// Message ids for the filter items follow FilterItemSpecialCard in the same order as
 			// the enum values.
-			var id = MessageID.FilterItemSpecialCard + (int)self;
+			var id = MessageID.FilterItemSpecial + (int)self;
 			return MessageManager.GetMessage(id);
 		}
 		return self.ToString();

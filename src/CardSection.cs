@@ -177,7 +177,7 @@ public class CardSection : MonoBehaviour
 		// nothing.
 		largeCardButton.onClick.AddListener(hideLargeCard);
 
-		if (cardMaster.RarityId == (int)CardRarity.Platinum)
+		if (cardMaster.RarityId == (int)Rarity.Platinum)
 		{
 			// The prefab loads asynchronously, so until it arrives this stays null.
 			if (platinumInEffect == null)

@@ -1,3 +1,4 @@
+using NetworkModel;
 using System;
 
 /// <summary>
@@ -17,7 +18,7 @@ public static class CardOrderExtension
 	public static string GetText(this CardOrder self)
 	{
 		// Message ids for order names follow SortOrderName in the same order as the enum values.
-		return MessageManager.GetMessage(MessageID.SortOrderName + (int)self);
+		return MessageManager.GetMessage(MessageID.SortItemGetDateDesc + (int)self);
 	}
 
 	/// <summary>

@@ -6,6 +6,6 @@ public static class CardTypeExtension
     public static bool IsLowerType(this CardType self)
     {
         // Lower types are every value up to Combine, plus NoType.
-        return self <= CardType.Combine || self == CardType.NoType;
+        return self <= CardType.Dancer || self == CardType.NoType;
     }
 }

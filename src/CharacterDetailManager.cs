@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Donuts;
 using Donuts.Network;
+using NetworkModel;
 
 /// <summary>
 /// Detail screen for one character, loaded from the server by the id in

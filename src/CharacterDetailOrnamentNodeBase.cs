@@ -6,6 +6,7 @@ using Donuts;
 using Donuts.Datas;
 
 using UnityEngine.EventSystems;
+using NetworkModel;
 
 /// <summary>
 /// Ornament slot node that also shows the equipped ornament's name.

@@ -41,7 +41,7 @@ public class ChartSortFilterButton : MonoBehaviour
 
         // This relies on the filter messages being numbered in the same order as ClearStateFilter,
         // starting at FilterAll.
-        var message = MessageID.FilterAll + (int)state.ActiveClearStateFilter;
+        var message = MessageID.ChartFilterClearStateAll + (int)state.ActiveClearStateFilter;
         buttonText.text = MessageManager.GetMessage(message);
     }
 }

@@ -52,7 +52,7 @@ public class ChartSortFilterState
             case ClearStateFilter.NotClearS:
                 // The enum value minus 3 gives the index into userAchieveList, so these three enum
                 // members must stay consecutive and in the same order as that list.
-                clearStateFilter = c => c.userAchieveList[(int)ActiveClearStateFilter - 3].highRank < (long)ScoreManager.Rank.S && c.IsSelectable; //3 is the first index of achievement of genre
+                clearStateFilter = c => c.userAchieveList[(int)ActiveClearStateFilter - 3].highRank < (long)ScoreRank.S && c.IsSelectable; //3 is the first index of achievement of genre
                 break;
         }
 

@@ -23,6 +23,6 @@ public class CheckToggleButton : MonoBehaviour
         // The label shows the action the next tap will take: check all when nothing is checked,
         // otherwise uncheck.
         isCheckAll = !anyCheck;
-        text.text = MessageManager.GetMessage(isCheckAll ? MessageID.Filter18 : MessageID.Filter17);
+        text.text = MessageManager.GetMessage(isCheckAll ? MessageID.ButtonLabelCheckAll : MessageID.ButtonLabelUncheckAll);
     }
 }

@@ -151,7 +151,7 @@ public class CoinPurchaseManager : SceneBase
 	#if UNITY_ANDROID
 		id = MessageID.PurchaseNotSupportedAndroid;
 	#else
-		id = MessageID.PurchaseNotSupported;
+		id = MessageID.PurchaseNotSupportedIOS;
 	#endif
 		SimplePopup.OkMessageWindow(id);
 		unLockWindow();

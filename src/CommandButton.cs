@@ -261,10 +261,10 @@ public class CommandButton : UnitButton
 		StartCoroutine(request.Connect());
 	}
 
-	public void SetCheckAll(bool isCheckAll = true)
+	public void SetCheckAll(bool isOn = true)
 	{
 		ChangeColor(Color.Blue);
-		ChangeType(Title.CheckMark, isCheckAll ? MessageID.ButtonLabelCheckMarkAllSet : MessageID.ButtonLabelCheckMarkYetAllSet);
+		ChangeType(Title.CheckMark, isOn ? MessageID.ButtonLabelCheckAll : MessageID.ButtonLabelUncheckAll);
 	}
 
 	public void SetEventGacha()

@@ -14,4 +14,9 @@ public static class ComponentExtensions
             .ToArray();
     }
 
+    public static GameObject[] GetChildren(this GameObject self, bool includeInactive = false)
+    {
+        return self.transform.GetChildren(includeInactive);
+    }
+
 }

@@ -95,7 +95,7 @@ public class DebugPanelLiveStage : MonoBehaviour
 	{
 		songSelector.options.AddRange(SongNames.Select(name => new Dropdown.OptionData(name)));
 		var panicTunes = GameUtility.GetEnumValues<PanicTuneType>()
-			.Where(p => p >= PanicTuneType.ScoreAppealDiva)
+			.Where(p => p >= PanicTuneType.SpeedUp)
 			.Select(name => new Dropdown.OptionData(name.ToString())).ToList();
 		panicTuneSelectors.ForEach(s => s.options.AddRange(panicTunes));
 		autoPlay.onValueChanged.AddListener(v => DebugPanel.AutoPlay = v);

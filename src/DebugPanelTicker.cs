@@ -19,7 +19,7 @@ public class DebugPanelTicker : MonoBehaviour
         // With an icon name the message waits for the texture to load; otherwise it shows at once.
         if (!string.IsNullOrEmpty(this.iconFileNameText.text))
         {
-            Mellarix.Common.SingletonMonoBehaviour<ResourceManager>.Instance.LoadTexture(iconFileNameText.text, (t) =>
+            Donuts.Common.SingletonMonoBehaviour<ResourceManager>.Instance.LoadTexture(iconFileNameText.text, (t) =>
             {
                 Ticker.ShowMessage(this.messageText.text, t);
             });
@@ -42,7 +42,7 @@ public class DebugPanelTicker : MonoBehaviour
         if (character.SegmentId == 1)
         {
             var mailIcon = string.Format("mail_icon_{0:D3}.png", character.CharacterId);
-            Mellarix.Common.SingletonMonoBehaviour<ResourceManager>.Instance.LoadTexture(mailIcon, (t) =>
+            Donuts.Common.SingletonMonoBehaviour<ResourceManager>.Instance.LoadTexture(mailIcon, (t) =>
             {
                 Ticker.ShowMessage(message, t);
             });

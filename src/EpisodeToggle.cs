@@ -36,7 +36,7 @@ public class EpisodeToggle : MonoBehaviour
     /// callbacks must have one entry per button in Type order. Each closure copies type so each
     /// listener keeps its own index.
     /// </summary>
-    public void Initialize( Action[] callbacks )
+    public void Initialize( params Action[] callbacks )
     {
         this.callbacks = callbacks;
         for ( int i = 0; i < buttons.Length; i++ )

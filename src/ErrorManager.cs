@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Mellarix.Common;
-using Mellarix.Network;
+using Donuts.Common;
+using Donuts.Network;
 using NetworkModel;
 
 public class ErrorManager : MonoBehaviour
@@ -120,7 +120,7 @@ public class ErrorManager : MonoBehaviour
     /// </summary>
     private void ShowRedirectError(string logString, string stackTrace)
     {
-        Mellarix.Common.SingletonMonoBehaviour<InputBlocker>.Instance.ForceRelease();
+        Donuts.Common.SingletonMonoBehaviour<InputBlocker>.Instance.ForceRelease();
 
         BasePopUp<SimplePopup>.CreateInstance(popup =>
         {
@@ -149,7 +149,7 @@ public class ErrorManager : MonoBehaviour
     /// </summary>
     public void AnonymousReport(string logString, string stackTrace)
     {
-        var req = Mellarix.Common.SingletonBase<ApiClient>.Instance.MakeRequest<ResErrorReport>(
+        var req = Donuts.Common.SingletonBase<ApiClient>.Instance.MakeRequest<ResErrorReport>(
             new StringParam<string>("deviceID", SystemInfo.deviceUniqueIdentifier),
             new StringParam<string>("deviceInfo", GetDeviceInfo()),
             new StringParam<string>("sceneInfo", GetSceneInfo()),
@@ -181,7 +181,7 @@ public class ErrorManager : MonoBehaviour
             // and the long-boot prompt is started.
             if (InputBlocker.Instance.IsBlocking == false)
             {
-                if (Mellarix.Common.SingletonMonoBehaviour<SceneManager>.Instance.currentScene == Scene.System)
+                if (Donuts.Common.SingletonMonoBehaviour<SceneManager>.Instance.currentScene == Scene.System)
                 {
                     AnonymousReport(logString, stackTrace);
                     StartCoroutine(ShowLongBootPopup(logString, stackTrace));
@@ -237,7 +237,7 @@ public class ErrorManager : MonoBehaviour
             logString += " LocalFilePath: " + ResourceManager.Instance.LocalFilePath;
         }
 
-        var req = Mellarix.Common.SingletonBase<ApiClient>.Instance.MakeRequest<ResErrorReport>(
+        var req = Donuts.Common.SingletonBase<ApiClient>.Instance.MakeRequest<ResErrorReport>(
             new StringParam<string>("deviceID", SystemInfo.deviceUniqueIdentifier),
             new StringParam<string>("deviceInfo", GetDeviceInfo()),
             new StringParam<string>("sceneInfo", GetSceneInfo()),
@@ -251,7 +251,7 @@ public class ErrorManager : MonoBehaviour
         // If the report fails, the popup shows the server's error message and closing it quits.
         req.OnError += (res) =>
         {
-            Mellarix.Common.SingletonMonoBehaviour<InputBlocker>.Instance.ForceRelease();
+            Donuts.Common.SingletonMonoBehaviour<InputBlocker>.Instance.ForceRelease();
 
             BasePopUp<SimplePopup>.CreateInstance(popup =>
             {
@@ -266,7 +266,7 @@ public class ErrorManager : MonoBehaviour
 
         req.OnSuccess += (NetworkModel.ResErrorReport res) =>
         {
-            Mellarix.Common.SingletonMonoBehaviour<InputBlocker>.Instance.ForceRelease();
+            Donuts.Common.SingletonMonoBehaviour<InputBlocker>.Instance.ForceRelease();
 
             BasePopUp<SimplePopup>.CreateInstance(popup =>
             {
@@ -312,7 +312,7 @@ public class ErrorManager : MonoBehaviour
         for (int i = 0; i < 10 * 4; i++)
         {
             yield return new WaitForSeconds(0.25f);
-            if (InputBlocker.Instance.IsBlocking || this.isError || Mellarix.Common.SingletonMonoBehaviour<SceneManager>.Instance.currentScene != Scene.System)
+            if (InputBlocker.Instance.IsBlocking || this.isError || Donuts.Common.SingletonMonoBehaviour<SceneManager>.Instance.currentScene != Scene.System)
             {
                 yield break;
             }
@@ -328,7 +328,7 @@ public class ErrorManager : MonoBehaviour
             popup.AddTopInformation("การเชื่อมต่อของคุณนานเกินไป\nคุณต้องการจะรายงานปัญหาและปิดเกมหรือไม่", 24);
             popup.AddOneButton("รายงานปัญหาและปิดเกม", () =>
             {
-                var req = Mellarix.Common.SingletonBase<ApiClient>.Instance.MakeRequest<ResErrorReport>(
+                var req = Donuts.Common.SingletonBase<ApiClient>.Instance.MakeRequest<ResErrorReport>(
                     new StringParam<string>("deviceID", SystemInfo.deviceUniqueIdentifier),
                     new StringParam<string>("deviceInfo", GetDeviceInfo()),
                     new StringParam<string>("sceneInfo", GetSceneInfo()),

@@ -105,7 +105,7 @@ public class  EventBoxGachaResultManager : GachaResultManagerBase
                 icon.ActivateFeaturedMark();
             }
             // A card with money other than -1 was converted to money, so it is shown as sold.
-            if( i.itemType == NetworkModel.RewardType.Card && i.money != -1L ) 
+            if( i.itemType == (long)RewardType.Card && i.money != -1L ) 
             {
                 icon.ActivateSoldMark();
             }

@@ -217,7 +217,7 @@ public class GachaMenuNode : GachaLikeMenuNodeBase
 			else
 			{
 				//[GachaPaymentTypeが0から順に定義されている]という仕様依存のハックです
-				var confirmMessage = (MessageID)((int)MessageID.GachaComfirmCoin + (int)type);
+				var confirmMessage = (MessageID)((int)MessageID.GachaCostCoin + (int)type - (int)PaymentType.Coin);
 				var ticketName = data.ticketItemId > 0 ? ItemMaster.GetByPK(data.ticketItemId).ItemName : string.Empty;
 				message += MessageManager.GetMessage(confirmMessage, point, ticketName);
 
@@ -383,7 +383,7 @@ public class GachaMenuNode : GachaLikeMenuNodeBase
 		var option = Player.Instance.Option.Game;
 
 		var rarity = (Option.AutoSellRarity)option.AutoSellGacha;
-		if (rarity == Option.AutoSellRarity.None)
+		if (rarity == Option.AutoSellRarity.Off)
 		{
 			text += MessageManager.GetMessage(MessageID.ButtonLabelOff);
 		}
@@ -391,10 +391,10 @@ public class GachaMenuNode : GachaLikeMenuNodeBase
 		{
 			// 0 means only player-owned targets are sold. Any other value also includes idle
 			// cards.
-			var removeTarget = option.AutoSellRemoveTarget == 0 ? MessageID.AutoSellOnlyPlayer : MessageID.AutoSellIdleAndPlayer;
+			var removeTarget = option.AutoSellRemoveTarget == 0 ? MessageID.ExceptLessonCard : MessageID.AutoSellAll;
 			text += MessageManager.GetMessage(removeTarget);
 
-			var rareThan = rarity == Option.AutoSellRarity.Bronze ? MessageID.AutoSellFrom5 : MessageID.AutoSellOver4;
+			var rareThan = rarity == Option.AutoSellRarity.Bronze ? MessageID.Bronze : MessageID.SilverOrUnder;
 			text += MessageManager.GetMessage(rareThan);
 		}
 

@@ -69,7 +69,7 @@ public class GachaResultCard : MonoBehaviour
         // frameImages and flareImages are indexed by RarityId, so both need an entry for every
         // rarity id.
         frameImage.sprite = frameImages[cardInfo.Master.RarityId];
-        frameImage.gameObject.SetActive(rarity >= Rarity.SILVER);
+        frameImage.gameObject.SetActive(rarity >= Rarity.Silver);
         flareImage.sprite = flareImages[cardInfo.Master.RarityId];
        
         // Multiplies the serialized delay, so calling SetData twice compounds it; index 0 starts
@@ -93,7 +93,7 @@ public class GachaResultCard : MonoBehaviour
     {
         var rarity = cardInfo.Master.Rarity;
 
-        flareImage.gameObject.SetActive(rarity >= Rarity.GOLD);
+        flareImage.gameObject.SetActive(rarity >= Rarity.Gold);
 
         bool valid = rarity.HasPlatinum();
 

@@ -76,7 +76,7 @@ public class GachaResultLoadParameter : GachaLoadParameter
 			// Only the highest-rarity card drawn is offered for sharing, and only when it ranks
 			// above S.
 			CardMaster card = GetCards.OrderByDescending((NetworkModel.GetCard d) => d.Master.Rarity.GetOrder()).First().Master;
-			if (card.Rarity > CardRarity.S)
+			if (card.Rarity > Rarity.Silver)
 			{
 				popupTask.Enqueue(delegate
 				{

@@ -69,7 +69,7 @@ public class GachaResultManager : GachaResultManagerBase
 				overwriteMessageBar(p.Res.gacha);
 			}
 			messageBar = null;
-			SE obj = (p.GetCards.Where((NetworkModel.GetCard c) => c.Master.Rarity.HasPlatinum()).Any() ? SE.BlingPackage : SE.BlingPackageNormal);
+			SE obj = (p.GetCards.Where((NetworkModel.GetCard c) => c.Master.Rarity.HasPlatinum()).Any() ? SE.GachaResultPlatinum : SE.BlingPackageNormal);
 			SoundManager.Instance.PlaySE(obj);
 			resultCards.ForEach(delegate(GachaResultCard c)
 			{

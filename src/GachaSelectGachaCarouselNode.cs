@@ -113,7 +113,7 @@ public class GachaSelectGachaCarouselNode : ConditionalGachaCarouselNodeBase
 		var itemName = ItemMaster.GetByPK(gacha.releaseItemId).ItemName;
 		// Only a draw waiting for its item can be unlocked; every other type reports an item
 		// shortage.
-		if(gacha.releaseType != (long)GachaReleaseType.ItemWaiting)
+		if(gacha.releaseType != (long)GachaReleaseType.Openable)
 		{
 			var message = MessageManager.GetMessage(MessageID.ItemShortage, itemName);
 			BasePopUp<LegoPopup>.CreateInstance((popup) =>

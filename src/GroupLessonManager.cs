@@ -120,12 +120,12 @@ public class GroupLessonManager : GroupLessonBase {
 
 		// Rarity 3 and up gets a warning before it is used up; rarity 5 and up gets the gold
 		// wording instead.
-		bool isRarityOver = partners.Any(p => p.Master.Rarity >= 3);
-		bool containsGold = partners.Any(p => p.Master.Rarity >= 5);
+		bool isRarityOver = partners.Any(p => p.Master.Rarity >= Rarity.Silver);
+		bool containsGold = partners.Any(p => p.Master.Rarity >= Rarity.Gold);
 		if (isRarityOver) {
 			BasePopUp<SimplePopup>.CreateInstance((popup) => {
 				popup.AddTitle();
-				popup.AddTopInformation(containsGold ? MessageID.GroupLessonWarningSellAlertGold : MessageID.GroupLessonWarningSellAlert);
+				popup.AddTopInformation(containsGold ? MessageID.GroupLessonWarningContainsGold : MessageID.GroupLessonWarningContainsSilver);
 
 				int sum = partners.Sum(d => d.Master.Payback_7thpt);
 				if (sum > 0) {

@@ -44,7 +44,7 @@ public class IdolListSceneManager : SceneBase
 		{
 			// Dormitory id 0 stands for the affiliated (all cards) list, so any non-zero id
 			// selects the dormitory title.
-			return (dormitoryId != 0L ? Title.IdolListDormitory : Title.IdolListAffilicated);
+			return (dormitoryId != 0L ? Title.Dormitory : Title.AffiliatedIdols);
 		}
 	}
 
@@ -253,7 +253,7 @@ public class IdolListSceneManager : SceneBase
 			});
 		} else {
 			BasePopUp<SimplePopup>.CreateInstance(popup => {
-				MessageID message = (targetId == 0L) ? MessageID.DormitoryMoveIdolOverOnAffiliated : MessageID.DormitoryMoveIdolOverLimit;
+				MessageID message = (targetId == 0L) ? MessageID.DormitoryOutOverError : MessageID.DormitoryInOverError;
 				popup.AddTopInformation(MessageManager.GetMessage(message, targetName).ToRed(RedType.ExceptLast), 24, HelpHintID.None, true);
 				popup.AddBelongingIdolOverArea(targetName, cardIds.Length, cardNum, maxNum);
 				popup.AddButton(MessageID.ButtonLabelOK);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Donuts;
+using NetworkModel;
 
 /// <summary>
 /// Slide-in panel summarising the character picked in the select list.

@@ -58,7 +58,7 @@ public class IngCharacterSelectFilter : MonoBehaviour
 					// The choice is saved in the session so the filter can be restored later.
 					Player.Instance.SetSession(SessionKey.IngCharacterSelectFilter, segment);
 					if (canPlaySe)
-						SoundManager.Instance.PlaySE(Donuts.SE.ButtonTap, false, 0);
+						SoundManager.Instance.PlaySE(SE.ButtonTap, false, 0);
 					currentSegment = categories[index];
 					if (OnChange != null)
 					{

@@ -5,6 +5,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using NetworkModel;
 
 /// <summary>
 /// Home scene of the ING mode. Nothing is wired until the home request succeeds, so every button
@@ -252,7 +253,7 @@ public class IngHomeManager : IngSceneBase
             trainingMenu.ToggleButtons(true);
         }
 
-        AdvPlayer.CheckFirstView(AdvPlayer.ViewType.INGHOME_BYTRAINING, () =>
+        AdvPlayer.CheckFirstView((int)Title.IngHome, () =>
         {
             // フラグチェックして選択画面経由だったら、チケットポップアップ
             var hasFlag = Player.Instance.GetSession(SessionKey.IngHomeFromItemSelect, false, true);

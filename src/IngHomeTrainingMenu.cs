@@ -51,7 +51,7 @@ public class IngHomeTrainingMenu : MonoBehaviour
     {
         menuButton.onClick.AddListener(() =>
         {
-            SoundManager.Instance.PlaySE(outside.gameObject.activeSelf ? SE.Cancel : SE.ConsoleSelect);
+            SoundManager.Instance.PlaySE(outside.gameObject.activeSelf ? SE.ButtonCancel : SE.ButtonTap);
             ToggleButtons(false);
         });
 

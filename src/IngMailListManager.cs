@@ -34,7 +34,8 @@ public class IngMailListManager : VerticalListManager<IngMailNode, IngMailListDa
         EpisodeUnlock,
         SlotUnlock,
         TotalLevelUp,
-        CardGet
+        CardGet,
+        LiveAdd,
     }
 
     [SerializeField] uTweenPosition mailHideTween = null;

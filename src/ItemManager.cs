@@ -16,7 +16,7 @@ public class ItemLoadParameter : ISceneLoadParameter
 	}
 }
 
-public class ItemManager : Mellarix.TabListSceneBase
+public class ItemManager : TabListSceneBase
 {
 	public class Menu : TabListMenuData
 	{
@@ -32,7 +32,7 @@ public class ItemManager : Mellarix.TabListSceneBase
 			this.Category = category;
 			// Message ids for the tab names are taken to be consecutive starting at
 			// items_1_table_menu_name_01, in category order.
-			description = MessageManager.GetMessage((MessageID)((int)MessageID.items_1_table_menu_name_01 + index));
+			description = MessageManager.GetMessage((MessageID)((int)MessageID.ItemDescriptionRecovery + index));
 		}
 	}
 

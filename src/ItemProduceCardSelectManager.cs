@@ -69,7 +69,7 @@ public class ItemProduceCardSelectManager : SceneBase
 		if( data.IsSelectable )
 		{
 			var loadParam = new ItemProduceItemSelectLoadParameter( data.Card );
-			SceneManager.Instance.LoadScene( Scene.ItemProduceItemSelect, loadParam, isAdditive: false, isBackground: false );
+			SceneManager.Instance.LoadScene( Scene.ItemProduceItemSelect, loadParam, hasInterval: false, forceReload: false );
 		}
 	}
 

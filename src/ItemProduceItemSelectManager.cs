@@ -52,7 +52,7 @@ public class ItemProduceItemSelectManager : SceneBase
 							popup.Show();
 							// The popup opens on its third tab.
 							popup.Manager.Tabs[TabLocation.Third].Select( true );
-						} , isDuplicateTest: false
+						} , isNew: false
 						);
 					} );
 				}

@@ -27,7 +27,7 @@ public partial class JackBattlePreparationManager : JackSceneBase
     /// <summary>
     /// param is assigned in Start, so this getter must not be read before Start runs.
     /// </summary>
-    protected override BgmID bgm { get { return param.IsUser ? BgmID.JackUserBattle : BgmID.JackGardHunt; } }
+    protected override BgmID bgm { get { return param.IsUser ? BgmID.JackUser : BgmID.JackBoss; } }
 
     private JackBattleLoadParameter param;
 

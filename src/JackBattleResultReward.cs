@@ -73,7 +73,7 @@ public class JackBattleResultReward : TweenAnimationResultPart
 
             // The card back texture is loaded only when at least one card reaches rarity 5, since
             // only those cards are flipped.
-            if (cardMasters.Any(c => c.Rarity >= 5))
+            if (cardMasters.Any(c => c.Rarity >= Rarity.Gold))
             {
                 task.EnqueueLoadTexture(CardMaster.GetCardFileName(0), (t) =>
                 {
@@ -100,7 +100,7 @@ public class JackBattleResultReward : TweenAnimationResultPart
                     // width 200 with a 300x450 texture gives height 300.
                     float height = img.rectTransform.sizeDelta.x * tex.height / tex.width;
                     img.rectTransform.SetSizeDeltaY(height);
-                    if(data.Type == RewardType.Card && data.CardMaster.Rarity >= 5)
+                    if(data.Type == RewardType.Card && data.CardMaster.Rarity >= Rarity.Gold)
                     {
                         // The real card face is captured before the image is switched to the card
                         // back, so the flip can reveal it.

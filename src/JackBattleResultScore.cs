@@ -93,7 +93,7 @@ public class JackBattleResultScore : TweenAnimationResultPart
         resultMarkTween.OnShowFinish.AddListener(() =>
         {
             // Any result other than Win, including None, plays the lose sound.
-            var sound = resultType == ResultType.Win ? SE.ZoukinForestWin : SE.ZoukinForestLose;
+            var sound = resultType == ResultType.Win ? SE.BattleWin : SE.BattleLose;
             SoundManager.Instance.PlaySE(sound);
         });
     }

@@ -234,7 +234,7 @@ public class JackMapManager : JackSceneBase
 
 		charismaGauge.StartUpdate();
 
-		var editParam = new UnitEditLoadParameter(allowRankUp:true, editType:UnitEditManager.EditType.Battle, teamId:data.teamId);
+		var editParam = new UnitEditLoadParameter(canOpenHelp:true, editType:UnitEditManager.EditType.Battle, teamId:data.teamId);
 		unitButton.onClick.AddListener(() => {
 			SceneManager.Instance.LoadScene(Scene.UnitEdit, editParam);
 		});

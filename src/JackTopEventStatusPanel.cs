@@ -88,7 +88,7 @@ public class JackTopEventStatusPanel : MonoBehaviour
             // During entry time the countdown runs to the battle start, otherwise to the event
             // end.
             var isEntryState = eventStatus == EventType.EntryTimeEntered || eventStatus == EventType.EntryTimeNoEntry;
-            eventOpenText.text = MessageManager.GetMessage(isEntryState ? MessageID.JackTopEntryDelacyMessage : MessageID.JackTopEventEnd);
+            eventOpenText.text = MessageManager.GetMessage(isEntryState ? MessageID.JackTopEventLimitToOpen : MessageID.JackTopEventLimitToClose);
             // Remaining seconds, using the same unix time seconds as the server fields.
             var leftTime = (isEntryState ? res.battleStartTime : res.endTime) - Donuts.Common.Utility.GetUnixTime();
             StartCoroutine(GameUtility.UpdateTimer(leftTime, updateLeftTime, null));

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using NetworkModel;
 
 public class LessonTicketPopupManager : MonoBehaviour
 {
@@ -50,7 +51,7 @@ public class LessonTicketPopupManager : MonoBehaviour
     {
         // The warning switches to the "cannot use" message when no tickets are left.
         bool hasLessonTicket = Player.Instance.LessonTicketNum > 0;
-        MessageID messageId = hasLessonTicket ? MessageID.LessonTicketUseInfomation : MessageID.LessonTicketUseImpossible;
+        MessageID messageId = hasLessonTicket ? MessageID.HaveLessonTicket : MessageID.NoLessonTicket;
         warning.text = MessageManager.GetMessage(messageId);
 
         ticketPanel.UpdateTicket();

@@ -76,8 +76,8 @@ public class LibraryCharacterManager : SceneBase
         cup.text = master.Cup;
         // The type and constellation values are 1-based offsets from the first message id, e.g.
         // BloodType 1 gives BloodTypeA.
-        bloodType.text = MessageManager.GetMessage(MessageID.BloodTypeA + master.BloodType - 1);
-        var constellationMessage = MessageManager.GetMessage(MessageID.ConstellationAquarius + master.Constellation - 1);
+        bloodType.text = MessageManager.GetMessage(MessageID.LibraryBloodTypeA + master.BloodType - 1);
+        var constellationMessage = MessageManager.GetMessage(MessageID.LibraryConstellationAries + master.Constellation - 1);
         birthday.text = MessageManager.GetMessage(MessageID.LibraryBirthday, master.BirthMonth, master.Birthday, constellationMessage);
         favorite.text = master.Favorite;
         specialAbility.text = master.SpecialAbility;

@@ -85,7 +85,7 @@ public class ListManagerBase<T, U> : MonoBehaviour where T : IListData where U :
         MakeList(nullData, callback, x, y, width, height, pickupId);
     }
 
-    public void MakeList(List<T> data, Action callback, float x, float y, float width = -1, float height = -1, int pickupId = 0)
+    public void MakeList(List<T> data, Action callback = null, float x = 0f, float y = 0f, float width = -1, float height = -1, int pickupId = 0)
     {
         // The prefab is found by convention at "List/" plus the class name with "ListManager"
         // removed.

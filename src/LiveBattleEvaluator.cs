@@ -25,7 +25,7 @@ public class LiveBattleEvaluator
 
 	public void PlaySE(LiveBattleEvaluation evaluation, bool isAuto)
 	{
-		(!isAuto ? getSE(evaluation) : LiveBattleSE.Auto).Play();
+		(!isAuto ? getSE(evaluation) : LiveBattleSE.AutoPerfect).Play();
 	}
 
 	private LiveBattleSE getSE(LiveBattleEvaluation evaluation)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Donuts.Common;
+using Random = UnityEngine.Random;
 
 public class LiveBattleNote : MonoBehaviour
 {

@@ -50,7 +50,7 @@ public class LiveBattleResultScore : MonoBehaviour
         resultMarkTween.OnShowFinish.AddListener(delegate
         {
             // Any result other than Win plays the lose sound.
-            var se = result == LiveBattleManager.Result.Win ? SE.IngBattleWin : SE.IngBattleLose;
+            var se = result == LiveBattleManager.Result.Win ? SE.BattleWin : SE.BattleLose;
             SoundManager.Instance.PlaySE(se);
         });
     }

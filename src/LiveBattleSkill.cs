@@ -1,6 +1,5 @@
 using System.Linq;
 using NetworkModel;
-using LinqExtension = MiscExtension.LinqExtension;
 
 /// <summary>
 /// Built from a skill master row; leader skills read the leader table and have no trigger

@@ -111,7 +111,7 @@ public class LiveBattleSkillGauge : MonoBehaviour
 			maxEffect.SetActive(isMax);
 			if (playSe && point > Point)
 			{
-				(isMax ? LiveBattleSE.SkillGaugeMax : LiveBattleSE.SkillGaugeUp).Play();
+				(isMax ? LiveBattleSE.GaugeMax : LiveBattleSE.GaugeUp).Play();
 			}
 		}
 		// At the maximum the fill is forced full, because the fractional part would be 0.

@@ -2,7 +2,7 @@ using Donuts;
 
 public class LiveSkillPopup : BasePopUp<LiveSkillPopup>
 {
-	public static void CreateInstance(long[] leaders, ChartType chartType, bool isMe)
+	public static void CreateInstance(long[] leaders, ChartType chartType, bool isMe = false)
 	{
 		// Skill details are never shown during the tutorial.
 		if (TutorialManager.Instance.InTutorial)

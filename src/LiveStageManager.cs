@@ -771,6 +771,6 @@ public static class EvaluationExtension
 	public static bool IsConnected(this Evaluation self)
 	{
 		// Worst and every evaluation ordered after it keep the combo.
-		return self >= Evaluation.Worst;
+		return self >= Evaluation.Bad;
 	}
 }

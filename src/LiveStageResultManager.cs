@@ -434,7 +434,7 @@ public class LiveStageResultManager : LiveStageSceneBase
 		}
 		else
 		{
-			SingletonMonoBehaviour<SceneManager>.Instance.BackTo((this.data.EventType != LiveStageResultManager.EventType.NextNumber) ? Scene.EventTop : Scene.EventNextnumberLive, null);
+			SingletonMonoBehaviour<SceneManager>.Instance.BackTo((this.data.EventType != LiveStageResultManager.EventType.NextNumber) ? Scene.SongSelect : Scene.NextNumberLiveTop, null);
 		}
 	}
 }

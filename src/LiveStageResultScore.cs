@@ -123,7 +123,7 @@ public class LiveStageResultScore : LiveStageResultPart
         //====================Character Voice=================
         CharacterVoiceType voiceType = CharacterVoiceType.LiveStageResult;
         // Relies on Rank being ordered so that every rank at or above S compares greater or equal.
-        if (data.ScoreManager.NowRank >= ScoreManager.Rank.S) {
+        if (data.ScoreManager.NowRank >= ScoreRank.S) {
             voiceType = CharacterVoiceType.LiveStageResultS;
         }
         var voiceMaster = data.Leader.Master.GetCharacterVoiceMaster(voiceType);

@@ -1,4 +1,5 @@
 using Donuts.Common;
+using Random = UnityEngine.Random;
 using Donuts.OverlayWindow;
 using Donuts.Sound;
 using UnityEngine;

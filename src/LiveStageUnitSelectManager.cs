@@ -216,7 +216,7 @@ public partial class LiveStageUnitSelectManager : LiveStageSceneBase
 		Action go = delegate
 		{
 			SoundManager.Instance.StopBGM();
-			LiveType type = (eventStatus == null) ? LiveType.LiveStage : LiveType.NextNumberLive;
+			LiveType type = (eventStatus == null) ? LiveType.Normal : LiveType.NextNumberLive;
 			SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.LiveStage, new LiveStageLoadParameter(res, type));
 		};
 		// Play status is saved before the scene change; event plays also keep the event's damage

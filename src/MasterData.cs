@@ -1,4 +1,5 @@
 using Donuts;
+using Donuts.Network;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -76,4 +76,11 @@ public static class MessageManager
     {
         return string.Format(GetRawMessage(id), param);
 	}
+
+	/// <summary>
+	/// Named by `using MessageNS = MessageManager.MessageNS;`; the files call nothing in it.
+	/// </summary>
+	public static class MessageNS
+	{
+	}
 }

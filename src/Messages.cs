@@ -615,6 +615,8 @@ public enum MessageID
 	JackResumeConfirm,
 	JackSiteStatusJacking,
 	JackSiteStatusHome,
+	VoiceDeleteConfirm2,
+	VoiceDownloadConfirm2,
 	/// <summary>
 	/// None is pinned at 100000, well clear of the implicit range, so it stays fixed however many
 	/// ids come before it.

@@ -61,7 +61,7 @@ public class MyPageBannerManager : MonoBehaviour
 			// banner texture loads queued above.
 			task.Enqueue(delegate
 			{
-				this.pickupCarousel.Initialize(banners, 0, andPlay: true, Carousel.MoveDir.Right);
+				this.pickupCarousel.Initialize(banners, 0, true, Carousel.MoveDir.Right);
 				task.Next();
 			});
 		}

@@ -4,6 +4,7 @@ using Donuts.Common;
 using Donuts.Network;
 using UnityEngine;
 using UnityEngine.UI;
+using NetworkModel;
 
 public class MyPageStatus : MonoBehaviour {
 
@@ -55,7 +56,7 @@ public class MyPageStatus : MonoBehaviour {
     public void Initialize(NetworkModel.ResMyPage res) {
         // The sale flag must be set before setCoin runs, since it decides both the sale balloon
         // and what the coin popup is told.
-        isSale = res.badgeList.Any(i => i == (int)BadgeType.Sale);
+        isSale = res.badgeList.Any(i => i == (int)MyPageBadgeType.SaleCoin);
 
         SetPlayerLevel();
         charismaGauge.StartUpdate();

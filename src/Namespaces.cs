@@ -1,4 +1,5 @@
 // Namespaces that the game's files name in using lines and that hold nothing those files call.
+namespace ABAssetTaskManager { }
 namespace AdvKit.Internal { }
 namespace Belrerel { }
 namespace Belrerel.ClassExtensions { }
@@ -13,6 +14,7 @@ namespace Donuts.Common.SimpleSerializer { }
 namespace Donuts.Component { }
 namespace Donuts.Crypt { }
 namespace Donuts.DataSecure { }
+namespace Donuts.Debug { }
 namespace Donuts.Extension { }
 namespace Donuts.Leica { }
 namespace Donuts.Live { }
@@ -60,6 +62,7 @@ namespace Mellarix.Models { }
 namespace Mellarix.Network { }
 namespace Message { }
 namespace MiscExtension { }
+namespace NetworkManager { }
 namespace ObjectExtension { }
 namespace Plat.Progress { }
 namespace RectTransformExtension { }

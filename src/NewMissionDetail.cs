@@ -46,7 +46,7 @@ public class NewMissionDetail : MonoBehaviour
 				this.okButton.AddTapSE();
 				this.okButton.onClick.AddListener(delegate()
 				{
-					SceneManager.Instance.LoadScene(mission.sceneName, null);
+					ServerCallbackAnalyzer.LoadScene(mission.sceneName);
 				});
 			}
 			else

@@ -141,7 +141,7 @@ public class NextNumberLiveCpGauge : MonoBehaviour
 
         // Keeps an open continue selector in step when it is paying with event stars.
         var cpConsume = FindObjectOfType<CpConsumeSelect>();
-        if(cpConsume != null && cpConsume.ConsumeType == ContinueConsumeType.EventStar)
+        if(cpConsume != null && cpConsume.ConsumeType == CpConsumeSelect.Type.Point)
         {
             cpConsume.UpdatePoint(CurrentStar);
         }

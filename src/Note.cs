@@ -407,7 +407,7 @@ public class Note : MonoBehaviour
 
     void evaluate(Evaluation evaluation)
     {
-        if (this.liveStageManager.Type == LiveStageType.Normal)
+        if (this.liveStageManager.Type == LiveType.Calibration)
         {
             if (evaluation.IsConnected())
             {

@@ -67,7 +67,7 @@ public class NotesContainer : MonoBehaviour
     {
         for (var i = 0; i < this.sounds.Count; ++i)
         {
-            Donuts.Sound.SoundManager.Instance.PlayLiveTapSE(this.sounds[i]);
+            SoundManager.Instance.PlayLiveTapSE(this.sounds[i]);
         }
         this.sounds.Clear();
     }

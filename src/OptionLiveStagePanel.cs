@@ -97,8 +97,8 @@ public class OptionLiveStagePanel : OptionPanel {
 		reset.AddTapSE();
 		// The first factory builds the auto calibration button, the second the test live button;
 		// both are disabled when the screen was opened from an event.
-		autoCalibration.Initialize(createButton(MessageID.ButtonLabelAutoCalibration, LiveType.Calibration, MessageID.StartCalibration),
-			createButton(MessageID.ButtonLabelTestLive, LiveType.Test, MessageID.StartTestLive));
+		autoCalibration.Initialize(new[] { createButton(MessageID.ButtonLabelAutoCalibration, LiveType.Calibration, MessageID.StartCalibration),
+			createButton(MessageID.ButtonLabelTestLive, LiveType.Test, MessageID.StartTestLive) });
 		// One handler is shared by all four sliders so any change pushes every live volume to the
 		// sound manager at once.
 		volume.OnValueChange = voiceVolume.OnValueChange = tapSeVolume.OnValueChange = seVolume.OnValueChange = (_)=> { ChangeSoundVolume(); };
@@ -120,14 +120,14 @@ public class OptionLiveStagePanel : OptionPanel {
 			button.SetType(buttonType);
 			button.ButtonTapped += () => {
 				if (liveType == LiveType.Calibration) {
-					BasePopUp<CalibrationInfoPopup>.CreateInstance<CalibrationInfoPopup>(popup => {
+					BasePopUp<CalibrationInfoPopup>.CreateInstance(popup => {
 						var info = popup.GetComponentInChildren<CalibrationInfo>();
 						// The current manual value is passed in, along with restoreBgm so the
 						// remembered track and volumes return when the info closes.
 						info.SetData(calibration.Value, optionManager.SetSceneBackAction, popup.Show, restoreBgm);
 					}, PopUpAlphaType.Light);
 				} else {
-					BasePopUp<SimplePopup>.CreateInstance<SimplePopup>(popup => {
+					BasePopUp<SimplePopup>.CreateInstance(popup => {
 						popup.AddTopInformation(confirmMessage);
 						popup.AddButton(MessageID.ButtonLabelOK, () => {
 							// Saves panel values and the current category into the load parameter

@@ -105,7 +105,7 @@ public class OptionManager : MonoBehaviour {
 		SoundManager.Instance.LoadCue(CueSheet.LiveSE);
 		SoundManager.Instance.LoadCue(CueSheet.general, OptionManager.VoiceCheckId);
 		if (p.Result != MessageID.None) {
-			BasePopUp<SimplePopup>.CreateInstance<SimplePopup>(popup => {
+			BasePopUp<SimplePopup>.CreateInstance(popup => {
 				if (p.Result == MessageID.CalibrationSuccess) {
 					var liveStagePanel = groups.First(g => g.Category == OptionCategory.LiveStage) as OptionLiveStagePanel;
 					// Closing the popup without deciding rolls the calibration back to the stored

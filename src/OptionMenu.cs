@@ -5,7 +5,7 @@ public class OptionMenu : TabListMenuData {
 	public OptionMenu(OptionCategory category) {
 		Category = category;
 		// Title messages are laid out consecutively in category order from OptionTitle.
-		var message = MessageID.OptionTitle + (int)category;
+		var message = MessageID.OptionGameMessageBar + (int)category;
 		description = MessageManager.GetMessage(message);
 	}
 

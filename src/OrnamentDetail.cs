@@ -183,7 +183,7 @@ public class OrnamentDetail : MonoBehaviour
 			OrnamentDetailPopup popup = base.GetComponentInParent<OrnamentDetailPopup>();
 			popup.Hide();
 
-			Copier.CopyProperty<NetworkModel.UserStatus, NetworkModel.UserStatus>(res.userStatus, Player.Instance.UserStatus);
+			Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
 			Player.Instance.RemoveOrnaments(new long[]
 			{
 				ornament.userOrnamentId

@@ -1,7 +1,7 @@
 using Donuts.Common;
 using Donuts.Sound;
 using Donuts.OverlayWindow;
-using MessageManager;
+using static MessageManager;
 using UnityEngine;
 using UnityEngine.UI;
 

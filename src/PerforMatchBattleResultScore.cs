@@ -1,4 +1,5 @@
 using System;
+using Donuts.Common;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.SocialPlatforms;
@@ -105,7 +106,7 @@ public class PerforMatchBattleResultScore : MonoBehaviour
 
 		resultMarkTween.OnShowFinish.AddListener(() =>
 		{
-			SE se = (resultType == ResultType.Win) ? SE.ResultWin : SE.ResultLose;
+			SE se = (resultType == ResultType.Win) ? SE.BattleWin : SE.BattleLose;
 			SoundManager.Instance.PlaySE(se);
 
 		});

@@ -22,7 +22,7 @@ public class PerforMatchItemListData : EventItemListData
         else
         {
             // イベントアイテムは
-            if (Master.EffectType == (int)ItemEffectType.BattlePoint)
+            if (Master.EffectType == (int)ItemEffectType.SpyConey)
             {
                 SimplePopup.OkMessageWindow(MessageManager.GetMessage(MessageID.PerforMatchCanUseOnlyBattle, Master.ItemName), null);
                 return;
@@ -31,7 +31,7 @@ public class PerforMatchItemListData : EventItemListData
             BasePopUp<SimplePopup>.CreateInstance((popup) =>
             {
                 popup.AddTopInformation(MessageID.SelectItemUseConfirm, Master.ItemName);
-                if (Master.EffectType == (int)ItemEffectType.GaugeRecovery)
+                if (Master.EffectType == (int)ItemEffectType.EpCharge)
                 {
                     // listManager must be a TeamBattleItemListManager here; any other type makes
                     // the cast fail.

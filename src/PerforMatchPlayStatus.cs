@@ -55,7 +55,7 @@ public class PerforMatchPlayStatus
 	/// </summary>
 	public void Resume()
 	{
-		SceneManager.Instance.LoadScene((FightData?.isFinish ?? false) ? Scene.PerforMatchResult : Scene.PerforMatchUnitSelect);
+		SceneManager.Instance.LoadScene((FightData?.isFinish ?? false) ? Scene.PerforMatchBattleResult : Scene.PerforMatchUnit);
 	}
 
 	private void save()

@@ -80,7 +80,7 @@ public class PerforMatchSceneBase : SceneBase
     {
         get
         {
-            return Player.Instance.GetSession<ResTeamBattleMain>(SessionKey.PerforMatchCommonData, retainItUntilTransition: false);
+            return Player.Instance.GetSession<ResTeamBattleMain>(SessionKey.PerforMatchCommonData, delete: false);
         }
         set
         {

@@ -106,8 +106,7 @@ public class PlayableEpisodeListData : BaseEpisodeListData {
 	public override void OnDecide() {
         Action play = () => {
             AdvPlayer.CreateInstance(Master.TxtPath, player => {
-                player.Play(skipStartDemo : true, skipEndDemo : true, 
-                    allowSkip : true, skipType : AdvPlayer.SkipType.Normal);
+                player.Play(true, true, true, AdvPlayer.SkipType.Normal);
             });
         };
         // An episode already read plays at once. A new one is marked read first, and play starts

@@ -29,7 +29,7 @@ public class Player : SingletonBase<Player> {
 	public UserEventUnit[] UserEventUnitList { get; private set; }
 	public UserItem[] UserItemList { get; private set; }
 	public long CharismaRecoverySecond { get; private set; }
-	public Background[] Backgrounds{ get; private set; }
+	public NetworkModel.Background[] Backgrounds{ get; private set; }
 	public Option Option { get; private set; }
 	public SaveData SaveData { get; private set; }
 	public DownloadConfig DownloadConfig { get; set; }
@@ -83,10 +83,10 @@ public class Player : SingletonBase<Player> {
 	}
 	
 	public void AddCards(UserCard[] userCards, bool useAutoLock = true) {
-		if(useAutoLock && this.Option.Game.AutoLockTarget != Option.GameSetting.AutoLock.Type.None) {
+		if(useAutoLock && this.Option.Game.AutoLockTarget != (int)Option.AutoLockRarity.Off) {
 			userCards.Where(c => {
 				var master = c.Master;
-				return master.Rarity >= CardMaster.Rarity.SR && master.Cost < 999;
+				return master.Rarity >= global::Rarity.Gold && master.Cost < 999;
 			}).ForEach(c => { c.Locked = true; });
 		}
 		
@@ -242,7 +242,7 @@ public class Player : SingletonBase<Player> {
 		return Array.Find(UserCardPotential, p => p.potentialGroup == potentialGroup);
 	}
 	
-	public void UpdateBackgrounds(Background[] backgrounds) {
+	public void UpdateBackgrounds(NetworkModel.Background[] backgrounds) {
 		Backgrounds = backgrounds;
 	}
 	

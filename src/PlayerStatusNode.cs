@@ -83,7 +83,7 @@ public class PlayerStatusNode : AbstractPlayerInfoNode
         BasePopUp<SimplePopup>.CreateInstance(popup =>
         {
             popup.AddTopInformation(MessageID.EditComment);
-            popup.AddInputField(text, partsWidth: 30);
+            popup.AddInputField(text, maxLength: 30);
             popup.AddBottomInformation(MessageID.EditCommentAttention, TextAnchor.MiddleCenter);
             // The confirm popup receives the text typed into the first input field, not the
             // label's current text.
@@ -101,7 +101,7 @@ public class PlayerStatusNode : AbstractPlayerInfoNode
             popup.AddTitle(null);
             // Passing false shows the text in a field for review; Modify reopens the edit popup
             // with the same text so typing is not lost.
-            popup.AddInputField(text, false, partsWidth: 30);
+            popup.AddInputField(text, false, maxLength: 30);
             popup.AddBottomInformation(MessageID.EditCommentAttention, TextAnchor.MiddleLeft);
             popup.AddButton(MessageID.ButtonLabelDecide, () => decideCommentConnection(text),
                                                             MessageID.ButtonLabelModify, () => showCommentEditPopup(text));

@@ -83,7 +83,7 @@ public class PopupPrizeTradeSelect : AddTakeButtonBase
 		switch(this.data.RewardData.Type)
 		{
 			case RewardType.Exp:
-				PlayerStatus userStatus = Player.Instance.UserStatus;
+				UserStatus userStatus = Player.Instance.UserStatus;
 				
 				// This is the number of prizes needed to cover nextLvExp, rounded up. Example: 250
 				// exp at 100 per prize gives 3.

@@ -18,4 +18,20 @@ public class PreBossBattleLoadParameter : ISceneLoadParameter
 	public PreBossBattleLoadParameter()
 	{
 	}
+
+	/// <summary>
+	/// A request for this boss with the parameters of the subclass; onError runs besides the default
+	/// error handling.
+	/// </summary>
+	public Request<T> MakeRequest<T>(Action onError) where T : BaseResponse
+	{
+		return MakeRequest<T>(e => onError());
+	}
+
+	public Request<T> MakeRequest<T>(Action<Error> onError) where T : BaseResponse
+	{
+		var request = SingletonBase<ApiClient>.Instance.MakeRequest<T>(parametersGetter());
+		request.OnError += onError;
+		return request;
+	}
 }

@@ -329,7 +329,7 @@ public class PresentListManagerBase : IconListManagerBase<PresentParentListData,
         }
 
         // Descending card order reuses id order, which is always newest first for cards.
-        if (cardOrder.Item.Type == IdolOrder.Descending)
+        if (cardOrder.Item.Type == ComboType.GetDateDesc)
         {
             data.Sort(getOrder);
         }
@@ -359,7 +359,7 @@ public class PresentListManagerBase : IconListManagerBase<PresentParentListData,
     /// </summary>
     private void updateOrderText()
     {
-        if (manager.Status.SceneType == SCENE_TYPE.PRESENT)
+        if (manager.Status.SceneType == PresentBoxSceneType.Normal)
         {
             orderTxt.text = status.IsAsc ? "ตามลำดับเก่าสุด" : "ตามลำดับล่าสุด";
         }

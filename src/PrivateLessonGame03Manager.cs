@@ -1,5 +1,6 @@
 using System.Collections;
 using Donuts.Common;
+using Random = UnityEngine.Random;
 using uTools;
 using UnityEngine;
 using UnityEngine.UI;

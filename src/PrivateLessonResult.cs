@@ -1,6 +1,7 @@
 using UnityEngine;
 using Mellarix;
 using Mellarix.Model;
+using NetworkModel;
 
 using Network = NetworkManager;
 using ABtask = ABAssetTaskManager;
@@ -270,13 +271,13 @@ public class PrivateLessonResultManager : SceneBase
 			SoundManager.Instance.PlaySE(SE.GaugeUp);
 
 			StartCoroutine(GameUtility.Easing(
-				dulation: LevelUpAnimationDuration,
-				sample: (v) =>
+				time: LevelUpAnimationDuration,
+				onUpdate: (v) =>
 				{
 					var before = Mathf.Lerp(fromExp, toExp, v);
 					commonData.SetGauge(before);
 				},
-				complete: () => setAfterExpUp(isLevelUp, toExp)
+				onFinish: () => setAfterExpUp(isLevelUp, toExp)
 			));
 		});
 	}

@@ -12,7 +12,7 @@ public class PrivateLessonSelectPopup : FlatPopup<PrivateLessonSelectPopup>
 		{
 			this.setUnderAdvOrder();
 			// setUnderAdvOrder runs before any first-view scenario check.
-			AdvPlayer.CheckFirstView(OpenAdvId.PrivateLesson);
+			AdvPlayer.CheckFirstView((int)Title.IngLesson);
 		};
 		base.Show();
 	}

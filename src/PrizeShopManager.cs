@@ -37,7 +37,7 @@ public class PrizeShopManager : TabListSceneBase
         get
         {
             // Reads data, so this must not be used before Start sets it.
-            return data.Type == RewardType.SeventhPoint ? Title.YOHANPOINT_SHOP : Title.EVENT_PRIZE_SHOP;
+            return data.Type == RewardType.SeventhPoint ? Title.PrizeShop : Title.EVENT_PRIZE_SHOP;
         }
     }
 

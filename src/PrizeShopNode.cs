@@ -243,7 +243,7 @@ public class PrizeShopNode : ListNodeBase<PrizeShopListData, PrizeShopListManage
 
 	private void showGotPrizePopup(ResPrizeShopResult res, long selectedItemNum) {
 		BasePopUp<SimplePopup>.CreateInstance(tradedPopup => {
-			var message = res.isPresentBox ? MessageID.PrizeShopReceived : MessageID.PrizeShopTraded;
+			var message = res.isPresentBox ? MessageID.PrizeShopTradedToPresent : MessageID.PrizeShopTraded;
 			if (res.levelUpFlg) {
 				tradedPopup.OnClose += listManager.AnimateLevelUp;
 			}

@@ -99,7 +99,7 @@ public class PvpPreLiveManager : SceneBase
         {
             // The rare boss BGM starts only against a rare boss; any other rival keeps the scene's
             // BGM at none.
-            if(data.rivalPvpEventStatus.rivalType == (int)RareBoss.RareBossType)
+            if(data.rivalPvpEventStatus.rivalType == (int)RivalType.RareBoss)
             {
                 SoundManager.Instance.PlayBGM(BgmID.PvPRareBoss);
             }

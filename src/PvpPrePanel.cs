@@ -99,7 +99,7 @@ public class PvpPrePanel : MonoBehaviour
     {
         // The enemy data must be a RivalPvpEventStatus for the rival fields to be read.
         var statusData = data as RivalPvpEventStatus;
-        if(statusData.rivalType == (int)RareBoss.NormalType)
+        if(statusData.rivalType == (int)RivalType.User)
         {
             rank.SetText(statusData.eventRanking);
         }
@@ -107,7 +107,7 @@ public class PvpPrePanel : MonoBehaviour
         {
             rank.gameObject.SetActive(false);
             noRank.enabled = true;
-            if(statusData.rivalType == (int)RareBoss.RareBossType)
+            if(statusData.rivalType == (int)RivalType.RareBoss)
             {
                 // rareBossSprites needs at least as many entries as rareBossImages.
                 for (int i = 0; i < rareBossImages.Length; i++)

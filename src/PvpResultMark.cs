@@ -28,7 +28,7 @@ public class PvpResultMark : MonoBehaviour {
 	[SerializeField]
 	private Image[] effects;
 
-	public void SetData (Donuts.MatchResult result)
+	public void SetData (MatchResult result)
 	{
 		if (result == MatchResult.Draw) return;
 		var r = result == MatchResult.Win ? win : lose;

@@ -139,7 +139,7 @@ public class PvpResultPanel : MonoBehaviour {
                 // draw plays none.
                 tweenForSE.OnShowFinish.AddListener(() => 
                 {
-                    SoundManager.Instance.PlaySE(matchResult == MatchResult.Win ? SE.PvP_Win : SE.PvP_Lose);
+                    SoundManager.Instance.PlaySE(matchResult == MatchResult.Win ? SE.BattleWin : SE.BattleLose);
                 });
             }
 

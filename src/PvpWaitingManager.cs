@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Donuts;
 using Donuts.Network;
 using NetworkModel;
@@ -70,6 +71,76 @@ public class PvpWaitingManager : MonoBehaviour {
 
     public void Initialize() {
         timer.Initialize();
+    }
+
+    /// <summary>
+    /// Shows the waiting display and sends the request built by paramCreator until the server
+    /// answers with Success (raised through OnSuccess). Each answer's timeLimit is shown on the
+    /// timer; Connect asks again after nextConnectionFrame frames, None ends the waiting without a
+    /// notice. A PvP error code (ErrorCodes), or MaxConnectionFaildCount failed connections before
+    /// the first answer, lead back to PvpTop. onResponse, when given, gets every answer first.
+    /// </summary>
+    public void Connect<T>(Func<DefaultParam> paramCreator, Action<T> onResponse = null) where T : BaseResponse, IResPvpBase {
+        gameObject.SetActive(true);
+        background.gameObject.SetActive(true);
+        waitingImage.gameObject.SetActive(true);
+        timer.gameObject.SetActive(true);
+        trial = TrialPhase.First;
+        failedCount = 0;
+        StartCoroutine(connect<T>(paramCreator, onResponse));
+    }
+
+    IEnumerator connect<T>(Func<DefaultParam> paramCreator, Action<T> onResponse) where T : BaseResponse, IResPvpBase {
+        while (true) {
+            T res = null;
+            Error error = null;
+            var request = ApiClient.Instance.MakeRequest<T>(paramCreator());
+            request.OnError -= request.DefaultError;
+            // Once the server has answered, the match is under way: a lost connection asks the
+            // player and sends again instead of counting towards giving up.
+            request.DoRetry = trial == TrialPhase.AfterConnecting;
+            request.OnSuccess += r => res = r;
+            request.OnError += e => error = e;
+            yield return StartCoroutine(request.Connect());
+
+            if (error != null) {
+                if (Array.IndexOf(ErrorCodes, (long)error.errorCode) >= 0) {
+                    failedConnecting();
+                    yield break;
+                }
+                if (error.errorCode != 0) {
+                    request.DefaultError(error);
+                    yield break;
+                }
+                // Not reached before the first answer.
+                if (++failedCount >= MaxConnectionFaildCount) {
+                    failedConnecting();
+                    yield break;
+                }
+                continue;
+            }
+
+            trial = TrialPhase.AfterConnecting;
+            failedCount = 0;
+            if (onResponse != null) {
+                onResponse(res);
+            }
+            timer.StartTimer((int)res.timeLimit);
+            switch ((NextAction)res.userNextAction) {
+                case NextAction.Success:
+                    if (onSuccess != null) {
+                        onSuccess(res);
+                    }
+                    yield break;
+                case NextAction.Connect:
+                    for (long frame = 0; frame < res.nextConnectionFrame; frame++) {
+                        yield return null;
+                    }
+                    break;
+                default:
+                    yield break;
+            }
+        }
     }
 
     // 失敗回数が上限を超えた時の処理

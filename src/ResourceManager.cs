@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Donuts;
+using Crypt = Donuts.Crypt;
 using Donuts.Network;
 using UnityEngine;
 using Donuts.Common;
@@ -97,8 +98,10 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 	/// <param name="onProgress">ロード途中に実行する処理</param>
 	/// <returns></returns>
 	// MEMO: ダウンロード中にエラーが出たら待ちますが、アプリは続ける仕様なのでリトライ付き
-	public IEnumerator DownloadResource(string path, Action<WWW> callback, Action<WWW> onProgress = null, bool showErrorPopup = false)
+	public IEnumerator DownloadResource(string path, Action<WWW> callback, Action<WWW> onProgress = null, bool showErrorPopup = false, bool showLoading = false)
 	{
+		// showLoading: the busy indicator stays on until the file has arrived.
+		if (showLoading) ConnectingManager.Instance.Activate();
 		string[] domains = {
 			"http://dev-api.example/"
 		};
@@ -132,6 +135,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 					// statusCode 40x系のエラー(FileNotFoundなど)はリトライ不要、CDNから落とすだけ
 					if (string.IsNullOrEmpty(www.error) || getStatusCode(www).StartsWith("40"))
 					{
+						if (showLoading) ConnectingManager.Instance.Deactivate();
 						callback(www); //ロードしたファイルを指定したコールバックで処理
 						yield break;
 					}

@@ -67,4 +67,5 @@ public enum SE : int
 	GachaResultPlatinum = 998,
 	TitlePressStart = 999,
 	Cheer = 9,
+	BlingPackageNormal = 101,	// gacha result without a platinum card (GachaResultPlatinum plays otherwise)
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Donuts;
+using Crypt = Donuts.Crypt;
 using UnityEngine;
 
 /// <summary>
@@ -42,6 +43,14 @@ public static class SaveManager {
     {
         // Only a stored 1 reads as true; any other integer reads as false.
         return GetInt(key, defaultValue ? 1 : 0) == 1;
+	}
+
+	/// <summary>
+	/// 指定キーから保存した 文字列型 の値を呼び出します
+	/// </summary>
+	public static string GetString(object key, string defaultValue = "")
+    {
+        return getBase<string>(key.ToString(), defaultValue, dec => System.Text.Encoding.UTF8.GetString(dec));
 	}
 
     /// <summary>

@@ -103,4 +103,8 @@ public enum Scene : int
 	JackBattlePreparation = 90,
 	JackBattleResult = 91,
 	SNS = 92,
+	/// <summary>
+	/// Not a loadable scene: SceneManager.currentScene before the first scene load completes (boot).
+	/// </summary>
+	System = 93,
 }

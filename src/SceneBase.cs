@@ -9,6 +9,9 @@ public class SceneBase : MonoBehaviour
 
     public bool DidFinishLoad { get; private set; }
 
+    /// <summary> Animation scenes are not recorded in SceneManager's history. </summary>
+    public bool IsAnimationScene { get { return isAnimationScene; } }
+
     protected TaskQueue initTask = new TaskQueue();
 
     protected virtual bool isOldDesign { get { return true; } }
@@ -116,6 +119,23 @@ public class SceneBase : MonoBehaviour
     {
         SceneManager.Instance.AbortLoadScene();
         Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// A request for the scene's own data: a failure while the scene is still loading aborts the
+    /// load (onLoadError); after the scene is shown only the request's own error handling runs.
+    /// </summary>
+    protected Request<T> makeSceneRequest<T>(params IParamElement[] elements) where T : BaseResponse
+    {
+        var request = ApiClient.Instance.MakeRequest<T>(elements);
+        request.OnError += error =>
+        {
+            if (!DidFinishLoad)
+            {
+                onLoadError();
+            }
+        };
+        return request;
     }
 
     protected virtual void Update ()

@@ -619,7 +619,7 @@ public class ScrollListBase<T> : UIBehaviour where T : IListData
 			if (delta2 != 0)
 			{
 				// 位置が画面外なので指定の場所までMovePositionで移動
-				this.ScrollRect.StopAllCoroutine();
+				this.ScrollRect.StopAllCoroutines();
 				this.ScrollRect.velocity = Vector2.zero;
 				StartCoroutine(this.moveTo(this.ScrollRect.vertical ? new Vector2(0f, delta2) : new Vector2(-delta2, 0f)));
 			}

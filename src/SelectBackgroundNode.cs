@@ -10,7 +10,7 @@ public class SelectBackgroundNode : CarouselNode
 {
 	[SerializeField] private RawImage image;
 
-	private Background background;
+	private NetworkModel.Background background;
 	private System.Action<long> onDecide;
 
 	/// <summary>
@@ -21,7 +21,7 @@ public class SelectBackgroundNode : CarouselNode
 	/// <summary>
 	/// 初期化.
 	/// </summary>
-	public void Initiallize(TaskQueue queue, Background background, System.Action<long> onDecide)
+	public void Initiallize(TaskQueue queue, NetworkModel.Background background, System.Action<long> onDecide)
 	{
 		this.background = background;
 		this.onDecide = onDecide;

@@ -43,7 +43,7 @@ public class SelectablePanicTuneButton : MonoBehaviour
         var valid = chart.isPlayablePanicTune;
         if (!valid) {
             // The messages are assumed to be numbered consecutively by difficulty, starting at 1.
-            var message = MessageID.PanicTuneConfirmationOpenCondition1 + chart.Master.Difficulty - 1;
+            var message = MessageID.ConditionForPlayPanicTuneEasy + chart.Master.Difficulty - 1;
             openConditionText.text = MessageManager.GetMessage(message);
         }
 

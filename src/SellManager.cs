@@ -157,8 +157,8 @@ public class SellManager : SceneBase
         int achievePoint = selectedDatas.Sum(d => d.Card.Master.Payback_7thpt);
         // Rarity R or above counts as silver and UR or above as gold; a UR card meets both, and
         // the gold warning takes precedence.
-        bool containsSilver = selectedDatas.Any(c => c.Card.Master.Rarity >= RarityType.R);
-        bool containsGold = selectedDatas.Any(c =>c.Card.Master.Rarity >= RarityType.UR);
+        bool containsSilver = selectedDatas.Any(c => c.Card.Master.Rarity >= Rarity.Silver);
+        bool containsGold = selectedDatas.Any(c =>c.Card.Master.Rarity >= Rarity.Gold);
         bool isMax = totalMoney > ServerConstKey.MaxGold.GetValue();
 
         // 確認用.
@@ -202,7 +202,7 @@ public class SellManager : SceneBase
     private void sellConfirm()
     {
         // 金確認.
-        var containsGold = cardList.GetSelectedData().Any(c => c.Card.Master.Rarity >= RarityType.UR);
+        var containsGold = cardList.GetSelectedData().Any(c => c.Card.Master.Rarity >= Rarity.Gold);
 
         if (!containsGold)
         {

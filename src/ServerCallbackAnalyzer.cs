@@ -50,7 +50,7 @@ public static class ServerCallbackAnalyzer
 				case Scene.SongSelect:
 					// The song-select category is stored globally and the scene itself gets no
 					// parameter.
-					LiveStageSongSelectStatus.UpdateCategory(Count <= 0 ? ChartCategory.Single : (ChartCategory)dequeueInt());
+					LiveStageSongSelectStatus.UpdateCategory(Count <= 0 ? ChartCategory.Normal : (ChartCategory)dequeueInt());
 					return null;
 				case Scene.Episode:
 					var config = new EpisodeLoadParameter.LayerConfig(dequeueInt(), dequeueInt(), dequeueInt());

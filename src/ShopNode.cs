@@ -38,7 +38,7 @@ public class ShopNode : ListNodeBase<ShopListData, ShopListManager, ShopScrollLi
 			popup.AddButton(MessageID.ButtonLabelYes, () => {
 				var request = ApiClient.Instance.MakeRequest<ResShopResult>(
 					new StringParam<long>("saleItemId", Data.DetailMaster.ShopItemDetailId),
-					new StringParam<long>("shopType", (long)ShopType.Item)
+					new StringParam<long>("shopType", (long)ShopManager.ShopType.Normal)
 				);
 				request.OnSuccess += res => {
 					Data.OnPurchaceItem();

@@ -19,6 +19,17 @@ public class SimplePool<T> where T : Component
         }
     }
 
+    /// <summary>
+    /// Hands out an inactive copy, activated; a copy goes back to the pool by being deactivated.
+    /// When every copy is in use the pool grows by one.
+    /// </summary>
+    public T GetInstance()
+    {
+        var instance = objects.Find(o => !o.gameObject.activeSelf) ?? createInstance();
+        instance.gameObject.SetActive(true);
+        return instance;
+    }
+
     private T createInstance()
     {
         var instance = GameObject.Instantiate<T>(BaseObject);

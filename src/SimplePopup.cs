@@ -237,6 +237,16 @@ public class SimplePopup : BasePopUp<SimplePopup> {
 		}
 	}
 
+	/// <summary>
+	/// Two buttons; isActiveCancel decides whether a tap outside the popup (CloseArea) closes it, and
+	/// isInteractableRight whether the second button can be pressed.
+	/// </summary>
+	public void AddButton(MessageID buttonType1, Action callback1, MessageID buttonType2, Action callback2
+		, bool isActiveCancel, bool isInteractableRight) {
+		this.getChild<Button>("CloseArea").interactable = isActiveCancel;
+		AddButton(buttonType1, callback1, buttonType2, callback2, false, !isInteractableRight);
+	}
+
 	public class ButtonConfig {
 		public ButtonConfig(MessageID messageId, Action callback = null, bool disable = false, bool hideImmediately = false) {
 			MessageID = messageId;
@@ -285,7 +295,7 @@ public class SimplePopup : BasePopUp<SimplePopup> {
 	/// <summary>
 	/// アイテム消費ポップアップの実装
 	/// </summary>
-	public void AddItemUseConfirmArea(ItemMaster data, long itemNum, long gaugeParam, bool isUsed) {
+	public void AddItemUseConfirmArea(ItemMaster data, long itemNum, long gaugeParam, bool isUsed = false) {
 		addComponent("ItemUseConfirmPopup", (obj, onFinish) => {
 			// This part calls onFinish itself, possibly later, so layout waits for it.
 			obj.GetComponent<PopupItemUseConfirm>().SetData(data, itemNum, gaugeParam, isUsed, onFinish);

@@ -258,6 +258,19 @@ public class SoundManager : MonoBehaviour
         PlaySE("se_" + ((int)name).ToString("000"), stopPrev, startTime);
     }
 
+    /// <summary>
+    /// SE再生 (delay秒後)
+    /// </summary>
+    public void PlaySE(SE name, float delay)
+    {
+        if (delay <= 0f)
+        {
+            PlaySE(name);
+            return;
+        }
+        StartCoroutine(GameUtility.WaitSeconds(() => PlaySE(name), delay));
+    }
+
     public void PlayLiveTapSE(string name)
     {
         // Tap sounds are skipped outright when their volume is muted.

@@ -1,14 +1,7 @@
 using System;
 using System.Linq;
 
-public enum RedType {
-    OnlyFirst,
-    OnlyLast,
-    ExceptFirst,
-    ExceptLast,
-    All,
-}
-
+// RedType is declared once, in Messages.cs.
 public static class StringExtension {
 
     /// <summary>
@@ -23,6 +16,13 @@ public static class StringExtension {
 
     public static T ToEnum<T>(this string str) where T : struct, IComparable, IFormattable, IConvertible {
         return (T)Enum.Parse(typeof(T), str);
+    }
+
+    /// <summary>
+    /// 文字列を列挙値に変換する(名前が定義されていなければfalse)
+    /// </summary>
+    public static bool TryParseEnum<T>(this string str, out T result) where T : struct {
+        return Enum.TryParse(str, out result) && Enum.IsDefined(typeof(T), result);
     }
 
     /// <summary>

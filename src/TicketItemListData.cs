@@ -12,12 +12,12 @@ public class TicketItemListData : ItemListData
 
     public override void ChangeButton(CanvasButton button)
     {
-        if (Master.EffectType == (int)ItemEffectType.PurchaseSSRLimited)
+        if (Master.EffectType == (int)ItemEffectType.PrizeShop)
         {
             button.Enable();
             // Limited SSR tickets stay enabled, showing purchase at zero owned and the commitment
             // label otherwise.
-            button.SetType(CurrentItemNum <= 0 ? MessageID.ButtonLabelPurchase : MessageID.ButtonLabelItemCommitment);
+            button.SetType(CurrentItemNum <= 0 ? MessageID.ButtonLabelPurchase : MessageID.ButtonLabelTrade);
         }
         else
         {
@@ -27,7 +27,7 @@ public class TicketItemListData : ItemListData
 
     public override void OnTap(ItemListManager listManager)
     {
-        if (Master.EffectType == (int)ItemEffectType.PurchaseSSRLimited)
+        if (Master.EffectType == (int)ItemEffectType.PrizeShop)
         {
             // 景品ショップに飛ぶ
             SceneManager.Instance.LoadScene(Scene.PrizeShop, new PrizeShopLoadParameter(RewardType.Item, Master.ItemId));

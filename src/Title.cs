@@ -181,6 +181,7 @@ public enum Title : int
 	Reject = 3004,
 	CheckMark = 3005,
 	EventGacha = 3006,
+	EVENT_PRIZE_SHOP = 3007,	// prize shop for an event point or item (the SeventhPoint shop uses PrizeShop)
 	WEBVIEW_CONTROL_EXIT = 9999,
 	IconWithSubId = 10000,
 	Ranking = 10051,

@@ -188,7 +188,7 @@ public class TitleManager : SceneBase
         }
         else
         {
-            SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.MyPage, async : false, reorganize : false);
+            SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.MyPage, hasInterval: false, forceReload: false);
         }
     }
 

@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Donuts;
+using Donuts.Common;
 
 /// <summary>
 /// Title menu wiring: new game and repair are offered only to existing accounts, while credits and
@@ -54,7 +55,7 @@ public class TitleMenu : MenuBase
             creditButton.interactable = true;
             creditButton.onClick.AddListener(() =>
             {
-                SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.Credit, async: false, reorganize: false);
+                SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.Credit, hasInterval: false, forceReload: false);
             });
             creditButton.AddTapSE();
         }

@@ -66,7 +66,7 @@ public class TitleResumeManager : TaskQueue
             {
                 SoundManager.Instance.StopBGM();
 
-                var liveType = status.IsNextNumber ? LiveType.Normal2nd : LiveType.Normal;
+                var liveType = status.IsNextNumber ? LiveType.NextNumberLive : LiveType.Normal;
                 var param = new LiveStageLoadParameter(status.Res, liveType);
                 SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.LiveStage, param);
             }

@@ -70,7 +70,7 @@ public class UnitEditCardManager : UnitEditIngToggleStatus {
 		var getHpTemp = cards.Sum(c => c == null ? 350 : getHp(c));
 		tension.text = ((getHpTemp/100) + 200).ToString();
 
-		for(var type = LiveCardType.vocal; type <= LiveCardType.technical; ++type) {
+		for(var type = LiveCardType.vocal; type <= LiveCardType.dancer; ++type) {
 			// Assumes typeAtkList is indexed by the LiveCardType value.
 			typeAtkList[(int)type].text = groups.Sum(g => g.LiveAtkList[(int)type]).ToString();
 		}

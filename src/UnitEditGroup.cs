@@ -80,7 +80,7 @@ public class UnitEditGroup : UnitEditIngToggleStatus{
       liveSkillDescription.text = string.Empty;
     }
     // ã©ã¤ãã¹ãã¼ã¿ã¹è¨ç®
-    for(var type = LiveCardType.vocal; type <= LiveCardType.past; ++type){
+    for(var type = LiveCardType.vocal; type <= LiveCardType.dancer; ++type){
       // The sum is a float that is truncated to long afterwards.
       LiveAtkList[(int)type] = (long)cards.Sum(d => {
         if (d == null) {

@@ -269,13 +269,13 @@ public class UnitEditManager : TabListSceneBase
 		// it can be set.
 		setAppealButton.image.color = !appealActive ? offColor : this.appealColor;
 		appealIcon.color = !appealActive ? this.appealColor : offColor;
-		MessageID subText = !appealActive ? MessageID.ButtonLabelSetFlag : MessageID.ButtonLabelResetFlag;
+		MessageID subText = !appealActive ? MessageID.UnitEditFlagButtonActive : MessageID.UnitEditFlagButtonDeactive;
 		appealSubText.text = MessageManager.GetMessage(subText);
 
 		var defenseActive = Data.IsDefense;
 		setDefenseButton.image.color = !defenseActive ? offColor : this.defenseColor;
 		defenseIcon.color = !defenseActive ? this.defenseColor : offColor;
-		subText = !defenseActive ? MessageID.ButtonLabelSetFlag : MessageID.ButtonLabelResetFlag;
+		subText = !defenseActive ? MessageID.UnitEditFlagButtonActive : MessageID.UnitEditFlagButtonDeactive;
 		defenseSubText.text = MessageManager.GetMessage(subText);
 	}
 	

@@ -84,7 +84,7 @@ namespace NetworkModel
 
             // The background fades from 0 to fadeAlpha. OnShow fires when that fade ends, not when
             // the phone animation ends.
-            var fadeConfig = new CanvasRendererFadeConfig(0, this.fadeAlpha, this.MoveTime, this, () =>
+            var fadeConfig = new CanvasRendererFadeConfig(0, this.fadeAlpha, MoveTime, this, () =>
             {
                 if (OnShow != null)
                 {
@@ -109,11 +109,11 @@ namespace NetworkModel
             this.phonePosTween.onFinished.RemoveAllListeners();
             this.phonePosTween.onFinished.AddListener(() =>
             {
-                var fadeConfig = new CanvasRendererFadeConfig(this.fadeAlpha, 0, this.MoveTime, this, () =>
+                var fadeConfig = new CanvasRendererFadeConfig(this.fadeAlpha, 0, MoveTime, this, () =>
                 {
                     InputBlocker.Instance.Release();
                     outside.gameObject.SetActive(false);
-                    this.transform.SetPositionY(this.HideY);
+                    this.transform.SetPositionY(HideY);
                     if (OnHide != null)
                     {
                         OnHide.Invoke();

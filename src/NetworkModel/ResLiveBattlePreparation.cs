@@ -151,7 +151,7 @@ namespace NetworkModel
 
 			MemberSkill = new LiveBattleSkill(this, memberSkillId, false);
 			// Rarity 1 to 4 gives Normal, and rarity 5 or above gives Super.
-			SpecialSkill = card.RarityId < 5 ? SpecialSkillType.Normal : SpecialSkillType.Super;
+			SpecialSkill = card.RarityId < 5 ? SpecialSkillType.AtkUp : SpecialSkillType.TripleAttack;
 			CardType = CardTypeMaster.ToLiveCardType(cardTypeId);
 		}
 

@@ -77,6 +77,12 @@ namespace NetworkModel
             return ActiveList.FirstOrDefault(c => c.group == group && c.position == position);
         }
 
+        /// <summary>先頭グループ（グループ1）の指定位置のカード、もしくはnull</summary>
+        public UnitCard GetCardFromPosition(int position)
+        {
+            return this.GetCardFromPosition(1, position);
+        }
+
         /// <summary>リーダーのカードを返す</summary>
         /// <returns>リーダーのカード、もしくはnull</returns>
         public UnitCard GetLeader()

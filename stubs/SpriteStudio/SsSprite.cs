@@ -232,11 +232,13 @@ public class SsSprite : MonoBehaviour
         alpha = Mathf.Clamp01(value);
     }
 
-    // Moves the alpha linearly to the target over 'time' seconds of engine time.
-    public void Fade(float time, float targetAlpha)
+    // Moves the alpha linearly to the target over 'time' seconds of engine time, starting from fromAlpha when it is
+    // 0..1 or from the current alpha when it is negative.
+    public void Fade(float time, float targetAlpha, float fromAlpha = -1f)
     {
         if (fadeRoutine != null) StopCoroutine(fadeRoutine);
         fadeRoutine = null;
+        if (fromAlpha >= 0f) alpha = Mathf.Clamp01(fromAlpha);
         if (time <= 0f || !gameObject.activeInHierarchy)
         {
             alpha = Mathf.Clamp01(targetAlpha);

@@ -38,18 +38,27 @@ namespace UnityEngine
             set { position = value; startedAt = Time.time; }
         }
 
+        // time as a fraction of the clip's length.
+        public float normalizedTime
+        {
+            get => length > 0f ? time / length : 0f;
+            set => time = value * length;
+        }
+
         public bool enabled
         {
             get { Advance(); return playing; }
             set { position = time; startedAt = Time.time; playing = value; }
         }
 
-        // Stops the state once its time has left [0, length].
+        // Stops the state once time has run past an end of [0, length] (at once for a clip of length 0).
         void Advance()
         {
             if (!playing) return;
-            float t = position + (Time.time - startedAt) * speedValue;
-            if (t >= length && speedValue >= 0f || t <= 0f && speedValue < 0f || length <= 0f)
+            float elapsed = Time.time - startedAt;
+            float t = position + elapsed * speedValue;
+            bool ended = length <= 0f || elapsed > 0f && (speedValue > 0f && t >= length || speedValue < 0f && t <= 0f);
+            if (ended)
             {
                 playing = false;
                 position = 0f;

@@ -22,9 +22,19 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
+
+        // The "_MainTex" texture property, as Unity's.
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+
+        public void SetTexture(string name, Texture value) => textures[name] = value;
+        public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
+        public void SetFloat(string name, float value) => floats[name] = value;
+        public float GetFloat(string name) => floats.TryGetValue(name, out var f) ? f : 0f;
 
         public Material(Shader shader)
         {

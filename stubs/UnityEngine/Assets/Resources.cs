@@ -116,13 +116,13 @@ namespace UnityEngine
             return null;
         }
 
-        // A blank prefab for a GameObject or component type: not in any scene, no callbacks until instantiated.
+        // A blank prefab (EnginePlayer.CreateRoot) for a GameObject or component type, its serialized references
+        // filled with placeholders: not in any scene, no callbacks until instantiated.
         public static Object Placeholder(string name, Type type)
         {
-            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return null;
-            var go = new GameObject(name) { isAsset = true };
-            if (type == typeof(GameObject)) return go;
-            return go.GetComponentOf(type) ?? go.AddComponent(type);
+            if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) return null;
+            GameObject go = EnginePlayer.CreateRoot(name, type, asPrefab: true);
+            return type == typeof(GameObject) ? go : go.GetComponentOf(type);
         }
     }
 }

@@ -29,6 +29,9 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
+        // Unity's GameObject.gameObject: the object itself.
+        public GameObject gameObject => this;
+
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";

@@ -10,7 +10,14 @@ namespace UnityEngine.UI
         public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
     }
 
-    public class HorizontalLayoutGroup : LayoutGroup { }
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing { get; set; }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public class GridLayoutGroup : LayoutGroup
     {

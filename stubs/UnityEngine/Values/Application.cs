@@ -30,12 +30,18 @@ namespace UnityEngine
 
         static string EnsureDir(string dir) { Directory.CreateDirectory(dir); return dir; }
 
+        // The device's external storage (Android's Environment.getExternalStorageDirectory) lies here too.
+        internal static string externalStoragePath => EnsureDir(Path.Combine(dataRoot, "external"));
+
         public static RuntimePlatform platform =>
             RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer
             : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer
             : RuntimePlatform.LinuxPlayer;
 
         public static int targetFrameRate { get; set; } = -1;
+
+        // The app's version string (Unity: the player settings' bundle version); the host may set it.
+        public static string version { get; set; } = "1.0.0";
 
         public static event LogCallback logMessageReceived;
 

@@ -1,0 +1,12 @@
+/// <summary>
+/// Item ids of the item master (mitem.item_id) that the code names. The master data that ships with
+/// the project must use these ids for these items.
+/// </summary>
+public enum ItemID
+{
+	CP30 = 3,                   // CP回復(30分): recovery items up to this id are always listed
+	LessonTicket1 = 401,        // レッスンチケット(1回)
+	LessonTicket3 = 402,        // レッスンチケット(3回)
+	EventStarFull = 501,        // イベントスター全回復
+	EventStarSmallHeal = 502,   // イベントスター小回復
+}

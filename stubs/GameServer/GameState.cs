@@ -1,0 +1,222 @@
+// Stand-in for the game server's database (server not available here): the players and what they own, in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public class PlayerState
+	{
+		public long Id;
+		public string Name;
+		public string Uuid;
+		public string UserCode;
+		public string Password;
+		public bool SetupComplete;
+		public int TypeId = 1;
+		public int Level = 1;
+		public long Exp;
+		public long Money;
+		public long FreeCoins;
+		public long PaidCoins;
+		public long FriendPoint;
+		public long SeventhPoint;
+		public long Stamina;
+		public long MaxStamina;
+		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
+		public long StaminaTime;
+		public long ProfileCardId;
+		public int MaxCardNum = 100;
+		public int MaxFriendNum = 20;
+		public string CustomToken;
+		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.
+		public long HandoverRequestId;
+		public string HandoverUuid;
+		public readonly List<CardState> Cards = new List<CardState>();
+		public readonly List<ItemState> Items = new List<ItemState>();
+		public readonly List<PresentState> Presents = new List<PresentState>();
+		public readonly List<UnitState> Units = new List<UnitState>();
+
+		public long Coins { get { return FreeCoins + PaidCoins; } }
+
+		// Stamina now: the stored value plus one point each recoverySecond since StaminaTime, up to the maximum.
+		public long CurrentStamina(long now, long recoverySecond)
+		{
+			if (Stamina >= MaxStamina || recoverySecond <= 0) {
+				return Stamina;
+			}
+			return Math.Min(MaxStamina, Stamina + Math.Max(0, now - StaminaTime) / recoverySecond);
+		}
+	}
+
+	public class CardState
+	{
+		public long UserCardId;
+		public long CardId;
+		public int Level = 1;
+		public long Exp;
+		public long Hp;
+		public long Atk;
+		public long IntimatePoint;
+		public bool New = true;
+	}
+
+	public class ItemState
+	{
+		public long ItemId;
+		public long Num;
+	}
+
+	public class PresentState
+	{
+		public long Id;
+		// What is given (the game's presentType) and which one of it (presentId), how many, and why.
+		public int Type;
+		public long PresentId;
+		public long Num;
+		public string Message;
+		// 0: kept until received; else the unix time it must be received by.
+		public long ReceiveDeadline;
+	}
+
+	public class UnitState
+	{
+		public long Id;
+		public string Name;
+		public int Flags;
+		// group (1..3), position (1..3) -> user card id (0: empty).
+		public readonly SortedDictionary<(int Group, int Position), long> Slots = new SortedDictionary<(int, int), long>();
+	}
+
+	public class GameState
+	{
+		readonly List<PlayerState> players = new List<PlayerState>();
+		readonly Random random;
+		long nextPlayerId = 1;
+		long nextUserCardId = 1;
+		long nextPresentId = 1;
+		long nextUnitId = 1;
+		long nextRequestId = 1;
+
+		public GameState(int seed = 0)
+		{
+			random = seed == 0 ? new Random() : new Random(seed);
+		}
+
+		// Settings the answers are built from.
+		public long StaminaRecoverySecond = 300;
+		public long StartStamina = 20;
+		public long StartMoney = 10000;
+		public long StartFreeCoins = 50;
+		public long StartFriendPoint = 0;
+		public int UnitCount = 3;
+		// The cards a new player starts with (master card ids); the first is the profile card shown on MyPage.
+		// Empty: the first StarterCardCount cards of the master database, when there is one.
+		public List<long> StarterCardIds = new List<long>();
+		public int StarterCardCount = 3;
+		// Given as presents at sign-up: (presentType, presentId, num, message).
+		public List<(int Type, long Id, long Num, string Message)> WelcomePresents = new List<(int, long, long, string)> {
+			(3, 0, 5000, "Welcome gift"),
+		};
+		// While set, every API call but inspection answers ErrorCode.Maintenance.
+		public bool Maintenance;
+		// Answered by the inspection API: true sends the client to InspectionUrl.
+		public bool UnderReview;
+		public string InspectionUrl = string.Empty;
+		// The resource revision the client is brought to by setup/resource/result.
+		public long ResourceRevision = 1;
+
+		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
+
+		public PlayerState Find(long id)
+		{
+			return players.FirstOrDefault(p => p.Id == id);
+		}
+
+		public PlayerState FindByCode(string userCode)
+		{
+			return players.FirstOrDefault(p => p.UserCode == userCode);
+		}
+
+		// Sign-up: a new player with a fresh UUID and handover password, starter cards in its units, and presents.
+		public PlayerState CreatePlayer(long now, IList<long> starterCards, Func<long, (long Hp, long Atk)> cardStats)
+		{
+			var p = new PlayerState {
+				Id = nextPlayerId++,
+				Uuid = NewSecret(32),
+				Password = NewSecret(8),
+				Money = StartMoney,
+				FreeCoins = StartFreeCoins,
+				FriendPoint = StartFriendPoint,
+				MaxStamina = StartStamina,
+				Stamina = StartStamina,
+				StaminaTime = now,
+			};
+			p.UserCode = (100000000 + p.Id).ToString(System.Globalization.CultureInfo.InvariantCulture);
+			p.Name = "Player" + p.UserCode;
+			foreach (long cardId in starterCards) {
+				AddCard(p, cardId, cardStats(cardId));
+			}
+			p.ProfileCardId = p.Cards.Count > 0 ? p.Cards[0].CardId : 0;
+			for (int i = 0; i < UnitCount; i++) {
+				var unit = new UnitState { Id = nextUnitId++, Name = "UNIT-" + (i + 1).ToString("00"), Flags = i == 0 ? 1 : 0 };
+				for (int g = 1; g <= 3; g++) {
+					for (int pos = 1; pos <= 3; pos++) {
+						int index = (g - 1) * 3 + pos - 1;
+						unit.Slots[(g, pos)] = i == 0 && index < p.Cards.Count ? p.Cards[index].UserCardId : 0;
+					}
+				}
+				p.Units.Add(unit);
+			}
+			foreach (var present in WelcomePresents) {
+				AddPresent(p, present.Type, present.Id, present.Num, present.Message);
+			}
+			players.Add(p);
+			return p;
+		}
+
+		public CardState AddCard(PlayerState p, long cardId, (long Hp, long Atk) stats)
+		{
+			var card = new CardState { UserCardId = nextUserCardId++, CardId = cardId, Hp = stats.Hp, Atk = stats.Atk };
+			p.Cards.Add(card);
+			return card;
+		}
+
+		public PresentState AddPresent(PlayerState p, int type, long presentId, long num, string message, long deadline = 0)
+		{
+			var present = new PresentState { Id = nextPresentId++, Type = type, PresentId = presentId, Num = num, Message = message, ReceiveDeadline = deadline };
+			p.Presents.Add(present);
+			return present;
+		}
+
+		public void AddItem(PlayerState p, long itemId, long num)
+		{
+			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId);
+			if (item == null) {
+				item = new ItemState { ItemId = itemId };
+				p.Items.Add(item);
+			}
+			item.Num += num;
+		}
+
+		// A device handover: the UUID the new device will hold, and the id that inheriting/comp must name.
+		public long BeginHandover(PlayerState p)
+		{
+			p.HandoverRequestId = nextRequestId++;
+			p.HandoverUuid = NewSecret(32);
+			return p.HandoverRequestId;
+		}
+
+		public string NewSecret(int length)
+		{
+			const string chars = "abcdefghijkmnpqrstuvwxyz23456789";
+			var c = new char[length];
+			lock (random) {
+				for (int i = 0; i < length; i++) {
+					c[i] = chars[random.Next(chars.Length)];
+				}
+			}
+			return new string(c);
+		}
+	}
+}

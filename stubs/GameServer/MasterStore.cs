@@ -1,0 +1,127 @@
+// Stand-in for the game server's master data (server not available here): the SQLite master file the game downloads
+// (mst.7th), served as bytes, and read here for the few values answers take from it (cards, voices, levels).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Data.Sqlite;
+
+namespace GameServer
+{
+	public class MasterStore : IDisposable
+	{
+		public const string FileName = "mst.7th";
+
+		readonly string path;
+		readonly bool owned;
+
+		MasterStore(string path, byte[] bytes, bool owned)
+		{
+			this.path = path;
+			this.owned = owned;
+			Bytes = bytes;
+		}
+
+		// The file as the client downloads it.
+		public byte[] Bytes { get; private set; }
+
+		// An existing master file; null when there is none at path.
+		public static MasterStore Open(string path)
+		{
+			if (string.IsNullOrEmpty(path) || !File.Exists(path)) {
+				return null;
+			}
+			return new MasterStore(path, File.ReadAllBytes(path), false);
+		}
+
+		// A master file built by MasterDatabaseBuilder from the game's schema and the seed rows (<table>.csv) in
+		// seedDirectory, in a temporary folder removed on Dispose; null when there is no schema file.
+		public static MasterStore Build(string schemaSqlPath, string seedDirectory)
+		{
+			if (string.IsNullOrEmpty(schemaSqlPath) || !File.Exists(schemaSqlPath)) {
+				return null;
+			}
+			string dir = Path.Combine(Path.GetTempPath(), "gameserver-master-" + Guid.NewGuid().ToString("N"));
+			string dbPath = Path.Combine(dir, FileName);
+			MasterDatabaseBuilder.Build(schemaSqlPath, dbPath, seedDirectory);
+			return new MasterStore(dbPath, File.ReadAllBytes(dbPath), true);
+		}
+
+		public void Dispose()
+		{
+			if (owned) {
+				try {
+					Directory.Delete(Path.GetDirectoryName(path), true);
+				} catch (IOException) {
+				}
+			}
+		}
+
+		// Master card ids that a new player may start with: cards not deleted and not material-only (role 0), in id order.
+		public List<long> StarterCardIds(int count)
+		{
+			var ids = new List<long>();
+			query("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 ORDER BY card_id LIMIT " + count, r => ids.Add(r.GetInt64(0)));
+			return ids;
+		}
+
+		public long CardCount()
+		{
+			long n = 0;
+			query("SELECT COUNT(*) FROM m_card", r => n = r.GetInt64(0));
+			return n;
+		}
+
+		// A card's level-1 HP and attack.
+		public (long Hp, long Atk) CardStats(long cardId)
+		{
+			(long, long) stats = (0, 0);
+			query("SELECT default_hp, default_attack FROM m_card WHERE card_id = " + cardId, r => stats = (r.GetInt64(0), r.GetInt64(1)));
+			return stats;
+		}
+
+		public long CharacterOf(long cardId)
+		{
+			long id = 0;
+			query("SELECT character_id FROM m_card WHERE card_id = " + cardId, r => id = r.GetInt64(0));
+			return id;
+		}
+
+		// The lines a character says on MyPage: (type, message, file name, rate) of its voice master rows.
+		public List<(long Type, string Message, string FileName, long Rate)> Voices(long characterId)
+		{
+			var list = new List<(long, string, string, long)>();
+			query("SELECT type, message, file_name, rate FROM m_character_voice WHERE delete_flg = 0 AND character_id = " + characterId + " ORDER BY character_voice_id",
+				r => list.Add((r.GetInt64(0), r.IsDBNull(1) ? string.Empty : r.GetString(1), r.IsDBNull(2) ? string.Empty : r.GetString(2), r.GetInt64(3))));
+			return list;
+		}
+
+		// The friend limit of a player level (0 when the level has no row).
+		public long MaxFriendNum(long level)
+		{
+			long n = 0;
+			query("SELECT max_friend_num FROM m_user_level WHERE level = " + level, r => n = r.GetInt64(0));
+			return n;
+		}
+
+		// Runs a query; a table or column the file lacks reads as no rows.
+		void query(string sql, Action<SqliteDataReader> onRow)
+		{
+			var builder = new SqliteConnectionStringBuilder { DataSource = path, Mode = SqliteOpenMode.ReadOnly, Pooling = false };
+			using (var connection = new SqliteConnection(builder.ToString())) {
+				connection.Open();
+				using (var command = connection.CreateCommand()) {
+					command.CommandText = sql;
+					try {
+						using (var reader = command.ExecuteReader()) {
+							while (reader.Read()) {
+								onRow(reader);
+							}
+						}
+					} catch (SqliteException e) {
+						Console.Error.WriteLine("master: " + e.Message);
+					}
+				}
+			}
+		}
+	}
+}
