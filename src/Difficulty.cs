@@ -4,4 +4,5 @@ public enum Difficulty
 	easy,
 	normal,
 	hard,
+	panic,
 }

@@ -31,6 +31,17 @@ public partial class GuestSelectManager : LiveStageSceneBase {
 		loadSceneWithFadeOut(Scene.LiveStageUnitSelect, listManager.Nodes.Where(n => n != guest));
 	}
 
+	/// <summary>
+	/// Asks T's API (live, multi-panic or card-limited guests) for the guests of the chosen chart,
+	/// then builds the screen from the answer.
+	/// </summary>
+	void initialize<T>() where T : NetworkModel.ResLiveStageGuest {
+		showTitle(chart);
+		var request = makeSceneRequest<T>(new StringParam<long>("chartId", chart.chartId));
+		request.OnSuccess += res => initialize(res);
+		StartCoroutine(request.Connect());
+	}
+
 	void initialize<T>(T res) where T : NetworkModel.ResLiveStageGuest {
 		chart.PlayBGM();
 		messageBar.UpdateText(res.message, 0);

@@ -28,7 +28,8 @@ public static class JackADVTypeExtension
             {
                 player.Finish += onFinish;
                 player.FixBaseImageAlphaForFirstView();
-                player.Play(isChangedLayout: true, isResetScaleOnFinish: true, seHoldFlag: true, skipType: AdvPlayer.SkipType.Normal);
+                // Named for another version of AdvPlayer.Play; played as the first-view scripts are.
+                player.Play(true, true, true, AdvPlayer.SkipType.Normal);
             },
             null,
             fixADVTextCallback

@@ -89,6 +89,25 @@ public partial class JackBattlePreparationManager : JackSceneBase
     }
 
     /// <summary>
+    /// Sends the battle against the prepared opponent: the server keeps the user opponent from the
+    /// preparation (or the last change), a boss is named by its party (the chosen difficulty).
+    /// useBoost spends one boost on the battle.
+    /// </summary>
+    private void startBattleConnection<T>(bool useBoost) where T : ResJackBattleUserResult
+    {
+        var elements = new System.Collections.Generic.List<Donuts.Network.IParamElement> {
+            new Donuts.Network.StringParam<bool>("useBoost", useBoost)
+        };
+        if (!param.IsUser)
+        {
+            elements.Add(new Donuts.Network.StringParam<long>("bossPartyId", param.EnemyInfo.bossInfo.bossPartyId));
+        }
+        var request = Donuts.Network.ApiClient.Instance.MakeRequest<T>(elements.ToArray());
+        request.OnSuccess += goBattle;
+        StartCoroutine(request.Connect());
+    }
+
+    /// <summary>
     /// Save state and session flags are cleared before the battle scene loads.
     /// </summary>
     private static void goBattle<T>(T resultRes) where T : ResJackBattleUserResult

@@ -735,6 +735,23 @@ public partial class LiveStageManager : MonoBehaviour
 		SoundManager.Instance.SetVolume(option.BgmVolume, option.SEVolume, option.VoiceVolume, -1f);
 	}
 
+	/// <summary>
+	/// Sends the computed result (createResultParam) to T's API; the answer leads to the result
+	/// scene. A server error, after its popup, leaves the live as retiring does.
+	/// </summary>
+	private void sendNormalResult<T>() where T : ResLiveStageResult
+	{
+		Request<T> request = ApiClient.Instance.MakeRequest<T>(createResultParam());
+		request.DoRetry = true;
+		request.OnSuccess += onResultReceived;
+		request.OnError += delegate
+		{
+			DeleteSession();
+			MoveScene(Scene.None);
+		};
+		StartCoroutine(request.Connect());
+	}
+
 	private void onResultReceived<T>(T res) where T : ResLiveStageResult
 	{
 		LiveStageResultLoadParameter param = new LiveStageResultLoadParameter(Data.unitMemberList, scoreManager, res);

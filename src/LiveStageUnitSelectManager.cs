@@ -99,6 +99,109 @@ public partial class LiveStageUnitSelectManager : LiveStageSceneBase
 		}
 	}
 
+	/// <summary>
+	/// Asks T's API for the unit screen of the chosen chart and guest, then builds the guest icons,
+	/// the carousel of usable units, the buttons and the gauges.
+	/// </summary>
+	private void initialize<T>() where T : NetworkModel.ResLiveStageUnit
+	{
+		showTitle(chart);
+		Donuts.Network.Request<T> request = makeSceneRequest<T>(getCommonParameter().ToList().ToArray());
+		request.OnSuccess += delegate(T res)
+		{
+			eventStatus = res.userEventStatus;
+			chart.PlayBGM();
+			messageBar.UpdateText(res.message);
+			// An event live costs event points and its panic tune came from the roulette, so the
+			// charisma gauge and the tune button give way to the event gauges.
+			if (eventStatus != null)
+			{
+				hideGauge();
+				SingletonBase<Player>.Instance.EventCP.UpdateForNextNumber(eventStatus.eventCp, res.eventInfo);
+				initEventGauge(eventStatus, res.eventInfo);
+			}
+			else
+			{
+				showGauge();
+				initializeSelectablePanicTune(res.panicTuneInfo);
+			}
+			for (int i = 0; i < guestIcons.Length && i < guest.groupLeaderList.Length; i++)
+			{
+				guestIcons[i].SetData(CardMaster.GetByPK(guest.groupLeaderList[i]), chart.Type);
+			}
+			unitEdit.AddTapSE();
+			unitEdit.onClick.AddListener(delegate
+			{
+				SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.UnitEdit, new UnitEditLoadParameter(true, UnitEditManager.EditType.Live, 0));
+			});
+			start.AddTapSE();
+			start.onClick.AddListener(onTapStart);
+			optionButton.AddTapSE();
+			optionButton.onClick.AddListener(showOptionPopup);
+			// Only units with an active card can play; the unit last chosen is picked up first.
+			var units = SingletonBase<Player>.Instance.UserUnitList.Where((NetworkModel.UserUnit u) => u.ActiveList.Any()).ToList();
+			recommend.AddTapSE();
+			recommend.onClick.AddListener(delegate
+			{
+				carousel.MovePickupAt(units.MaxIndex((NetworkModel.UserUnit u) => u.CalculateLiveStageAtk(chart, guest)));
+			});
+			var lastUnit = SingletonBase<Player>.Instance.GetSession<NetworkModel.UserUnit>(SessionKey.LiveStageUnit);
+			int pickupIndex = (lastUnit == null) ? 0 : Mathf.Max(0, units.FirstIndexOf((NetworkModel.UserUnit u) => u.userUnitId == lastUnit.userUnitId));
+			initTask.Enqueue(delegate
+			{
+				// Start stays off until a unit is picked up (onPickupChange), so an empty list cannot start.
+				start.interactable = false;
+				carousel.Initialize(units.Select(delegate(NetworkModel.UserUnit u)
+				{
+					LiveStageUnitNode node = UnityEngine.Object.Instantiate(nodeBase);
+					node.Initialize(u, chart.Type, delegate
+					{
+						onPickupChange(u);
+					});
+					return (CarouselNode)node;
+				}).ToArray(), pickupIndex);
+				initTask.Next();
+			});
+			startTask(delegate
+			{
+				if (SingletonBase<TutorialManager>.Instance.InTutorial)
+				{
+					SingletonBase<TutorialManager>.Instance.PlayADV(TutorialKind.LiveUnitSelect, delegate
+					{
+						SingletonMonoBehaviour<TutorialPointerManager>.Instance.ShowForClickButton(start.gameObject);
+					});
+				}
+			});
+		};
+		StartCoroutine(request.Connect());
+	}
+
+	/// <summary>
+	/// Sends the start of the live with the chosen unit to T's API; the answer starts the live
+	/// (onLiveStart). Event lives also send the session the roulette opened.
+	/// </summary>
+	private void connectLiveStart<T>() where T : NetworkModel.ResLiveStageStart
+	{
+		Donuts.Network.DefaultParam param = getCommonParameter();
+		param.AddParam(new Donuts.Network.StringParam<long>("unitId", selectingUnit.userUnitId));
+		if (chart.Category == ChartCategory.MultiPanic)
+		{
+			param.AddParam(new Donuts.Network.StringParam<long>("placeId", SingletonBase<Player>.Instance.GetSession(SessionKey.LiveStagePlaceId, 1)));
+		}
+		else
+		{
+			NetworkModel.PanicTune panicTune = SingletonBase<Player>.Instance.GetSession<NetworkModel.PanicTune>(SessionKey.LiveStagePanicTune);
+			param.AddParam(new Donuts.Network.StringParam<long>("selectPanicTuneId", (panicTune == null) ? 0L : panicTune.effectId));
+		}
+		if (eventStatus != null)
+		{
+			param.AddParam(new Donuts.Network.StringParam<long>("sessionId", LiveStagePlayStatus.Instance.SessionId));
+		}
+		Donuts.Network.Request<T> request = Donuts.Network.ApiClient.Instance.MakeRequest<T>(param);
+		request.OnSuccess += onLiveStart;
+		StartCoroutine(request.Connect());
+	}
+
 	private void showOptionPopup()
 	{
 		if (param.OptionLoadParameter == null)

@@ -117,6 +117,30 @@ public partial class PerforMatchUnitManager : PerforMatchSceneBase
     }
     
     /// <summary>
+    /// Fills the nine slots with the strongest cards, one per character (as a drop allows), scored
+    /// as the unit edit's balance setting does: HP plus three times attack. The chosen cards are
+    /// hidden from the list and the others shown again.
+    /// </summary>
+    private void onTapAutoEdit()
+    {
+        var unit = new List<NetworkModel.UserCard>();
+        foreach (var card in allCards.OrderByDescending(c => c.hp + c.atk * 3))
+        {
+            if (unit.All(c => c.Master.FacialImageId != card.Master.FacialImageId))
+            {
+                unit.Add(card);
+                if (unit.Count == 9)
+                {
+                    break;
+                }
+            }
+        }
+        unitInfo.SetCards(unit);
+        cardList.MakeList(allCards, null, null, unit);
+        IsChanged = true;
+    }
+
+    /// <summary>
     /// Sends the ten-entry position list built by GetCardIds under the fixed unit name.
     /// </summary>
     private void connectUnit()

@@ -95,6 +95,6 @@ public class PvpTopSongSelectManager : MonoBehaviour
 		var param = SingletonMonoBehaviour<SceneManager>.Instance.LoadParameter as PvpUnitSelectLoadParameter;
 
 		// A unit-select load parameter sends the player to the guest version of unit selection.
-		SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(param == null ? Scene.PvPUnitSelect : Scene.PvPUnitSelectGuest);
+		SingletonMonoBehaviour<SceneManager>.Instance.LoadScene(Scene.PvpUnitSelect, param ?? new PvpUnitSelectLoadParameter(res.timeLimit));
 	}
 }

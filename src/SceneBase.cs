@@ -135,6 +135,14 @@ public class SceneBase : MonoBehaviour
                 onLoadError();
             }
         };
+        // Going to the Download scene leaves a scene still loading unfinished, as an error does.
+        request.OnGotoDownload += () =>
+        {
+            if (!DidFinishLoad)
+            {
+                onLoadError();
+            }
+        };
         return request;
     }
 

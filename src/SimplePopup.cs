@@ -225,10 +225,17 @@ public class SimplePopup : BasePopUp<SimplePopup> {
 
 	/// <summary>
 	/// Second button is added only when buttonType2 is not None; isHideImmediately applies to both
-	/// buttons.
+	/// buttons. resume: closing the popup resumes play paused under it (time scale and sound), for
+	/// popups shown over a paused live.
 	/// </summary>
 	public void AddButton(MessageID buttonType1, Action callback1 = null, MessageID buttonType2 = MessageID.None, Action callback2 = null
-		, bool disableButton1 = false, bool disableButton2 = false, bool isHideImmediately = false) {
+		, bool disableButton1 = false, bool disableButton2 = false, bool isHideImmediately = false, bool resume = false) {
+		if (resume) {
+			OnClose += () => {
+				Time.timeScale = 1f;
+				SoundManager.Instance.Unpause();
+			};
+		}
 		var btn1Config = new ButtonConfig(buttonType1, callback1, disableButton1, isHideImmediately);
 		if (buttonType2 != MessageID.None) {
 			AddButton(btn1Config, new ButtonConfig(buttonType2, callback2, disableButton2, isHideImmediately));

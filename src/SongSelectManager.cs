@@ -189,6 +189,51 @@ public partial class SongSelectManager : LiveStageSceneBase
         });
     }
 
+    /// <summary>
+    /// Asks T's API (normal, multi-panic or card-limited) for the charts, then sets up the gauges,
+    /// categories and sort menu; onLoaded runs before the chart nodes are made.
+    /// </summary>
+    void initialize<T>(System.Action onLoaded) where T : NetworkModel.ResLiveStageMain
+    {
+        var request = makeSceneRequest<T>();
+        request.OnSuccess += res =>
+        {
+            data = res;
+            messageBar.UpdateText(res.message);
+            if (res.userStatus != null)
+            {
+                Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
+            }
+            showGauge();
+            // An event in progress brings its own point gauges.
+            if (res.userEventStatus != null)
+            {
+                Player.Instance.EventCP.UpdateForNextNumber(res.userEventStatus.eventCp, res.eventInfo);
+                initEventGauge(res.userEventStatus, res.eventInfo);
+            }
+            initializeSelectablePanicTune(res.panicTuneInfo);
+            categoryLayoutManager.Initialize(res, (ChartCategory)songSelectStatus.Category);
+            sortFilterButton.Initialize();
+            sortFilterMenu.RefreshNodes = updateNodes;
+            if (onLoaded != null)
+            {
+                onLoaded();
+            }
+            createNodes(initTask, false);
+            startTask(() =>
+            {
+                if (TutorialManager.Instance.InTutorial)
+                {
+                    TutorialManager.Instance.PlayADV(TutorialKind.LiveSongSelect, () =>
+                    {
+                        TutorialPointerManager.Instance.Show(TutorialArrowPosition);
+                    });
+                }
+            });
+        };
+        StartCoroutine(request.Connect());
+    }
+
     void changeDifficulty(Difficulty difficulty)
     {
         difficultyButtons.Where(b => b != null).ForEach(b => b.SetSelected(false));

@@ -2,7 +2,8 @@
 //   Request:  HTTP POST {baseURL}/{ApiName}. ApiName is the static field of the response model
 //             (e.g. ResFirstSetup.ApiName = "setup/first"; a model without its own uses its base's).
 //             Body: application/x-www-form-urlencoded, UTF-8:
-//               StringParam  key=value
+//               StringParam  key=value   (built with escape=true: value is sent as its own percent-escaped
+//                            UTF-8 form, signed that way; the server unescapes it once more)
 //               ListParam    key[]=v1&key[]=v2   (list order; no field at all for an empty list)
 //               DictParam    key[k1]=v1&key[k2]=v2
 //             Values in invariant culture, bool as true/false, enum as its number.
@@ -13,8 +14,9 @@
 //   Response: a JSON object shaped like the response model: keys are the [JsonField] member names,
 //             missing keys keep defaults; an empty body gives a null model.
 //             A failure is {"errorCode": <non-zero int>, "errorMessage": "..."} with any HTTP status
-//             (ErrorCode: 304 version up, 305 maintenance). A non-2xx status without such a body counts
-//             as a failed connection.
+//             (ErrorCode: 304 version up, 305 maintenance, 306 resources must be downloaded first: the
+//             request raises OnGotoDownload instead of OnError and loads the Download scene). A non-2xx
+//             status without such a body counts as a failed connection.
 //   UUID handover (setup/first, inheriting, SNS transfer): eud = Base64 of the UUID's UTF-8 bytes
 //             encrypted with Triple-DES CBC/PKCS7, key = UTF-8 bytes of BaseSaveData's key,
 //             ivs = Base64 of the 8-byte IV (see NetworkUtil.DecryptByTripleDES).

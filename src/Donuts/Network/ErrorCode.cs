@@ -7,6 +7,8 @@ namespace Donuts.Network
 	{
 		VersionUp = 304,
 		Maintenance = 305,
+		/// <summary> The client's resources are older than the server needs: download them first. </summary>
+		ResourceUpdate = 306,
 		SNSNotUser = 1003,
 	}
 }

@@ -23,6 +23,11 @@ namespace Donuts.Network
 		public event Action<Error> OnError;
 		/// <summary> Raised after OnSuccess or OnError, with the response or null. </summary>
 		public event Action<T> OnFinish;
+		/// <summary>
+		/// Raised when the server answers that resources must be downloaded first (ErrorCode.ResourceUpdate),
+		/// before the Download scene is loaded; OnError is not raised then.
+		/// </summary>
+		public event Action OnGotoDownload;
 
 		/// <summary>
 		/// When set, a failed connection asks the player and sends again instead of raising OnError.
@@ -72,7 +77,11 @@ namespace Donuts.Network
 				if (error != null) {
 					UnityEngine.Debug.Log("API " + apiName + " error " + error.errorCode + ": " + error.errorMessage);
 					connecting.Deactivate();
-					raiseError(error);
+					if ((ErrorCode)error.errorCode == ErrorCode.ResourceUpdate) {
+						gotoDownload();
+					} else {
+						raiseError(error);
+					}
 					yield break;
 				}
 				if (string.IsNullOrEmpty(wwwError)) {
@@ -141,6 +150,20 @@ namespace Donuts.Network
 				message = "Error " + error.errorCode;
 			}
 			global::SimplePopup.OkMessageWindow(message, onClose);
+		}
+
+		/// <summary>
+		/// The Download scene fetches the newer resources and then goes back to the scene on screen.
+		/// </summary>
+		void gotoDownload()
+		{
+			if (OnGotoDownload != null) {
+				OnGotoDownload();
+			}
+			global::SceneManager.Instance.LoadScene(global::Scene.Download);
+			if (OnFinish != null) {
+				OnFinish(null);
+			}
 		}
 
 		void raiseError(Error error)

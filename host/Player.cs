@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using EngineScenes = UnityEngine.SceneManagement.SceneManager;
+
+namespace Host
+{
+	// Plays the engine's part: readies the data folders and the scene table, loads the boot scene and steps frames.
+	// The game's own SceneManager takes it from there; the commands below act as a player's taps would.
+	public static class Player
+	{
+		static readonly Assembly game = typeof(Boot).Assembly;
+
+		// apiUrl: the game server (stand-in) that the game's network layer is pointed at; dataRoot: the folder for the
+		// engine's persistent and streaming-assets data.
+		public static void Start(string apiUrl, string dataRoot)
+		{
+			Environment.SetEnvironmentVariable("GAME_API_URL", apiUrl);
+			Application.SetDataRoot(dataRoot);
+			UnityEngine.Resources.SetRoot(Path.Combine(dataRoot, "Resources"));
+			// The master data that ships with the game, read through MasterConnector.
+			var master = Path.Combine(AppContext.BaseDirectory, "Master");
+			Directory.CreateDirectory(Application.streamingAssetsPath);
+			MasterDatabaseBuilder.Build(Path.Combine(master, "schema.sql"), Path.Combine(Application.streamingAssetsPath, "mst.7th"), Path.Combine(master, "seed"));
+			foreach (var line in SceneTable.RootClass)
+			{
+				var type = line.Value == null ? null : game.GetType(line.Value);
+				if (type != null)
+				{
+					EngineScenes.SceneTable[line.Key] = type;
+				}
+				else
+				{
+					UnityEngine.Debug.LogWarning("scene " + line.Key + ": no root class " + (line.Value ?? "in the game's files"));
+				}
+			}
+			EngineScenes.SceneBuilt = OnSceneBuilt;
+			EngineScenes.LoadScene("Boot");
+			Step();
+		}
+
+		// The boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
+		static void OnSceneBuilt(UnityEngine.SceneManagement.Scene scene, GameObject root)
+		{
+			if (scene.name != "Boot" || root == null)
+			{
+				return;
+			}
+			new GameObject("DontDestroyObjects");
+			var messages = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "messages.json"));
+			typeof(Boot).GetField("messageJson", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(root.GetComponent<Boot>(), new TextAsset(messages));
+		}
+
+		// Steps frames; a frame waits a little while a request is on its way, as frames take time on a device.
+		public static void Step(int frames = 1)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				EnginePlayer.Step();
+				Thread.Sleep(1);
+			}
+		}
+
+		// Steps frames until the condition holds or maxFrames have passed; answers whether it holds.
+		public static bool StepUntil(Func<bool> condition, int maxFrames = 3000)
+		{
+			for (int i = 0; i < maxFrames && !condition(); i++)
+			{
+				Step();
+			}
+			return condition();
+		}
+
+		// The boot logo's fade ends (or the player taps it): Boot goes on to Title once every manager is ready.
+		public static void FinishBootFade()
+		{
+			UnityEngine.Object.FindObjectOfType<Boot>().OnTapOrFadeComplete();
+		}
+
+		// Loads a scene as a button that leads to it does, with no load parameter.
+		public static void LoadScene(string sceneName)
+		{
+			SceneManager.Instance.LoadScene((Scene)Enum.Parse(typeof(Scene), sceneName));
+		}
+
+		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
+
+		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
+		public static bool Tap(string objectName)
+		{
+			var target = ActiveObjects().FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null);
+			if (target == null)
+			{
+				return false;
+			}
+			ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			return true;
+		}
+
+		// The texts on screen: each active Text with something in it, as "object: text".
+		public static List<string> Texts()
+		{
+			return ActiveObjects()
+				.SelectMany(o => o.GetComponents<Text>())
+				.Where(t => t.enabled && !string.IsNullOrEmpty(t.text))
+				.Select(t => t.gameObject.name + ": " + t.text)
+				.ToList();
+		}
+
+		// Names of the active objects that take a tap.
+		public static List<string> Buttons()
+		{
+			return ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).Select(o => o.name).Distinct().ToList();
+		}
+
+		static IEnumerable<GameObject> ActiveObjects()
+		{
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(o => o.activeInHierarchy);
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Linq;
+
+namespace Host
+{
+	// The start: runs the game-server stand-in on this machine, points the game at it, boots the game to Title and
+	// then takes typed commands (one a line) so that each screen can be reached and used:
+	//   load SCENE     loads a scene as the button that leads to it does (a Scene value, e.g. Sell)
+	//   tap NAME       taps the active button on the object of that name
+	//   step [N]       steps N frames (default 30)
+	//   texts          prints the texts on screen
+	//   buttons        prints the names of the objects that take a tap
+	//   scene          prints the current scene
+	//   quit
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			var dataRoot = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine("host", "data"));
+			using (var server = GameServer.Server.Start())
+			{
+				Console.WriteLine("game server stand-in at " + server.Url);
+				Player.Start(server.Url, dataRoot);
+				Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<Boot>() != null, 10);
+				Player.FinishBootFade();
+				Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Title);
+				Console.WriteLine("scene: " + Player.CurrentScene);
+				string line;
+				while ((line = Console.ReadLine()) != null)
+				{
+					var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					if (words.Length == 0)
+					{
+						continue;
+					}
+					switch (words[0])
+					{
+						case "load": Player.LoadScene(words[1]); Player.Step(30); break;
+						case "tap": Console.WriteLine(Player.Tap(words[1]) ? "tapped " + words[1] : "no button " + words[1]); Player.Step(30); break;
+						case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
+						case "texts": Player.Texts().ForEach(Console.WriteLine); break;
+						case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
+						case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
+						case "quit": return 0;
+						default: Console.WriteLine("commands: load SCENE, tap NAME, step [N], texts, buttons, scene, quit"); break;
+					}
+				}
+			}
+			return 0;
+		}
+	}
+}
