@@ -22,8 +22,9 @@ namespace Host
 		public static void Start(string apiUrl, string dataRoot)
 		{
 			Environment.SetEnvironmentVariable("GAME_API_URL", apiUrl);
+			Environment.SetEnvironmentVariable("GAME_RESOURCE_URL", apiUrl + "/resource/");
 			Application.SetDataRoot(dataRoot);
-			UnityEngine.Resources.SetRoot(Path.Combine(dataRoot, "Resources"));
+			UnityEngine.Resources.SetRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
 			// The master data that ships with the game, read through MasterConnector.
 			var master = Path.Combine(AppContext.BaseDirectory, "Master");
 			Directory.CreateDirectory(Application.streamingAssetsPath);
@@ -45,6 +46,15 @@ namespace Host
 			Step();
 		}
 
+		// The objects that the boot scene holds under "DontDestroyObjects" besides Boot: the managers that live
+		// through every scene and that the game finds in its scene rather than creating them.
+		static readonly Type[] bootSceneObjects =
+		{
+			typeof(ConnectingManager), typeof(InputBlocker), typeof(ErrorManager), typeof(BackgroundManager),
+			typeof(TitleDisplayManager), typeof(ResourceManager), typeof(Returner), typeof(TutorialPointerManager),
+			typeof(SoundManager),
+		};
+
 		// The boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
 		static void OnSceneBuilt(UnityEngine.SceneManagement.Scene scene, GameObject root)
 		{
@@ -52,7 +62,11 @@ namespace Host
 			{
 				return;
 			}
-			new GameObject("DontDestroyObjects");
+			var dontDestroy = new GameObject("DontDestroyObjects");
+			foreach (var type in bootSceneObjects)
+			{
+				EnginePlayer.CreateRoot(type.Name, type).transform.SetParent(dontDestroy.transform);
+			}
 			var messages = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "messages.json"));
 			typeof(Boot).GetField("messageJson", BindingFlags.Instance | BindingFlags.NonPublic)
 				.SetValue(root.GetComponent<Boot>(), new TextAsset(messages));
@@ -82,6 +96,32 @@ namespace Host
 		public static void FinishBootFade()
 		{
 			UnityEngine.Object.FindObjectOfType<Boot>().OnTapOrFadeComplete();
+		}
+
+		// From the boot scene to Title, then as a player does: the title's fade ends, the start button is tapped, the
+		// game signs up (or logs in) against the server and loads MyPage. Answers whether MyPage was reached.
+		public static bool PlayToMyPage()
+		{
+			StepUntil(() => UnityEngine.Object.FindObjectOfType<Boot>() != null, 10);
+			FinishBootFade();
+			StepUntil(() => SceneManager.Instance.currentScene == Scene.Title);
+			Send("OnFadeComplete");
+			Tap("startButton");
+			return StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600);
+		}
+
+		// Calls a method of the current scene's manager as an event that the scene wires to it (an animation's or a
+		// fade's end, say) would; answers whether the manager has it.
+		public static bool Send(string method)
+		{
+			var root = UnityEngine.Object.FindObjectsOfType<SceneBase>().FirstOrDefault(s => s.GetType().Name == EngineScenes.SceneTable[CurrentScene].Name);
+			var target = root == null ? null : root.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			if (target == null)
+			{
+				return false;
+			}
+			target.Invoke(root, null);
+			return true;
 		}
 
 		// Loads a scene as a button that leads to it does, with no load parameter.

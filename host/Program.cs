@@ -4,13 +4,14 @@ using System.Linq;
 
 namespace Host
 {
-	// The start: runs the game-server stand-in on this machine, points the game at it, boots the game to Title and
-	// then takes typed commands (one a line) so that each screen can be reached and used:
+	// The start: runs the game-server stand-in on this machine, points the game at it, boots the game to Title, logs
+	// in and goes on to MyPage as a player would, then takes typed commands (one a line) so that each screen can be reached and used:
 	//   load SCENE     loads a scene as the button that leads to it does (a Scene value, e.g. Sell)
 	//   tap NAME       taps the active button on the object of that name
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen
 	//   buttons        prints the names of the objects that take a tap
+	//   send METHOD    calls a method of the scene's manager as an event wired to it in the scene would
 	//   scene          prints the current scene
 	//   quit
 	public static class Program
@@ -20,12 +21,10 @@ namespace Host
 			var dataRoot = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine("host", "data"));
 			using (var server = GameServer.Server.Start())
 			{
-				Console.WriteLine("game server stand-in at " + server.Url);
+				Console.WriteLine("game server stand-in at " + server.Url + ", game data in " + dataRoot);
 				Player.Start(server.Url, dataRoot);
-				Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<Boot>() != null, 10);
-				Player.FinishBootFade();
-				Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Title);
-				Console.WriteLine("scene: " + Player.CurrentScene);
+				Player.PlayToMyPage();
+				Console.WriteLine("scene: " + Player.CurrentScene + " (loading " + SceneManager.Instance.LoadingScene + ")");
 				string line;
 				while ((line = Console.ReadLine()) != null)
 				{
@@ -41,9 +40,10 @@ namespace Host
 						case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
 						case "texts": Player.Texts().ForEach(Console.WriteLine); break;
 						case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
+						case "send": Console.WriteLine(Player.Send(words[1]) ? "sent " + words[1] : "no method " + words[1]); Player.Step(30); break;
 						case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 						case "quit": return 0;
-						default: Console.WriteLine("commands: load SCENE, tap NAME, step [N], texts, buttons, scene, quit"); break;
+						default: Console.WriteLine("commands: load SCENE, tap NAME, send METHOD, step [N], texts, buttons, scene, quit"); break;
 					}
 				}
 			}

@@ -25,6 +25,13 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 
 	private readonly string EncryptionFileExtension = ".enc"; // 暗号化されたhファイルの拡張子
 
+	// Where missing resources are downloaded from: the setting GAME_RESOURCE_URL when it is set (the host points it
+	// at the server stand-in on this machine), else the server the game names.
+	static string ResourceServerUrl
+	{
+		get { return Environment.GetEnvironmentVariable("GAME_RESOURCE_URL") ?? "https://resource-api.example/resource/us-dev/Download/"; }
+	}
+
 	private void Awake()
 	{
 		//ダウンロードしたデータのディレクトリ設定
@@ -61,7 +68,7 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
 				InputBlocker.Instance.BlockWithDownLoading();
 				Debug.Log("リソース再ダウンロード ["+fileName+"] from ServerCDN");
 
-				const string serverUrl = "https://resource-api.example/resource/us-dev/Download/";
+				string serverUrl = ResourceServerUrl;
 				//サーバから再ダウンロード
 
 				//ダウンロード中にエラーが出たら待ちますが、アプリは続ける仕様にしたいのでリトライ付

@@ -7,7 +7,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	public class Handlers
+	public partial class Handlers
 	{
 		// RewardType values the game gives presents as.
 		const int RewardCard = 1, RewardItem = 2, RewardMoney = 3, RewardFriendPoint = 4, RewardExp = 5, RewardSeventhCoin = 9, RewardSeventhPoint = 10;
@@ -30,7 +30,27 @@ namespace GameServer
 				{ "present/main", presentMain },
 				{ "present/result", presentResult },
 			};
+			// Each group of screens adds its paths in a file of its own (Handlers.<Group>.cs).
+			addAccount();
+			addStory();
+			addCards();
+			addLessons();
+			addShops();
+			addLives();
+			addVersus();
+			addCharacters();
+			addEvents();
 		}
+
+		partial void addAccount();
+		partial void addStory();
+		partial void addCards();
+		partial void addLessons();
+		partial void addShops();
+		partial void addLives();
+		partial void addVersus();
+		partial void addCharacters();
+		partial void addEvents();
 
 		public Dictionary<string, Func<ApiRequest, JsonObject>> Table { get; private set; }
 

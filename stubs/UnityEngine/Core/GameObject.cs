@@ -10,6 +10,9 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;      // a prefab held by the stand-in: not in any scene, no callbacks until instantiated
+        // Stands for scene or prefab content that is not written: asked for a component or a child that it lacks, it
+        // answers with a blank one (EnginePlayer.Blank*), as the unwritten content would have held one.
+        internal bool isPlaceholder;
         internal int sceneHandle;   // meaningful on roots; children belong to their root's scene
         bool active = true;
 
@@ -93,7 +96,7 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (c is T t) return t;
-            return default(T);
+            return isPlaceholder ? (T)(object)EnginePlayer.BlankComponent(this, typeof(T)) : default(T);
         }
 
         public T[] GetComponents<T>()
@@ -107,7 +110,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
+            return all.Length > 0 ? all[0] : GetComponent<T>();
         }
 
         // Self first, then descendants depth first; inactive objects are skipped unless includeInactive.

@@ -147,6 +147,7 @@ namespace UnityEngine
                 {
                     if (c.name == part) { next = c; break; }
                 }
+                if (next is null && t.gameObject.isPlaceholder) next = EnginePlayer.BlankChild(t, part);
                 if (next is null) return null;
                 t = next;
             }
