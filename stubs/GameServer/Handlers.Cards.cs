@@ -1,0 +1,252 @@
+// Stand-in for the game server's card and item screens (server not available here): the library, dormitories, card
+// sale, the profile card and unit edits, answered from GameState and the master database.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	// A dormitory: cards kept apart from the player's own card list (PlayerState.Cards holds the affiliated ones).
+	public class DormitoryState
+	{
+		public long Id;
+		public string Name;
+		public long MaxNum;
+		public readonly List<CardState> Cards = new List<CardState>();
+	}
+
+	public partial class Handlers
+	{
+		// The base sale price of a card by rarity id, as the client shows it (MasterData.RaritySalePriceBase): a card
+		// sells for (10 + level) * base / 10.
+		static readonly long[] salePriceBase = { 2000, 50, 100, 200, 400, 1000, 2000, 2000, 4000, 1500, 3000 };
+
+		// Every player holds the first dormitory, given free, of this size.
+		const long FirstDormitoryMaxNum = 50;
+
+		partial void addCards()
+		{
+			Table["library/main"] = libraryMain;
+			Table["library/detail"] = libraryDetail;
+			Table["dormitory/list"] = dormitoryList;
+			Table["dormitory/main"] = dormitoryMain;
+			Table["dormitory/move"] = dormitoryMove;
+			Table["produce/sales/result"] = salesResult;
+			Table["player/card/result"] = profileCardResult;
+			Table["unit/edit"] = unitEdit;
+		}
+
+		List<object[]> masterRows(string sql)
+		{
+			return server.Master == null ? new List<object[]>() : server.Master.Rows(sql);
+		}
+
+		// library/main (ResLibraryMain): the characters the player holds a card of, out of all characters.
+		JsonObject libraryMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var owned = new Dictionary<long, bool>();
+			foreach (CardState c in allCards(p)) {
+				long characterId = server.Master == null ? 0 : server.Master.CharacterOf(c.CardId);
+				if (characterId != 0) {
+					owned[characterId] = (owned.TryGetValue(characterId, out bool isNew) && isNew) || c.New;
+				}
+			}
+			long total = masterRows("SELECT COUNT(*) FROM m_character WHERE delete_flg = 0").Select(x => Convert.ToInt64(x[0])).FirstOrDefault();
+			return new JsonObject {
+				["userLibraryNum"] = owned.Count,
+				["totalLibraryNum"] = total,
+				["libraryCharacterList"] = new JsonArray(owned.OrderBy(x => x.Key).Select(x => (JsonNode)new JsonObject {
+					["characterId"] = x.Key, ["newFlg"] = x.Value,
+				}).ToArray()),
+			};
+		}
+
+		// library/detail (ResLibraryCharacter): the character's cards in the master, shown when the player holds one,
+		// and the highest intimacy reached with the character against its cards' highest maximum.
+		JsonObject libraryDetail(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long characterId = r.GetLong("characterId");
+			var cards = masterRows("SELECT card_id, max_intimate FROM m_card WHERE delete_flg = 0 AND character_id = " + characterId + " ORDER BY card_id")
+				.Select(x => (Id: Convert.ToInt64(x[0]), MaxIntimate: x[1] == null ? 0 : Convert.ToInt64(x[1]))).ToList();
+			var list = new JsonArray();
+			long intimate = 0;
+			foreach (var m in cards) {
+				var held = allCards(p).Where(c => c.CardId == m.Id).ToList();
+				intimate = Math.Max(intimate, held.Select(c => c.IntimatePoint).DefaultIfEmpty(0).Max());
+				list.Add(new JsonObject {
+					["cardId"] = m.Id,
+					["displayFlg"] = held.Count > 0,
+					["newFlg"] = held.Any(c => c.New),
+					["intimateMaxFlg"] = held.Any(c => m.MaxIntimate > 0 && c.IntimatePoint >= m.MaxIntimate),
+				});
+			}
+			return new JsonObject {
+				["intimatePoint"] = intimate,
+				["maxIntimatePoint"] = cards.Select(m => m.MaxIntimate).DefaultIfEmpty(0).Max(),
+				["fanNum"] = 0,
+				["maxFanNum"] = 0,
+				["libraryCardList"] = list,
+			};
+		}
+
+		IEnumerable<CardState> allCards(PlayerState p)
+		{
+			return p.Cards.Concat(p.Dormitories.SelectMany(d => d.Cards));
+		}
+
+		List<DormitoryState> dormitories(PlayerState p)
+		{
+			if (p.Dormitories.Count == 0) {
+				p.Dormitories.Add(new DormitoryState { Id = 1, Name = "Dormitory 1", MaxNum = FirstDormitoryMaxNum });
+			}
+			return p.Dormitories;
+		}
+
+		DormitoryState dormitory(PlayerState p, long id)
+		{
+			DormitoryState d = dormitories(p).FirstOrDefault(x => x.Id == id);
+			if (d == null) {
+				throw new ApiError(ApiError.BadRequest, "No dormitory " + id + ".");
+			}
+			return d;
+		}
+
+		// dormitory/list (ResDormitoryList): the player's dormitories with their fill.
+		JsonObject dormitoryList(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			return new JsonObject {
+				["dormitoryInfoList"] = new JsonArray(dormitories(p).Select(d => (JsonNode)new JsonObject {
+					["userDormitoryId"] = d.Id, ["name"] = d.Name, ["cardNum"] = d.Cards.Count, ["maxNum"] = d.MaxNum, ["price"] = 0,
+				}).ToArray()),
+			};
+		}
+
+		// dormitory/main (ResDormitoryMain): one dormitory and the cards in it.
+		JsonObject dormitoryMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			DormitoryState d = dormitory(p, r.GetLong("userDormitoryId"));
+			return new JsonObject {
+				["name"] = d.Name,
+				["maxNum"] = d.MaxNum,
+				["dormitoryCardList"] = new JsonArray(d.Cards.Select(c => {
+					var o = (JsonObject)userCard(c);
+					o["leaderSkillFlg"] = false;
+					return (JsonNode)o;
+				}).ToArray()),
+			};
+		}
+
+		// dormitory/move (ResDormitoryMove): moves the cards userCardId[] from one place to another (0: the player's own
+		// list), within the target's room; cards in a unit or the profile card stay. Cards coming back are answered.
+		JsonObject dormitoryMove(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long from = r.GetLong("from"), to = r.GetLong("to");
+			if (from == to) {
+				throw new ApiError(ApiError.BadRequest, "The cards are there already.");
+			}
+			List<CardState> source = from == 0 ? p.Cards : dormitory(p, from).Cards;
+			List<CardState> target = to == 0 ? p.Cards : dormitory(p, to).Cards;
+			long room = to == 0 ? p.MaxCardNum : dormitory(p, to).MaxNum;
+			var moving = r.GetLongList("userCardId").Distinct().Select(id => source.FirstOrDefault(c => c.UserCardId == id)).ToList();
+			if (moving.Count == 0 || moving.Any(c => c == null)) {
+				throw new ApiError(ApiError.BadRequest, "A card is not in the dormitory it is moved from.");
+			}
+			if (moving.Any(c => inUse(p, c))) {
+				throw new ApiError(ApiError.BadRequest, "A card in a unit or on the profile can't move.");
+			}
+			if (target.Count + moving.Count > room) {
+				throw new ApiError(ApiError.BadRequest, "Not enough room.");
+			}
+			foreach (CardState c in moving) {
+				source.Remove(c);
+				target.Add(c);
+			}
+			return new JsonObject {
+				["userCardList"] = new JsonArray((to == 0 ? moving : new List<CardState>()).Select(userCard).ToArray()),
+				["userCardPotential"] = new JsonArray(),
+				["userStatus"] = new JsonObject { ["cardNum"] = p.Cards.Count },
+			};
+		}
+
+		// A card in a unit slot, or the profile card (the first of the player's cards of the profile's card id).
+		static bool inUse(PlayerState p, CardState c)
+		{
+			return p.Units.Any(u => u.Slots.Values.Contains(c.UserCardId)) || p.Cards.FirstOrDefault(x => x.CardId == p.ProfileCardId) == c;
+		}
+
+		// produce/sales/result (ResSellResult): sells the cards userCardId[] for their price in money and their
+		// payback in seventh points. Cards in a unit or on the profile are refused.
+		JsonObject salesResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var cards = r.GetLongList("userCardId").Distinct().Select(id => p.Cards.FirstOrDefault(c => c.UserCardId == id)).ToList();
+			if (cards.Count == 0 || cards.Any(c => c == null)) {
+				throw new ApiError(ApiError.BadRequest, "A card to sell is not the player's.");
+			}
+			if (cards.Any(c => inUse(p, c))) {
+				throw new ApiError(ApiError.BadRequest, "A card in a unit or on the profile can't be sold.");
+			}
+			foreach (CardState c in cards) {
+				var row = masterRows("SELECT rarity_id, payback_7thpt FROM m_card WHERE card_id = " + c.CardId).FirstOrDefault();
+				long rarity = row == null || row[0] == null ? 1 : Convert.ToInt64(row[0]);
+				p.Money += (10 + c.Level) * salePriceBase[rarity >= 0 && rarity < salePriceBase.Length ? rarity : 1] / 10;
+				p.SeventhPoint += row == null || row[1] == null ? 0 : Convert.ToInt64(row[1]);
+				p.Cards.Remove(c);
+			}
+			return new JsonObject {
+				["userStatus"] = new JsonObject { ["money"] = p.Money, ["cardNum"] = p.Cards.Count, ["seventhPoint"] = p.SeventhPoint },
+			};
+		}
+
+		// player/card/result (ResProfileCardEdit): the card userCardId becomes the profile card; the client finds it
+		// again by the user card id answered.
+		JsonObject profileCardResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == r.GetLong("userCardId"));
+			if (card == null) {
+				throw new ApiError(ApiError.BadRequest, "No such card.");
+			}
+			p.ProfileCardId = card.CardId;
+			return new JsonObject { ["newProfileCardId"] = card.UserCardId };
+		}
+
+		// unit/edit (ResUnitEditResult): stores the unit's name, flags and cards (position[]: a leading 0, then one user
+		// card id a slot, group by group, 0 for an empty slot). A flag set here leaves the other units.
+		JsonObject unitEdit(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			UnitState unit = p.Units.FirstOrDefault(u => u.Id == r.GetLong("userUnitId"));
+			if (unit == null) {
+				throw new ApiError(ApiError.BadRequest, "No such unit.");
+			}
+			List<long> slots = r.GetLongList("position").Skip(1).ToList();
+			if (slots.Any(id => id != 0 && !p.Cards.Any(c => c.UserCardId == id)) || slots.Where(id => id != 0).GroupBy(id => id).Any(g => g.Count() > 1)) {
+				throw new ApiError(ApiError.BadRequest, "A slot names a card the player lacks or twice.");
+			}
+			int flags = (int)r.GetLong("unitFlg");
+			foreach (UnitState other in p.Units.Where(u => u != unit)) {
+				other.Flags &= ~flags;
+			}
+			unit.Flags = flags;
+			unit.Name = r.Get("unitName", unit.Name);
+			var keys = unit.Slots.Keys.ToList();
+			for (int i = 0; i < keys.Count; i++) {
+				unit.Slots[keys[i]] = i < slots.Count ? slots[i] : 0;
+			}
+			Func<int, long> holder = flag => p.Units.Where(u => (u.Flags & flag) != 0).Select(u => u.Id).FirstOrDefault();
+			return new JsonObject {
+				["userUnit"] = userUnit(unit),
+				["mainUnitId"] = holder(1),
+				["appealUnitId"] = holder(2),
+				["defenseUnitId"] = holder(4),
+			};
+		}
+	}
+}
