@@ -90,14 +90,19 @@ namespace Tests
 			Assert.Contains(Me.Cards, c => c.UserCardId == inUnit);
 		}
 
-		// Library: library/main marks the characters the player holds a card of; the first in sort order is shown.
+		// Library: library/main marks the characters the player holds a card of; the first in sort order is shown, and
+		// its decide button (at the end of its tap animation) opens that character's page.
 		[Fact]
-		public void LibraryShowsTheHeldCharacter()
+		public void LibraryShowsTheHeldCharacterAndOpensIt()
 		{
 			Game.Start();
-			Game.Load<LibraryManager>(Scene.Library);
+			var manager = Game.Load<LibraryManager>(Scene.Library);
 			string first = MasterBase<CharacterMaster>.Load().OrderBy(m => m.SortName).First().CharacterName;
 			Assert.Contains("infoName: " + first, Host.Player.Texts());
+			Assert.True(manager.DecideButton.IsEnabled);
+			manager.DecideButton.PlayAnimationCallback();
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LibraryCharacter, 600));
+			Assert.Contains("characterName: " + first, Host.Player.Texts());
 		}
 
 		// LibraryCharacter (as Library's decide button loads it): the profile and how many of its cards are held.
@@ -124,6 +129,84 @@ namespace Tests
 			Host.Player.StepUntil(() => Player.Instance.UserStatus.profileCardId == card.userCardId, 600);
 			Assert.Equal(card.userCardId, Player.Instance.UserStatus.profileCardId);
 			Assert.Equal(card.cardId, Me.ProfileCardId);
+		}
+
+		// IdolList's move (dormitory/move, as moveConnection sends it): a card leaves the player's list for a dormitory
+		// and comes back; a card in a unit stays.
+		[Fact]
+		public void DormitoryMoveKeepsRoomAndUnits()
+		{
+			Game.Start();
+			GameServer.CardState card = Game.Server.State.AddCard(Me, 3, (700, 600));
+			var res = Request<ResDormitoryMove>(new StringParam<long>("from", 0), new StringParam<long>("to", 1), new ListParam<long>("userCardId", new[] { card.UserCardId }));
+			Assert.NotNull(res);
+			Assert.Contains(card, Me.Dormitories.Single(d => d.Id == 1).Cards);
+			Assert.Equal(Me.Cards.Count, res.userStatus.cardNum);
+			res = Request<ResDormitoryMove>(new StringParam<long>("from", 1), new StringParam<long>("to", 0), new ListParam<long>("userCardId", new[] { card.UserCardId }));
+			Assert.Equal(card.UserCardId, res.userCardList.Single().userCardId);
+			long inUnit = Me.Units.SelectMany(u => u.Slots.Values).First(id => id != 0);
+			Assert.Null(Request<ResDormitoryMove>(new StringParam<long>("from", 0), new StringParam<long>("to", 1), new ListParam<long>("userCardId", new[] { inUnit })));
+		}
+
+		// Item: one tab a category, each listing the items the player holds (a received present here).
+		[Fact]
+		public void ItemListsHeldItemsByCategory()
+		{
+			Game.Start();
+			long presentId = Game.Server.State.AddPresent(Me, 2, 1, 2, "test").Id;
+			var received = Request<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }), new StringParam<long>("latestUserPresentId", 0),
+				new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
+			Player.Instance.AddItems(received.userItemList);
+			var manager = Game.Load<ItemManager>(Scene.Item);
+			var list = (ItemListManager)typeof(ItemManager).GetField("itemListManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+			Assert.Equal(System.Enum.GetValues(typeof(ItemCategory)).Length, list.TabCount);
+			var tabs = (System.Collections.Generic.List<System.Collections.Generic.List<ItemListData>>)typeof(TabListManagerBase<ItemListData, ItemScrollList>)
+				.GetField("dataList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+			Assert.Contains(tabs[0], d => d.Master.ItemId == 1);
+		}
+
+		// ItemProduceCardSelect (as ProduceLesson's banner loads it): only cards above the lowest rarity, with a type and
+		// a trait to raise, are listed.
+		[Fact]
+		public void ItemProduceCardSelectListsProducibleCards()
+		{
+			Game.Start();
+			var manager = Game.Load<ItemProduceCardSelectManager>(Scene.ItemProduceCardSelect);
+			var cards = (System.Collections.Generic.List<UserCard>)typeof(ItemProduceCardSelectManager).GetField("cards", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+			Assert.NotEmpty(cards);
+			Assert.All(cards, c => Assert.True(c.Master.RarityId > 1 && c.Master.CardTypeId != 11));
+			Assert.Equal(Player.Instance.UserCardList.Count(c => c.Master.RarityId > 1 && c.Master.CardTypeId != 11 && c.Master.SkillPotential > 0), cards.Count);
+		}
+
+		// ItemProduceItemSelect (as a decided card opens it): the card's panel is shown from its potentials.
+		[Fact]
+		public void ItemProduceItemSelectShowsTheCard()
+		{
+			Game.Start();
+			UserCard card = Player.Instance.UserCardList.First(c => c.Master.RarityId > 1 && c.Master.SkillPotential > 0);
+			Game.Load<ItemProduceItemSelectManager>(Scene.ItemProduceItemSelect, new ItemProduceItemSelectLoadParameter(card));
+			Assert.NotNull(card.Potential);
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			Assert.Contains("level: " + card.level + "/" + card.LevelMax, Host.Player.Texts());
+		}
+
+		// ItemProduceResult: the item's confirm sends produce/item/result; the answer raises the trait (up to its skill
+		// potential, here reached: the skill is got) and the result screen says the card's skill line.
+		[Fact]
+		public void ItemProduceRaisesTheTraitAndShowsTheResult()
+		{
+			Game.Start();
+			CardMaster master = CardMaster.GetByPK(2);
+			Game.Server.State.AddItem(Me, 22, 5);
+			var res = Request<ResItemProduceResult>(new StringParam<long>("potentialGroup", master.PotentialGroup), new StringParam<long>("itemId", 22),
+				new StringParam<long>("cardTypeId", master.CardTypeId), new StringParam<long>("useNum", 5));
+			Assert.NotNull(res);
+			Assert.Equal(master.SkillPotential, res.userCardPotential.potentialList[0].potential);
+			Assert.Equal(master.SkillPotential, res.beforePotential + res.addPotential);
+			Assert.Equal(0, Me.Items.Single(i => i.ItemId == 22).Num);
+			Game.Load<ItemProduceResultManager>(Scene.ItemProduceResult, new ItemProduceResultLoadParameter(res, master));
+			Assert.True(res.getSkill);
+			Assert.Contains("comment: " + master.CardMessageMasterList[(int)CardMessageIndex.SkillGet].Message, Host.Player.Texts());
 		}
 
 		// Present: present/main is read and the player's status takes its values.

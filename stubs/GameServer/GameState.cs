@@ -37,6 +37,8 @@ namespace GameServer
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
 		public readonly List<DormitoryState> Dormitories = new List<DormitoryState>();
+		// (potential group, card type) -> the trait's potential, 0 until raised (the game's userCardPotential).
+		public readonly Dictionary<(long Group, long CardTypeId), long> Potentials = new Dictionary<(long, long), long>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 

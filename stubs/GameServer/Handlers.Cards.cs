@@ -1,5 +1,5 @@
 // Stand-in for the game server's card and item screens (server not available here): the library, dormitories, card
-// sale, the profile card and unit edits, answered from GameState and the master database.
+// sale, the profile card, unit edits and item produce, answered from GameState and the master database.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +35,74 @@ namespace GameServer
 			Table["produce/sales/result"] = salesResult;
 			Table["player/card/result"] = profileCardResult;
 			Table["unit/edit"] = unitEdit;
+			Table["produce/item/result"] = itemProduceResult;
+		}
+
+		// The traits of a potential group: the card types of the group's master cards, in card id order.
+		List<(long CardTypeId, long TypePotential, long SkillPotential)> groupTraits(long group)
+		{
+			return masterRows("SELECT card_type_id, type_potential, skill_potential FROM m_card WHERE delete_flg = 0 AND potential_group = " + group + " ORDER BY card_id")
+				.Select(x => (Convert.ToInt64(x[0]), x[1] == null ? 0 : Convert.ToInt64(x[1]), x[2] == null ? 0 : Convert.ToInt64(x[2])))
+				.GroupBy(t => t.Item1).Select(g => g.First()).ToList();
+		}
+
+		long potentialGroupOf(long cardId)
+		{
+			return masterRows("SELECT potential_group FROM m_card WHERE card_id = " + cardId).Select(x => x[0] == null ? 0 : Convert.ToInt64(x[0])).FirstOrDefault();
+		}
+
+		JsonNode userCardPotential(PlayerState p, long group)
+		{
+			return new JsonObject {
+				["potentialGroup"] = group,
+				["potentialList"] = new JsonArray(groupTraits(group).Select(t => (JsonNode)new JsonObject {
+					["cardTypeId"] = t.CardTypeId,
+					["potential"] = p.Potentials.TryGetValue((group, t.CardTypeId), out long v) ? v : 0,
+				}).ToArray()),
+			};
+		}
+
+		// The potentials (ResLogin/ResPresentResult userCardPotential) of the groups of `cards` that the player's other
+		// cards don't hold: the client adds them to those it has.
+		JsonArray userCardPotentials(PlayerState p, IEnumerable<CardState> cards)
+		{
+			var given = new HashSet<CardState>(cards);
+			var known = new HashSet<long>(p.Cards.Where(c => !given.Contains(c)).Select(c => potentialGroupOf(c.CardId)));
+			return new JsonArray(given.Select(c => potentialGroupOf(c.CardId)).Where(g => g != 0 && !known.Contains(g)).Distinct().OrderBy(g => g)
+				.Select(g => userCardPotential(p, g)).ToArray());
+		}
+
+		// produce/item/result (ResItemProduceResult): uses useNum of the produce item itemId on the trait cardTypeId of
+		// potentialGroup; each item adds its effect, up to the trait's skill potential. Reaching the type potential
+		// changes the type, reaching the skill potential gets the skill.
+		JsonObject itemProduceResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long group = r.GetLong("potentialGroup"), type = r.GetLong("cardTypeId"), itemId = r.GetLong("itemId"), useNum = r.GetLong("useNum");
+			var trait = groupTraits(group).FirstOrDefault(t => t.CardTypeId == type);
+			if (trait.CardTypeId == 0 || !p.Cards.Any(c => potentialGroupOf(c.CardId) == group)) {
+				throw new ApiError(ApiError.BadRequest, "The player holds no card of that trait.");
+			}
+			var item = masterRows("SELECT effect FROM m_item WHERE item_category = 2 AND item_id = " + itemId).FirstOrDefault();
+			ItemState held = p.Items.FirstOrDefault(i => i.ItemId == itemId);
+			if (item == null || useNum <= 0 || held == null || held.Num < useNum) {
+				throw new ApiError(ApiError.BadRequest, "Not enough of that produce item.");
+			}
+			long before = p.Potentials.TryGetValue((group, type), out long v) ? v : 0;
+			long after = Math.Min(trait.SkillPotential, before + Convert.ToInt64(item[0]) * useNum);
+			p.Potentials[(group, type)] = after;
+			held.Num -= useNum;
+			return new JsonObject {
+				["addPotential"] = after - before,
+				["beforePotential"] = before,
+				["changeType"] = trait.TypePotential > 0 && before < trait.TypePotential && after >= trait.TypePotential,
+				["getSkill"] = trait.SkillPotential > 0 && before < trait.SkillPotential && after >= trait.SkillPotential,
+				["userCardPotential"] = new JsonObject {
+					["potentialGroup"] = group,
+					["potentialList"] = new JsonArray(new JsonObject { ["cardTypeId"] = type, ["potential"] = after }),
+				},
+				["userItem"] = userItem(held),
+			};
 		}
 
 		List<object[]> masterRows(string sql)
@@ -169,7 +237,7 @@ namespace GameServer
 			}
 			return new JsonObject {
 				["userCardList"] = new JsonArray((to == 0 ? moving : new List<CardState>()).Select(userCard).ToArray()),
-				["userCardPotential"] = new JsonArray(),
+				["userCardPotential"] = to == 0 ? userCardPotentials(p, moving) : new JsonArray(),
 				["userStatus"] = new JsonObject { ["cardNum"] = p.Cards.Count },
 			};
 		}

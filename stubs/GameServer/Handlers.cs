@@ -94,7 +94,7 @@ namespace GameServer
 			var res = new JsonObject {
 				["userStatus"] = userStatus(p),
 				["userCardList"] = new JsonArray(p.Cards.Select(userCard).ToArray()),
-				["userCardPotential"] = new JsonArray(),
+				["userCardPotential"] = userCardPotentials(p, p.Cards),
 				["userUnitList"] = new JsonArray(p.Units.Select(userUnit).ToArray()),
 				["userItemList"] = new JsonArray(p.Items.Select(userItem).ToArray()),
 				["charismaRecoverySecond"] = state.StaminaRecoverySecond,
@@ -268,7 +268,7 @@ namespace GameServer
 			return new JsonObject {
 				["resultMessage"] = message,
 				["userCardList"] = new JsonArray(newCards.Select(userCard).ToArray()),
-				["userCardPotential"] = new JsonArray(),
+				["userCardPotential"] = userCardPotentials(p, newCards),
 				["userItemList"] = new JsonArray(changedItems.Distinct().Select(userItem).ToArray()),
 				["userOrnamentList"] = new JsonArray(),
 				["userStatus"] = new JsonObject {
