@@ -42,6 +42,18 @@ namespace Tests
 			GameServer.DormitoryState dormitory = Me.Dormitories.Single(d => d.Id == 1);
 			Assert.Equal(dormitory.Name, UnityEngine.Object.FindObjectOfType<DormitoryInfoPanel>().Name);
 			Assert.Contains("currentNum: " + dormitory.Cards.Count + "/" + dormitory.MaxNum, Host.Player.Texts());
+
+			// Renaming: the name field's end of edit sends dormitory/rename; an empty name is refused and put back.
+			var panel = UnityEngine.Object.FindObjectOfType<DormitoryInfoPanel>();
+			var field = (UnityEngine.UI.InputField)typeof(DormitoryInfoPanel).GetField("name", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+			field.text = "Rooms A";
+			field.onEndEdit.Invoke(field.text);
+			Assert.True(Host.Player.StepUntil(() => panel.Name == "Rooms A", 600));
+			Assert.Equal("Rooms A", dormitory.Name);
+			field.text = " ";
+			field.onEndEdit.Invoke(field.text);
+			Assert.True(Host.Player.StepUntil(() => field.text == "Rooms A", 600));
+			Assert.Equal("Rooms A", dormitory.Name);
 		}
 
 		// UnitEdit: the scene reads the player's units; its save button sends unit/edit with the slots chosen.

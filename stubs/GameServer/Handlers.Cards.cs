@@ -32,6 +32,7 @@ namespace GameServer
 			Table["dormitory/list"] = dormitoryList;
 			Table["dormitory/main"] = dormitoryMain;
 			Table["dormitory/move"] = dormitoryMove;
+			Table["dormitory/rename"] = dormitoryRename;
 			Table["produce/sales/result"] = salesResult;
 			Table["player/card/result"] = profileCardResult;
 			Table["unit/edit"] = unitEdit;
@@ -207,6 +208,19 @@ namespace GameServer
 					return (JsonNode)o;
 				}).ToArray()),
 			};
+		}
+
+		// dormitory/rename (ResDormitoryRename): a dormitory's new name (trimmed, not empty).
+		JsonObject dormitoryRename(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			DormitoryState d = dormitory(p, r.GetLong("userDormitoryId"));
+			string name = (r.Get("name") ?? string.Empty).Trim();
+			if (name.Length == 0) {
+				throw new ApiError(ApiError.BadRequest, "A dormitory needs a name.");
+			}
+			d.Name = name;
+			return new JsonObject();
 		}
 
 		// dormitory/move (ResDormitoryMove): moves the cards userCardId[] from one place to another (0: the player's own
