@@ -117,7 +117,7 @@ namespace Tests
 			Assert.Contains("characterName: " + first, Host.Player.Texts());
 		}
 
-		// LibraryCharacter (as Library's decide button loads it): the profile and how many of its cards are held.
+		// LibraryCharacter (as Library's decide button loads it): the profile and how many of its cards are held; a card opens.
 		[Fact]
 		public void LibraryCharacterShowsProfileAndHeldCards()
 		{
@@ -128,6 +128,12 @@ namespace Tests
 			Assert.Contains(texts, t => t.EndsWith(": " + chara.CharacterName));
 			int all = MasterBase<CardMaster>.Load().Count(c => c.CharacterId == 1);
 			Assert.Contains(texts, t => t.EndsWith(": 1/" + all));
+
+			// Tapping the picked card (a held one) opens its detail popup with the card's line.
+			CarouselNode picked = UnityEngine.Object.FindObjectsOfType<Carousel>().First(c => c.PickupNode != null).PickupNode;
+			picked.Button.onClick.Invoke();
+			long cardId = Me.Cards.Select(c => c.CardId).Where(id => CardMaster.GetByPK(id).CharacterId == 1).Min();
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("Message: " + CardMaster.GetByPK(cardId).CardMessageMasterList[0].Message), 300));
 		}
 
 		// SelectProfileIdol: deciding a card sends player/card/result and the profile card becomes that card.
