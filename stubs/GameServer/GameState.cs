@@ -36,6 +36,8 @@ namespace GameServer
 		public readonly List<ItemState> Items = new List<ItemState>();
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
+		// Every master card id the player has owned (a card is "new" the first time).
+		public readonly HashSet<long> OwnedCardIds = new HashSet<long>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -59,6 +61,8 @@ namespace GameServer
 		public long Atk;
 		public long IntimatePoint;
 		public bool New = true;
+		// The level cap raised by sparkles in group lessons; 0: the card's master max_level.
+		public long LevelMax;
 	}
 
 	public class ItemState
@@ -179,6 +183,7 @@ namespace GameServer
 		{
 			var card = new CardState { UserCardId = nextUserCardId++, CardId = cardId, Hp = stats.Hp, Atk = stats.Atk };
 			p.Cards.Add(card);
+			p.OwnedCardIds.Add(cardId);
 			return card;
 		}
 

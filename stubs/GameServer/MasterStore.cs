@@ -103,6 +103,12 @@ namespace GameServer
 			return n;
 		}
 
+		// Runs a query for an answer that needs other master rows (one call a row).
+		public void Read(string sql, Action<SqliteDataReader> onRow)
+		{
+			query(sql, onRow);
+		}
+
 		// Runs a query; a table or column the file lacks reads as no rows.
 		void query(string sql, Action<SqliteDataReader> onRow)
 		{
