@@ -9,8 +9,16 @@ namespace Tests
 {
 	// The lesson screens: ProduceLesson leads to the group lesson (a base card takes the exp of partners) and the
 	// special lesson (a base card and its material evolve); their select screens and result animations.
-	public class LessonsTests
+	public class LessonsTests : IDisposable
 	{
+		// Each test leaves the game on MyPage with the scene history emptied, as it found it.
+		public void Dispose()
+		{
+			SceneManager.Instance.BackTo(Scene.MyPage);
+			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 100);
+			Host.Player.Step(30);
+		}
+
 		static GameServer.PlayerState player => Game.Server.State.Players.Single();
 
 		// Sends a request as the lesson screens do and steps until it is answered.
@@ -51,7 +59,25 @@ namespace Tests
 			Assert.Equal(Scene.GroupLesson, SceneManager.Instance.LoadingScene);
 		}
 			// The newest manager of a scene (screens that stop while loading stay beside the next one).
-		static T newest<T>() where T : SceneBase => UnityEngine.Object.FindObjectsOfType<T>().Last();
+		static T newest<T>() where T : SceneBase => UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault();
+
+		// Loads a scene as its button does and steps until its new manager has run Start. A screen that stopped while
+		// loading is still "loading": asking for it again takes its place (forceReload) instead of being ignored.
+		static T load<T>(Scene scene, ISceneLoadParameter param = null) where T : SceneBase
+		{
+			Game.Start();
+			T old = newest<T>();
+			SceneManager.Instance.LoadScene(scene, param, true, SceneManager.Instance.LoadingScene == scene);
+			Host.Player.StepUntil(() => newest<T>() != null && newest<T>() != old, 300);
+			Host.Player.Step(60);
+			return newest<T>();
+		}
+
+		// The texts that a screen shows, as Host.Player.Texts() gives them.
+		static System.Collections.Generic.List<string> texts(Component root)
+		{
+			return root.GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.gameObject.name + ": " + t.text).ToList();
+		}
 
 		// A step of a manager that its screen's buttons reach once the screen is built (the start button and its
 		// confirm popup, which wait behind the status bar prefab's unwritten items).
@@ -63,19 +89,17 @@ namespace Tests
 		static GroupLessonManager loadGroupLesson(NetworkModel.UserCard baseCard, params NetworkModel.UserCard[] partners)
 		{
 			Player.Instance.SetSession(SessionKey.GroupLessonBase, baseCard.userCardId);
-			Game.Load<GroupLessonManager>(Scene.GroupLesson, new GroupLessonLoadParameter(partners));
-			return newest<GroupLessonManager>();
+			return load<GroupLessonManager>(Scene.GroupLesson, new GroupLessonLoadParameter(partners));
 		}
 
 		[Fact]
 		public void GroupLessonShowsTheBaseCardFromTheSession()
 		{
 			var cards = giveCards(1, 3);
-			loadGroupLesson(cards[0], cards[1]);
-			var texts = Host.Player.Texts();
-			Assert.Contains("cardName: " + cards[0].Master.CardName, texts);
+			var shown = texts(loadGroupLesson(cards[0], cards[1]));
+			Assert.Contains("cardName: " + cards[0].Master.CardName, shown);
 			// Level cap 50 of 60: no sparkle yet out of 10.
-			Assert.Contains("sparkleState: 0/10", texts);
+			Assert.Contains("sparkleState: 0/10", shown);
 		}
 
 		[Fact]
@@ -84,23 +108,34 @@ namespace Tests
 			var cards = giveCards(3);
 			Player.Instance.DeleteSession(SessionKey.GroupLessonBase);
 			var param = new GroupLessonLoadParameter(cards);
-			SceneManager.Instance.LoadScene(Scene.GroupLessonBaseSelect, param);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<GroupLessonBaseSelectManager>() != null, 100);
+			Assert.NotNull(load<GroupLessonBaseSelectManager>(Scene.GroupLessonBaseSelect, param));
 			Assert.Equal(Scene.GroupLessonBaseSelect, SceneManager.Instance.LoadingScene);
 			Assert.Same(param, SceneManager.Instance.LoadParameter);
 		}
 
+		// The partner select screen previews the base card before and after the lesson (GroupLessonCalculatePanel.
+		// Calculate, run as each pick does); the lesson request must come back with the level, HP and attack shown.
 		[Fact]
-		public void GroupLessonPartnerSelectPreviewsTheBaseCard()
+		public void GroupLessonPartnerSelectPreviewsTheLessonResult()
 		{
-			var cards = giveCards(2);
+			var cards = giveCards(1, 1, 2);
+			var partners = new[] { cards[1], cards[2] };
 			Player.Instance.SetSession(SessionKey.GroupLessonBase, cards[0].userCardId);
-			Game.Load<GroupLessonPartnerSelectManager>(Scene.GroupLessonPartnerSelect, new GroupLessonLoadParameter());
-			var texts = Host.Player.Texts();
-			Assert.Contains("levelMaxText: /40", texts);
-			Assert.Contains("levelText: 1", texts);
-			Assert.Contains("hpText: 900", texts);
-			Assert.Contains("sparkleText: 0%", texts);
+			var panel = load<GroupLessonPartnerSelectManager>(Scene.GroupLessonPartnerSelect, new GroupLessonLoadParameter()).GetComponentInChildren<GroupLessonCalculatePanel>();
+			var shown = texts(panel);
+			Assert.Contains("levelMaxText: /50", shown);
+			Assert.Contains("levelText: 1", shown);
+			Assert.Contains("hpText: 1200", shown);
+			Assert.Contains("sparkleText: 0%", shown);
+
+			panel.Calculate(partners);
+			var after = texts(panel);
+			var res = send<ResGroupLessonResult>(new StringParam<long>("baseUserCardId", cards[0].userCardId),
+				new ListParam<long>("useUserCardId", partners.Select(c => c.userCardId).ToArray()));
+			Assert.NotEqual(1, res.userCard.level);
+			Assert.Contains("levelText: " + res.userCard.level, after);
+			Assert.Contains("hpText: " + res.userCard.hp, after);
+			Assert.Contains("atkText: " + res.userCard.atk, after);
 		}
 
 		[Fact]
@@ -127,28 +162,23 @@ namespace Tests
 		{
 			Player.Instance.SetSession(SessionKey.SpecialLessonBase, baseCard.userCardId);
 			Player.Instance.SetSession(SessionKey.SpecialLessonPartner, partner.userCardId);
-			SceneManager.Instance.LoadScene(Scene.SpecialLesson);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<SpecialLessonManager>() != null, 100);
-			Host.Player.Step(60);
-			return newest<SpecialLessonManager>();
+			return load<SpecialLessonManager>(Scene.SpecialLesson);
 		}
 
 		[Fact]
 		public void SpecialLessonShowsBaseAndMaterial()
 		{
 			var cards = giveCards(2, 3);
-			loadSpecialLesson(cards[0], cards[1]);
-			var texts = Host.Player.Texts();
-			Assert.Contains("cardName: [Practice Room] Mika Tsukishiro", texts);
-			Assert.Contains("cardName: [First Shoot] Rin Kazami", texts);
+			var shown = texts(loadSpecialLesson(cards[0], cards[1]));
+			Assert.Contains("cardName: [Practice Room] Mika Tsukishiro", shown);
+			Assert.Contains("cardName: [First Shoot] Rin Kazami", shown);
 		}
 
 		[Fact]
 		public void SpecialLessonBaseSelectListsCardsThatCanEvolve()
 		{
 			giveCards(2, 3);
-			Game.Load<SpecialLessonBaseSelectManager>(Scene.SpecialLessonBaseSelect);
-			var manager = newest<SpecialLessonBaseSelectManager>();
+			var manager = load<SpecialLessonBaseSelectManager>(Scene.SpecialLessonBaseSelect);
 			var cards = (System.Collections.Generic.List<NetworkModel.UserCard>)typeof(SpecialLessonIdolSelectBase)
 				.GetField("cards", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
 			Assert.NotEmpty(cards);
@@ -160,10 +190,7 @@ namespace Tests
 		{
 			var cards = giveCards(2, 3);
 			Player.Instance.SetSession(SessionKey.SpecialLessonBase, cards[0].userCardId);
-			SceneManager.Instance.LoadScene(Scene.SpecialLessonPartnerSelect, null, true);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<SpecialLessonPartnerSelectManager>() != null, 100);
-			Host.Player.Step(60);
-			Assert.Contains("idolLevel: 1/40", Host.Player.Texts());
+			Assert.Contains("idolLevel: 1/40", texts(load<SpecialLessonPartnerSelectManager>(Scene.SpecialLessonPartnerSelect)));
 		}
 
 		[Fact]
