@@ -120,7 +120,14 @@ namespace Host
 			{
 				return false;
 			}
-			target.Invoke(root, null);
+			try
+			{
+				target.Invoke(root, null);
+			}
+			catch (TargetInvocationException e)
+			{
+				UnityEngine.Debug.LogException(e.InnerException);
+			}
 			return true;
 		}
 
@@ -140,7 +147,15 @@ namespace Host
 			{
 				return false;
 			}
-			ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			try
+			{
+				ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			}
+			catch (Exception e)
+			{
+				// As the engine does with an exception in an event handler: logged, and play goes on.
+				UnityEngine.Debug.LogException(e);
+			}
 			return true;
 		}
 

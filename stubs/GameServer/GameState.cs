@@ -25,6 +25,8 @@ namespace GameServer
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
 		public long StaminaTime;
+		public long LoginBonusDay = -1;   // the server day (unix time / 86400) of the last login bonus given
+		public long LoginBonusCount;      // the day of the login bonus sheet stamped last
 		public long ProfileCardId;
 		public int MaxCardNum = 100;
 		public int MaxFriendNum = 20;

@@ -170,13 +170,30 @@ namespace GameServer
 			};
 		}
 
+		// The login bonus sheet the stand-in gives: one a day, its days' rewards in the master's m_login_bonus_detail.
+		const long LoginBonusId = 1, LoginBonusSheetDays = 7;
+
 		// mypage (ResMyPage): what MyPageManager and its parts read: stamina, the present count, the profile card's
-		// character with its voice lines, backgrounds, badges. Keys left out read as null (no login bonus, event,
-		// forced popup, side activity or beginner mission), and subRev is answered as sent (no master patch).
+		// character with its voice lines, backgrounds, badges, and on the first call of a day the login bonus. Keys
+		// left out read as null (no event, forced popup, side activity or beginner mission), and subRev is answered
+		// as sent (no master patch).
 		JsonObject myPage(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			normalizeStamina(p);
+			JsonArray loginBonus = null;
+			if (server.Master != null && p.LoginBonusDay != now / 86400) {
+				// The next day of the sheet is stamped and its rewards go to the present box.
+				p.LoginBonusDay = now / 86400;
+				p.LoginBonusCount = p.LoginBonusCount % LoginBonusSheetDays + 1;
+				foreach (var reward in server.Master.LoginBonusRewards(LoginBonusId, p.LoginBonusCount)) {
+					state.AddPresent(p, (int)reward.Type, reward.Id, reward.Num, "Login bonus day " + p.LoginBonusCount);
+				}
+				loginBonus = new JsonArray(new JsonObject {
+					["loginBonusName"] = "Login bonus", ["loginBonusId"] = LoginBonusId, ["loginCount"] = p.LoginBonusCount,
+					["isComplete"] = p.LoginBonusCount == LoginBonusSheetDays, ["deadline"] = string.Empty,
+				});
+			}
 			long characterId = server.Master == null ? 0 : server.Master.CharacterOf(p.ProfileCardId);
 			var voices = new JsonArray();
 			if (server.Master != null) {
@@ -196,6 +213,7 @@ namespace GameServer
 				["updateInfoPage"] = 0,
 				["updateInfoVersion"] = string.Empty,
 				["subRev"] = r.GetLong("subRev"),
+				["loginBonusList"] = loginBonus,
 				["informationNum"] = 0,
 				["badgeList"] = new JsonArray(),
 				["movie"] = string.Empty,

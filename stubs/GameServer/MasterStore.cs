@@ -60,7 +60,7 @@ namespace GameServer
 		public List<long> StarterCardIds(int count)
 		{
 			var ids = new List<long>();
-			query("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 ORDER BY card_id LIMIT " + count, r => ids.Add(r.GetInt64(0)));
+			query("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 ORDER BY card_id LIMIT $n", r => ids.Add(r.GetInt64(0)), ("$n", count));
 			return ids;
 		}
 
@@ -75,14 +75,14 @@ namespace GameServer
 		public (long Hp, long Atk) CardStats(long cardId)
 		{
 			(long, long) stats = (0, 0);
-			query("SELECT default_hp, default_attack FROM m_card WHERE card_id = " + cardId, r => stats = (r.GetInt64(0), r.GetInt64(1)));
+			query("SELECT default_hp, default_attack FROM m_card WHERE card_id = $id", r => stats = (r.GetInt64(0), r.GetInt64(1)), ("$id", cardId));
 			return stats;
 		}
 
 		public long CharacterOf(long cardId)
 		{
 			long id = 0;
-			query("SELECT character_id FROM m_card WHERE card_id = " + cardId, r => id = r.GetInt64(0));
+			query("SELECT character_id FROM m_card WHERE card_id = $id", r => id = r.GetInt64(0), ("$id", cardId));
 			return id;
 		}
 
@@ -90,8 +90,8 @@ namespace GameServer
 		public List<(long Type, string Message, string FileName, long Rate)> Voices(long characterId)
 		{
 			var list = new List<(long, string, string, long)>();
-			query("SELECT type, message, file_name, rate FROM m_character_voice WHERE delete_flg = 0 AND character_id = " + characterId + " ORDER BY character_voice_id",
-				r => list.Add((r.GetInt64(0), r.IsDBNull(1) ? string.Empty : r.GetString(1), r.IsDBNull(2) ? string.Empty : r.GetString(2), r.GetInt64(3))));
+			query("SELECT type, message, file_name, rate FROM m_character_voice WHERE delete_flg = 0 AND character_id = $id ORDER BY character_voice_id",
+				r => list.Add((r.GetInt64(0), r.IsDBNull(1) ? string.Empty : r.GetString(1), r.IsDBNull(2) ? string.Empty : r.GetString(2), r.GetInt64(3))), ("$id", characterId));
 			return list;
 		}
 
@@ -99,18 +99,30 @@ namespace GameServer
 		public long MaxFriendNum(long level)
 		{
 			long n = 0;
-			query("SELECT max_friend_num FROM m_user_level WHERE level = " + level, r => n = r.GetInt64(0));
+			query("SELECT max_friend_num FROM m_user_level WHERE level = $level", r => n = r.GetInt64(0), ("$level", level));
 			return n;
 		}
 
-		// Runs a query; a table or column the file lacks reads as no rows.
-		void query(string sql, Action<SqliteDataReader> onRow)
+		// The rewards of a day of a login bonus sheet: (reward type, reward id, number) of its detail rows.
+		public List<(long Type, long Id, long Num)> LoginBonusRewards(long loginBonusId, long day)
+		{
+			var list = new List<(long, long, long)>();
+			query("SELECT reward_type, reward_id, reward_num FROM m_login_bonus_detail WHERE delete_flg = 0 AND login_bonus_id = $id AND bonus_day = $day ORDER BY login_bonus_detail_id",
+				r => list.Add((r.GetInt64(0), r.GetInt64(1), r.GetInt64(2))), ("$id", loginBonusId), ("$day", day));
+			return list;
+		}
+
+		// Runs a query with its values as parameters; a table or column the file lacks reads as no rows.
+		void query(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
 		{
 			var builder = new SqliteConnectionStringBuilder { DataSource = path, Mode = SqliteOpenMode.ReadOnly, Pooling = false };
 			using (var connection = new SqliteConnection(builder.ToString())) {
 				connection.Open();
 				using (var command = connection.CreateCommand()) {
 					command.CommandText = sql;
+					foreach (var parameter in parameters) {
+						command.Parameters.AddWithValue(parameter.Name, parameter.Value);
+					}
 					try {
 						using (var reader = command.ExecuteReader()) {
 							while (reader.Read()) {

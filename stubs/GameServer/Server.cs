@@ -63,8 +63,8 @@ namespace GameServer
 		public Action<string> Log { get; set; }
 
 		// Starts on 127.0.0.1:port (0: a free port). The master file is GAME_MASTER_DB when that names a file, else one
-		// built from the game's schema (master/schema.sql beside the program, copied from src/Master) and the seed CSV
-		// files in GAME_MASTER_SEED, else in master/seed or master/ beside the program.
+		// built from the game's schema (Master/schema.sql beside the program, copied from src/Master) and the seed CSV
+		// files in GAME_MASTER_SEED, else in Master/seed or Master/ beside the program.
 		public static Server Start(int port = 0)
 		{
 			string resources = Environment.GetEnvironmentVariable("GAME_SERVER_RESOURCES");
@@ -73,7 +73,7 @@ namespace GameServer
 			}
 			MasterStore master = MasterStore.Open(Environment.GetEnvironmentVariable("GAME_MASTER_DB"));
 			if (master == null) {
-				string dir = Path.Combine(AppContext.BaseDirectory, "master");
+				string dir = Path.Combine(AppContext.BaseDirectory, "Master");
 				string seed = Environment.GetEnvironmentVariable("GAME_MASTER_SEED");
 				if (string.IsNullOrEmpty(seed)) {
 					seed = Directory.Exists(Path.Combine(dir, "seed")) ? Path.Combine(dir, "seed") : dir;

@@ -110,7 +110,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : GetComponent<T>();
+            if (all.Length > 0 || !isPlaceholder) return all.Length > 0 ? all[0] : default(T);
+            // Unwritten content holds what is asked for below it: a blank child with the component.
+            return (T)(object)EnginePlayer.BlankComponent(EnginePlayer.BlankChild(transform, typeof(T).Name).gameObject, typeof(T));
         }
 
         // Self first, then descendants depth first; inactive objects are skipped unless includeInactive.
