@@ -107,7 +107,17 @@ namespace Host
 			StepUntil(() => SceneManager.Instance.currentScene == Scene.Title);
 			Send("OnFadeComplete");
 			Tap("startButton");
-			return StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600);
+			StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LoginBonus || SceneManager.Instance.currentScene == Scene.MyPage, 600);
+			if (SceneManager.Instance.LoadingScene == Scene.LoginBonus)
+			{
+				// The day's login bonus comes first: its reward popup is closed, then the screen is tapped on.
+				StepUntil(() => UnityEngine.Object.FindObjectOfType<AchieveRewardPopup>() != null);
+				Step(30);
+				Tap("Background");
+				Step(30);
+				Tap("nextButton");
+			}
+			return StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 300);
 		}
 
 		// Calls a method of the current scene's manager as an event that the scene wires to it (an animation's or a
