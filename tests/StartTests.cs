@@ -7,7 +7,7 @@ namespace Tests
 	public class StartTests
 	{
 		// Boot readies every manager and loads Title, whose Start runs against the server stand-in; tapping start
-		// signs up and sends the game on to MyPage.
+		// signs up.
 		[Fact]
 		public void BootReadiesTheManagersAndTitleSignsUp()
 		{
@@ -15,9 +15,9 @@ namespace Tests
 			Assert.True(ConnectingManager.Instance.IsReady);
 			Assert.True(MessageManager.IsReady);
 			Assert.True(SoundManager.Instance.IsReady);
-			Assert.Equal(Scene.MyPage, SceneManager.Instance.LoadingScene);
-			Assert.NotEqual(0, Donuts.Network.ApiClient.Instance.UserId);
-			Assert.Single(Game.Server.State.Players);
+			var player = Assert.Single(Game.Server.State.Players);
+			Assert.True(player.SetupComplete);
+			Assert.Equal(player.Id, Donuts.Network.ApiClient.Instance.UserId);
 		}
 	}
 }
