@@ -54,7 +54,7 @@ namespace Tests
 			var texts = Host.Player.Texts();
 			Assert.Contains("goldNum: " + Player.Instance.UserStatus.money.ToString("#,0"), texts);
 			Assert.Contains("idolNum: " + Player.Instance.UserStatus.cardNum + "/" + Player.Instance.UserStatus.maxCardNum, texts);
-			Assert.Contains("groupLesson: Train a card with partners", texts);
+			Assert.Contains("Text: Train a card with partners", texts);
 			Assert.True(Host.Player.Tap("groupLesson"));
 			Assert.Equal(Scene.GroupLesson, SceneManager.Instance.LoadingScene);
 		}
