@@ -156,6 +156,9 @@ namespace Tests
 			Assert.Equal(200, serverCard(cards[0].userCardId).Exp);
 			Assert.Null(serverCard(cards[1].userCardId));
 			Assert.DoesNotContain(Player.Instance.UserCardList, c => c.userCardId == cards[2].userCardId);
+
+			// The result screen loads the cards' art and registers its animation's frame events.
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<GroupLessonResultManager>()?.DidFinishLoad == true, 300));
 		}
 
 		static SpecialLessonManager loadSpecialLesson(NetworkModel.UserCard baseCard, NetworkModel.UserCard partner)

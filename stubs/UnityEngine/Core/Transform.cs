@@ -119,7 +119,12 @@ namespace UnityEngine
 
         public int childCount => children.Count;
 
-        public Transform GetChild(int index) => children[index];
+        public Transform GetChild(int index)
+        {
+            // Unwritten content holds the children asked for by index too: blank ones, as Find gives.
+            while (gameObject.isPlaceholder && index >= children.Count) EnginePlayer.BlankChild(this, "Child" + children.Count);
+            return children[index];
+        }
 
         public int GetSiblingIndex() => parentTransform is null ? 0 : parentTransform.children.IndexOf(this);
 
