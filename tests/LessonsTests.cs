@@ -181,9 +181,7 @@ namespace Tests
 		public void SpecialLessonBaseSelectListsCardsThatCanEvolve()
 		{
 			giveCards(2, 3);
-			var manager = load<SpecialLessonBaseSelectManager>(Scene.SpecialLessonBaseSelect);
-			var cards = (System.Collections.Generic.List<NetworkModel.UserCard>)typeof(SpecialLessonIdolSelectBase)
-				.GetField("cards", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+			var cards = listed(load<SpecialLessonBaseSelectManager>(Scene.SpecialLessonBaseSelect));
 			Assert.NotEmpty(cards);
 			Assert.All(cards, c => Assert.Equal(2, c.cardId));
 		}
@@ -193,7 +191,36 @@ namespace Tests
 		{
 			var cards = giveCards(2, 3);
 			Player.Instance.SetSession(SessionKey.SpecialLessonBase, cards[0].userCardId);
-			Assert.Contains("idolLevel: 1/40", texts(load<SpecialLessonPartnerSelectManager>(Scene.SpecialLessonPartnerSelect)));
+			var manager = load<SpecialLessonPartnerSelectManager>(Scene.SpecialLessonPartnerSelect);
+			Assert.Contains("idolLevel: 1/40", texts(manager));
+			// Only the base card's materials are offered.
+			Assert.Contains(cards[1], listed(manager));
+			Assert.All(listed(manager), c => Assert.Equal(3, c.cardId));
+		}
+
+		static System.Collections.Generic.List<NetworkModel.UserCard> listed(SpecialLessonIdolSelectBase manager)
+		{
+			return (System.Collections.Generic.List<NetworkModel.UserCard>)typeof(SpecialLessonIdolSelectBase)
+				.GetField("cards", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+		}
+
+		// A locked card is not used up: a locked material chosen earlier is dropped, and no cost is asked for.
+		[Fact]
+		public void SpecialLessonDropsALockedMaterial()
+		{
+			var cards = giveCards(2, 3);
+			cards[1].Locked = true;
+			try
+			{
+				var shown = texts(loadSpecialLesson(cards[0], cards[1]));
+				Assert.False(Player.Instance.HasSession(SessionKey.SpecialLessonPartner));
+				Assert.Contains("cardName: [Practice Room] Mika Tsukishiro", shown);
+				Assert.DoesNotContain("cardName: [First Shoot] Rin Kazami", shown);
+			}
+			finally
+			{
+				cards[1].Locked = false;
+			}
 		}
 
 		[Fact]
