@@ -107,7 +107,17 @@ namespace Host
 			StepUntil(() => SceneManager.Instance.currentScene == Scene.Title);
 			Send("OnFadeComplete");
 			Tap("startButton");
-			return StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600);
+			StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LoginBonus || SceneManager.Instance.currentScene == Scene.MyPage, 600);
+			if (SceneManager.Instance.LoadingScene == Scene.LoginBonus)
+			{
+				// The day's login bonus comes first: its reward popup is closed, then the screen is tapped on.
+				StepUntil(() => UnityEngine.Object.FindObjectOfType<AchieveRewardPopup>() != null);
+				Step(30);
+				Tap("Background");
+				Step(30);
+				Tap("nextButton");
+			}
+			return StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 300);
 		}
 
 		// Calls a method of the current scene's manager as an event that the scene wires to it (an animation's or a
@@ -120,7 +130,14 @@ namespace Host
 			{
 				return false;
 			}
-			target.Invoke(root, null);
+			try
+			{
+				target.Invoke(root, null);
+			}
+			catch (TargetInvocationException e)
+			{
+				UnityEngine.Debug.LogException(e.InnerException);
+			}
 			return true;
 		}
 
@@ -140,7 +157,15 @@ namespace Host
 			{
 				return false;
 			}
-			ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			try
+			{
+				ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			}
+			catch (Exception e)
+			{
+				// As the engine does with an exception in an event handler: logged, and play goes on.
+				UnityEngine.Debug.LogException(e);
+			}
 			return true;
 		}
 

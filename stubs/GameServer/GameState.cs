@@ -25,6 +25,8 @@ namespace GameServer
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
 		public long StaminaTime;
+		public long LoginBonusDay = -1;   // the server day (unix time / 86400) of the last login bonus given
+		public long LoginBonusCount;      // the day of the login bonus sheet stamped last
 		public long ProfileCardId;
 		public int MaxCardNum = 100;
 		public int MaxFriendNum = 20;
@@ -39,6 +41,8 @@ namespace GameServer
 		public readonly List<DormitoryState> Dormitories = new List<DormitoryState>();
 		// (potential group, card type) -> the trait's potential, 0 until raised (the game's userCardPotential).
 		public readonly Dictionary<(long Group, long CardTypeId), long> Potentials = new Dictionary<(long, long), long>();
+		// Every master card id the player has owned (a card is "new" the first time).
+		public readonly HashSet<long> OwnedCardIds = new HashSet<long>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -62,6 +66,8 @@ namespace GameServer
 		public long Atk;
 		public long IntimatePoint;
 		public bool New = true;
+		// The level cap raised by sparkles in group lessons; 0: the card's master max_level.
+		public long LevelMax;
 	}
 
 	public class ItemState
@@ -182,6 +188,7 @@ namespace GameServer
 		{
 			var card = new CardState { UserCardId = nextUserCardId++, CardId = cardId, Hp = stats.Hp, Atk = stats.Atk };
 			p.Cards.Add(card);
+			p.OwnedCardIds.Add(cardId);
 			return card;
 		}
 

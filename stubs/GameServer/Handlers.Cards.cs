@@ -106,9 +106,20 @@ namespace GameServer
 			};
 		}
 
+		// The rows of a master query, each column as stored (long, double, string or null).
 		List<object[]> masterRows(string sql)
 		{
-			return server.Master == null ? new List<object[]>() : server.Master.Rows(sql);
+			var rows = new List<object[]>();
+			if (server.Master != null) {
+				server.Master.Read(sql, r => {
+					var row = new object[r.FieldCount];
+					for (int i = 0; i < row.Length; i++) {
+						row[i] = r.IsDBNull(i) ? null : r.GetValue(i);
+					}
+					rows.Add(row);
+				});
+			}
+			return rows;
 		}
 
 		// library/main (ResLibraryMain): the characters the player holds a card of, out of all characters.
