@@ -36,6 +36,11 @@ namespace GameServer
 		public readonly List<ItemState> Items = new List<ItemState>();
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
+		// The raising mode and missions (Handlers.Characters.cs).
+		public readonly List<IngCharacterState> IngCharacters = new List<IngCharacterState>();
+		public readonly List<OrnamentState> Ornaments = new List<OrnamentState>();
+		public readonly List<MissionState> Missions = new List<MissionState>();
+		public readonly List<TrainingPlayState> TrainingPlays = new List<TrainingPlayState>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -86,6 +91,51 @@ namespace GameServer
 		public int Flags;
 		// group (1..3), position (1..3) -> user card id (0: empty).
 		public readonly SortedDictionary<(int Group, int Position), long> Slots = new SortedDictionary<(int, int), long>();
+	}
+
+	public class IngCharacterState
+	{
+		public long CharacterId;
+		public long IngLevel = 1;
+		public long IngPoint;
+		public long Tension;
+		public long Slot = 1;
+	}
+
+	public class OrnamentState
+	{
+		public long UserOrnamentId;
+		public long OrnamentId;
+		// 0: not worn; else the character wearing it, in slot SlotPosition.
+		public long CharacterId;
+		public long SlotPosition = -1;
+		public long EquipmentCount;
+	}
+
+	public class MissionState
+	{
+		public long UserMissionId;
+		public long MissionId;
+		public long Category;
+		public string Description;
+		public long AchievementNum;
+		public long TargetNum;
+		public bool Received;
+		public int RewardType;
+		public long RewardId;
+		public long RewardNum;
+	}
+
+	public class TrainingPlayState
+	{
+		public long PlayId;
+		public long CharacterId;
+		public long TrainingId;
+		public long Difficulty;
+		// Set by ing/training/result.
+		public bool Finished;
+		public long Rank;
+		public long Score;
 	}
 
 	public class GameState

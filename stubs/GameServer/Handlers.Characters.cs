@@ -1,0 +1,327 @@
+// Stand-in for the game server's raising-mode and mission API (server not available here): home, character select
+// and detail, ornaments, private lessons and missions, answered from GameState.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Handlers
+	{
+		// The private lessons (trainingId 1..5 lead to scenes PrivateLessonGame01..05); IngPointPerRank points a rank.
+		const int TrainingCount = 5;
+		const long IngPointPerRank = 10, IngPointPerLevel = 30, TensionPerLesson = 20, MaxTension = 100;
+		// PrivateLessonGameScoreGauge.Rank Great; the ornament (m_ing_ornament) a lesson at that rank or better gives.
+		const long RankGreat = 2, RewardOrnamentId = 1;
+
+		long nextOrnamentId = 1, nextMissionId = 1, nextPlayId = 1;
+
+		partial void addCharacters()
+		{
+			Table["ing/home/main"] = ingHomeMain;
+			Table["ing/training/main"] = ingTrainingMain;
+			Table["ing/training/start"] = ingTrainingStart;
+			Table["ing/training/result"] = ingTrainingResult;
+			Table["ing/character/main"] = ingCharacterMain;
+			Table["ing/character/ornament/setbundle"] = ingOrnamentSetBundle;
+			Table["ing/character/ornament/takeoffsetbundle"] = ingOrnamentTakeoffBundle;
+			Table["ing/mail/main"] = ingMailMain;
+			Table["mission/main"] = missionMain;
+			Table["mission/result"] = missionResult;
+		}
+
+		// ing/home/main (ResIngHomeMain): the characters of the player's cards, the lessons, the level status.
+		JsonObject ingHomeMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var chars = ingCharacters(p);
+			return ingBase(new JsonObject {
+				["pcInfo"] = new JsonObject { ["satisfactionRate"] = 0, ["score"] = 0, ["isFull"] = false, ["placeName"] = string.Empty, ["audienceNum"] = 0, ["placeId"] = 0 },
+				["hasPresent"] = p.Presents.Count > 0,
+				["mailList"] = new JsonArray(),
+				["characterInfoList"] = new JsonArray(chars.Select(ingCharacter).ToArray()),
+				["lessonInfoList"] = new JsonArray(),
+				["trainingList"] = trainingList(),
+				["ingStatus"] = ingStatus(chars),
+				["newMailNum"] = 0,
+				["backgroundFileName"] = string.Empty,
+				["presentFileName"] = string.Empty,
+				["currentTime"] = now,
+			});
+		}
+
+		// ing/training/main (ResIngTrainingMain): the character list of the select screen.
+		JsonObject ingTrainingMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var chars = ingCharacters(p);
+			return ingBase(new JsonObject {
+				["ingStatus"] = ingStatus(chars),
+				["userItem"] = new JsonObject { ["itemId"] = 0, ["itemNum"] = 0 },
+				["characterList"] = new JsonArray(chars.Select(ingCharacter).ToArray()),
+				["trainingList"] = trainingList(),
+			});
+		}
+
+		// ing/character/main (ResIngCharacterMain): one character, the ornaments it wears.
+		JsonObject ingCharacterMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var chars = ingCharacters(p);
+			IngCharacterState c = findIngCharacter(p, r.GetLong("characterId"));
+			return ingBase(new JsonObject {
+				["character"] = ingCharacter(c),
+				["ing"] = ingStatus(chars),
+				["ornamentList"] = new JsonArray(p.Ornaments.Where(o => o.CharacterId == c.CharacterId).Select(userOrnament).ToArray()),
+				["trainingList"] = trainingList(),
+				["isNewMail"] = false,
+			});
+		}
+
+		// ing/training/start (ResIngTrainingStart): a play of one lesson by one character.
+		JsonObject ingTrainingStart(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			IngCharacterState c = findIngCharacter(p, r.GetLong("characterId"));
+			long trainingId = r.GetLong("trainingId");
+			if (trainingId < 1 || trainingId > TrainingCount) {
+				throw new ApiError(ApiError.BadRequest, "No training " + trainingId + ".");
+			}
+			var play = new TrainingPlayState { PlayId = nextPlayId++, CharacterId = c.CharacterId, TrainingId = trainingId, Difficulty = r.GetLong("difficulty") };
+			p.TrainingPlays.Add(play);
+			return new JsonObject { ["trainingPlayId"] = play.PlayId };
+		}
+
+		// ing/training/result (ResIngTrainingResult): the rank raises the character's points (a level each
+		// IngPointPerLevel) and tension; the status before and after goes back; a Great or better rank gives an
+		// ornament (RewardOrnamentId). A play id the server did not start (the debug path sends -1) counts as a new play.
+		JsonObject ingTrainingResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			IngCharacterState c = findIngCharacter(p, r.GetLong("characterId"));
+			long playId = r.GetLong("trainingPlayId");
+			TrainingPlayState play = p.TrainingPlays.FirstOrDefault(x => x.PlayId == playId);
+			if (play == null) {
+				play = new TrainingPlayState { PlayId = nextPlayId++, CharacterId = c.CharacterId, TrainingId = r.GetLong("trainingId"), Difficulty = r.GetLong("difficulty") };
+				p.TrainingPlays.Add(play);
+			}
+			if (play.Finished) {
+				throw new ApiError(ApiError.BadRequest, "Play " + playId + " is over.");
+			}
+			play.Finished = true;
+			play.Rank = r.GetLong("trainingResult");
+			play.Score = r.GetLong("score");
+			var before = ingLessonStatus(c);
+			long levelBefore = c.IngLevel;
+			c.IngPoint += IngPointPerRank * Math.Max(1, play.Rank) * Math.Max(1, play.Difficulty);
+			c.IngLevel = 1 + c.IngPoint / IngPointPerLevel;
+			c.Tension = Math.Min(MaxTension, c.Tension + TensionPerLesson);
+			var ornaments = new JsonArray();
+			if (play.Rank >= RankGreat) {
+				var o = new OrnamentState { UserOrnamentId = nextOrnamentId++, OrnamentId = RewardOrnamentId };
+				p.Ornaments.Add(o);
+				ornaments.Add(userOrnament(o));
+			}
+			return new JsonObject {
+				["ingStatusForTrainingResultList"] = new JsonArray(before, ingLessonStatus(c)),
+				["rewardPopupList"] = new JsonArray(),
+				["isIngLevelUp"] = c.IngLevel > levelBefore,
+				["userOrnamentList"] = ornaments,
+			};
+		}
+
+		// ing/character/ornament/setbundle (ResIngCharacterOrnamentSetbundle): c[characterId]="id,id,...": each
+		// named character wears those ornaments in slot order (up to its slots); all others come off first.
+		JsonObject ingOrnamentSetBundle(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			p.Ornaments.ForEach(takeOff);
+			foreach (var pair in r.GetDict("c")) {
+				IngCharacterState c = findIngCharacter(p, long.Parse(pair.Key, System.Globalization.CultureInfo.InvariantCulture));
+				long slot = 0;
+				foreach (string id in pair.Value.Split(',', StringSplitOptions.RemoveEmptyEntries)) {
+					OrnamentState o = p.Ornaments.FirstOrDefault(x => x.UserOrnamentId.ToString() == id.Trim());
+					if (o == null || slot >= c.Slot) {
+						continue;
+					}
+					o.CharacterId = c.CharacterId;
+					o.SlotPosition = slot++;
+					o.EquipmentCount++;
+				}
+			}
+			return new JsonObject { ["userOrnamentList"] = new JsonArray(p.Ornaments.Select(userOrnament).ToArray()) };
+		}
+
+		// ing/character/ornament/takeoffsetbundle: takes off the named ornaments (none breaks here).
+		JsonObject ingOrnamentTakeoffBundle(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var ids = r.GetLongList("userOrnamentIds");
+			p.Ornaments.Where(o => ids.Contains(o.UserOrnamentId)).ToList().ForEach(takeOff);
+			return new JsonObject { ["brokenOrnamentList"] = new JsonArray() };
+		}
+
+		// ing/mail/main (ResIngMailMain): the characters send no mail here.
+		JsonObject ingMailMain(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			return ModelCatalog.Fill(ModelCatalog.Find("ing/mail/main"));
+		}
+
+		// mission/main (ResMissionMain): the player's missions by category, with progress read from the state.
+		JsonObject missionMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var list = missions(p);
+			return new JsonObject {
+				["missionList"] = new JsonArray(list.GroupBy(m => m.Category).OrderBy(g => g.Key).Select(g => (JsonNode)new JsonObject {
+					["category"] = g.Key,
+					["bannerPath"] = string.Empty,
+					["userMissionList"] = new JsonArray(g.Select(userMission).ToArray()),
+				}).ToArray()),
+			};
+		}
+
+		// mission/result (ResMissionResult): gives the rewards of the named missions that are achieved and not yet
+		// received.
+		JsonObject missionResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var ids = r.GetLongList("userMissionId");
+			int received = 0;
+			foreach (MissionState m in missions(p).Where(m => ids.Contains(m.UserMissionId) && m.AchievementNum >= m.TargetNum && !m.Received)) {
+				switch (m.RewardType) {
+				case RewardMoney: p.Money += m.RewardNum; break;
+				case RewardFriendPoint: p.FriendPoint += m.RewardNum; break;
+				case RewardSeventhCoin: p.FreeCoins += m.RewardNum; break;
+				case RewardItem: state.AddItem(p, m.RewardId, m.RewardNum); break;
+				default: state.AddPresent(p, m.RewardType, m.RewardId, m.RewardNum, m.Description); break;
+				}
+				m.Received = true;
+				received++;
+			}
+			return new JsonObject {
+				["message"] = received > 0 ? received + " mission reward(s) received." : "No reward to receive.",
+				["receiveFlag"] = received > 0,
+			};
+		}
+
+		// The player's raising-mode characters: one a character of its cards, made on first use.
+		List<IngCharacterState> ingCharacters(PlayerState p)
+		{
+			if (p.IngCharacters.Count == 0 && server.Master != null) {
+				foreach (long id in p.Cards.Select(c => server.Master.CharacterOf(c.CardId)).Where(id => id > 0).Distinct()) {
+					p.IngCharacters.Add(new IngCharacterState { CharacterId = id });
+				}
+			}
+			return p.IngCharacters;
+		}
+
+		IngCharacterState findIngCharacter(PlayerState p, long characterId)
+		{
+			IngCharacterState c = ingCharacters(p).FirstOrDefault(x => x.CharacterId == characterId);
+			if (c == null) {
+				throw new ApiError(ApiError.BadRequest, "No character " + characterId + ".");
+			}
+			return c;
+		}
+
+		// The missions every player has: one done at once (opening the screen), a lesson and a level goal.
+		List<MissionState> missions(PlayerState p)
+		{
+			if (p.Missions.Count == 0) {
+				p.Missions.Add(new MissionState { MissionId = 1, Category = 1, Description = "Open the mission list", TargetNum = 1, RewardType = RewardMoney, RewardNum = 1000 });
+				p.Missions.Add(new MissionState { MissionId = 2, Category = 1, Description = "Finish a private lesson", TargetNum = 1, RewardType = RewardFriendPoint, RewardNum = 100 });
+				p.Missions.Add(new MissionState { MissionId = 3, Category = 2, Description = "Reach player level 5", TargetNum = 5, RewardType = RewardSeventhCoin, RewardNum = 10 });
+				p.Missions.ForEach(m => m.UserMissionId = nextMissionId++);
+			}
+			foreach (MissionState m in p.Missions) {
+				long progress = m.MissionId == 1 ? 1 : m.MissionId == 2 ? p.TrainingPlays.Count(x => x.Finished) : p.Level;
+				m.AchievementNum = Math.Min(m.TargetNum, progress);
+			}
+			return p.Missions;
+		}
+
+		static void takeOff(OrnamentState o)
+		{
+			o.CharacterId = 0;
+			o.SlotPosition = -1;
+		}
+
+		JsonObject ingBase(JsonObject res)
+		{
+			res["ticketNum"] = 0;
+			res["slotReleaseIdList"] = new JsonArray();
+			return res;
+		}
+
+		static JsonNode ingCharacter(IngCharacterState c)
+		{
+			return new JsonObject {
+				["characterId"] = c.CharacterId,
+				["ingLevel"] = c.IngLevel,
+				["tension"] = c.Tension,
+				["ingPoint"] = c.IngPoint,
+				["selfishMode"] = false,
+				["canLesson"] = true,
+				["slot"] = c.Slot,
+				["isLock"] = false,
+			};
+		}
+
+		static JsonNode ingLessonStatus(IngCharacterState c)
+		{
+			return new JsonObject { ["ingLevel"] = c.IngLevel, ["ingPoint"] = c.IngPoint % IngPointPerLevel, ["tension"] = c.Tension };
+		}
+
+		static JsonObject ingStatus(List<IngCharacterState> chars)
+		{
+			long points = chars.Sum(c => c.IngPoint);
+			return new JsonObject {
+				["ingTotalLevel"] = chars.Sum(c => c.IngLevel),
+				["isLevelMax"] = false,
+				["nextLevelRate"] = (float)(points % IngPointPerLevel) / IngPointPerLevel,
+				["nextRewardList"] = new JsonArray(),
+			};
+		}
+
+		static JsonArray trainingList()
+		{
+			var list = new JsonArray();
+			for (int i = 1; i <= TrainingCount; i++) {
+				list.Add(new JsonObject { ["trainingId"] = i, ["name"] = "Lesson " + i, ["typeId"] = i, ["isLock"] = false, ["ruleNum"] = 1 });
+			}
+			return list;
+		}
+
+		static JsonNode userOrnament(OrnamentState o)
+		{
+			return new JsonObject {
+				["ornamentId"] = o.OrnamentId,
+				["userOrnamentId"] = o.UserOrnamentId,
+				["equipmentCount"] = o.EquipmentCount,
+				["slotPosition"] = o.SlotPosition,
+				["characterId"] = o.CharacterId,
+			};
+		}
+
+		static JsonNode userMission(MissionState m)
+		{
+			return new JsonObject {
+				["missionId"] = m.MissionId,
+				["userMissionId"] = m.UserMissionId,
+				["description"] = m.Description,
+				["achievementNum"] = m.AchievementNum,
+				["targetNum"] = m.TargetNum,
+				["achieved"] = m.AchievementNum >= m.TargetNum,
+				["rewardReceived"] = m.Received,
+				["rewardType"] = m.RewardType,
+				["rewardId"] = m.RewardId,
+				["rewardNum"] = m.RewardNum,
+				["sceneName"] = string.Empty,
+				["rewards"] = new JsonArray(new JsonObject { ["id"] = m.UserMissionId, ["reward_group_id"] = 0, ["reward_type"] = m.RewardType, ["reward_id"] = m.RewardId, ["reward_num"] = m.RewardNum, ["rewardExp"] = 0, ["rewardMoney"] = 0 }),
+			};
+		}
+	}
+}

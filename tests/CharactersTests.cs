@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// The raising mode (IngHome, character select and detail, private lessons and their result) and missions.
+	public class CharactersTests : System.IDisposable
+	{
+		// Each test goes back to MyPage (as the home button does), where the fixture leaves the game.
+		public void Dispose()
+		{
+			SceneManager.Instance.LoadScene(Scene.MyPage);
+			Host.Player.Step(10);
+		}
+
+		static GameServer.PlayerState player => Game.Server.State.Players.Single();
+
+		static object field(object target, string name)
+		{
+			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+		}
+
+		// The end of a mini-game as its finish overlay's end calls it (the overlay is scene content).
+		static void finishGame(PrivateLessonGameSceneBaseManager game)
+		{
+			typeof(PrivateLessonGameSceneBaseManager).GetMethod("finalizeGame", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
+		}
+
+		// MyPage's ING button passes a capture of the screen; the home shows the total level of the characters.
+		[Fact]
+		public void IngHomeShowsTheTotalLevelOfTheCharacters()
+		{
+			Game.Load<IngHomeManager>(Scene.IngHome, new IngHomeLoadParameter(new Texture2D(2, 2)));
+			Assert.NotEmpty(player.IngCharacters);
+			Assert.Contains("ingTotalLv: " + player.IngCharacters.Sum(c => c.IngLevel), Host.Player.Texts());
+		}
+
+		// The select list is handed the characters the server answers, one each.
+		[Fact]
+		public void IngCharacterSelectListsThePlayersCharacters()
+		{
+			var manager = Game.Load<IngCharacterSelectManager>(Scene.IngCharacterSelect);
+			var list = (List<NetworkModel.IngCharacter>)field(field(manager, "listManager"), "originalDatas");
+			Assert.Equal(player.IngCharacters.Select(c => c.CharacterId), list.Select(c => c.characterId));
+		}
+
+		// A character node opens the detail with its character id; the screen names that character.
+		[Fact]
+		public void CharacterDetailShowsTheCharactersName()
+		{
+			long id = player.Cards.Count > 1 ? 2 : 1;
+			Game.Load<CharacterDetailManager>(Scene.CharacterDetail, new CharacterDetailLoadParameter(id));
+			Assert.Contains("charName: " + CharacterMaster.GetByPK(id).CharacterName, Host.Player.Texts());
+		}
+
+		// A lesson scene is loaded with its lesson, character and difficulty (as PrivateLessonSelect does); at its end
+		// the score's rank goes to the server with them.
+		[Theory]
+		[InlineData(1)]
+		[InlineData(3)]
+		public void PrivateLessonGameSendsItsResult(int trainingId)
+		{
+			Game.Start();
+			var param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(trainingId), 1, -1, PrivateLessonDifficulty.Hard);
+			Game.Load<PrivateLessonGameSceneBaseManager>((Scene)(64 + trainingId), param);
+			var game = Object.FindObjectsOfType<PrivateLessonGameSceneBaseManager>().Single(g => g.GetType().Name == "PrivateLessonGame0" + trainingId + "Manager");
+			Assert.Same(param, field(game, "sceneParam"));
+			int plays = player.TrainingPlays.Count;
+			finishGame(game);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.PrivateLessonResult, 300));
+			var play = player.TrainingPlays.Last();
+			Assert.True(play.Finished);
+			Assert.Equal((trainingId, 1L, (long)PrivateLessonDifficulty.Hard), (play.TrainingId, play.CharacterId, play.Difficulty));
+			Assert.Equal((long)PrivateLessonGameScoreGauge.Rank.Good, play.Rank);
+		}
+
+		// The result scene follows the sent result and names the lesson.
+		[Fact]
+		public void PrivateLessonResultFollowsTheGame()
+		{
+			Game.Start();
+			var param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(1), 1, -1, PrivateLessonDifficulty.Easy);
+			var game = Game.Load<PrivateLessonGame01Manager>(Scene.PrivateLessonGame01, param);
+			finishGame(game);
+			Assert.True(Host.Player.StepUntil(() => Object.FindObjectOfType<PrivateLessonResultManager>() != null, 300));
+			Host.Player.Step(5);
+			Assert.Equal(Scene.PrivateLessonResult, SceneManager.Instance.LoadingScene);
+			Assert.Contains("lessonName: " + IngPrivateLessonMaster.GetByPK(1).Name, Host.Player.Texts());
+		}
+
+		// A mission node's receive button hands its id to the manager: the reward is given once.
+		[Fact]
+		public void MissionRewardIsReceivedOnce()
+		{
+			var manager = Game.Load<MissionManager>(Scene.Mission);
+			var mission = player.Missions.First(m => m.MissionId == 1);
+			var unachieved = player.Missions.First(m => m.AchievementNum < m.TargetNum);
+			long money = player.Money;
+			manager.GetMissionReward(new List<long> { mission.UserMissionId, unachieved.UserMissionId });
+			Assert.True(Host.Player.StepUntil(() => mission.Received, 300));
+			Assert.False(unachieved.Received);
+			manager.GetMissionReward(new List<long> { mission.UserMissionId });
+			Host.Player.Step(30);
+			Assert.Equal(money + mission.RewardNum, player.Money);
+		}
+	}
+}
