@@ -23,6 +23,18 @@ namespace Tests
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 		}
 
+		// Loads a lesson scene as PrivateLessonSelect does and steps until the manager holding this load parameter has
+		// loaded (managers of earlier scenes that stopped loading may still be about).
+		static PrivateLessonGameSceneBaseManager loadLesson(int trainingId, PrivateLessonDifficulty difficulty)
+		{
+			Game.Start();
+			var param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(trainingId), 1, -1, difficulty);
+			SceneManager.Instance.LoadScene((Scene)(64 + trainingId), param);
+			System.Func<PrivateLessonGameSceneBaseManager> find = () => Object.FindObjectsOfType<PrivateLessonGameSceneBaseManager>().FirstOrDefault(g => field(g, "sceneParam") == param);
+			Host.Player.StepUntil(() => find() != null && find().DidFinishLoad, 600);
+			return find();
+		}
+
 		// The end of a mini-game as its finish overlay's end calls it (the overlay is scene content).
 		static void finishGame(PrivateLessonGameSceneBaseManager game)
 		{
@@ -36,6 +48,7 @@ namespace Tests
 			Game.Load<IngHomeManager>(Scene.IngHome, new IngHomeLoadParameter(new Texture2D(2, 2)));
 			Assert.NotEmpty(player.IngCharacters);
 			Assert.Contains("ingTotalLv: " + player.IngCharacters.Sum(c => c.IngLevel), Host.Player.Texts());
+			Assert.Contains("newMailNum: " + player.IngMails.Count(m => m.Unread), Host.Player.Texts());
 		}
 
 		// The select list is handed the characters the server answers, one each.
@@ -56,38 +69,46 @@ namespace Tests
 			Assert.Contains("charName: " + CharacterMaster.GetByPK(id).CharacterName, Host.Player.Texts());
 		}
 
-		// A lesson scene is loaded with its lesson, character and difficulty (as PrivateLessonSelect does); at its end
-		// the score's rank goes to the server with them.
+		// A lesson scene is loaded with its lesson, character and difficulty (as PrivateLessonSelect does): it reads
+		// its chart, readies the character and shows the rules; at its end the score's rank goes to the server, which
+		// raises the character's points by rank and difficulty.
 		[Theory]
 		[InlineData(1)]
 		[InlineData(3)]
 		public void PrivateLessonGameSendsItsResult(int trainingId)
 		{
-			Game.Start();
-			var param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(trainingId), 1, -1, PrivateLessonDifficulty.Hard);
-			Game.Load<PrivateLessonGameSceneBaseManager>((Scene)(64 + trainingId), param);
-			var game = Object.FindObjectsOfType<PrivateLessonGameSceneBaseManager>().Single(g => g.GetType().Name == "PrivateLessonGame0" + trainingId + "Manager");
-			Assert.Same(param, field(game, "sceneParam"));
-			int plays = player.TrainingPlays.Count;
+			var game = loadLesson(trainingId, PrivateLessonDifficulty.Hard);
+			Assert.Equal("PrivateLessonGame0" + trainingId + "Manager", game.GetType().Name);
+			Assert.True(game.DidFinishLoad);
+			if (trainingId == 3)
+			{
+				// Hard: the chart's pose count and play time.
+				Assert.Contains("textRemainingCount: 10", Host.Player.Texts());
+				Assert.Contains("timeText: 30", Host.Player.Texts());
+			}
+			var character = player.IngCharacters.Single(c => c.CharacterId == 1);
+			long points = character.IngPoint;
 			finishGame(game);
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.PrivateLessonResult, 300));
 			var play = player.TrainingPlays.Last();
 			Assert.True(play.Finished);
 			Assert.Equal((trainingId, 1L, (long)PrivateLessonDifficulty.Hard), (play.TrainingId, play.CharacterId, play.Difficulty));
+			// No mark was hit: the lowest rank.
 			Assert.Equal((long)PrivateLessonGameScoreGauge.Rank.Good, play.Rank);
+			Assert.Equal(points + 10 * 1 * 3, character.IngPoint);
 		}
 
 		// The result scene follows the sent result and names the lesson.
 		[Fact]
 		public void PrivateLessonResultFollowsTheGame()
 		{
-			Game.Start();
-			var param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(1), 1, -1, PrivateLessonDifficulty.Easy);
-			var game = Game.Load<PrivateLessonGame01Manager>(Scene.PrivateLessonGame01, param);
-			finishGame(game);
-			Assert.True(Host.Player.StepUntil(() => Object.FindObjectOfType<PrivateLessonResultManager>() != null, 300));
+			finishGame(loadLesson(1, PrivateLessonDifficulty.Easy));
+			System.Func<PrivateLessonResultManager> find = () => Object.FindObjectsOfType<PrivateLessonResultManager>()
+				.FirstOrDefault(m => ((PrivateLessonResultLoadParameter)field(m, "loadParameter"))?.Config.Difficulty == PrivateLessonDifficulty.Easy);
+			Assert.True(Host.Player.StepUntil(() => find() != null, 300));
 			Host.Player.Step(5);
-			Assert.Equal(Scene.PrivateLessonResult, SceneManager.Instance.LoadingScene);
+			var config = ((PrivateLessonResultLoadParameter)field(find(), "loadParameter")).Config;
+			Assert.Equal((1, 1, (int)PrivateLessonGameScoreGauge.Rank.Good), (config.LessonType, config.CharacterId, config.Rank));
 			Assert.Contains("lessonName: " + IngPrivateLessonMaster.GetByPK(1).Name, Host.Player.Texts());
 		}
 

@@ -41,6 +41,7 @@ namespace GameServer
 		public readonly List<OrnamentState> Ornaments = new List<OrnamentState>();
 		public readonly List<MissionState> Missions = new List<MissionState>();
 		public readonly List<TrainingPlayState> TrainingPlays = new List<TrainingPlayState>();
+		public readonly List<IngMailState> IngMails = new List<IngMailState>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -124,6 +125,19 @@ namespace GameServer
 		public int RewardType;
 		public long RewardId;
 		public long RewardNum;
+	}
+
+	public class IngMailState
+	{
+		public long MailId;
+		public long CharacterId;
+		// IngMailListManager.MailType.
+		public int Type;
+		public string Subject;
+		public string Body;
+		public long ReceiveTime;
+		public bool Unread = true;
+		public bool Guard;
 	}
 
 	public class TrainingPlayState

@@ -15,7 +15,10 @@ namespace GameServer
 		// PrivateLessonGameScoreGauge.Rank Great; the ornament (m_ing_ornament) a lesson at that rank or better gives.
 		const long RankGreat = 2, RewardOrnamentId = 1;
 
-		long nextOrnamentId = 1, nextMissionId = 1, nextPlayId = 1;
+		// IngMailListManager.MailType values the lessons send.
+		const int MailTensionMax = 2, MailPersonalLevelUp = 3;
+
+		long nextOrnamentId = 1, nextMissionId = 1, nextPlayId = 1, nextMailId = 1;
 
 		partial void addCharacters()
 		{
@@ -27,6 +30,8 @@ namespace GameServer
 			Table["ing/character/ornament/setbundle"] = ingOrnamentSetBundle;
 			Table["ing/character/ornament/takeoffsetbundle"] = ingOrnamentTakeoffBundle;
 			Table["ing/mail/main"] = ingMailMain;
+			Table["ing/mail/set"] = ingMailSet;
+			Table["ing/mail/setbundle"] = ingMailSetBundle;
 			Table["mission/main"] = missionMain;
 			Table["mission/result"] = missionResult;
 		}
@@ -39,12 +44,12 @@ namespace GameServer
 			return ingBase(new JsonObject {
 				["pcInfo"] = new JsonObject { ["satisfactionRate"] = 0, ["score"] = 0, ["isFull"] = false, ["placeName"] = string.Empty, ["audienceNum"] = 0, ["placeId"] = 0 },
 				["hasPresent"] = p.Presents.Count > 0,
-				["mailList"] = new JsonArray(),
+				["mailList"] = mailList(p),
 				["characterInfoList"] = new JsonArray(chars.Select(ingCharacter).ToArray()),
 				["lessonInfoList"] = new JsonArray(),
 				["trainingList"] = trainingList(),
 				["ingStatus"] = ingStatus(chars),
-				["newMailNum"] = 0,
+				["newMailNum"] = p.IngMails.Count(m => m.Unread),
 				["backgroundFileName"] = string.Empty,
 				["presentFileName"] = string.Empty,
 				["currentTime"] = now,
@@ -75,7 +80,7 @@ namespace GameServer
 				["ing"] = ingStatus(chars),
 				["ornamentList"] = new JsonArray(p.Ornaments.Where(o => o.CharacterId == c.CharacterId).Select(userOrnament).ToArray()),
 				["trainingList"] = trainingList(),
-				["isNewMail"] = false,
+				["isNewMail"] = p.IngMails.Any(m => m.Unread && m.CharacterId == c.CharacterId),
 			});
 		}
 
@@ -117,6 +122,12 @@ namespace GameServer
 			c.IngPoint += IngPointPerRank * Math.Max(1, play.Rank) * Math.Max(1, play.Difficulty);
 			c.IngLevel = 1 + c.IngPoint / IngPointPerLevel;
 			c.Tension = Math.Min(MaxTension, c.Tension + TensionPerLesson);
+			if (c.IngLevel > levelBefore) {
+				addMail(p, c, MailPersonalLevelUp, "Level " + c.IngLevel, "Thank you for the lessons! I reached level " + c.IngLevel + ".");
+			}
+			if (c.Tension >= MaxTension && before["tension"].GetValue<long>() < MaxTension) {
+				addMail(p, c, MailTensionMax, "Fired up", "I feel I can do anything today!");
+			}
 			var ornaments = new JsonArray();
 			if (play.Rank >= RankGreat) {
 				var o = new OrnamentState { UserOrnamentId = nextOrnamentId++, OrnamentId = RewardOrnamentId };
@@ -162,11 +173,40 @@ namespace GameServer
 			return new JsonObject { ["brokenOrnamentList"] = new JsonArray() };
 		}
 
-		// ing/mail/main (ResIngMailMain): the characters send no mail here.
+		// ing/mail/main (ResIngMailMain): the mail the characters sent, newest first.
 		JsonObject ingMailMain(ApiRequest r)
 		{
-			authenticate(r, r.Pid);
-			return ModelCatalog.Fill(ModelCatalog.Find("ing/mail/main"));
+			PlayerState p = authenticate(r, r.Pid);
+			return new JsonObject {
+				["mailList"] = mailList(p),
+				["mailMax"] = MailMax,
+				["selfishMailList"] = new JsonArray(),
+				["tensionMailList"] = new JsonArray(p.IngMails.Where(m => m.Type == MailTensionMax).Select(m => (JsonNode)m.MailId).ToArray()),
+				["ingPointMailList"] = new JsonArray(p.IngMails.Where(m => m.Type == MailPersonalLevelUp).Select(m => (JsonNode)m.MailId).ToArray()),
+			};
+		}
+
+		// ing/mail/set (ResIngMailSet): one mail read (unread=0) or not, guarded from deletion or not.
+		JsonObject ingMailSet(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			IngMailState mail = p.IngMails.FirstOrDefault(m => m.MailId == r.GetLong("mailId"));
+			if (mail == null) {
+				throw new ApiError(ApiError.BadRequest, "No mail " + r.GetLong("mailId") + ".");
+			}
+			mail.Unread = r.GetLong("unread") != 0;
+			mail.Guard = r.GetLong("guard") != 0;
+			return new JsonObject { ["mailList"] = mailList(p) };
+		}
+
+		// ing/mail/setbundle (ResIngMailSetbundle): several mails read (unread=0) or not.
+		JsonObject ingMailSetBundle(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var ids = r.GetLongList("mailId");
+			bool unread = r.GetLong("unread") != 0;
+			p.IngMails.Where(m => ids.Contains(m.MailId)).ToList().ForEach(m => m.Unread = unread);
+			return new JsonObject { ["mailList"] = mailList(p) };
 		}
 
 		// mission/main (ResMissionMain): the player's missions by category, with progress read from the state.
@@ -241,6 +281,34 @@ namespace GameServer
 				m.AchievementNum = Math.Min(m.TargetNum, progress);
 			}
 			return p.Missions;
+		}
+
+		// The mail kept (the oldest unguarded mail beyond it is dropped).
+		const int MailMax = 50;
+
+		void addMail(PlayerState p, IngCharacterState c, int type, string subject, string body)
+		{
+			p.IngMails.Add(new IngMailState { MailId = nextMailId++, CharacterId = c.CharacterId, Type = type, Subject = subject, Body = body, ReceiveTime = now });
+			IngMailState oldest = p.IngMails.Count > MailMax ? p.IngMails.FirstOrDefault(m => !m.Guard) : null;
+			if (oldest != null) {
+				p.IngMails.Remove(oldest);
+			}
+		}
+
+		static JsonArray mailList(PlayerState p)
+		{
+			return new JsonArray(p.IngMails.OrderByDescending(m => m.ReceiveTime).ThenByDescending(m => m.MailId).Select(m => (JsonNode)new JsonObject {
+				["mailId"] = m.MailId,
+				["characterId"] = m.CharacterId,
+				["subject"] = m.Subject,
+				["body"] = m.Body,
+				["selfishStartTime"] = 0,
+				["selfishEndTime"] = 0,
+				["type"] = m.Type,
+				["unread"] = m.Unread,
+				["guard"] = m.Guard,
+				["recieveTime"] = m.ReceiveTime,
+			}).ToArray());
 		}
 
 		static void takeOff(OrnamentState o)
