@@ -112,6 +112,31 @@ namespace Tests
 			Assert.Contains("lessonName: " + IngPrivateLessonMaster.GetByPK(1).Name, Host.Player.Texts());
 		}
 
+		// Each pose caught counts a point (as the mark manager reports a right flick); 8 of Hard's 10 poses rank
+		// Excellent, which the result carries with the score, and the ornament it earns reaches the player's list.
+		[Fact]
+		public void FlickLessonScoresThePosesCaught()
+		{
+			var game = (PrivateLessonGame03Manager)loadLesson(3, PrivateLessonDifficulty.Hard);
+			long ornaments = Player.Instance.UserOrnamentList.Length;
+			for (int i = 0; i < 8; i++)
+			{
+				try
+				{
+					game.OnMarkHit();
+				}
+				catch (System.IndexOutOfRangeException)
+				{
+					// The rank badges and the character's reactions are scene content; the point is counted first.
+				}
+			}
+			finishGame(game);
+			Assert.True(Host.Player.StepUntil(() => Player.Instance.UserOrnamentList.Length > ornaments, 300));
+			var play = player.TrainingPlays.Last();
+			Assert.Equal(((long)PrivateLessonGameScoreGauge.Rank.Excellent, 8L), (play.Rank, play.Score));
+			Assert.Equal(player.Ornaments.Last().UserOrnamentId, Player.Instance.UserOrnamentList.Last().userOrnamentId);
+		}
+
 		// A mission node's receive button hands its id to the manager: the reward is given once.
 		[Fact]
 		public void MissionRewardIsReceivedOnce()
