@@ -41,11 +41,16 @@ namespace Tests
 			typeof(PrivateLessonGameSceneBaseManager).GetMethod("finalizeGame", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
 		}
 
-		// MyPage's ING button passes a capture of the screen; the home shows the total level of the characters.
+		// MyPage's ING button (open once mypage carries the ING status) captures the screen and opens the home, which
+		// shows the total level of the characters and the unread mail.
 		[Fact]
 		public void IngHomeShowsTheTotalLevelOfTheCharacters()
 		{
-			Game.Load<IngHomeManager>(Scene.IngHome, new IngHomeLoadParameter(new Texture2D(2, 2)));
+			Game.Start();
+			Assert.True(Host.Player.Tap("ingButton"));
+			Assert.True(Host.Player.StepUntil(() => Object.FindObjectOfType<IngHomeManager>() != null, 300));
+			Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.StartsWith("ingTotalLv: ")), 300);
+			Assert.IsType<IngHomeLoadParameter>(SceneManager.Instance.LoadParameter);
 			Assert.NotEmpty(player.IngCharacters);
 			Assert.Contains("ingTotalLv: " + player.IngCharacters.Sum(c => c.IngLevel), Host.Player.Texts());
 			Assert.Contains("newMailNum: " + player.IngMails.Count(m => m.Unread), Host.Player.Texts());

@@ -34,6 +34,18 @@ namespace GameServer
 			Table["ing/mail/setbundle"] = ingMailSetBundle;
 			Table["mission/main"] = missionMain;
 			Table["mission/result"] = missionResult;
+			// MyPage's ING button opens the home when mypage carries the raising mode's status (ResMyPage.ingInfo).
+			Func<ApiRequest, JsonObject> myPage = Table["mypage"];
+			Table["mypage"] = r => {
+				JsonObject res = myPage(r);
+				PlayerState p = authenticate(r, r.Pid);
+				JsonObject ing = ingStatus(ingCharacters(p));
+				ing["ticketNum"] = 0;
+				ing["isLessonTime"] = false;
+				ing["mailNum"] = p.IngMails.Count(m => m.Unread);
+				res["ingInfo"] = ing;
+				return res;
+			};
 		}
 
 		// ing/home/main (ResIngHomeMain): the characters of the player's cards, the lessons, the level status.
