@@ -23,13 +23,23 @@ namespace Tests
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 		}
 
-		// Loads a lesson scene as PrivateLessonSelect does and steps until the manager holding this load parameter has
-		// loaded (managers of earlier scenes that stopped loading may still be about).
+		// Starts a lesson as PrivateLessonSelect.loadLessonScene does (its popup stops earlier, at its difficulty
+		// buttons, scene content): ing/training/start, then the lesson scene with the play id. Steps until the manager
+		// holding this load parameter has loaded (managers of earlier scenes that stopped loading may still be about).
 		static PrivateLessonGameSceneBaseManager loadLesson(int trainingId, PrivateLessonDifficulty difficulty)
 		{
 			Game.Start();
-			var param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(trainingId), 1, -1, difficulty);
-			SceneManager.Instance.LoadScene((Scene)(64 + trainingId), param);
+			PrivateLessonGameSceneParam param = null;
+			var request = Donuts.Network.ApiClient.Instance.MakeRequest<NetworkModel.ResIngTrainingStart>(
+				new Donuts.Network.StringParam<long>("characterId", 1),
+				new Donuts.Network.StringParam<long>("trainingId", trainingId),
+				new Donuts.Network.StringParam<long>("difficulty", (long)difficulty));
+			request.OnSuccess += res =>
+			{
+				param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(trainingId), 1, res.trainingPlayId, difficulty);
+				SceneManager.Instance.LoadScene((Scene)(64 + trainingId), param);
+			};
+			SceneManager.Instance.StartCoroutine(request.Connect());
 			System.Func<PrivateLessonGameSceneBaseManager> find = () => Object.FindObjectsOfType<PrivateLessonGameSceneBaseManager>().FirstOrDefault(g => field(g, "sceneParam") == param);
 			Host.Player.StepUntil(() => find() != null && find().DidFinishLoad, 600);
 			return find();
@@ -95,7 +105,7 @@ namespace Tests
 			long points = character.IngPoint;
 			finishGame(game);
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.PrivateLessonResult, 300));
-			var play = player.TrainingPlays.Last();
+			var play = player.TrainingPlays.Single(x => x.PlayId == ((PrivateLessonGameSceneParam)field(game, "sceneParam")).PlayId);
 			Assert.True(play.Finished);
 			Assert.Equal((trainingId, 1L, (long)PrivateLessonDifficulty.Hard), (play.TrainingId, play.CharacterId, play.Difficulty));
 			// No mark was hit: the lowest rank.
