@@ -163,6 +163,7 @@ namespace Tests
 			manager.GetMissionReward(new List<long> { mission.UserMissionId, unachieved.UserMissionId });
 			Assert.True(Host.Player.StepUntil(() => mission.Received, 300));
 			Assert.False(unachieved.Received);
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.EndsWith(": 1 mission reward(s) received.")), 60));
 			manager.GetMissionReward(new List<long> { mission.UserMissionId });
 			Host.Player.Step(30);
 			Assert.Equal(money + mission.RewardNum, player.Money);
