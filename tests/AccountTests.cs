@@ -72,10 +72,8 @@ namespace Tests
 		[Fact]
 		public void MyPageButtonLoadsItsScene()
 		{
-			Game.Start();
-			SceneManager.Instance.LoadScene(Scene.MyPage);
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("present")));
-			Host.Player.Tap("present");
+			Game.ToMyPage();
+			Assert.True(Host.Player.Tap("present"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Present));
 		}
 

@@ -56,7 +56,7 @@ namespace Tests
 		[Fact]
 		public void IngHomeShowsTheTotalLevelOfTheCharacters()
 		{
-			Game.Start();
+			Game.ToMyPage();
 			Assert.True(Host.Player.Tap("ingButton"));
 			Assert.True(Host.Player.StepUntil(() => Object.FindObjectOfType<IngHomeManager>() != null, 300));
 			Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.StartsWith("ingTotalLv: ")), 300);

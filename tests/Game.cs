@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,13 +34,25 @@ namespace Tests
 			Host.Player.PlayToMyPage();
 		}
 
+		// Goes back to MyPage (as its button on each screen does) and steps until its own buttons are bound; MyPage's
+		// load itself stops in its menu, whose buttons are scene content that is not written.
+		public static void ToMyPage()
+		{
+			Start();
+			SceneManager.Instance.LoadScene(Scene.MyPage);
+			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage && Host.Player.Buttons().Contains("present"), 600);
+		}
+
 		// Loads a scene as the button that leads to it does and steps until its manager has loaded (or frames run out).
+		// A scene whose load stopped stays behind, so the manager is the newest one.
 		public static T Load<T>(Scene scene, ISceneLoadParameter parameter = null) where T : SceneBase
 		{
 			Start();
+			var before = UnityEngine.Object.FindObjectsOfType<T>();
 			SceneManager.Instance.LoadScene(scene, parameter);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null && UnityEngine.Object.FindObjectOfType<T>().DidFinishLoad, 600);
-			return UnityEngine.Object.FindObjectOfType<T>();
+			T manager = null;
+			Host.Player.StepUntil(() => (manager = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(m => !before.Contains(m))) != null && manager.DidFinishLoad, 600);
+			return manager;
 		}
 	}
 }
