@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,8 +40,11 @@ namespace Tests
 		public static void ToMyPage()
 		{
 			Start();
+			var before = UnityEngine.Object.FindObjectsOfType<MyPageManager>();
 			SceneManager.Instance.LoadScene(Scene.MyPage);
-			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage && Host.Player.Buttons().Contains("present"), 600);
+			var answer = typeof(MyPageManager).GetField("res", BindingFlags.Instance | BindingFlags.NonPublic);
+			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<MyPageManager>().Any(m => !before.Contains(m) && answer.GetValue(m) != null), 600);
+			Host.Player.Step(5);
 		}
 
 		// Loads a scene as the button that leads to it does and steps until its manager has loaded (or frames run out).
