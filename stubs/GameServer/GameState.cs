@@ -29,6 +29,11 @@ namespace GameServer
 		public int MaxCardNum = 100;
 		public int MaxFriendNum = 20;
 		public string CustomToken;
+		// Settings sent by option/result, and the profile comment (player/comment/result).
+		public bool RaidRequest = true, PrivateLesson, Greeting, GachaChanceVariation;
+		public string Comment = string.Empty;
+		// The team event (jack/*): the team and character chosen (0: not entered), its points and boosts.
+		public long JackTeamId, JackCharacterId, JackEventPoint, JackStraightWins, JackWins, JackLosses, JackBoost = 3, JackSiteId;
 		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.
 		public long HandoverRequestId;
 		public string HandoverUuid;
@@ -125,6 +130,8 @@ namespace GameServer
 		public string InspectionUrl = string.Empty;
 		// The resource revision the client is brought to by setup/resource/result.
 		public long ResourceRevision = 1;
+		// The team event the jack/* paths answer from (Handlers.Events.cs).
+		public JackEventState Jack = new JackEventState();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 

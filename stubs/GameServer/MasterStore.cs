@@ -104,7 +104,7 @@ namespace GameServer
 		}
 
 		// Runs a query; a table or column the file lacks reads as no rows.
-		void query(string sql, Action<SqliteDataReader> onRow)
+		internal void query(string sql, Action<SqliteDataReader> onRow)
 		{
 			var builder = new SqliteConnectionStringBuilder { DataSource = path, Mode = SqliteOpenMode.ReadOnly, Pooling = false };
 			using (var connection = new SqliteConnection(builder.ToString())) {

@@ -74,6 +74,10 @@ namespace GameServer
 			MasterStore master = MasterStore.Open(Environment.GetEnvironmentVariable("GAME_MASTER_DB"));
 			if (master == null) {
 				string dir = Path.Combine(AppContext.BaseDirectory, "master");
+				if (!Directory.Exists(dir)) {
+					// Where the server runs inside the host or the tests, the game's copy (Master/) is the one beside it.
+					dir = Path.Combine(AppContext.BaseDirectory, "Master");
+				}
 				string seed = Environment.GetEnvironmentVariable("GAME_MASTER_SEED");
 				if (string.IsNullOrEmpty(seed)) {
 					seed = Directory.Exists(Path.Combine(dir, "seed")) ? Path.Combine(dir, "seed") : dir;

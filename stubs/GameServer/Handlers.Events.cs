@@ -1,0 +1,459 @@
+// Stand-in for the game server's API handlers of the event, profile, option and friend screens (server not available
+// here): the team event (jack/*), player/main, option/result, player/comment/result and friend/*.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	// The team event: three teams fight over the sites of one map (master m_jack_site / m_jack_line); a site belongs to
+	// the team that won it last. Times are unix seconds; they are set when the event is first asked for (Begin).
+	public class JackEventState
+	{
+		public long BattleStartTime, EndTime, RoundId = 1, MaxRoundId = 3, Period = 1, BossStartTime, BossEndTime;
+		public long UseCharisma = 5, BossUseCharisma = 10, PointWin = 100, PointLose = 10, ChangeMoney = 1000;
+		// site id -> (team holding it now, team that held it before the last change).
+		public readonly Dictionary<long, (long Now, long Prev)> Sites = new Dictionary<long, (long, long)>();
+		public readonly Dictionary<long, long> BossPoints = new Dictionary<long, long>();
+
+		public bool Begun { get { return EndTime != 0; } }
+
+		// Entry is open a day before battles start; battles run for a week; the boss site opens for the first hour.
+		public void Begin(long now, IEnumerable<(long Site, long Type)> sites)
+		{
+			BattleStartTime = now - 60;
+			EndTime = now + 7 * 86400;
+			BossStartTime = now - 60;
+			BossEndTime = now + 3600;
+			long home = 0;
+			foreach (var s in sites) {
+				// Home sites (type 0) belong to teams 1, 2, 3 in order; the others start unheld.
+				long team = s.Type == 0 ? ++home : 0;
+				Sites[s.Site] = (team, team);
+			}
+		}
+
+		// 0 Closed, 1 entry time (not entered), 2 entry time (entered), 3 open (not entered), 4 open (entered).
+		public int Status(long now, bool entered)
+		{
+			if (!Begun || now >= EndTime) {
+				return 0;
+			}
+			if (now < BattleStartTime) {
+				return entered ? 2 : 1;
+			}
+			return entered ? 4 : 3;
+		}
+	}
+
+	public partial class Handlers
+	{
+		const int SiteHome = 0, SiteNormal = 1, SiteBoss = 2;
+
+		partial void addEvents()
+		{
+			Table["player/main"] = playerMain;
+			Table["player/comment/result"] = playerComment;
+			Table["option/result"] = optionResult;
+			Table["friend/list"] = friendList;
+			Table["friend/search"] = friendSearch;
+			Table["jack/top"] = jackTop;
+			Table["jack/characterselect"] = jackCharacterSelect;
+			Table["jack/map"] = jackMap;
+			Table["jack/map/detail"] = jackMapDetail;
+			Table["jack/battle/user/preparation"] = r => jackPreparation(r, false);
+			Table["jack/battle/boss/preparation"] = r => jackPreparation(r, true);
+			Table["jack/battle/user/result"] = r => jackResult(r, false);
+			Table["jack/battle/boss/result"] = r => jackResult(r, true);
+		}
+
+		// player/main (ResPlayerInfo): the profile of the player named by userId (the caller's own when it is theirs).
+		JsonObject playerMain(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			PlayerState p = state.Find(r.GetLong("userId", me.Id));
+			if (p == null) {
+				throw new ApiError(ApiError.NotFound, "No player " + r.Get("userId") + ".");
+			}
+			normalizeStamina(p);
+			UnitState main = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
+			var cards = new JsonArray();
+			if (main != null) {
+				foreach (var slot in main.Slots.Where(s => s.Value != 0)) {
+					CardState c = p.Cards.FirstOrDefault(x => x.UserCardId == slot.Value);
+					if (c != null) {
+						cards.Add(new JsonObject {
+							["userCardId"] = c.UserCardId, ["cardId"] = c.CardId, ["hp"] = c.Hp, ["atk"] = c.Atk,
+							["group"] = slot.Key.Group, ["position"] = slot.Key.Position, ["level"] = c.Level, ["levelMax"] = c.Level,
+							["exp"] = c.Exp, ["intimatePoint"] = c.IntimatePoint,
+						});
+					}
+				}
+			}
+			return new JsonObject {
+				["userStatus"] = new JsonObject {
+					["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
+					["userId"] = p.Id, ["userName"] = p.Name, ["level"] = p.Level, ["ingTotalLevel"] = 0,
+					["nextLvExp"] = 0, ["ingNextLvExp"] = 0, ["userTypeId"] = p.TypeId, ["friendCount"] = 0,
+					["profileCardId"] = p.ProfileCardId, ["userCode"] = p.UserCode, ["lastLoginTime"] = now,
+					["comment"] = p.Comment ?? string.Empty, ["relationType"] = 0, ["friendRequestId"] = 0,
+				},
+				["userAppealUnit"] = new JsonObject { ["unitName"] = main == null ? string.Empty : main.Name, ["unitCardList"] = cards },
+				["userRecord"] = new JsonObject {
+					["liveStageDifficulties"] = new JsonArray(), ["maxMusicCount"] = 0, ["scoutClearCount"] = 0, ["maxScoutCount"] = 0,
+					["legendClearCount"] = 0, ["maxLegendCount"] = 0, ["userLibraryCount"] = p.Cards.Select(c => c.CardId).Distinct().Count(),
+				},
+			};
+		}
+
+		// player/comment/result (ResPlayerCommentEdit): the profile comment.
+		JsonObject playerComment(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			string comment = r.Get("comment", string.Empty);
+			if (comment.Length > 30) {
+				throw new ApiError(ApiError.BadRequest, "The comment is too long.");
+			}
+			p.Comment = comment;
+			return new JsonObject();
+		}
+
+		// option/result (ResOption): the player's name and the notification settings the server keeps.
+		JsonObject optionResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			string name = r.Get("userName", string.Empty).Trim();
+			if (name.Length == 0) {
+				throw new ApiError(ApiError.BadRequest, "The name is empty.");
+			}
+			p.Name = name;
+			p.RaidRequest = r.GetLong("raidRequest") != 0;
+			p.PrivateLesson = r.GetLong("privateLesson") != 0;
+			p.Greeting = r.GetLong("greeting") != 0;
+			p.GachaChanceVariation = r.GetLong("gachaChanceVariation") != 0;
+			return new JsonObject();
+		}
+
+		// friend/list (ResFriend): this server keeps no friendships: every list is empty.
+		JsonObject friendList(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			return new JsonObject { ["friendList"] = new JsonArray(), ["requestList"] = new JsonArray(), ["noticeList"] = new JsonArray() };
+		}
+
+		// friend/search (ResFriendSearch): the other players whose user code is the one asked for (none when empty).
+		JsonObject friendSearch(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			string code = r.Get("userCode", string.Empty);
+			var found = state.Players.Where(p => p.Id != me.Id && p.SetupComplete && code.Length > 0 && p.UserCode == code).Select(p => (JsonNode)new JsonObject {
+				["userId"] = p.Id, ["userName"] = p.Name, ["level"] = p.Level, ["profileCardId"] = p.ProfileCardId,
+				["lastLoginTime"] = now, ["comment"] = p.Comment ?? string.Empty, ["friendRequestId"] = 0, ["relationType"] = 0,
+			});
+			return new JsonObject { ["searchList"] = new JsonArray(found.ToArray()) };
+		}
+
+		// The event's sites and lines from the master database.
+		List<(long Site, long Type)> jackSites()
+		{
+			var list = new List<(long, long)>();
+			if (server.Master != null) {
+				server.Master.query("SELECT site_id, type FROM m_jack_site ORDER BY site_id", x => list.Add((x.GetInt64(0), x.GetInt64(1))));
+			}
+			return list;
+		}
+
+		List<(long A, long B)> jackLines()
+		{
+			var list = new List<(long, long)>();
+			if (server.Master != null) {
+				server.Master.query("SELECT site_id1, site_id2 FROM m_jack_line ORDER BY line_id", x => list.Add((x.GetInt64(0), x.GetInt64(1))));
+			}
+			return list;
+		}
+
+		List<long> jackTeams()
+		{
+			var list = new List<long>();
+			if (server.Master != null) {
+				server.Master.query("SELECT team_id FROM m_jack_team WHERE team_id <> 0 ORDER BY team_id", x => list.Add(x.GetInt64(0)));
+			}
+			return list;
+		}
+
+		JackEventState jack()
+		{
+			if (!state.Jack.Begun) {
+				state.Jack.Begin(now, jackSites());
+			}
+			return state.Jack;
+		}
+
+		// A team may attack a site it holds or one next to a site it holds, unless the site and every neighbour are
+		// held by one team (as SiteInfo.CanAttack reads it); the boss site is open to all while it is open.
+		bool jackCanAttack(long siteId, long teamId, long type)
+		{
+			JackEventState e = jack();
+			if (type == SiteBoss) {
+				return e.BossEndTime != 0 && now >= e.BossStartTime && now < e.BossEndTime;
+			}
+			long owner = e.Sites[siteId].Now;
+			var linked = jackLines().Where(l => l.A == siteId || l.B == siteId).Select(l => e.Sites[l.A == siteId ? l.B : l.A].Now).ToList();
+			bool jacked = linked.All(t => t == owner || t == 0);
+			return !jacked && (owner == teamId || linked.Contains(teamId));
+		}
+
+		JsonObject jackBoost(PlayerState p)
+		{
+			return new JsonObject { ["currentNum"] = p.JackBoost, ["maxNum"] = 3, ["recoveryTime"] = 0, ["recoverySecond"] = 3600 };
+		}
+
+		PlayerState jackEntered(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			if (p.JackTeamId == 0 || jack().Status(now, true) != 4) {
+				throw new ApiError(ApiError.BadRequest, "Not in the event, or it is not open.");
+			}
+			return p;
+		}
+
+		// jack/top (ResJackTop): the event's state for this player; jackUserStatus stays null until a team is chosen.
+		JsonObject jackTop(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			JackEventState e = jack();
+			List<long> teams = jackTeams();
+			// The team the entry screen picks first: the one holding the fewest sites.
+			long pickup = teams.OrderBy(t => e.Sites.Values.Count(s => s.Now == t)).ThenBy(t => t).FirstOrDefault();
+			var res = new JsonObject {
+				["eventStatus"] = e.Status(now, p.JackTeamId != 0),
+				["backGroundName"] = server.BackgroundFile,
+				["eventCommonMenu"] = new JsonObject { ["rankingUrl"] = string.Empty, ["rewardUrl"] = string.Empty, ["storyUrl"] = string.Empty, ["numRule"] = 1, ["isPrizeShopReady"] = false },
+				["battleStartTime"] = e.BattleStartTime,
+				["endTime"] = e.EndTime,
+				["pickupTeamId"] = pickup,
+			};
+			if (p.JackTeamId != 0) {
+				res["jackUserStatus"] = new JsonObject {
+					["teamInfo"] = new JsonObject { ["teamId"] = p.JackTeamId, ["characterId"] = p.JackCharacterId },
+					["numEventPoint"] = p.JackEventPoint,
+				};
+				if (now >= e.EndTime) {
+					var ranking = teams.Select(t => (Team: t, Score: jackScore(t))).OrderByDescending(t => t.Score).ThenBy(t => t.Team).ToList();
+					res["eventEndAnimation"] = new JsonObject {
+						["ranking"] = ranking.FindIndex(t => t.Team == p.JackTeamId) + 1,
+						["teamInfoList"] = new JsonArray(ranking.Select(t => (JsonNode)new JsonObject { ["teamId"] = t.Team, ["totalScore"] = t.Score }).ToArray()),
+					};
+				}
+			}
+			return res;
+		}
+
+		// A team's event points: those of its players plus its boss points.
+		long jackScore(long teamId)
+		{
+			long boss;
+			state.Jack.BossPoints.TryGetValue(teamId, out boss);
+			return state.Players.Where(x => x.JackTeamId == teamId).Sum(x => x.JackEventPoint) + boss;
+		}
+
+		// jack/characterselect (ResJackCharacterSelect): entry, joining the team of the character chosen (once).
+		JsonObject jackCharacterSelect(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long characterId = r.GetLong("selectCharacterId");
+			long teamId = 0;
+			if (server.Master != null) {
+				server.Master.query("SELECT team_id FROM m_jack_character WHERE team_id <> 0 AND character_id = " + characterId, x => teamId = x.GetInt64(0));
+			}
+			if (p.JackTeamId != 0 || teamId == 0 || jack().Status(now, false) == 0) {
+				throw new ApiError(ApiError.BadRequest, "Already entered, no such character, or the event is closed.");
+			}
+			p.JackTeamId = teamId;
+			p.JackCharacterId = characterId;
+			return new JsonObject();
+		}
+
+		JsonObject jackEventInfo(JackEventState e)
+		{
+			return new JsonObject { ["roundId"] = e.RoundId, ["period"] = e.Period };
+		}
+
+		// jack/map (ResJackMap): the sites, who holds them, each team's count and boss points, and the round's times.
+		JsonObject jackMap(ApiRequest r)
+		{
+			PlayerState p = jackEntered(r);
+			JackEventState e = jack();
+			JsonObject info = jackEventInfo(e);
+			info["maxRoundId"] = e.MaxRoundId;
+			info["bossStartTime"] = e.BossStartTime;
+			info["bossEndTime"] = e.BossEndTime;
+			info["mapUpdateTime"] = now + 3600 - now % 3600;
+			info["roundEndTime"] = e.EndTime;
+			info["messageInfo"] = new JsonObject { ["fileName"] = string.Empty, ["text"] = "Round " + e.RoundId + ": take the sites next to yours.", ["time"] = 5 };
+			return new JsonObject {
+				["siteInfoList"] = new JsonArray(e.Sites.Select(s => (JsonNode)new JsonObject {
+					["siteId"] = s.Key, ["nowTeam"] = s.Value.Now, ["prevTeam"] = s.Value.Prev, ["isHeat"] = false,
+				}).ToArray()),
+				["teamInfoList"] = new JsonArray(jackTeams().Select(t => {
+					long boss;
+					e.BossPoints.TryGetValue(t, out boss);
+					return (JsonNode)new JsonObject { ["teamId"] = t, ["siteNum"] = e.Sites.Values.Count(s => s.Now == t), ["bossPoint"] = boss };
+				}).ToArray()),
+				["boost"] = jackBoost(p),
+				["eventInfo"] = info,
+				["teamId"] = p.JackTeamId,
+			};
+		}
+
+		long jackSiteType(long siteId)
+		{
+			var site = jackSites().Where(s => s.Site == siteId).ToList();
+			if (site.Count == 0) {
+				throw new ApiError(ApiError.NotFound, "No site " + siteId + ".");
+			}
+			return site[0].Type;
+		}
+
+		// The boss's difficulties: party id (1..3) and its name.
+		static readonly string[] bossDifficulties = { "NORMAL", "HARD", "EXPERT" };
+
+		// jack/map/detail (ResJackMapDetail): a site's popularity by team, its boss battles, and the stamina a battle takes.
+		JsonObject jackMapDetail(ApiRequest r)
+		{
+			PlayerState p = jackEntered(r);
+			JackEventState e = jack();
+			long siteId = r.GetLong("siteId");
+			long type = jackSiteType(siteId);
+			var battles = new JsonArray();
+			if (type == SiteBoss) {
+				for (int i = 0; i < bossDifficulties.Length; i++) {
+					battles.Add(new JsonObject {
+						["bossPartyId"] = i + 1, ["difficulty"] = bossDifficulties[i],
+						["rewardList"] = new JsonArray(new JsonObject { ["rewardType"] = RewardMoney, ["rewardId"] = 0, ["rewardNum"] = 1000 * (i + 1), ["isSell"] = false }),
+					});
+				}
+			}
+			return new JsonObject {
+				["popularList"] = new JsonArray(jackTeams().Select(t => (JsonNode)new JsonObject {
+					["teamId"] = t, ["value"] = state.Players.Count(x => x.JackTeamId == t && x.JackSiteId == siteId),
+				}).ToArray()),
+				["battleList"] = battles,
+				["eventInfo"] = jackEventInfo(e),
+				["teamId"] = p.JackTeamId,
+				["useCharisma"] = type == SiteBoss ? e.BossUseCharisma : e.UseCharisma,
+			};
+		}
+
+		// The rival a site is fought for: a unit built from a master card, stronger on the boss site and by difficulty.
+		JsonObject jackEnemyUnit(long siteId, long teamId, int strength)
+		{
+			List<long> cards = starterCards();
+			long cardId = cards.Count == 0 ? 0 : cards[(int)(siteId % cards.Count)];
+			var stats = cardStats(cardId);
+			return new JsonObject {
+				["hp"] = Math.Max(1, stats.Hp) * 3 * strength, ["atk"] = Math.Max(1, stats.Atk) * 3 * strength,
+				["name"] = "Rival " + siteId, ["cardId"] = cardId, ["teamId"] = teamId,
+			};
+		}
+
+		// jack/battle/{user,boss}/preparation: the rivals of the site chosen (one player unit, or the boss by difficulty).
+		JsonObject jackPreparation(ApiRequest r, bool boss)
+		{
+			PlayerState p = jackEntered(r);
+			JackEventState e = jack();
+			long siteId = r.GetLong("siteId");
+			long type = jackSiteType(siteId);
+			if ((type == SiteBoss) != boss || !jackCanAttack(siteId, p.JackTeamId, type)) {
+				throw new ApiError(ApiError.BadRequest, "Site " + siteId + " cannot be attacked now.");
+			}
+			p.JackSiteId = siteId;
+			var enemies = new JsonArray();
+			if (boss) {
+				for (int i = 0; i < bossDifficulties.Length; i++) {
+					enemies.Add(new JsonObject {
+						["enemyUnitInfo"] = jackEnemyUnit(siteId, 0, 2 + i),
+						["bossInfo"] = new JsonObject { ["bossPartyId"] = i + 1, ["difficulty"] = bossDifficulties[i], ["rewardList"] = new JsonArray() },
+					});
+				}
+			} else {
+				enemies.Add(new JsonObject {
+					["enemyUnitInfo"] = jackEnemyUnit(siteId, e.Sites[siteId].Now, 1),
+					["userInfo"] = new JsonObject {
+						["winCount"] = p.JackWins, ["loseCount"] = p.JackLosses,
+						["changeCondition"] = new JsonObject { ["needMoney"] = e.ChangeMoney, ["remainNum"] = 3 },
+					},
+				});
+			}
+			normalizeStamina(p);
+			return new JsonObject {
+				["boost"] = jackBoost(p),
+				["teamId"] = p.JackTeamId,
+				["enemyInfoList"] = enemies,
+				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["charismaRecoveryTime"] = p.StaminaTime },
+			};
+		}
+
+		// jack/battle/{user,boss}/result: the battle on the site prepared last. It takes stamina; the main unit's total
+		// power against the rival's decides it; a win takes the site (a user battle) or scores boss points, and a boost
+		// doubles the points gained.
+		JsonObject jackResult(ApiRequest r, bool boss)
+		{
+			PlayerState p = jackEntered(r);
+			JackEventState e = jack();
+			long siteId = p.JackSiteId;
+			if (siteId == 0 || (jackSiteType(siteId) == SiteBoss) != boss) {
+				throw new ApiError(ApiError.BadRequest, "No battle prepared.");
+			}
+			long useCharisma = boss ? e.BossUseCharisma : e.UseCharisma;
+			normalizeStamina(p);
+			if (p.Stamina < useCharisma) {
+				throw new ApiError(ApiError.BadRequest, "Not enough stamina.");
+			}
+			bool useBoost = r.Get("useBoost") == "true" && p.JackBoost > 0;
+			p.Stamina -= useCharisma;
+			if (useBoost) {
+				p.JackBoost--;
+			}
+			int strength = boss ? 1 + (int)Math.Clamp(r.GetLong("bossPartyId", 1), 1, bossDifficulties.Length) : 1;
+			JsonObject enemy = jackEnemyUnit(siteId, boss ? 0 : e.Sites[siteId].Now, strength);
+			UnitState main = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
+			var members = main == null ? new List<CardState>() : p.Cards.Where(c => main.Slots.Values.Contains(c.UserCardId)).ToList();
+			bool win = members.Sum(c => c.Hp + c.Atk) >= (long)enemy["hp"] + (long)enemy["atk"];
+			long gained = (win ? e.PointWin : e.PointLose) * (useBoost ? 2 : 1);
+			p.JackEventPoint += gained;
+			if (win) {
+				p.JackWins++;
+				p.JackStraightWins++;
+				if (boss) {
+					long points;
+					e.BossPoints.TryGetValue(p.JackTeamId, out points);
+					e.BossPoints[p.JackTeamId] = points + 1;
+				} else if (e.Sites[siteId].Now != p.JackTeamId) {
+					e.Sites[siteId] = (p.JackTeamId, e.Sites[siteId].Now);
+				}
+			} else {
+				p.JackLosses++;
+				p.JackStraightWins = 0;
+			}
+			p.JackSiteId = 0;
+			// The battle's course is not simulated here: its shape is the model's, the outcome and status are real.
+			JsonObject battle = ModelCatalog.Fill(typeof(NetworkModel.Battle));
+			battle["result"]["winOrLose"] = win ? 1 : 2;
+			battle["result"]["userStatus"] = new JsonObject {
+				["level"] = p.Level, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
+				["maxFriendNum"] = p.MaxFriendNum, ["exp"] = p.Exp, ["money"] = p.Money, ["winNum"] = p.JackWins, ["loseNum"] = p.JackLosses,
+			};
+			return new JsonObject {
+				["siteId"] = siteId,
+				["straightWins"] = p.JackStraightWins,
+				["numEventPoint"] = p.JackEventPoint,
+				["getEventPoint"] = gained,
+				["battle"] = battle,
+				["teamId"] = p.JackTeamId,
+				["boost"] = jackBoost(p),
+			};
+		}
+	}
+}

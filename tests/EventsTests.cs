@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Donuts.Network;
+using NetworkModel;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// The team event's scenes (JackTop, JackCharacterSelect, JackMap, JackBattlePreparation, JackBattleResult), the
+	// profile (PlayerInfo), the settings (Option), the friend screen and the credits, each loaded as its button does.
+	public class EventsTests
+	{
+		// A request as the game's own code makes it (the callers named at each use), answered by the server stand-in.
+		static T send<T>(params IParamElement[] param) where T : BaseResponse
+		{
+			T res = null;
+			Error error = null;
+			var request = ApiClient.Instance.MakeRequest<T>(param);
+			request.OnSuccess += r => res = r;
+			request.OnError -= request.DefaultError;
+			request.OnError += e => error = e;
+			ConnectingManager.Instance.StartCoroutine(request.Connect());
+			Host.Player.StepUntil(() => res != null || error != null, 300);
+			Assert.True(error == null, error == null ? null : error.errorMessage);
+			return res;
+		}
+
+		static GameServer.PlayerState me
+		{
+			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
+		}
+
+		// Entry as JackCharacterIconBase's decide button sends it: the character of team 1.
+		static void enter()
+		{
+			Game.Start();
+			if (me.JackTeamId == 0)
+			{
+				send<ResJackCharacterSelect>(new StringParam<long>("selectCharacterId", 1));
+			}
+		}
+
+		// A site the player's team may attack, by the game's own rule (SiteInfo.CanAttack over the master's lines,
+		// linked as JackMapManager links them).
+		static long attackableSite()
+		{
+			var map = send<ResJackMap>();
+			foreach (var line in JackLineMaster.Load())
+			{
+				var a = map.siteInfoList.First(i => i.siteId == line.SiteId1);
+				var b = map.siteInfoList.First(i => i.siteId == line.SiteId2);
+				a.LinkedSiteInfoList.Add(b);
+				b.LinkedSiteInfoList.Add(a);
+			}
+			return map.siteInfoList.First(s => s.Master.Type == (int)JackMapSite.Type.Normal && s.CanAttack(map.teamId)).siteId;
+		}
+
+		static string text(string objectName)
+		{
+			var line = Host.Player.Texts().FirstOrDefault(t => t.StartsWith(objectName + ": ", StringComparison.Ordinal));
+			return line == null ? null : line.Substring(objectName.Length + 2);
+		}
+
+		[Fact]
+		public void OptionSavesTheSettingsAndReadsThemBack()
+		{
+			var scene = Game.Load<OptionSceneManager>(Scene.Option);
+			var manager = UnityEngine.Object.FindObjectOfType<OptionManager>();
+			// What the game panel's name field and the text speed toggle would set (the panels are scene content).
+			var option = (Option)typeof(OptionManager).GetField("option", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+			option.Game.UserName = "Renamed";
+			option.Game.TextSpeed = (int)Option.TextSpeed.Slow;
+			option.Notification.Greeting = true;
+			option.Notification.Request = false;
+			Assert.True(Host.Player.Tap("saveButton"));
+			Assert.True(Host.Player.StepUntil(() => me.Name == "Renamed", 300));
+			Host.Player.Step(5);
+			Assert.True(me.Greeting);
+			Assert.False(me.RaidRequest);
+			Assert.Equal("Renamed", Player.Instance.UserStatus.userName);
+			Assert.Equal((int)Option.TextSpeed.Slow, Option.Load().Game.TextSpeed);
+			Assert.Equal((int)Option.TextSpeed.Slow, Player.Instance.Option.Game.TextSpeed);
+			Assert.False(manager.IsChanged);
+		}
+
+		[Fact]
+		public void PlayerInfoShowsTheOwnProfileAndLeadsToTheIdolChoice()
+		{
+			Game.Start();
+			me.Name = "ServerName";
+			var scene = Game.Load<PlayerInfoManager>(Scene.PlayerInfo);
+			Assert.Equal("ServerName", Player.Instance.UserStatus.userName);
+			// The own profile's buttons are bound: the idol button leads to SelectProfileIdol.
+			Assert.True(Host.Player.Tap("changeProfileIdolButton"));
+			Assert.Equal(Scene.SelectProfileIdol, SceneManager.Instance.LoadingScene);
+		}
+
+		[Fact]
+		public void CreditShowsTheCreditText()
+		{
+			var scene = Game.Load<CreditManager>(Scene.Credit);
+			Assert.True(scene.DidFinishLoad);
+			Assert.StartsWith("STAFF", text("creditText"));
+		}
+
+		[Fact]
+		public void FriendScreenNeedsItsTabs()
+		{
+			var scene = Game.Load<FriendTopManager>(Scene.Friend, new FriendTopLoadParameter(FriendTopManager.Type.Friend));
+			Assert.NotNull(scene);
+			Assert.Equal(Scene.Friend, SceneManager.Instance.LoadingScene);
+		}
+
+		[Fact]
+		public void JackTopForTheEndAnimationGoesBackWhenThereIsNone()
+		{
+			Game.Start();
+			SaveManager.DeleteKey(SaveKey.JackEventFisrtShow);
+			Game.Load<JackTopManager>(Scene.JackTop, new JackTopLoadParameter(true));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 300));
+			Assert.Equal((int)JackSceneBase.FirstShowType.EventEnd, SaveManager.GetInt(SaveKey.JackEventFisrtShow));
+		}
+
+		[Fact]
+		public void JackTopAsksForTheEvent()
+		{
+			string asked = null;
+			Game.Start();
+			Game.Server.Log = line => { if (line.Contains("/jack/top")) asked = line; };
+			try
+			{
+				var scene = Game.Load<JackTopManager>(Scene.JackTop);
+				Assert.NotNull(scene);
+				Assert.EndsWith("200 (" + asked.Split('(')[1], asked);
+				Assert.True(Game.Server.State.Jack.Begun);
+			}
+			finally
+			{
+				Game.Server.Log = null;
+			}
+		}
+
+		[Fact]
+		public void JackCharacterSelectBuildsTheTeamsOfTheMaster()
+		{
+			Game.Start();
+			Game.Load<JackCharacterSelectManager>(Scene.JackCharacterSelect, new JackCharacterSelectLoadParameter(2));
+			Assert.Equal(Scene.JackCharacterSelect, SceneManager.Instance.LoadingScene);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<JackTeamPanelBase>(), p => p.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void JackMapShowsTheRoundAndTheBoost()
+		{
+			enter();
+			Game.Load<JackMapManager>(Scene.JackMap);
+			Assert.Equal("1/3", text("roundId"));
+			Assert.Equal(MessageID.MediaJack, Player.Instance.EventCP.Name);
+			Assert.Equal(me.JackBoost, Player.Instance.EventCP.currentNum);
+		}
+
+		[Fact]
+		public void JackBattlePreparationKeepsTheBattleForResume()
+		{
+			enter();
+			SaveManager.DeleteKey(SaveKey.JackBattleStatus);
+			// As JackMapPopupManager's battle button on a site the team may attack.
+			var res = send<ResJackBattleUserPreparation>(new StringParam<long>("siteId", attackableSite()));
+			Game.Load<JackBattlePreparationManager>(Scene.JackBattlePreparation, new JackBattleLoadParameter(res));
+			Assert.Equal(Scene.JackBattlePreparation, SceneManager.Instance.LoadingScene);
+			Assert.True(Player.Instance.GetSession(SessionKey.DisableMypageButton, false));
+			var kept = Donuts.Datas.Json.Parse<JackBattleLoadParameter>(SaveManager.GetString(SaveKey.JackBattleStatus, string.Empty));
+			Assert.True(kept.IsUser);
+			Assert.Equal(me.JackTeamId, kept.Data.teamId);
+		}
+
+		[Fact]
+		public void JackBattleResultCountsThePoints()
+		{
+			enter();
+			long before = me.JackEventPoint;
+			long site = attackableSite();
+			send<ResJackBattleUserPreparation>(new StringParam<long>("siteId", site));
+			// As JackBattlePreparationManager's battle connection, then Battle's end hands the answer on.
+			var res = send<ResJackBattleUserResult>(new StringParam<bool>("useBoost", false));
+			Assert.Equal(before + res.getEventPoint, res.numEventPoint);
+			Assert.Equal(me.JackEventPoint, res.numEventPoint);
+			Assert.Equal(res.battle.result.winOrLose == 1, Game.Server.State.Jack.Sites[site].Now == me.JackTeamId);
+			Game.Load<JackBattleResultManager>(Scene.JackBattleResult, new BattleLoadParameter(res, BattleManager.Type.Jack));
+			Assert.Equal(Scene.JackBattleResult, SceneManager.Instance.LoadingScene);
+		}
+	}
+}
