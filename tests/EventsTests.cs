@@ -106,11 +106,20 @@ namespace Tests
 		}
 
 		[Fact]
-		public void FriendScreenNeedsItsTabs()
+		public void FriendTabConnectsForTheLists()
 		{
 			var scene = Game.Load<FriendTopManager>(Scene.Friend, new FriendTopLoadParameter(FriendTopManager.Type.Friend));
-			Assert.NotNull(scene);
 			Assert.Equal(Scene.Friend, SceneManager.Instance.LoadingScene);
+			// The friend tab's content (FriendMenuNode's ContentManager), connected as the tab's activation connects it:
+			// the lists by RelationType (0 unused), this player having no friends or requests.
+			var tab = UnityEngine.Object.FindObjectsOfType<FriendManager>().First();
+			bool connected = false;
+			tab.Connect(() => connected = true);
+			Assert.True(Host.Player.StepUntil(() => connected, 300));
+			var lists = (System.Collections.Generic.List<System.Collections.Generic.List<FriendListData>>)typeof(FriendManager)
+				.GetField("listData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tab);
+			Assert.Equal(4, lists.Count);
+			Assert.All(lists, l => Assert.Empty(l));
 		}
 
 		[Fact]

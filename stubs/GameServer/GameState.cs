@@ -132,6 +132,8 @@ namespace GameServer
 		public long ResourceRevision = 1;
 		// The team event the jack/* paths answer from (Handlers.Events.cs).
 		public JackEventState Jack = new JackEventState();
+		// Friendships, friend requests and greetings (Handlers.Events.cs).
+		public FriendBook Friends = new FriendBook();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 

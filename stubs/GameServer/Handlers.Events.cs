@@ -1,5 +1,5 @@
 // Stand-in for the game server's API handlers of the event, profile, option and friend screens (server not available
-// here): the team event (jack/*), player/main, option/result, player/comment/result and friend/*.
+// here): the team event (jack/*), player/main, option/result, player/comment/result, friend/* and greeting/*.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,6 +47,49 @@ namespace GameServer
 		}
 	}
 
+	public class FriendRequestState
+	{
+		public long Id, From, To;
+	}
+
+	public class GreetingState
+	{
+		public long Id, From, To, Time;
+		public string Comment;
+	}
+
+	// Who is friends with whom, the friend requests on their way, and the comments left on profiles.
+	public class FriendBook
+	{
+		public const int NoRelation = 0, Friend = 1, Requesting = 2, Receiving = 3;
+		public long NextId = 1;
+		public readonly List<(long A, long B)> Pairs = new List<(long, long)>();
+		public readonly List<FriendRequestState> Requests = new List<FriendRequestState>();
+		public readonly List<GreetingState> Greetings = new List<GreetingState>();
+
+		public IEnumerable<long> FriendsOf(long id)
+		{
+			return Pairs.Where(x => x.A == id || x.B == id).Select(x => x.A == id ? x.B : x.A);
+		}
+
+		public FriendRequestState Request(long from, long to)
+		{
+			var q = new FriendRequestState { Id = NextId++, From = from, To = to };
+			Requests.Add(q);
+			return q;
+		}
+
+		// The game's RelationType of other to me, and the request between them if any.
+		public (int Type, long RequestId) Relation(long me, long other)
+		{
+			if (FriendsOf(me).Contains(other)) {
+				return (Friend, 0);
+			}
+			FriendRequestState q = Requests.FirstOrDefault(x => (x.From == me && x.To == other) || (x.From == other && x.To == me));
+			return q == null ? (NoRelation, 0) : (q.From == me ? Requesting : Receiving, q.Id);
+		}
+	}
+
 	public partial class Handlers
 	{
 		const int SiteHome = 0, SiteNormal = 1, SiteBoss = 2;
@@ -58,6 +101,14 @@ namespace GameServer
 			Table["option/result"] = optionResult;
 			Table["friend/list"] = friendList;
 			Table["friend/search"] = friendSearch;
+			Table["friend/request/result"] = friendRequest;
+			Table["friend/request/cancel"] = r => friendAnswer(r, true, false);
+			Table["friend/notice/consent"] = r => friendAnswer(r, false, true);
+			Table["friend/notice/refusal"] = r => friendAnswer(r, false, false);
+			Table["friend/release"] = friendRelease;
+			Table["greeting/result"] = greeting;
+			Table["greeting/history"] = greetingHistory;
+			Table["greeting/comment/delete"] = greetingDelete;
 			Table["jack/top"] = jackTop;
 			Table["jack/characterselect"] = jackCharacterSelect;
 			Table["jack/map"] = jackMap;
@@ -77,6 +128,7 @@ namespace GameServer
 				throw new ApiError(ApiError.NotFound, "No player " + r.Get("userId") + ".");
 			}
 			normalizeStamina(p);
+			var relation = state.Friends.Relation(me.Id, p.Id);
 			UnitState main = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
 			var cards = new JsonArray();
 			if (main != null) {
@@ -95,9 +147,9 @@ namespace GameServer
 				["userStatus"] = new JsonObject {
 					["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
 					["userId"] = p.Id, ["userName"] = p.Name, ["level"] = p.Level, ["ingTotalLevel"] = 0,
-					["nextLvExp"] = 0, ["ingNextLvExp"] = 0, ["userTypeId"] = p.TypeId, ["friendCount"] = 0,
+					["nextLvExp"] = 0, ["ingNextLvExp"] = 0, ["userTypeId"] = p.TypeId, ["friendCount"] = state.Friends.FriendsOf(p.Id).Count(),
 					["profileCardId"] = p.ProfileCardId, ["userCode"] = p.UserCode, ["lastLoginTime"] = now,
-					["comment"] = p.Comment ?? string.Empty, ["relationType"] = 0, ["friendRequestId"] = 0,
+					["comment"] = p.Comment ?? string.Empty, ["relationType"] = relation.Type, ["friendRequestId"] = relation.RequestId,
 				},
 				["userAppealUnit"] = new JsonObject { ["unitName"] = main == null ? string.Empty : main.Name, ["unitCardList"] = cards },
 				["userRecord"] = new JsonObject {
@@ -135,23 +187,133 @@ namespace GameServer
 			return new JsonObject();
 		}
 
-		// friend/list (ResFriend): this server keeps no friendships: every list is empty.
-		JsonObject friendList(ApiRequest r)
+		// A player as the friend lists show one.
+		JsonObject friendEntry(PlayerState p, long requestId)
 		{
-			authenticate(r, r.Pid);
-			return new JsonObject { ["friendList"] = new JsonArray(), ["requestList"] = new JsonArray(), ["noticeList"] = new JsonArray() };
+			return new JsonObject {
+				["userId"] = p.Id, ["userName"] = p.Name, ["level"] = p.Level, ["profileCardId"] = p.ProfileCardId,
+				["lastLoginTime"] = now, ["comment"] = p.Comment ?? string.Empty, ["friendRequestId"] = requestId,
+			};
 		}
 
-		// friend/search (ResFriendSearch): the other players whose user code is the one asked for (none when empty).
+		// friend/list (ResFriend): friends, the requests sent, and those received.
+		JsonObject friendList(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			FriendBook book = state.Friends;
+			return new JsonObject {
+				["friendList"] = new JsonArray(book.FriendsOf(me.Id).Select(id => (JsonNode)friendEntry(state.Find(id), 0)).ToArray()),
+				["requestList"] = new JsonArray(book.Requests.Where(q => q.From == me.Id).Select(q => (JsonNode)friendEntry(state.Find(q.To), q.Id)).ToArray()),
+				["noticeList"] = new JsonArray(book.Requests.Where(q => q.To == me.Id).Select(q => (JsonNode)friendEntry(state.Find(q.From), q.Id)).ToArray()),
+			};
+		}
+
+		// friend/search (ResFriendSearch): other players whose user code is searchParam or whose name holds it (all of
+		// them when it is empty), ten a page, with the relation to the caller.
 		JsonObject friendSearch(ApiRequest r)
 		{
 			PlayerState me = authenticate(r, r.Pid);
-			string code = r.Get("userCode", string.Empty);
-			var found = state.Players.Where(p => p.Id != me.Id && p.SetupComplete && code.Length > 0 && p.UserCode == code).Select(p => (JsonNode)new JsonObject {
-				["userId"] = p.Id, ["userName"] = p.Name, ["level"] = p.Level, ["profileCardId"] = p.ProfileCardId,
-				["lastLoginTime"] = now, ["comment"] = p.Comment ?? string.Empty, ["friendRequestId"] = 0, ["relationType"] = 0,
-			});
+			string word = r.Get("searchParam", string.Empty).Trim();
+			int page = (int)Math.Max(0, r.GetLong("page"));
+			var found = state.Players
+				.Where(p => p.Id != me.Id && p.SetupComplete && (word.Length == 0 || p.UserCode == word || p.Name.Contains(word, StringComparison.OrdinalIgnoreCase)))
+				.Skip(page * 10).Take(10)
+				.Select(p => {
+					var relation = state.Friends.Relation(me.Id, p.Id);
+					JsonObject o = friendEntry(p, relation.RequestId);
+					o["relationType"] = relation.Type;
+					return (JsonNode)o;
+				});
 			return new JsonObject { ["searchList"] = new JsonArray(found.ToArray()) };
+		}
+
+		// friend/request/result (ResFriendRequest): requests to the players in userId[], while both have room.
+		JsonObject friendRequest(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			var sent = new JsonArray();
+			foreach (long id in r.GetLongList("userId").Distinct()) {
+				PlayerState to = state.Find(id);
+				if (to == null || to.Id == me.Id || state.Friends.Relation(me.Id, id).Type != FriendBook.NoRelation) {
+					throw new ApiError(ApiError.BadRequest, "No request can go to player " + id + ".");
+				}
+				if (state.Friends.FriendsOf(me.Id).Count() >= friendLimit(me) || state.Friends.FriendsOf(id).Count() >= friendLimit(to)) {
+					throw new ApiError(ApiError.BadRequest, "The friend list is full.");
+				}
+				sent.Add(new JsonObject { ["userId"] = id, ["friendRequestId"] = state.Friends.Request(me.Id, id).Id });
+			}
+			return new JsonObject { ["requestList"] = sent };
+		}
+
+		long friendLimit(PlayerState p)
+		{
+			long max = server.Master == null ? 0 : server.Master.MaxFriendNum(p.Level);
+			return max > 0 ? max : p.MaxFriendNum;
+		}
+
+		// friend/request/cancel, friend/notice/consent, friend/notice/refusal: the requests named in friendRequestId[]
+		// (sent by the caller for a cancel, received for the others) are dropped; a consent makes friends.
+		JsonObject friendAnswer(ApiRequest r, bool sentByMe, bool consent)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			foreach (long id in r.GetLongList("friendRequestId")) {
+				FriendRequestState q = state.Friends.Requests.FirstOrDefault(x => x.Id == id && (sentByMe ? x.From : x.To) == me.Id);
+				if (q == null) {
+					throw new ApiError(ApiError.NotFound, "No friend request " + id + ".");
+				}
+				state.Friends.Requests.Remove(q);
+				if (consent) {
+					state.Friends.Pairs.Add((q.From, q.To));
+				}
+			}
+			return new JsonObject();
+		}
+
+		// friend/release (ResFriendRelease): ends the friendship with userId.
+		JsonObject friendRelease(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			long id = r.GetLong("userId");
+			if (state.Friends.Pairs.RemoveAll(x => (x.A == me.Id && x.B == id) || (x.A == id && x.B == me.Id)) == 0) {
+				throw new ApiError(ApiError.NotFound, "Player " + id + " is no friend.");
+			}
+			normalizeStamina(me);
+			return new JsonObject { ["userStatus"] = new JsonObject { ["charisma"] = me.Stamina, ["maxCharisma"] = me.MaxStamina, ["charismaRecoveryTime"] = me.StaminaTime } };
+		}
+
+		// greeting/result (ResGreeting): a comment left on userId's profile; greeting/history (ResGreetingHistory): the
+		// comments left for the caller; greeting/comment/delete: drops those named in greetingHistoryId[].
+		JsonObject greeting(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			string comment = r.Get("comment", string.Empty).Trim();
+			if (state.Find(r.GetLong("userId")) == null || comment.Length == 0) {
+				throw new ApiError(ApiError.BadRequest, "No one to greet, or nothing said.");
+			}
+			state.Friends.Greetings.Add(new GreetingState { Id = state.Friends.NextId++, From = me.Id, To = r.GetLong("userId"), Comment = comment, Time = now });
+			return new JsonObject();
+		}
+
+		JsonObject greetingHistory(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			return new JsonObject {
+				["historyList"] = new JsonArray(state.Friends.Greetings.Where(g => g.To == me.Id).OrderByDescending(g => g.Id).Select(g => {
+					PlayerState from = state.Find(g.From);
+					return (JsonNode)new JsonObject {
+						["userId"] = g.From, ["userName"] = from.Name, ["comment"] = g.Comment, ["profileCardId"] = from.ProfileCardId, ["greetingHistoryId"] = g.Id,
+						["greetingDate"] = DateTimeOffset.FromUnixTimeSeconds(g.Time).ToLocalTime().ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture),
+					};
+				}).ToArray()),
+			};
+		}
+
+		JsonObject greetingDelete(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			var ids = r.GetLongList("greetingHistoryId");
+			state.Friends.Greetings.RemoveAll(g => g.To == me.Id && ids.Contains(g.Id));
+			return new JsonObject();
 		}
 
 		// The event's sites and lines from the master database.
