@@ -83,6 +83,10 @@ namespace Tests
 			Assert.Equal((int)Option.TextSpeed.Slow, Option.Load().Game.TextSpeed);
 			Assert.Equal((int)Option.TextSpeed.Slow, Player.Instance.Option.Game.TextSpeed);
 			Assert.False(manager.IsChanged);
+			// The next login (TitleManager's) hands the notification settings back to Player.Create.
+			var login = send<ResLogin>();
+			Assert.True(login.userStatus.greetingFlg);
+			Assert.False(login.userStatus.raidRequestFlg);
 		}
 
 		[Fact]
@@ -142,7 +146,7 @@ namespace Tests
 			{
 				var scene = Game.Load<JackTopManager>(Scene.JackTop);
 				Assert.NotNull(scene);
-				Assert.EndsWith("200 (" + asked.Split('(')[1], asked);
+				Assert.Contains("-> 200", asked);
 				Assert.True(Game.Server.State.Jack.Begun);
 			}
 			finally
@@ -157,7 +161,9 @@ namespace Tests
 			Game.Start();
 			Game.Load<JackCharacterSelectManager>(Scene.JackCharacterSelect, new JackCharacterSelectLoadParameter(2));
 			Assert.Equal(Scene.JackCharacterSelect, SceneManager.Instance.LoadingScene);
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<JackTeamPanelBase>(), p => p.gameObject.activeSelf);
+			// The first team of the master gets its panel (a copy of the scene's teamBase), which then needs the scene's
+			// team art.
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<JackTeamPanelBase>(), p => p.name.EndsWith("(Clone)") && p.gameObject.activeSelf);
 		}
 
 		[Fact]
