@@ -10,8 +10,15 @@ namespace Tests
 {
 	// The team event's scenes (JackTop, JackCharacterSelect, JackMap, JackBattlePreparation, JackBattleResult), the
 	// profile (PlayerInfo), the settings (Option), the friend screen and the credits, each loaded as its button does.
-	public class EventsTests
+	public class EventsTests : IDisposable
 	{
+		// Each test leaves for MyPage, as the header's home button does, so the next one starts from there.
+		public void Dispose()
+		{
+			SceneManager.Instance.LoadScene(Scene.MyPage);
+			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<MyPageManager>() != null, 300);
+		}
+
 		// A request as the game's own code makes it (the callers named at each use), answered by the server stand-in.
 		static T send<T>(params IParamElement[] param) where T : BaseResponse
 		{
