@@ -33,7 +33,7 @@ namespace GameServer
 		public bool RaidRequest = true, PrivateLesson, Greeting, GachaChanceVariation;
 		public string Comment = string.Empty;
 		// The team event (jack/*): the team and character chosen (0: not entered), its points and boosts.
-		public long JackTeamId, JackCharacterId, JackEventPoint, JackStraightWins, JackWins, JackLosses, JackBoost = 3, JackSiteId;
+		public long JackTeamId, JackCharacterId, JackEventPoint, JackStraightWins, JackWins, JackLosses, JackBoost = 3, JackSiteId, JackChanges;
 		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.
 		public long HandoverRequestId;
 		public string HandoverUuid;

@@ -19,7 +19,8 @@ namespace GameServer
 
 		public bool Begun { get { return EndTime != 0; } }
 
-		// Entry is open a day before battles start; battles run for a week; the boss site opens for the first hour.
+		// The event starts with its battles under way and runs for a week; the boss site is open for the first hour.
+		// (Set the times back or forth to see entry time or the end.)
 		public void Begin(long now, IEnumerable<(long Site, long Type)> sites)
 		{
 			BattleStartTime = now - 60;
@@ -115,6 +116,8 @@ namespace GameServer
 			Table["jack/map/detail"] = jackMapDetail;
 			Table["jack/battle/user/preparation"] = r => jackPreparation(r, false);
 			Table["jack/battle/boss/preparation"] = r => jackPreparation(r, true);
+			Table["jack/battle/user/change"] = jackUserChange;
+			Table["jack/item"] = jackItem;
 			Table["jack/battle/user/result"] = r => jackResult(r, false);
 			Table["jack/battle/boss/result"] = r => jackResult(r, true);
 		}
@@ -509,14 +512,14 @@ namespace GameServer
 		}
 
 		// The rival a site is fought for: a unit built from a master card, stronger on the boss site and by difficulty.
-		JsonObject jackEnemyUnit(long siteId, long teamId, int strength)
+		JsonObject jackEnemyUnit(long siteId, long teamId, int strength, long change = 0)
 		{
 			List<long> cards = starterCards();
-			long cardId = cards.Count == 0 ? 0 : cards[(int)(siteId % cards.Count)];
+			long cardId = cards.Count == 0 ? 0 : cards[(int)((siteId + change) % cards.Count)];
 			var stats = cardStats(cardId);
 			return new JsonObject {
 				["hp"] = Math.Max(1, stats.Hp) * 3 * strength, ["atk"] = Math.Max(1, stats.Atk) * 3 * strength,
-				["name"] = "Rival " + siteId, ["cardId"] = cardId, ["teamId"] = teamId,
+				["name"] = "Rival " + siteId + (change == 0 ? string.Empty : "-" + change), ["cardId"] = cardId, ["teamId"] = teamId,
 			};
 		}
 
@@ -531,6 +534,7 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "Site " + siteId + " cannot be attacked now.");
 			}
 			p.JackSiteId = siteId;
+			p.JackChanges = 0;
 			var enemies = new JsonArray();
 			if (boss) {
 				for (int i = 0; i < bossDifficulties.Length; i++) {
@@ -544,7 +548,7 @@ namespace GameServer
 					["enemyUnitInfo"] = jackEnemyUnit(siteId, e.Sites[siteId].Now, 1),
 					["userInfo"] = new JsonObject {
 						["winCount"] = p.JackWins, ["loseCount"] = p.JackLosses,
-						["changeCondition"] = new JsonObject { ["needMoney"] = e.ChangeMoney, ["remainNum"] = 3 },
+						["changeCondition"] = new JsonObject { ["needMoney"] = e.ChangeMoney, ["remainNum"] = JackMaxChanges },
 					},
 				});
 			}
@@ -555,6 +559,43 @@ namespace GameServer
 				["enemyInfoList"] = enemies,
 				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["charismaRecoveryTime"] = p.StaminaTime },
 			};
+		}
+
+		const long JackMaxChanges = 3;
+
+		// jack/battle/user/change (ResJackBattleUserChange): another rival for the site prepared, for money, a few times.
+		JsonObject jackUserChange(ApiRequest r)
+		{
+			PlayerState p = jackEntered(r);
+			JackEventState e = jack();
+			if (p.JackSiteId == 0 || jackSiteType(p.JackSiteId) == SiteBoss || p.JackChanges >= JackMaxChanges || p.Money < e.ChangeMoney) {
+				throw new ApiError(ApiError.BadRequest, "No rival can be changed now.");
+			}
+			p.Money -= e.ChangeMoney;
+			p.JackChanges++;
+			return new JsonObject {
+				["enemyInfo"] = new JsonObject {
+					["enemyUnitInfo"] = jackEnemyUnit(p.JackSiteId, e.Sites[p.JackSiteId].Now, 1, p.JackChanges),
+					["userInfo"] = new JsonObject {
+						["winCount"] = p.JackWins, ["loseCount"] = p.JackLosses,
+						["changeCondition"] = new JsonObject { ["needMoney"] = e.ChangeMoney, ["remainNum"] = JackMaxChanges - p.JackChanges },
+					},
+				},
+				["userStatus"] = new JsonObject { ["money"] = p.Money },
+			};
+		}
+
+		// jack/item (ResJackUseItem): one of the item itemId is used up and the boosts are full again.
+		JsonObject jackItem(ApiRequest r)
+		{
+			PlayerState p = jackEntered(r);
+			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == r.GetLong("itemId") && i.Num > 0);
+			if (item == null) {
+				throw new ApiError(ApiError.BadRequest, "No such item.");
+			}
+			item.Num--;
+			p.JackBoost = 3;
+			return new JsonObject { ["userItem"] = userItem(item), ["boost"] = jackBoost(p) };
 		}
 
 		// jack/battle/{user,boss}/result: the battle on the site prepared last. It takes stamina; the main unit's total
@@ -579,7 +620,7 @@ namespace GameServer
 				p.JackBoost--;
 			}
 			int strength = boss ? 1 + (int)Math.Clamp(r.GetLong("bossPartyId", 1), 1, bossDifficulties.Length) : 1;
-			JsonObject enemy = jackEnemyUnit(siteId, boss ? 0 : e.Sites[siteId].Now, strength);
+			JsonObject enemy = jackEnemyUnit(siteId, boss ? 0 : e.Sites[siteId].Now, strength, boss ? 0 : p.JackChanges);
 			UnitState main = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
 			var members = main == null ? new List<CardState>() : p.Cards.Where(c => main.Slots.Values.Contains(c.UserCardId)).ToList();
 			bool win = members.Sum(c => c.Hp + c.Atk) >= (long)enemy["hp"] + (long)enemy["atk"];
