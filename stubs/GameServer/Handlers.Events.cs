@@ -430,7 +430,7 @@ namespace GameServer
 			long characterId = r.GetLong("selectCharacterId");
 			long teamId = 0;
 			if (server.Master != null) {
-				server.Master.query("SELECT team_id FROM m_jack_character WHERE team_id <> 0 AND character_id = " + characterId, x => teamId = x.GetInt64(0));
+				server.Master.query("SELECT team_id FROM m_jack_character WHERE team_id <> 0 AND character_id = $id", x => teamId = x.GetInt64(0), ("$id", characterId));
 			}
 			if (p.JackTeamId != 0 || teamId == 0 || jack().Status(now, false) == 0) {
 				throw new ApiError(ApiError.BadRequest, "Already entered, no such character, or the event is closed.");
