@@ -511,14 +511,17 @@ namespace GameServer
 			};
 		}
 
-		// The rival a site is fought for: a unit built from a master card, stronger on the boss site and by difficulty.
+		// The rival a site is fought for: a unit with a master card's stats times strength (a player's rival 3, about a
+		// starting unit of three; the boss 2, 3, 4 by difficulty).
+		const int JackRivalStrength = 3;
+
 		JsonObject jackEnemyUnit(long siteId, long teamId, int strength, long change = 0)
 		{
 			List<long> cards = starterCards();
 			long cardId = cards.Count == 0 ? 0 : cards[(int)((siteId + change) % cards.Count)];
 			var stats = cardStats(cardId);
 			return new JsonObject {
-				["hp"] = Math.Max(1, stats.Hp) * 3 * strength, ["atk"] = Math.Max(1, stats.Atk) * 3 * strength,
+				["hp"] = Math.Max(1, stats.Hp) * strength, ["atk"] = Math.Max(1, stats.Atk) * strength,
 				["name"] = "Rival " + siteId + (change == 0 ? string.Empty : "-" + change), ["cardId"] = cardId, ["teamId"] = teamId,
 			};
 		}
@@ -545,7 +548,7 @@ namespace GameServer
 				}
 			} else {
 				enemies.Add(new JsonObject {
-					["enemyUnitInfo"] = jackEnemyUnit(siteId, e.Sites[siteId].Now, 1),
+					["enemyUnitInfo"] = jackEnemyUnit(siteId, e.Sites[siteId].Now, JackRivalStrength),
 					["userInfo"] = new JsonObject {
 						["winCount"] = p.JackWins, ["loseCount"] = p.JackLosses,
 						["changeCondition"] = new JsonObject { ["needMoney"] = e.ChangeMoney, ["remainNum"] = JackMaxChanges },
@@ -575,7 +578,7 @@ namespace GameServer
 			p.JackChanges++;
 			return new JsonObject {
 				["enemyInfo"] = new JsonObject {
-					["enemyUnitInfo"] = jackEnemyUnit(p.JackSiteId, e.Sites[p.JackSiteId].Now, 1, p.JackChanges),
+					["enemyUnitInfo"] = jackEnemyUnit(p.JackSiteId, e.Sites[p.JackSiteId].Now, JackRivalStrength, p.JackChanges),
 					["userInfo"] = new JsonObject {
 						["winCount"] = p.JackWins, ["loseCount"] = p.JackLosses,
 						["changeCondition"] = new JsonObject { ["needMoney"] = e.ChangeMoney, ["remainNum"] = JackMaxChanges - p.JackChanges },
@@ -619,7 +622,7 @@ namespace GameServer
 			if (useBoost) {
 				p.JackBoost--;
 			}
-			int strength = boss ? 1 + (int)Math.Clamp(r.GetLong("bossPartyId", 1), 1, bossDifficulties.Length) : 1;
+			int strength = boss ? 1 + (int)Math.Clamp(r.GetLong("bossPartyId", 1), 1, bossDifficulties.Length) : JackRivalStrength;
 			JsonObject enemy = jackEnemyUnit(siteId, boss ? 0 : e.Sites[siteId].Now, strength, boss ? 0 : p.JackChanges);
 			UnitState main = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
 			var members = main == null ? new List<CardState>() : p.Cards.Where(c => main.Slots.Values.Contains(c.UserCardId)).ToList();
