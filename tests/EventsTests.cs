@@ -100,6 +100,7 @@ namespace Tests
 		public void PlayerInfoShowsTheOwnProfileAndLeadsToTheIdolChoice()
 		{
 			Game.Start();
+			// The name as changed elsewhere (another device): the profile brings it in.
 			me.Name = "ServerName";
 			var scene = Game.Load<PlayerInfoManager>(Scene.PlayerInfo);
 			Assert.Equal("ServerName", Player.Instance.UserStatus.userName);
@@ -196,6 +197,10 @@ namespace Tests
 			var kept = Donuts.Datas.Json.Parse<JackBattleLoadParameter>(SaveManager.GetString(SaveKey.JackBattleStatus, string.Empty));
 			Assert.True(kept.IsUser);
 			Assert.Equal(me.JackTeamId, kept.Data.teamId);
+			// Left as the battle's start leaves them (goBattle), so that Title offers no resume and MyPage's buttons work.
+			SaveManager.DeleteKey(SaveKey.JackBattleStatus);
+			SaveManager.Save();
+			Player.Instance.DeleteSession(SessionKey.DisableMypageButton);
 		}
 
 		[Fact]
