@@ -104,6 +104,15 @@ namespace Tests
 			me.Name = "ServerName";
 			var scene = Game.Load<PlayerInfoManager>(Scene.PlayerInfo);
 			Assert.Equal("ServerName", Player.Instance.UserStatus.userName);
+			// The home image button opens the picker; a tap on the picked-up picture (its button calls OnTap) keeps its id.
+			SaveManager.SetInt(SaveKey.BackgroundID, -1);
+			Assert.True(Host.Player.Tap("changeHomeImageButton"));
+			var picker = UnityEngine.Object.FindObjectOfType<SelectBackgroundManager>();
+			Assert.True(picker.gameObject.activeInHierarchy);
+			var picture = UnityEngine.Object.FindObjectsOfType<SelectBackgroundNode>().Single(n => n.IsPickuped);
+			picture.OnTap();
+			Assert.Equal(Player.Instance.Backgrounds[0].id, SaveManager.GetInt(SaveKey.BackgroundID));
+			Assert.False(picker.gameObject.activeSelf);
 			// The own profile's buttons are bound: the idol button leads to SelectProfileIdol.
 			Assert.True(Host.Player.Tap("changeProfileIdolButton"));
 			Assert.Equal(Scene.SelectProfileIdol, SceneManager.Instance.LoadingScene);
