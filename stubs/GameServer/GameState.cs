@@ -21,6 +21,10 @@ namespace GameServer
 		public long PaidCoins;
 		public long FriendPoint;
 		public long SeventhPoint;
+		// Event points to spend on the event box draw, and that box's state: cards drawn from it, boxes emptied.
+		public long EventPoint;
+		public long EventBoxDrawn;
+		public long EventBoxLoop;
 		public long Stamina;
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
@@ -125,6 +129,8 @@ namespace GameServer
 		public string InspectionUrl = string.Empty;
 		// The resource revision the client is brought to by setup/resource/result.
 		public long ResourceRevision = 1;
+		// Store orders whose coins were credited (payment/result): a receipt counts once.
+		public readonly HashSet<string> CreditedOrders = new HashSet<string>();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 

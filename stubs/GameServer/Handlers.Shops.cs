@@ -1,0 +1,336 @@
+// Stand-in for the game server's shop and gacha API (server not available here): the shop, the coin shop with its
+// receipt check, the prize shop, and gacha draws, built from GameState and the master cards.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Handlers
+	{
+		// PaymentType values a draw is paid with.
+		const int PayCoin = 1, PayFriendPoint = 2, PayTicket = 3, PayPaidCoin = 5, PaySeventhPoint = 8, PayEventPoint = 9;
+
+		// One draw option of a gacha (GachaDetail).
+		class DrawOption
+		{
+			public long Id;
+			public string Name;
+			public int Payment;
+			public long Price;
+			public long Count;
+			public long TicketItemId;
+		}
+
+		// A gacha and its draw options; EventBox: drawn from a box of BoxSize cards that refills when emptied.
+		class GachaOffer
+		{
+			public long Id;
+			public string Name;
+			public long Category;
+			public bool EventBox;
+			public DrawOption[] Options;
+		}
+
+		static readonly Random drawRandom = new Random();
+		const long EventBoxSize = 10;
+		// Seventh points given for each card drawn with coins.
+		const long SeventhPointPerCoinCard = 1;
+
+		static readonly GachaOffer[] gachas = {
+			new GachaOffer { Id = 1, Name = "Friend Scout", Category = 1, Options = new[] {
+				new DrawOption { Id = 101, Name = "Friend Scout x1", Payment = PayFriendPoint, Price = 200, Count = 1 },
+				new DrawOption { Id = 102, Name = "Friend Scout x10", Payment = PayFriendPoint, Price = 2000, Count = 10 },
+			} },
+			new GachaOffer { Id = 2, Name = "Audition", Category = 2, Options = new[] {
+				new DrawOption { Id = 201, Name = "Audition x1", Payment = PayCoin, Price = 50, Count = 1 },
+				new DrawOption { Id = 202, Name = "Audition x10", Payment = PayCoin, Price = 500, Count = 10 },
+			} },
+			new GachaOffer { Id = 3, Name = "Event Box", Category = 3, EventBox = true, Options = new[] {
+				new DrawOption { Id = 301, Name = "Event Box x1", Payment = PayEventPoint, Price = 100, Count = 1 },
+			} },
+		};
+
+		// The coin products the store sells (SaleCoin): id, store product id, coins, price.
+		static readonly (long Id, string ProductId, long Coins, long Price)[] saleCoins = {
+			(1, "coin.pack.small", 60, 120),
+			(2, "coin.pack.medium", 310, 600),
+			(3, "coin.pack.large", 1300, 2400),
+		};
+
+		partial void addShops()
+		{
+			Table["shop/main2"] = shopMain;
+			Table["shop/coin/main"] = coinMain;
+			Table["payment/result"] = paymentResult;
+			Table["prizeshop/main"] = prizeShopMain;
+			Table["gacha/main"] = gachaMain;
+			Table["gacha/result"] = gachaResult;
+		}
+
+		// shop/main2 (ResShopMain): the normal shop's master items (m_shop_item) by category, each with its quantity
+		// choices (m_shop_item_detail); no limited shop.
+		JsonObject shopMain(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			var items = new List<(long Id, long Category)>();
+			var details = new List<(long Id, long ItemId)>();
+			if (server.Master != null) {
+				server.Master.Query("SELECT shop_item_id, shop_category FROM m_shop_item WHERE delete_flg = 0 ORDER BY priority, shop_item_id", row => items.Add((row.GetInt64(0), row.GetInt64(1))));
+				server.Master.Query("SELECT shop_item_detail_id, shop_item_id FROM m_shop_item_detail WHERE delete_flg = 0 ORDER BY shop_item_detail_id", row => details.Add((row.GetInt64(0), row.GetInt64(1))));
+			}
+			var categories = new JsonArray();
+			foreach (var category in items.GroupBy(i => i.Category).OrderBy(g => g.Key)) {
+				categories.Add(new JsonObject {
+					["shopCategory"] = category.Key,
+					["menuButtonPath_normal"] = "shop_menu_" + category.Key + ".png",
+					["description"] = "Shop category " + category.Key + ".",
+					["shopItemList"] = new JsonArray(category.Select(i => (JsonNode)new JsonObject {
+						["shopItemId"] = i.Id,
+						["saleItemList"] = new JsonArray(details.Where(d => d.ItemId == i.Id).Select(d => (JsonNode)d.Id).ToArray()),
+						["supplyCount"] = 0,
+						["extraInfo"] = new JsonArray(),
+					}).ToArray()),
+				});
+			}
+			return new JsonObject {
+				["shopCategoryList"] = categories,
+				["isLimitedShop"] = false,
+				["shopLimitedItemList"] = new JsonArray(),
+				["isSale"] = false,
+			};
+		}
+
+		// shop/coin/main (Res7thCoinMain): the coin products and the player's coins.
+		JsonObject coinMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			return new JsonObject {
+				["saleCoinList"] = new JsonArray(saleCoins.Select(c => (JsonNode)new JsonObject {
+					["saleCoinId"] = c.Id,
+					["productId"] = c.ProductId,
+					["saleCoinName"] = c.Coins + " coins",
+					["saleCoinNum"] = c.Coins,
+					["price"] = c.Price,
+					["description"] = string.Empty,
+					["limit"] = string.Empty,
+					["isSale"] = false,
+				}).ToArray()),
+				["userStatus"] = coinStatus(p),
+			};
+		}
+
+		// payment/result (ResVerifyReceiptResult): the store's receipt for a coin product. It must name a product sold
+		// here and an order not credited before; then the product's coins are added as paid coins.
+		JsonObject paymentResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			string orderId, productId;
+			long quantity;
+			try {
+				JsonObject receipt = JsonNode.Parse(r.Get("receipt", string.Empty)) as JsonObject;
+				orderId = (string)receipt["orderId"];
+				productId = (string)receipt["productId"];
+				quantity = (long)receipt["quantity"];
+			} catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is NullReferenceException || e is FormatException) {
+				throw new ApiError(ApiError.BadRequest, "The receipt cannot be read.");
+			}
+			var product = saleCoins.FirstOrDefault(c => c.ProductId == productId);
+			if (string.IsNullOrEmpty(orderId) || product.ProductId == null || quantity <= 0) {
+				throw new ApiError(ApiError.BadRequest, "The receipt names no product sold here.");
+			}
+			if (!state.CreditedOrders.Add(orderId)) {
+				throw new ApiError(ApiError.BadRequest, "This receipt was used before.");
+			}
+			p.PaidCoins += product.Coins * quantity;
+			return new JsonObject { ["userStatus"] = coinStatus(p) };
+		}
+
+		static JsonObject coinStatus(PlayerState p)
+		{
+			return new JsonObject { ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p) };
+		}
+
+		// prizeshop/main (ResPrizeShopMain): the prizes bought with the points of itemType (seventh or event points,
+		// or an item), one category a master category, and the player's points.
+		JsonObject prizeShopMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var prizes = new List<(long Id, long Category, long Limit)>();
+			if (server.Master != null) {
+				server.Master.Query("SELECT shop_prize_id, shop_category, trade_count_limit FROM m_prizeshop_item WHERE delete_flg = 0 AND category = " + r.GetLong("itemType") + " ORDER BY priority, shop_prize_id",
+					row => prizes.Add((row.GetInt64(0), row.GetInt64(1), row.GetInt64(2))));
+			}
+			var categories = new JsonArray();
+			foreach (var category in prizes.GroupBy(x => x.Category).OrderBy(g => g.Key)) {
+				categories.Add(new JsonObject {
+					["prizeCategory"] = category.Key,
+					["menuButtonPath"] = "prize_menu_" + category.Key + ".png",
+					["description"] = "Prizes of category " + category.Key + ".",
+					["prizeItemList"] = new JsonArray(category.Select(x => (JsonNode)new JsonObject {
+						["shopPrizeId"] = x.Id, ["supplyCount"] = x.Limit, ["tradeTimeLimit"] = 0,
+					}).ToArray()),
+				});
+			}
+			return new JsonObject {
+				["prizeCategoryList"] = categories,
+				["userStatus"] = new JsonObject {
+					["nextLvExp"] = 0,
+					["friendPoint"] = p.FriendPoint,
+					["seventhPoint"] = p.SeventhPoint,
+					["consumableEventPoint"] = p.EventPoint,
+				},
+			};
+		}
+
+		// gacha/main (ResGachaMain): the gachas on offer; gachaExecType 2 asks for the event box gacha alone.
+		JsonObject gachaMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			bool eventBox = r.GetLong("gachaExecType", 1) == 2;
+			return new JsonObject {
+				["cautionMessage"] = null,
+				["userStatus"] = new JsonObject { ["friendPoint"] = p.FriendPoint, ["consumableEventPoint"] = p.EventPoint },
+				["gachaList"] = new JsonArray(gachas.Where(g => g.EventBox == eventBox).Select(g => (JsonNode)gachaJson(g, p)).ToArray()),
+				["chanceEndTime"] = 0,
+				["isSale"] = false,
+			};
+		}
+
+		JsonObject gachaJson(GachaOffer g, PlayerState p)
+		{
+			var o = new JsonObject {
+				["description"] = g.Name + ": draw " + string.Join(" or ", g.Options.Select(d => d.Count)) + ".",
+				["url"] = string.Empty,
+				["category"] = g.Category,
+				["chanceAffectedFlg"] = false,
+				["bannerPath"] = "gacha_banner_" + g.Id + ".png",
+				["menuBannerPath_normal"] = "gacha_menu_" + g.Id + ".png",
+				["menuAttention"] = string.Empty,
+				["endTime"] = 0,
+				["endTimeType"] = 0,
+				["gachaDetails"] = new JsonArray(g.Options.Select(d => (JsonNode)new JsonObject {
+					["gachaId"] = d.Id,
+					["gachaName"] = d.Name,
+					["paymentType"] = d.Payment,
+					["usePoint"] = d.Price,
+					["ticketItemId"] = d.TicketItemId,
+					["continueNum"] = d.Count,
+					["buttonText"] = d.Name,
+					["decoPath"] = string.Empty,
+					["available"] = balance(p, d) >= d.Price,
+				}).ToArray()),
+			};
+			if (g.EventBox) {
+				o["eventBoxDetail"] = new JsonObject {
+					["boxNum"] = p.EventBoxDrawn, ["boxMaxNum"] = EventBoxSize, ["loopNum"] = p.EventBoxLoop, ["canReset"] = false,
+				};
+			}
+			return o;
+		}
+
+		// What the player holds of a draw option's payment.
+		static long balance(PlayerState p, DrawOption d)
+		{
+			switch (d.Payment) {
+			case PayCoin: return p.Coins;
+			case PayPaidCoin: return p.PaidCoins;
+			case PayFriendPoint: return p.FriendPoint;
+			case PaySeventhPoint: return p.SeventhPoint;
+			case PayEventPoint: return p.EventPoint;
+			case PayTicket: return p.Items.Where(i => i.ItemId == d.TicketItemId).Sum(i => i.Num);
+			default: return 0;
+			}
+		}
+
+		// gacha/result (ResGachaResult): a draw of the option gachaId with the paymentType it names. The price is
+		// taken (coins: free ones first), continueNum cards are drawn from the master cards while the card box has
+		// room, and the next draw of the same gacha is answered for a repeat.
+		JsonObject gachaResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long optionId = r.GetLong("gachaId");
+			GachaOffer g = gachas.FirstOrDefault(x => x.Options.Any(d => d.Id == optionId));
+			if (g == null) {
+				throw new ApiError(ApiError.BadRequest, "No gacha " + optionId + ".");
+			}
+			DrawOption option = g.Options.First(d => d.Id == optionId);
+			if (r.GetLong("paymentType") != option.Payment || r.GetLong("continueNum") != option.Count) {
+				throw new ApiError(ApiError.BadRequest, "The draw does not match gacha " + optionId + ".");
+			}
+			if (balance(p, option) < option.Price) {
+				throw new ApiError(ApiError.BadRequest, "Not enough to pay for this draw.");
+			}
+			if (p.Cards.Count + option.Count > p.MaxCardNum) {
+				throw new ApiError(ApiError.BadRequest, "The card box is full.");
+			}
+			List<long> pool = server.Master == null ? new List<long>() : server.Master.StarterCardIds(int.MaxValue);
+			if (pool.Count == 0) {
+				throw new ApiError(ApiError.ServerError, "No cards to draw.");
+			}
+			pay(p, option);
+			var got = new JsonArray();
+			var newCards = new List<CardState>();
+						for (long i = 0; i < option.Count; i++) {
+				long cardId = pool[drawRandom.Next(pool.Count)];
+				bool isNew = !p.Cards.Any(c => c.CardId == cardId);
+				newCards.Add(state.AddCard(p, cardId, cardStats(cardId)));
+				got.Add(new JsonObject { ["cardId"] = cardId, ["newFlg"] = isNew, ["money"] = 0 });
+			}
+			if (option.Payment == PayCoin || option.Payment == PayPaidCoin) {
+				p.SeventhPoint += SeventhPointPerCoinCard * option.Count;
+			}
+			if (g.EventBox) {
+				p.EventBoxDrawn += option.Count;
+			}
+			var res = new JsonObject {
+				["cautionMessage"] = null,
+				["userStatus"] = new JsonObject {
+					["coin"] = p.Coins,
+					["coinDetail"] = coinDetail(p),
+					["friendPoint"] = p.FriendPoint,
+					["cardNum"] = p.Cards.Count,
+					["money"] = p.Money,
+					["seventhPoint"] = p.SeventhPoint,
+					["consumableEventPoint"] = p.EventPoint,
+				},
+				["gacha"] = gachaJson(g, p),
+				["chanceEndTime"] = 0,
+				["isSale"] = false,
+				["getCardList"] = got,
+				["userCardList"] = new JsonArray(newCards.Select(userCard).ToArray()),
+				["userCardPotential"] = new JsonArray(),
+				["userItemList"] = new JsonArray(),
+				["userOrnamentList"] = new JsonArray(),
+				["popupMessage"] = string.Empty,
+			};
+			if (g.EventBox) {
+				res["getItemList"] = new JsonArray();
+				// An emptied box refills (EventBoxDetail shows it full once, then the next box starts).
+				if (p.EventBoxDrawn >= EventBoxSize) {
+					p.EventBoxDrawn = 0;
+					p.EventBoxLoop++;
+				}
+			}
+			return res;
+		}
+
+		static void pay(PlayerState p, DrawOption d)
+		{
+			switch (d.Payment) {
+			case PayCoin:
+				long free = Math.Min(p.FreeCoins, d.Price);
+				p.FreeCoins -= free;
+				p.PaidCoins -= d.Price - free;
+				break;
+			case PayPaidCoin: p.PaidCoins -= d.Price; break;
+			case PayFriendPoint: p.FriendPoint -= d.Price; break;
+			case PaySeventhPoint: p.SeventhPoint -= d.Price; break;
+			case PayEventPoint: p.EventPoint -= d.Price; break;
+			case PayTicket: p.Items.First(i => i.ItemId == d.TicketItemId).Num -= d.Price; break;
+			}
+		}
+	}
+}

@@ -1,0 +1,206 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Donuts.Common;
+using Donuts.Network;
+using NetworkModel;
+using Xunit;
+using EngineScenes = UnityEngine.SceneManagement.SceneManager;
+
+namespace Tests
+{
+	// Shops and gacha: Shop, CoinPurchase, PrizeShop, Gacha, EventBoxGacha, and a draw's scenes ScoutCaravan,
+	// SeventhAudition and GachaResult.
+	public class ShopsTests
+	{
+		static GameServer.PlayerState player
+		{
+			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
+		}
+
+		static T find<T>() where T : UnityEngine.Object
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		// MyPage's shop button: the shop asks for its list and shows the player's coins (its tab menu is scene content).
+		[Fact]
+		public void ShopShowsTheCoins()
+		{
+			var shop = Game.Load<ShopManager>(Scene.Shop);
+			Host.Player.Step(5);
+			Assert.Contains("statusNumber: " + player.Coins.ToString("#,0"), Host.Player.Texts());
+			Assert.Equal(player.Coins, find<ShopManager>().ResourceNum[PaymentType.Coin.ToString()]);
+		}
+
+		// The coin shop's product button: the store stand-in answers unpaid, so the purchase ends cancelled and no coin
+		// is granted.
+		[Fact]
+		public void CoinPurchaseUnpaidGrantsNothing()
+		{
+			StorePurchaseStandIn.TestPaid = false;
+			var shop = Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
+			Host.Player.Step(5);
+			long coins = player.Coins;
+			find<CoinPurchaseManager>().StartPurchase("coin.pack.small");
+			Host.Player.Step(30);
+			Assert.Equal(coins, player.Coins);
+			Assert.Equal(coins, Player.Instance.UserStatus.coin);
+			Assert.Contains(MessageManager.GetMessage(MessageID.PurchaseCancel), string.Join("\n", Host.Player.Texts()));
+		}
+
+		// Paid (set by this test alone): the receipt goes through the server's check, which adds the product's coins
+		// once; the same receipt sent again is refused.
+		[Fact]
+		public void CoinPurchasePaidIsCheckedAndCountsOnce()
+		{
+			Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
+			Host.Player.Step(5);
+			long paid = player.PaidCoins;
+			string receipt = null;
+			System.Action<string, string> keep = (r, s) => receipt = r;
+			PurchaseManager.Instance.PurchaseSucceeded += keep;
+			try {
+				StorePurchaseStandIn.TestPaid = true;
+				find<CoinPurchaseManager>().StartPurchase("coin.pack.medium");
+				Assert.True(Host.Player.StepUntil(() => player.PaidCoins != paid, 300));
+			} finally {
+				StorePurchaseStandIn.TestPaid = false;
+				PurchaseManager.Instance.PurchaseSucceeded -= keep;
+			}
+			Assert.Equal(paid + 310, player.PaidCoins);
+			Host.Player.StepUntil(() => Player.Instance.UserStatus.coin == player.Coins, 100);
+			Assert.Equal(player.Coins, Player.Instance.UserStatus.coin);
+			Assert.False(PurchaseCheckManager.Instance.HasReceipt());
+
+			PurchaseCheckManager.Instance.CheckReceipt(receipt, string.Empty, null);
+			Host.Player.Step(60);
+			Assert.Equal(paid + 310, player.PaidCoins);
+			Assert.True(PurchaseCheckManager.Instance.HasReceipt());
+		}
+
+		// MyPage's prize shop button: the seventh point shop shows its title and the player's points.
+		[Fact]
+		public void PrizeShopShowsItsTitle()
+		{
+			Game.Load<PrizeShopManager>(Scene.PrizeShop);
+			Host.Player.Step(5);
+			var texts = Host.Player.Texts();
+			var name = new RewardData((long)RewardType.SeventhPoint, 0, 0).Name;
+			Assert.Contains("sceneTitle: " + MessageManager.GetMessage(MessageID.PrizeShopTitle, name), texts);
+			Assert.Contains("statusFrameText: " + name, texts);
+			Assert.Equal(player.SeventhPoint, Player.Instance.UserStatus.seventhPoint);
+		}
+
+		// The gacha button: the status bar shows coins and card room, and the friend points answered are kept for
+		// the draws (its tab menu is scene content).
+		[Fact]
+		public void GachaShowsTheStatus()
+		{
+			Game.Load<GachaManager>(Scene.Gacha);
+			Host.Player.Step(5);
+			var texts = Host.Player.Texts();
+			Assert.Contains("statusIdol: " + player.Cards.Count + "/" + player.MaxCardNum, texts);
+			Assert.Equal(player.FriendPoint, find<GachaManager>().ResourceNum[PaymentType.FriendPoint.ToString()]);
+		}
+
+		// The event side menu's box gacha: asks for the event box gacha and keeps the event points to pay with.
+		[Fact]
+		public void EventBoxGachaKeepsTheEventPoints()
+		{
+			player.EventPoint = 300;
+			Game.Load<EventGachaManager>(Scene.EventBoxGacha);
+			Host.Player.Step(5);
+			var gacha = find<EventGachaManager>();
+			Assert.Equal(300, gacha.ResourceNum[PaymentType.EventPoint.ToString()]);
+			Assert.Equal(0, gacha.ResourceNum[PaymentType.Coin.ToString()]);
+		}
+
+		// A friend point draw goes to ScoutCaravan; the animation's end leads on to GachaResult.
+		[Fact]
+		public void FriendScoutPlaysScoutCaravan()
+		{
+			player.FriendPoint += 200;
+			int cards = player.Cards.Count;
+			draw(1, 0);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.ScoutCaravan, 600));
+			Assert.Equal(cards + 1, player.Cards.Count);
+			Assert.True(Host.Player.Send("finish"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.GachaResult, 600));
+		}
+
+		// A coin draw goes to SeventhAudition; it plays each card and ends in GachaResult.
+		[Fact]
+		public void CoinDrawPlaysSeventhAudition()
+		{
+			player.FreeCoins += 50;
+			long coins = player.Coins;
+			draw(2, 0);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SeventhAudition, 600));
+			Assert.Equal(coins - 50, player.Coins);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.GachaResult, 1200));
+		}
+
+		// GachaResult shows the draw's title and one card a drawn card.
+		[Fact]
+		public void GachaResultShowsTheCards()
+		{
+			player.FriendPoint += 2000;
+			var param = draw(1, 1);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.ScoutCaravan, 600));
+			var previous = EngineScenes.SceneBuilt;
+			// The scene's value of the result manager's draw kind (scene content).
+			EngineScenes.SceneBuilt = (scene, root) => {
+				previous(scene, root);
+				if (root != null && root.GetComponent<GachaResultManager>() != null) {
+					typeof(GachaResultManagerBase).GetField("execType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(root.GetComponent<GachaResultManager>(), GachaExecType.Normal);
+				}
+			};
+			try {
+				Host.Player.Send("finish");
+				Assert.True(Host.Player.StepUntil(() => find<GachaResultManager>() != null && find<GachaResultManager>().DidFinishLoad, 600));
+			} finally {
+				EngineScenes.SceneBuilt = previous;
+			}
+			Assert.Contains("sceneTitleText: Friend Scout x10", Host.Player.Texts());
+			Assert.Equal(10, param.GetCards.Length);
+		}
+
+		// As GachaMenuNode.startGacha does for the option of that gacha (index in gacha/main's list): the draw
+		// request, the drawn cards loaded, then the option's destination scene with the result.
+		static GachaResultLoadParameter draw(int gachaIndex, int optionIndex)
+		{
+			Game.Load<GachaManager>(Scene.Gacha);
+			var gacha = find<GachaManager>();
+			ResGachaMain main = null;
+			var list = ApiClient.Instance.MakeRequest<ResGachaMain>();
+			list.OnSuccess += res => main = res;
+			gacha.StartCoroutine(list.Connect());
+			Assert.True(Host.Player.StepUntil(() => main != null, 300));
+			var detail = main.gachaList.First(g => g.gachaDetails.Any(d => d.gachaId / 100 == gachaIndex)).gachaDetails[optionIndex];
+			var resourceNum = new Dictionary<string, long>(gacha.ResourceNum);
+			var request = ApiClient.Instance.MakeRequest<ResGachaResult>(new DefaultParam(
+				new StringParam<long>("gachaId", detail.gachaId),
+				new StringParam<long>("continueNum", detail.continueNum),
+				new StringParam<long>("paymentType", detail.paymentType),
+				new StringParam<long>("sellRarity", (long)Player.Instance.Option.Game.AutoSellGacha),
+				new StringParam<long>("removeTarget", (long)Player.Instance.Option.Game.AutoSellRemoveTarget)));
+			GachaResultLoadParameter param = null;
+			request.OnSuccess += res => {
+				var oldSeventhPoint = (int)Player.Instance.UserStatus.seventhPoint;
+				Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
+				Player.Instance.AddCards(res.userCardList);
+				var task = new TaskQueue();
+				res.getCardList.ForEach(c => c.PreLoad(task));
+				task.Enqueue(() => {
+					param = new GachaResultLoadParameter(0, res, detail.gachaName, resourceNum, oldSeventhPoint, detail.ExecType);
+					SceneManager.Instance.LoadScene(detail.GetDestinationScene(), param, false, false);
+				});
+				task.Start();
+			};
+			gacha.StartCoroutine(request.Connect());
+			Assert.True(Host.Player.StepUntil(() => param != null, 300));
+			return param;
+		}
+	}
+}
