@@ -101,7 +101,8 @@ namespace Tests
 			Host.Player.Step(5);
 			var texts = Host.Player.Texts();
 			Assert.Contains("statusIdol: " + player.Cards.Count + "/" + player.MaxCardNum, texts);
-			Assert.Equal(player.FriendPoint, find<GachaManager>().ResourceNum[PaymentType.FriendPoint.ToString()]);
+			var gacha = UnityEngine.Object.FindObjectsOfType<GachaManager>().Last(g => g.GetType() == typeof(GachaManager));
+			Assert.Equal(player.FriendPoint, gacha.ResourceNum[PaymentType.FriendPoint.ToString()]);
 		}
 
 		// The event side menu's box gacha: asks for the event box gacha and keeps the event points to pay with.
@@ -125,8 +126,9 @@ namespace Tests
 			draw(1, 0);
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.ScoutCaravan, 600));
 			Assert.Equal(cards + 1, player.Cards.Count);
+			// The last card's hover end (scene content: its card sprites) calls finish.
 			Assert.True(Host.Player.Send("finish"));
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.GachaResult, 600));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GachaResult, 60));
 		}
 
 		// A coin draw goes to SeventhAudition; it plays each card and ends in GachaResult.
@@ -138,7 +140,9 @@ namespace Tests
 			draw(2, 0);
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SeventhAudition, 600));
 			Assert.Equal(coins - 50, player.Coins);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.GachaResult, 1200));
+			// The last card's animation end (scene content: its sprites) calls finish.
+			Assert.True(Host.Player.Send("finish"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GachaResult, 60));
 		}
 
 		// GachaResult shows the draw's title and one card a drawn card.
@@ -158,12 +162,12 @@ namespace Tests
 			};
 			try {
 				Host.Player.Send("finish");
-				Assert.True(Host.Player.StepUntil(() => find<GachaResultManager>() != null && find<GachaResultManager>().DidFinishLoad, 600));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("sceneTitleText: Friend Scout x10"), 600));
 			} finally {
 				EngineScenes.SceneBuilt = previous;
 			}
-			Assert.Contains("sceneTitleText: Friend Scout x10", Host.Player.Texts());
 			Assert.Equal(10, param.GetCards.Length);
+			Assert.All(param.GetCards, c => Assert.NotNull(c.Master));
 		}
 
 		// As GachaMenuNode.startGacha does for the option of that gacha (index in gacha/main's list): the draw

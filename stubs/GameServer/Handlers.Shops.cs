@@ -75,12 +75,8 @@ namespace GameServer
 		JsonObject shopMain(ApiRequest r)
 		{
 			authenticate(r, r.Pid);
-			var items = new List<(long Id, long Category)>();
-			var details = new List<(long Id, long ItemId)>();
-			if (server.Master != null) {
-				server.Master.Query("SELECT shop_item_id, shop_category FROM m_shop_item WHERE delete_flg = 0 ORDER BY priority, shop_item_id", row => items.Add((row.GetInt64(0), row.GetInt64(1))));
-				server.Master.Query("SELECT shop_item_detail_id, shop_item_id FROM m_shop_item_detail WHERE delete_flg = 0 ORDER BY shop_item_detail_id", row => details.Add((row.GetInt64(0), row.GetInt64(1))));
-			}
+			var items = server.Master == null ? new List<(long Id, long Category)>() : server.Master.ShopItems();
+			var details = server.Master == null ? new List<(long Id, long ShopItemId)>() : server.Master.ShopItemDetails();
 			var categories = new JsonArray();
 			foreach (var category in items.GroupBy(i => i.Category).OrderBy(g => g.Key)) {
 				categories.Add(new JsonObject {
@@ -89,7 +85,7 @@ namespace GameServer
 					["description"] = "Shop category " + category.Key + ".",
 					["shopItemList"] = new JsonArray(category.Select(i => (JsonNode)new JsonObject {
 						["shopItemId"] = i.Id,
-						["saleItemList"] = new JsonArray(details.Where(d => d.ItemId == i.Id).Select(d => (JsonNode)d.Id).ToArray()),
+						["saleItemList"] = new JsonArray(details.Where(d => d.ShopItemId == i.Id).Select(d => (JsonNode)d.Id).ToArray()),
 						["supplyCount"] = 0,
 						["extraInfo"] = new JsonArray(),
 					}).ToArray()),
@@ -158,11 +154,7 @@ namespace GameServer
 		JsonObject prizeShopMain(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
-			var prizes = new List<(long Id, long Category, long Limit)>();
-			if (server.Master != null) {
-				server.Master.Query("SELECT shop_prize_id, shop_category, trade_count_limit FROM m_prizeshop_item WHERE delete_flg = 0 AND category = " + r.GetLong("itemType") + " ORDER BY priority, shop_prize_id",
-					row => prizes.Add((row.GetInt64(0), row.GetInt64(1), row.GetInt64(2))));
-			}
+			var prizes = server.Master == null ? new List<(long Id, long Category, long Limit)>() : server.Master.Prizes(r.GetLong("itemType"));
 			var categories = new JsonArray();
 			foreach (var category in prizes.GroupBy(x => x.Category).OrderBy(g => g.Key)) {
 				categories.Add(new JsonObject {
@@ -266,7 +258,7 @@ namespace GameServer
 			if (p.Cards.Count + option.Count > p.MaxCardNum) {
 				throw new ApiError(ApiError.BadRequest, "The card box is full.");
 			}
-			List<long> pool = server.Master == null ? new List<long>() : server.Master.StarterCardIds(int.MaxValue);
+			List<long> pool = server.Master == null ? new List<long>() : server.Master.DrawableCardIds();
 			if (pool.Count == 0) {
 				throw new ApiError(ApiError.ServerError, "No cards to draw.");
 			}
@@ -277,7 +269,8 @@ namespace GameServer
 				long cardId = pool[drawRandom.Next(pool.Count)];
 				bool isNew = !p.Cards.Any(c => c.CardId == cardId);
 				newCards.Add(state.AddCard(p, cardId, cardStats(cardId)));
-				got.Add(new JsonObject { ["cardId"] = cardId, ["newFlg"] = isNew, ["money"] = 0 });
+				// money -1: kept (not sold on drawing).
+				got.Add(new JsonObject { ["cardId"] = cardId, ["newFlg"] = isNew, ["money"] = -1 });
 			}
 			if (option.Payment == PayCoin || option.Payment == PayPaidCoin) {
 				p.SeventhPoint += SeventhPointPerCoinCard * option.Count;

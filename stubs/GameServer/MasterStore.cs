@@ -7,7 +7,7 @@ using Microsoft.Data.Sqlite;
 
 namespace GameServer
 {
-	public class MasterStore : IDisposable
+	public partial class MasterStore : IDisposable
 	{
 		public const string FileName = "mst.7th";
 
