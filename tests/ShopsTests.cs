@@ -23,7 +23,8 @@ namespace Tests
 			return UnityEngine.Object.FindObjectOfType<T>();
 		}
 
-		// MyPage's shop button: the shop asks for its list and shows the player's coins (its tab menu is scene content).
+		// MyPage's shop button: the shop asks for its list and shows the player's coins (its tab menu is scene content);
+		// its coin button leads to the coin shop.
 		[Fact]
 		public void ShopShowsTheCoins()
 		{
@@ -31,6 +32,10 @@ namespace Tests
 			Host.Player.Step(5);
 			Assert.Contains("statusNumber: " + player.Coins.ToString("#,0"), Host.Player.Texts());
 			Assert.Equal(player.Coins, find<ShopManager>().ResourceNum[PaymentType.Coin.ToString()]);
+			// The coin button (the shop's own: other screens' status bars hold buttons of that name) leads to the coin shop.
+			var coinButton = (UnityEngine.UI.Button)typeof(GachaLikeSceneBase).GetField("coinButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(find<ShopManager>());
+			UnityEngine.EventSystems.ExecuteEvents.Execute(coinButton.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.CoinPurchase, 60));
 		}
 
 		// The coin shop's product button: the store stand-in answers unpaid, so the purchase ends cancelled and no coin

@@ -25,6 +25,8 @@ namespace GameServer
 		public long EventPoint;
 		public long EventBoxDrawn;
 		public long EventBoxLoop;
+		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
+		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).

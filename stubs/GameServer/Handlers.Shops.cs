@@ -65,7 +65,9 @@ namespace GameServer
 			Table["shop/main2"] = shopMain;
 			Table["shop/coin/main"] = coinMain;
 			Table["payment/result"] = paymentResult;
+			Table["shop/result2"] = shopResult;
 			Table["prizeshop/main"] = prizeShopMain;
+			Table["prizeshop/result"] = prizeShopResult;
 			Table["gacha/main"] = gachaMain;
 			Table["gacha/result"] = gachaResult;
 		}
@@ -86,7 +88,8 @@ namespace GameServer
 					["shopItemList"] = new JsonArray(category.Select(i => (JsonNode)new JsonObject {
 						["shopItemId"] = i.Id,
 						["saleItemList"] = new JsonArray(details.Where(d => d.ShopItemId == i.Id).Select(d => (JsonNode)d.Id).ToArray()),
-						["supplyCount"] = 0,
+						// Any count but 0 can be bought; -1: no stock limit.
+						["supplyCount"] = -1,
 						["extraInfo"] = new JsonArray(),
 					}).ToArray()),
 				});
@@ -149,12 +152,55 @@ namespace GameServer
 			return new JsonObject { ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p) };
 		}
 
+		// shop/result2 (ResShopResult): buys the shop sale saleItemId (a m_shop_item_detail) with coins (free ones
+		// first) or money, as its shop item's price type says, and adds its items.
+		JsonObject shopResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var sale = server.Master == null ? null : server.Master.ShopSale(r.GetLong("saleItemId"));
+			if (sale == null) {
+				throw new ApiError(ApiError.BadRequest, "No shop item " + r.GetLong("saleItemId") + ".");
+			}
+			var s = sale.Value;
+			if (s.PriceType == PayCoin) {
+				if (p.Coins < s.Price) {
+					throw new ApiError(ApiError.BadRequest, "Not enough coins.");
+				}
+				long free = Math.Min(p.FreeCoins, s.Price);
+				p.FreeCoins -= free;
+				p.PaidCoins -= s.Price - free;
+			} else {
+				if (p.Money < s.Price) {
+					throw new ApiError(ApiError.BadRequest, "Not enough money.");
+				}
+				p.Money -= s.Price;
+			}
+			state.AddItem(p, s.ItemId, s.Num);
+			return new JsonObject {
+				["userStatus"] = new JsonObject { ["money"] = p.Money, ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p), ["maxCardNum"] = p.MaxCardNum },
+				["userItemList"] = new JsonArray(userItem(p.Items.First(i => i.ItemId == s.ItemId))),
+			};
+		}
+
 		// prizeshop/main (ResPrizeShopMain): the prizes bought with the points of itemType (seventh or event points,
 		// or an item), one category a master category, and the player's points.
 		JsonObject prizeShopMain(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
-			var prizes = server.Master == null ? new List<(long Id, long Category, long Limit)>() : server.Master.Prizes(r.GetLong("itemType"));
+			return new JsonObject {
+				["prizeCategoryList"] = prizeCategories(p, r.GetLong("itemType")),
+				["userStatus"] = new JsonObject {
+					["nextLvExp"] = 0,
+					["friendPoint"] = p.FriendPoint,
+					["seventhPoint"] = p.SeventhPoint,
+					["consumableEventPoint"] = p.EventPoint,
+				},
+			};
+		}
+
+		JsonArray prizeCategories(PlayerState p, long itemType)
+		{
+			var prizes = server.Master == null ? new List<(long Id, long Category, long Limit)>() : server.Master.Prizes(itemType);
 			var categories = new JsonArray();
 			foreach (var category in prizes.GroupBy(x => x.Category).OrderBy(g => g.Key)) {
 				categories.Add(new JsonObject {
@@ -162,18 +208,90 @@ namespace GameServer
 					["menuButtonPath"] = "prize_menu_" + category.Key + ".png",
 					["description"] = "Prizes of category " + category.Key + ".",
 					["prizeItemList"] = new JsonArray(category.Select(x => (JsonNode)new JsonObject {
-						["shopPrizeId"] = x.Id, ["supplyCount"] = x.Limit, ["tradeTimeLimit"] = 0,
+						["shopPrizeId"] = x.Id, ["supplyCount"] = prizeSupply(p, x.Id, x.Limit), ["tradeTimeLimit"] = 0,
 					}).ToArray()),
 				});
 			}
+			return categories;
+		}
+
+		// What is left to trade of a prize: -1 without a trade limit (0 is sold out).
+		static long prizeSupply(PlayerState p, long prizeId, long limit)
+		{
+			long traded;
+			p.PrizeTrades.TryGetValue(prizeId, out traded);
+			return limit <= 0 ? -1 : Math.Max(0, limit - traded);
+		}
+
+		// prizeshop/result (ResPrizeShopResult): trades prizeNum of the prize shopPrizeId for its price in the points
+		// its shop takes; cards go to the present box when the card box lacks room.
+		JsonObject prizeShopResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long prizeId = r.GetLong("shopPrizeId");
+			long num = r.GetLong("prizeNum");
+			var found = server.Master == null ? null : server.Master.Prize(prizeId);
+			if (found == null || num <= 0) {
+				throw new ApiError(ApiError.BadRequest, "No prize " + prizeId + ".");
+			}
+			var prize = found.Value;
+			long supply = prizeSupply(p, prizeId, prize.Limit);
+			if (supply >= 0 && supply < num) {
+				throw new ApiError(ApiError.BadRequest, "This prize is sold out.");
+			}
+			long cost = prize.Price * num;
+			if (prize.Category == 10 && p.SeventhPoint >= cost) {
+				p.SeventhPoint -= cost;
+			} else if (prize.Category == 8 && p.EventPoint >= cost) {
+				p.EventPoint -= cost;
+			} else {
+				throw new ApiError(ApiError.BadRequest, "Not enough points.");
+			}
+			long traded;
+			p.PrizeTrades.TryGetValue(prizeId, out traded);
+			p.PrizeTrades[prizeId] = traded + num;
+			long count = prize.Num * num;
+			var newCards = new List<CardState>();
+			bool toPresentBox = false;
+			switch (prize.Type) {
+			case RewardCard:
+				if (p.Cards.Count + count > p.MaxCardNum) {
+					state.AddPresent(p, RewardCard, prize.Id, count, "Prize shop");
+					toPresentBox = true;
+				} else {
+					for (long i = 0; i < count; i++) {
+						newCards.Add(state.AddCard(p, prize.Id, cardStats(prize.Id)));
+					}
+				}
+				break;
+			case RewardItem: state.AddItem(p, prize.Id, count); break;
+			case RewardMoney: p.Money += count; break;
+			case RewardFriendPoint: p.FriendPoint += count; break;
+			case RewardSeventhCoin: p.FreeCoins += count; break;
+			default:
+				state.AddPresent(p, (int)prize.Type, prize.Id, count, "Prize shop");
+				toPresentBox = true;
+				break;
+			}
 			return new JsonObject {
-				["prizeCategoryList"] = categories,
+				["levelUpFlg"] = false,
 				["userStatus"] = new JsonObject {
-					["nextLvExp"] = 0,
+					["level"] = p.Level,
+					["maxFriendNum"] = p.MaxFriendNum,
+					["exp"] = p.Exp,
+					["money"] = p.Money,
 					["friendPoint"] = p.FriendPoint,
+					["cardNum"] = p.Cards.Count,
+					["nextLvExp"] = 0,
 					["seventhPoint"] = p.SeventhPoint,
 					["consumableEventPoint"] = p.EventPoint,
 				},
+				["userCardList"] = new JsonArray(newCards.Select(userCard).ToArray()),
+				["userCardPotential"] = new JsonArray(),
+				["userItemList"] = new JsonArray(p.Items.Where(i => prize.Type == RewardItem && i.ItemId == prize.Id).Select(userItem).ToArray()),
+				["userOrnamentList"] = new JsonArray(),
+				["isPresentBox"] = toPresentBox,
+				["prizeCategoryList"] = prizeCategories(p, prize.Category),
 			};
 		}
 

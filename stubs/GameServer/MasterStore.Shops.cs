@@ -39,5 +39,23 @@ namespace GameServer
 				r => list.Add((r.GetInt64(0), r.GetInt64(1), r.GetInt64(2))), ("$category", category));
 			return list;
 		}
+	
+		// A shop sale (m_shop_item_detail with its m_shop_item): the item, how it is paid, its price and count.
+		public (long ItemId, long PriceType, long Price, long Num)? ShopSale(long detailId)
+		{
+			(long, long, long, long)? sale = null;
+			query("SELECT s.item_id, s.price_type, d.price, d.sale_num FROM m_shop_item_detail d JOIN m_shop_item s ON s.shop_item_id = d.shop_item_id WHERE d.delete_flg = 0 AND s.delete_flg = 0 AND d.shop_item_detail_id = $id",
+				r => sale = (r.GetInt64(0), r.GetInt64(1), r.GetInt64(2), r.GetInt64(3)), ("$id", detailId));
+			return sale;
+		}
+
+		// A prize (m_prizeshop_item): the points it costs (category), what it gives, its price and trade limit.
+		public (long Category, long Type, long Id, long Num, long Price, long Limit)? Prize(long shopPrizeId)
+		{
+			(long, long, long, long, long, long)? prize = null;
+			query("SELECT category, prize_type, prize_id, prize_num, price, trade_count_limit FROM m_prizeshop_item WHERE delete_flg = 0 AND shop_prize_id = $id",
+				r => prize = (r.GetInt64(0), r.GetInt64(1), r.GetInt64(2), r.GetInt64(3), r.GetInt64(4), r.GetInt64(5)), ("$id", shopPrizeId));
+			return prize;
+		}
 	}
 }
