@@ -55,7 +55,7 @@ namespace Tests
 		}
 
 		// Paid (set by this test alone): the receipt goes through the server's check, which adds the product's coins
-		// once; the same receipt sent again is refused.
+		// once.
 		[Fact]
 		public void CoinPurchasePaidIsCheckedAndCountsOnce()
 		{
@@ -78,10 +78,33 @@ namespace Tests
 			Assert.Equal(player.Coins, Player.Instance.UserStatus.coin);
 			Assert.False(PurchaseCheckManager.Instance.HasReceipt());
 
-			PurchaseCheckManager.Instance.CheckReceipt(receipt, string.Empty, null);
-			Host.Player.Step(60);
+			// The same receipt again (as after a lost answer) is accepted without adding coins.
+			bool accepted = false;
+			PurchaseCheckManager.Instance.CheckReceipt(receipt, string.Empty, () => accepted = true);
+			Assert.True(Host.Player.StepUntil(() => accepted, 100));
 			Assert.Equal(paid + 310, player.PaidCoins);
+			Assert.False(PurchaseCheckManager.Instance.HasReceipt());
+		}
+
+		// A receipt that names no product sold here is refused and kept; while it waits, a product button checks it
+		// again instead of buying, so no coin is added even when the store would be paid.
+		[Fact]
+		public void CoinPurchaseForgedReceiptIsRefused()
+		{
+			Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
+			long paid = player.PaidCoins;
+			PurchaseCheckManager.Instance.CheckReceipt("{\"orderId\":\"x-1\",\"productId\":\"coin.pack.huge\",\"quantity\":1}", string.Empty, null);
+			Host.Player.Step(60);
 			Assert.True(PurchaseCheckManager.Instance.HasReceipt());
+			try {
+				StorePurchaseStandIn.TestPaid = true;
+				find<CoinPurchaseManager>().StartPurchase("coin.pack.small");
+				Host.Player.Step(60);
+			} finally {
+				StorePurchaseStandIn.TestPaid = false;
+				SaveManager.DeleteKey("purchaseReceipt");
+			}
+			Assert.Equal(paid, player.PaidCoins);
 		}
 
 		// MyPage's prize shop button: the seventh point shop shows its title and the player's points.

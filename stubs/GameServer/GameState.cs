@@ -133,8 +133,8 @@ namespace GameServer
 		public string InspectionUrl = string.Empty;
 		// The resource revision the client is brought to by setup/resource/result.
 		public long ResourceRevision = 1;
-		// Store orders whose coins were credited (payment/result): a receipt counts once.
-		public readonly HashSet<string> CreditedOrders = new HashSet<string>();
+		// Store orders whose coins were credited (payment/result), order id -> player: a receipt counts once.
+		public readonly Dictionary<string, long> CreditedOrders = new Dictionary<string, long>();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 

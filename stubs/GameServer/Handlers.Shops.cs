@@ -122,7 +122,7 @@ namespace GameServer
 		}
 
 		// payment/result (ResVerifyReceiptResult): the store's receipt for a coin product. It must name a product sold
-		// here and an order not credited before; then the product's coins are added as paid coins.
+		// here and an order not credited to another player; then the product's coins are added as paid coins, once.
 		JsonObject paymentResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -140,10 +140,16 @@ namespace GameServer
 			if (string.IsNullOrEmpty(orderId) || product.ProductId == null || quantity <= 0) {
 				throw new ApiError(ApiError.BadRequest, "The receipt names no product sold here.");
 			}
-			if (!state.CreditedOrders.Add(orderId)) {
-				throw new ApiError(ApiError.BadRequest, "This receipt was used before.");
+			long creditedTo;
+			if (state.CreditedOrders.TryGetValue(orderId, out creditedTo)) {
+				// Sent again by the player it was credited to (the answer was lost): accepted, nothing added.
+				if (creditedTo != p.Id) {
+					throw new ApiError(ApiError.BadRequest, "This receipt was used before.");
+				}
+			} else {
+				state.CreditedOrders.Add(orderId, p.Id);
+				p.PaidCoins += product.Coins * quantity;
 			}
-			p.PaidCoins += product.Coins * quantity;
 			return new JsonObject { ["userStatus"] = coinStatus(p) };
 		}
 
