@@ -35,6 +35,8 @@ namespace GameServer
 		}
 
 		static readonly Random drawRandom = new Random();
+		// The RewardType of the points a prize shop takes (its prizes' category).
+		const long RewardEventPoint = 8;
 		const long EventBoxSize = 10;
 		// Seventh points given for each card drawn with coins.
 		const long SeventhPointPerCoinCard = 1;
@@ -246,9 +248,9 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "This prize is sold out.");
 			}
 			long cost = prize.Price * num;
-			if (prize.Category == 10 && p.SeventhPoint >= cost) {
+			if (prize.Category == RewardSeventhPoint && p.SeventhPoint >= cost) {
 				p.SeventhPoint -= cost;
-			} else if (prize.Category == 8 && p.EventPoint >= cost) {
+			} else if (prize.Category == RewardEventPoint && p.EventPoint >= cost) {
 				p.EventPoint -= cost;
 			} else {
 				throw new ApiError(ApiError.BadRequest, "Not enough points.");
@@ -335,8 +337,9 @@ namespace GameServer
 					["ticketItemId"] = d.TicketItemId,
 					["continueNum"] = d.Count,
 					["buttonText"] = d.Name,
-					["decoPath"] = string.Empty,
-					["available"] = balance(p, d) >= d.Price,
+					["decoPath"] = "gacha_button_" + d.Id + ".png",
+					// On offer (no draw here is limited in count); what the player holds is checked at the draw.
+					["available"] = true,
 				}).ToArray()),
 			};
 			if (g.EventBox) {
@@ -389,7 +392,7 @@ namespace GameServer
 			pay(p, option);
 			var got = new JsonArray();
 			var newCards = new List<CardState>();
-						for (long i = 0; i < option.Count; i++) {
+			for (long i = 0; i < option.Count; i++) {
 				long cardId = pool[drawRandom.Next(pool.Count)];
 				bool isNew = !p.Cards.Any(c => c.CardId == cardId);
 				newCards.Add(state.AddCard(p, cardId, cardStats(cardId)));
