@@ -11,8 +11,20 @@ namespace Tests
 {
 	// Shops and gacha: Shop, CoinPurchase, PrizeShop, Gacha, EventBoxGacha, and a draw's scenes ScoutCaravan,
 	// SeventhAudition and GachaResult.
-	public class ShopsTests
+	public class ShopsTests : System.IDisposable
 	{
+		// A popup with a button never shows here (its button part, Popup/Parts/Button, is prefab content that is not
+		// written), so it keeps holding the input blocker it took; as the player would close it, each test closes
+		// what it left open so later tests can tap.
+		public void Dispose()
+		{
+			foreach (var popup in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().Where(t => t.gameObject.name == "PopupCanvas").ToList()) {
+				UnityEngine.Object.Destroy(popup.gameObject);
+			}
+			InputBlocker.Instance.ForceRelease();
+			Host.Player.Step();
+		}
+
 		static GameServer.PlayerState player
 		{
 			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
