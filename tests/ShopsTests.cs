@@ -130,6 +130,8 @@ namespace Tests
 			Assert.Contains("sceneTitle: " + MessageManager.GetMessage(MessageID.PrizeShopTitle, name), texts);
 			Assert.Contains("statusFrameText: " + name, texts);
 			Assert.Equal(player.SeventhPoint, Player.Instance.UserStatus.seventhPoint);
+			// The experience to the next level comes with the points (prizes of experience are tradable below it).
+			Assert.True(Player.Instance.UserStatus.nextLvExp > 0);
 		}
 
 		// The gacha button: the status bar shows coins and card room, and the friend points answered are kept for

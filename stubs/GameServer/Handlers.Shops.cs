@@ -198,12 +198,17 @@ namespace GameServer
 			return new JsonObject {
 				["prizeCategoryList"] = prizeCategories(p, r.GetLong("itemType")),
 				["userStatus"] = new JsonObject {
-					["nextLvExp"] = 0,
+					["nextLvExp"] = nextLevelExp(p),
 					["friendPoint"] = p.FriendPoint,
 					["seventhPoint"] = p.SeventhPoint,
 					["consumableEventPoint"] = p.EventPoint,
 				},
 			};
+		}
+
+		long nextLevelExp(PlayerState p)
+		{
+			return server.Master == null ? 0 : server.Master.NextLevelExp(p.Level, p.Exp);
 		}
 
 		JsonArray prizeCategories(PlayerState p, long itemType)
@@ -290,7 +295,7 @@ namespace GameServer
 					["money"] = p.Money,
 					["friendPoint"] = p.FriendPoint,
 					["cardNum"] = p.Cards.Count,
-					["nextLvExp"] = 0,
+					["nextLvExp"] = nextLevelExp(p),
 					["seventhPoint"] = p.SeventhPoint,
 					["consumableEventPoint"] = p.EventPoint,
 				},

@@ -1,5 +1,6 @@
 // Stand-in for the game server's master data reads (server not available here): what the shop and gacha answers take
 // from the shipped master tables.
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -56,6 +57,14 @@ namespace GameServer
 			query("SELECT category, prize_type, prize_id, prize_num, price, trade_count_limit FROM m_prizeshop_item WHERE delete_flg = 0 AND shop_prize_id = $id",
 				r => prize = (r.GetInt64(0), r.GetInt64(1), r.GetInt64(2), r.GetInt64(3), r.GetInt64(4), r.GetInt64(5)), ("$id", shopPrizeId));
 			return prize;
+		}
+	
+		// The experience a player of this level and experience still needs for the next level (0 at the top level).
+		public long NextLevelExp(long level, long exp)
+		{
+			long next = -1;
+			query("SELECT accumulate_exp FROM m_user_level WHERE delete_flg = 0 AND level = $level", r => next = r.GetInt64(0), ("$level", level + 1));
+			return next < 0 ? 0 : Math.Max(0, next - exp);
 		}
 	}
 }
