@@ -159,6 +159,21 @@ namespace Tests
 			Assert.Equal(0, gacha.ResourceNum[PaymentType.Coin.ToString()]);
 		}
 
+		// An event box draw (event points) takes one slot of the box and goes straight to GachaResult.
+		[Fact]
+		public void EventBoxDrawGoesToGachaResult()
+		{
+			player.EventPoint += 100;
+			long points = player.EventPoint;
+			int taken = player.EventBoxTaken.Count;
+			var param = draw(3, 0, true);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GachaResult, 60));
+			Assert.Equal(GachaExecType.EventBox, param.ExecType);
+			Assert.Single(param.Res.getItemList);
+			Assert.Equal(points - 100, player.EventPoint);
+			Assert.Equal((taken + 1) % 10, player.EventBoxTaken.Count);
+		}
+
 		// A friend point draw goes to ScoutCaravan; the animation's end leads on to GachaResult.
 		[Fact]
 		public void FriendScoutPlaysScoutCaravan()
@@ -214,12 +229,11 @@ namespace Tests
 
 		// As GachaMenuNode.startGacha does for the option of that gacha (index in gacha/main's list): the draw
 		// request, the drawn cards loaded, then the option's destination scene with the result.
-		static GachaResultLoadParameter draw(int gachaIndex, int optionIndex)
+		static GachaResultLoadParameter draw(int gachaIndex, int optionIndex, bool eventBox = false)
 		{
-			Game.Load<GachaManager>(Scene.Gacha);
-			var gacha = find<GachaManager>();
+			GachaManager gacha = eventBox ? Game.Load<EventGachaManager>(Scene.EventBoxGacha) : Game.Load<GachaManager>(Scene.Gacha);
 			ResGachaMain main = null;
-			var list = ApiClient.Instance.MakeRequest<ResGachaMain>();
+			var list = eventBox ? ApiClient.Instance.MakeRequest<ResGachaMain>(new StringParam<long>("gachaExecType", 2)) : ApiClient.Instance.MakeRequest<ResGachaMain>();
 			list.OnSuccess += res => main = res;
 			gacha.StartCoroutine(list.Connect());
 			Assert.True(Host.Player.StepUntil(() => main != null, 300));
@@ -238,6 +252,9 @@ namespace Tests
 				Player.Instance.AddCards(res.userCardList);
 				var task = new TaskQueue();
 				res.getCardList.ForEach(c => c.PreLoad(task));
+				if (res.getResetTarget != null) {
+					res.getResetTarget.PreLoad(task);
+				}
 				task.Enqueue(() => {
 					param = new GachaResultLoadParameter(0, res, detail.gachaName, resourceNum, oldSeventhPoint, detail.ExecType);
 					SceneManager.Instance.LoadScene(detail.GetDestinationScene(), param, false, false);

@@ -21,9 +21,9 @@ namespace GameServer
 		public long PaidCoins;
 		public long FriendPoint;
 		public long SeventhPoint;
-		// Event points to spend on the event box draw, and that box's state: cards drawn from it, boxes emptied.
+		// Event points to spend on the event box draw, and that box's state: the slots drawn from it, boxes gone through.
 		public long EventPoint;
-		public long EventBoxDrawn;
+		public readonly List<int> EventBoxTaken = new List<int>();
 		public long EventBoxLoop;
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();

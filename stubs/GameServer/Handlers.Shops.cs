@@ -37,7 +37,14 @@ namespace GameServer
 		static readonly Random drawRandom = new Random();
 		// The RewardType of the points a prize shop takes (its prizes' category).
 		const long RewardEventPoint = 8;
-		const long EventBoxSize = 10;
+		// The event box's slots (reward type, id, number); slot 0, a card, is the box's featured reward (its reset
+		// target): once it is drawn, the box may be reset before it is empty.
+		static readonly (int Type, long Id, long Num)[] eventBoxSlots = {
+			(RewardCard, 0, 1),
+			(RewardItem, 1, 1), (RewardItem, 1, 1), (RewardItem, 1, 1),
+			(RewardMoney, 0, 1000), (RewardMoney, 0, 1000), (RewardMoney, 0, 1000),
+			(RewardMoney, 0, 1000), (RewardMoney, 0, 1000), (RewardMoney, 0, 1000),
+		};
 		// Seventh points given for each card drawn with coins.
 		const long SeventhPointPerCoinCard = 1;
 
@@ -72,6 +79,7 @@ namespace GameServer
 			Table["prizeshop/result"] = prizeShopResult;
 			Table["gacha/main"] = gachaMain;
 			Table["gacha/result"] = gachaResult;
+			Table["gacha/reset"] = gachaReset;
 		}
 
 		// shop/main2 (ResShopMain): the normal shop's master items (m_shop_item) by category, each with its quantity
@@ -349,7 +357,11 @@ namespace GameServer
 			};
 			if (g.EventBox) {
 				o["eventBoxDetail"] = new JsonObject {
-					["boxNum"] = p.EventBoxDrawn, ["boxMaxNum"] = EventBoxSize, ["loopNum"] = p.EventBoxLoop, ["canReset"] = false,
+					["boxNum"] = p.EventBoxTaken.Count,
+					["boxMaxNum"] = eventBoxSlots.Length,
+					["loopNum"] = p.EventBoxLoop,
+					["canReset"] = canResetBox(p),
+					["resetTargetItem"] = new JsonObject { ["rewardType"] = RewardCard, ["rewardId"] = featuredCard(), ["rewardNum"] = 1 },
 				};
 			}
 			return o;
@@ -397,7 +409,34 @@ namespace GameServer
 			pay(p, option);
 			var got = new JsonArray();
 			var newCards = new List<CardState>();
+			var items = new JsonArray();
+			JsonObject resetTarget = null;
 			for (long i = 0; i < option.Count; i++) {
+				if (g.EventBox) {
+					// One untaken slot of the box, its reward given.
+					var free = Enumerable.Range(0, eventBoxSlots.Length).Where(x => !p.EventBoxTaken.Contains(x)).ToList();
+					if (free.Count == 0) {
+						break;
+					}
+					int slot = free[drawRandom.Next(free.Count)];
+					p.EventBoxTaken.Add(slot);
+					var reward = eventBoxSlots[slot];
+					long id = reward.Type == RewardCard ? featuredCard() : reward.Id;
+					if (reward.Type == RewardCard) {
+						resetTarget = new JsonObject { ["cardId"] = id, ["newFlg"] = !p.Cards.Any(c => c.CardId == id), ["money"] = -1 };
+						if (p.Cards.Count < p.MaxCardNum) {
+							newCards.Add(state.AddCard(p, id, cardStats(id)));
+						} else {
+							state.AddPresent(p, RewardCard, id, 1, "Event box");
+						}
+					} else if (reward.Type == RewardItem) {
+						state.AddItem(p, id, reward.Num);
+					} else {
+						p.Money += reward.Num;
+					}
+					items.Add(new JsonObject { ["itemType"] = reward.Type, ["itemId"] = id, ["itemNum"] = reward.Num, ["money"] = -1 });
+					continue;
+				}
 				long cardId = pool[drawRandom.Next(pool.Count)];
 				bool isNew = !p.Cards.Any(c => c.CardId == cardId);
 				newCards.Add(state.AddCard(p, cardId, cardStats(cardId)));
@@ -406,9 +445,6 @@ namespace GameServer
 			}
 			if (option.Payment == PayCoin || option.Payment == PayPaidCoin) {
 				p.SeventhPoint += SeventhPointPerCoinCard * option.Count;
-			}
-			if (g.EventBox) {
-				p.EventBoxDrawn += option.Count;
 			}
 			var res = new JsonObject {
 				["cautionMessage"] = null,
@@ -427,19 +463,47 @@ namespace GameServer
 				["getCardList"] = got,
 				["userCardList"] = new JsonArray(newCards.Select(userCard).ToArray()),
 				["userCardPotential"] = new JsonArray(),
-				["userItemList"] = new JsonArray(),
+				["userItemList"] = g.EventBox ? new JsonArray(p.Items.Select(userItem).ToArray()) : new JsonArray(),
 				["userOrnamentList"] = new JsonArray(),
 				["popupMessage"] = string.Empty,
 			};
 			if (g.EventBox) {
-				res["getItemList"] = new JsonArray();
-				// An emptied box refills (EventBoxDetail shows it full once, then the next box starts).
-				if (p.EventBoxDrawn >= EventBoxSize) {
-					p.EventBoxDrawn = 0;
+				res["getItemList"] = items;
+				if (resetTarget != null) {
+					res["getResetTarget"] = resetTarget;
+				}
+				// An emptied box refills (the answer above shows it full once, then the next box starts).
+				if (p.EventBoxTaken.Count >= eventBoxSlots.Length) {
+					p.EventBoxTaken.Clear();
 					p.EventBoxLoop++;
 				}
 			}
 			return res;
+		}
+
+		// gacha/reset (ResGachaReset): starts the next event box early, once its featured reward is drawn.
+		JsonObject gachaReset(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			GachaOffer g = gachas.FirstOrDefault(x => x.EventBox && x.Category == r.GetLong("category"));
+			if (g == null || !canResetBox(p)) {
+				throw new ApiError(ApiError.BadRequest, "This box can't be reset now.");
+			}
+			p.EventBoxTaken.Clear();
+			p.EventBoxLoop++;
+			return new JsonObject { ["gacha"] = new JsonArray(gachaJson(g, p)) };
+		}
+
+		static bool canResetBox(PlayerState p)
+		{
+			return p.EventBoxTaken.Contains(0) && p.EventBoxTaken.Count < eventBoxSlots.Length;
+		}
+
+		// The event box's featured card: the first card a draw may give.
+		long featuredCard()
+		{
+			var pool = server.Master == null ? new List<long>() : server.Master.DrawableCardIds();
+			return pool.Count > 0 ? pool[0] : 0;
 		}
 
 		static void pay(PlayerState p, DrawOption d)
