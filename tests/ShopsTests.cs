@@ -188,6 +188,27 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GachaResult, 60));
 		}
 
+		// With auto-sell set to silver or under (the option screen's setting), such cards are sold on drawing: shown
+		// with their price, not added, their price added to the money.
+		[Fact]
+		public void AutoSellSellsLowCardsOfADraw()
+		{
+			player.FriendPoint += 2000;
+			int cards = player.Cards.Count;
+			long money = player.Money;
+			Player.Instance.Option.Game.AutoSellGacha = (int)Option.AutoSellRarity.SilverOrUnder;
+			GachaResultLoadParameter param;
+			try {
+				param = draw(1, 1);
+			} finally {
+				Player.Instance.Option.Game.AutoSellGacha = (int)Option.AutoSellRarity.Off;
+			}
+			var sold = param.GetCards.Where(c => c.money != -1).ToList();
+			Assert.All(param.GetCards, c => Assert.Equal(c.Master.Rarity <= Rarity.SilverS, c.money != -1));
+			Assert.Equal(cards + 10 - sold.Count, player.Cards.Count);
+			Assert.Equal(money + sold.Sum(c => c.money), player.Money);
+		}
+
 		// A coin draw goes to SeventhAudition; it plays each card and ends in GachaResult.
 		[Fact]
 		public void CoinDrawPlaysSeventhAudition()

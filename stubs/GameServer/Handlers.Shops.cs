@@ -35,6 +35,17 @@ namespace GameServer
 		}
 
 		static readonly Random drawRandom = new Random();
+
+		// A card's base sale price by rarity id, as the client reckons it (RarityMaster.RaritySalePriceBase): a card of
+		// level L sells for (10 + L) * base / 10.
+		static readonly long[] salePrice = { 2000, 50, 100, 200, 400, 1000, 2000, 2000, 4000, 1500, 3000 };
+
+		// The highest rarity id a draw sells at once for the auto-sell setting sellRarity (Option.AutoSellRarity: 0 off,
+		// 1 bronze, 2 silver or under). Draws give no lesson-only cards, so removeTarget changes nothing here.
+		static long autoSellUpTo(long sellRarity)
+		{
+			return sellRarity == 1 ? (long)Rarity.BronzeS : sellRarity == 2 ? (long)Rarity.SilverS : 0;
+		}
 		// The RewardType of the points a prize shop takes (its prizes' category).
 		const long RewardEventPoint = 8;
 		// The event box's slots (reward type, id, number); slot 0, a card, is the box's featured reward (its reset
@@ -399,7 +410,7 @@ namespace GameServer
 			if (balance(p, option) < option.Price) {
 				throw new ApiError(ApiError.BadRequest, "Not enough to pay for this draw.");
 			}
-			if (p.Cards.Count + option.Count > p.MaxCardNum) {
+			if (p.Cards.Count + option.Count > p.MaxCardNum && !g.EventBox) {
 				throw new ApiError(ApiError.BadRequest, "The card box is full.");
 			}
 			List<long> pool = server.Master == null ? new List<long>() : server.Master.DrawableCardIds();
@@ -439,9 +450,16 @@ namespace GameServer
 				}
 				long cardId = pool[drawRandom.Next(pool.Count)];
 				bool isNew = !p.Cards.Any(c => c.CardId == cardId);
-				newCards.Add(state.AddCard(p, cardId, cardStats(cardId)));
-				// money -1: kept (not sold on drawing).
-				got.Add(new JsonObject { ["cardId"] = cardId, ["newFlg"] = isNew, ["money"] = -1 });
+				long rarity = server.Master.CardRarity(cardId);
+				// money: -1 kept; else the price it was sold for at once (the player's auto-sell setting).
+				long money = -1;
+				if (rarity > 0 && rarity <= autoSellUpTo(r.GetLong("sellRarity"))) {
+					money = (10 + 1) * salePrice[rarity < salePrice.Length ? rarity : 1] / 10;
+					p.Money += money;
+				} else {
+					newCards.Add(state.AddCard(p, cardId, cardStats(cardId)));
+				}
+				got.Add(new JsonObject { ["cardId"] = cardId, ["newFlg"] = isNew, ["money"] = money });
 			}
 			if (option.Payment == PayCoin || option.Payment == PayPaidCoin) {
 				p.SeventhPoint += SeventhPointPerCoinCard * option.Count;

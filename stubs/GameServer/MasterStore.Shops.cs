@@ -66,5 +66,13 @@ namespace GameServer
 			query("SELECT accumulate_exp FROM m_user_level WHERE delete_flg = 0 AND level = $level", r => next = r.GetInt64(0), ("$level", level + 1));
 			return next < 0 ? 0 : Math.Max(0, next - exp);
 		}
+	
+		// A card's rarity id (0 when the card is unknown).
+		public long CardRarity(long cardId)
+		{
+			long rarity = 0;
+			query("SELECT rarity_id FROM m_card WHERE card_id = $id", r => rarity = r.GetInt64(0), ("$id", cardId));
+			return rarity;
+		}
 	}
 }
