@@ -103,6 +103,12 @@ namespace GameServer
 			return n;
 		}
 
+		// Runs a query for an answer that needs other master rows (one call a row), its values as parameters.
+		public void Read(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
+		{
+			query(sql, onRow, parameters);
+		}
+
 		// The rewards of a day of a login bonus sheet: (reward type, reward id, number) of its detail rows.
 		public List<(long Type, long Id, long Num)> LoginBonusRewards(long loginBonusId, long day)
 		{
