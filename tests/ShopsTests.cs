@@ -41,11 +41,10 @@ namespace Tests
 		public void ShopShowsTheCoins()
 		{
 			var shop = Game.Load<ShopManager>(Scene.Shop);
-			Host.Player.Step(5);
 			Assert.Contains("statusNumber: " + player.Coins.ToString("#,0"), Host.Player.Texts());
-			Assert.Equal(player.Coins, find<ShopManager>().ResourceNum[PaymentType.Coin.ToString()]);
+			Assert.Equal(player.Coins, shop.ResourceNum[PaymentType.Coin.ToString()]);
 			// The coin button (the shop's own: other screens' status bars hold buttons of that name) leads to the coin shop.
-			var coinButton = (UnityEngine.UI.Button)typeof(GachaLikeSceneBase).GetField("coinButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(find<ShopManager>());
+			var coinButton = (UnityEngine.UI.Button)typeof(GachaLikeSceneBase).GetField("coinButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shop);
 			UnityEngine.EventSystems.ExecuteEvents.Execute(coinButton.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.CoinPurchase, 60));
 		}
@@ -57,9 +56,8 @@ namespace Tests
 		{
 			StorePurchaseStandIn.TestPaid = false;
 			var shop = Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
-			Host.Player.Step(5);
 			long coins = player.Coins;
-			find<CoinPurchaseManager>().StartPurchase("coin.pack.small");
+			shop.StartPurchase("coin.pack.small");
 			Host.Player.Step(30);
 			Assert.Equal(coins, player.Coins);
 			Assert.Equal(coins, Player.Instance.UserStatus.coin);
@@ -71,15 +69,14 @@ namespace Tests
 		[Fact]
 		public void CoinPurchasePaidIsCheckedAndCountsOnce()
 		{
-			Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
-			Host.Player.Step(5);
+			var shop = Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
 			long paid = player.PaidCoins;
 			string receipt = null;
 			System.Action<string, string> keep = (r, s) => receipt = r;
 			PurchaseManager.Instance.PurchaseSucceeded += keep;
 			try {
 				StorePurchaseStandIn.TestPaid = true;
-				find<CoinPurchaseManager>().StartPurchase("coin.pack.medium");
+				shop.StartPurchase("coin.pack.medium");
 				Assert.True(Host.Player.StepUntil(() => player.PaidCoins != paid, 300));
 			} finally {
 				StorePurchaseStandIn.TestPaid = false;
@@ -103,14 +100,14 @@ namespace Tests
 		[Fact]
 		public void CoinPurchaseForgedReceiptIsRefused()
 		{
-			Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
+			var shop = Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
 			long paid = player.PaidCoins;
 			PurchaseCheckManager.Instance.CheckReceipt("{\"orderId\":\"x-1\",\"productId\":\"coin.pack.huge\",\"quantity\":1}", string.Empty, null);
 			Host.Player.Step(60);
 			Assert.True(PurchaseCheckManager.Instance.HasReceipt());
 			try {
 				StorePurchaseStandIn.TestPaid = true;
-				find<CoinPurchaseManager>().StartPurchase("coin.pack.small");
+				shop.StartPurchase("coin.pack.small");
 				Host.Player.Step(60);
 			} finally {
 				StorePurchaseStandIn.TestPaid = false;
@@ -124,7 +121,6 @@ namespace Tests
 		public void PrizeShopShowsItsTitle()
 		{
 			Game.Load<PrizeShopManager>(Scene.PrizeShop);
-			Host.Player.Step(5);
 			var texts = Host.Player.Texts();
 			var name = new RewardData((long)RewardType.SeventhPoint, 0, 0).Name;
 			Assert.Contains("sceneTitle: " + MessageManager.GetMessage(MessageID.PrizeShopTitle, name), texts);
@@ -139,11 +135,9 @@ namespace Tests
 		[Fact]
 		public void GachaShowsTheStatus()
 		{
-			Game.Load<GachaManager>(Scene.Gacha);
-			Host.Player.Step(5);
+			var gacha = Game.Load<GachaManager>(Scene.Gacha);
 			var texts = Host.Player.Texts();
 			Assert.Contains("statusIdol: " + player.Cards.Count + "/" + player.MaxCardNum, texts);
-			var gacha = UnityEngine.Object.FindObjectsOfType<GachaManager>().Last(g => g.GetType() == typeof(GachaManager));
 			Assert.Equal(player.FriendPoint, gacha.ResourceNum[PaymentType.FriendPoint.ToString()]);
 		}
 
@@ -152,9 +146,7 @@ namespace Tests
 		public void EventBoxGachaKeepsTheEventPoints()
 		{
 			player.EventPoint = 300;
-			Game.Load<EventGachaManager>(Scene.EventBoxGacha);
-			Host.Player.Step(5);
-			var gacha = find<EventGachaManager>();
+			var gacha = Game.Load<EventGachaManager>(Scene.EventBoxGacha);
 			Assert.Equal(300, gacha.ResourceNum[PaymentType.EventPoint.ToString()]);
 			Assert.Equal(0, gacha.ResourceNum[PaymentType.Coin.ToString()]);
 		}
