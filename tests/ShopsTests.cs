@@ -30,11 +30,6 @@ namespace Tests
 			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
 		}
 
-		static T find<T>() where T : UnityEngine.Object
-		{
-			return UnityEngine.Object.FindObjectOfType<T>();
-		}
-
 		// MyPage's shop button: the shop asks for its list and shows the player's coins (its tab menu is scene content);
 		// its coin button leads to the coin shop.
 		[Fact]
