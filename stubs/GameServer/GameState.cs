@@ -21,6 +21,12 @@ namespace GameServer
 		public long PaidCoins;
 		public long FriendPoint;
 		public long SeventhPoint;
+		// Event points to spend on the event box draw, and that box's state: the slots drawn from it, boxes gone through.
+		public long EventPoint;
+		public readonly List<int> EventBoxTaken = new List<int>();
+		public long EventBoxLoop;
+		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
+		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
@@ -207,6 +213,8 @@ namespace GameServer
 		public JackEventState Jack = new JackEventState();
 		// Friendships, friend requests and greetings (Handlers.Events.cs).
 		public FriendBook Friends = new FriendBook();
+		// Store orders whose coins were credited (payment/result), order id -> player: a receipt counts once.
+		public readonly Dictionary<string, long> CreditedOrders = new Dictionary<string, long>();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 
