@@ -141,10 +141,30 @@ namespace Host
 			return true;
 		}
 
-		// Loads a scene as a button that leads to it does, with no load parameter.
-		public static void LoadScene(string sceneName)
+		// Loads a scene as a button that leads to it does: with no load parameter, or with the parameter class the button
+		// makes (by name) built from the given values (numbers, booleans, enum value names, text), e.g.
+		// "Friend FriendTopLoadParameter Friend".
+		public static void LoadScene(string sceneName, string parameterClass = null, params string[] values)
 		{
-			SceneManager.Instance.LoadScene((Scene)Enum.Parse(typeof(Scene), sceneName));
+			ISceneLoadParameter parameter = null;
+			if (parameterClass != null)
+			{
+				var type = game.GetType(parameterClass, true);
+				var constructor = type.GetConstructors().First(c => c.GetParameters().Length >= values.Length
+					&& c.GetParameters().Skip(values.Length).All(p => p.IsOptional));
+				var arguments = constructor.GetParameters().Select((p, i) => i < values.Length ? convert(values[i], p.ParameterType) : p.DefaultValue).ToArray();
+				parameter = (ISceneLoadParameter)constructor.Invoke(arguments);
+			}
+			SceneManager.Instance.LoadScene((Scene)Enum.Parse(typeof(Scene), sceneName), parameter);
+		}
+
+		static object convert(string value, Type type)
+		{
+			if (type.IsEnum)
+			{
+				return Enum.Parse(type, value);
+			}
+			return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();

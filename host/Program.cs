@@ -6,7 +6,9 @@ namespace Host
 {
 	// The start: runs the game-server stand-in on this machine, points the game at it, boots the game to Title, logs
 	// in and goes on to MyPage as a player would, then takes typed commands (one a line) so that each screen can be reached and used:
-	//   load SCENE     loads a scene as the button that leads to it does (a Scene value, e.g. Sell)
+	//   load SCENE [PARAMETER VALUES...]
+	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
+	//                  parameter that button makes, if any (its class and constructor values)
 	//   tap NAME       taps the active button on the object of that name
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen
@@ -33,21 +35,37 @@ namespace Host
 					{
 						continue;
 					}
-					switch (words[0])
+					try
 					{
-						case "load": Player.LoadScene(words[1]); Player.Step(30); break;
-						case "tap": Console.WriteLine(Player.Tap(words[1]) ? "tapped " + words[1] : "no button " + words[1]); Player.Step(30); break;
-						case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
-						case "texts": Player.Texts().ForEach(Console.WriteLine); break;
-						case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
-						case "send": Console.WriteLine(Player.Send(words[1]) ? "sent " + words[1] : "no method " + words[1]); Player.Step(30); break;
-						case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
-						case "quit": return 0;
-						default: Console.WriteLine("commands: load SCENE, tap NAME, send METHOD, step [N], texts, buttons, scene, quit"); break;
+						run(words);
+					}
+					catch (Exception e)
+					{
+						Console.WriteLine(words[0] + ": " + e.Message);
+					}
+					if (words[0] == "quit")
+					{
+						return 0;
 					}
 				}
 			}
 			return 0;
+		}
+
+		static void run(string[] words)
+		{
+			switch (words[0])
+			{
+				case "load": Player.LoadScene(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); Player.Step(30); break;
+				case "tap": Console.WriteLine(Player.Tap(words[1]) ? "tapped " + words[1] : "no button " + words[1]); Player.Step(30); break;
+				case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
+				case "texts": Player.Texts().ForEach(Console.WriteLine); break;
+				case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
+				case "send": Console.WriteLine(Player.Send(words[1]) ? "sent " + words[1] : "no method " + words[1]); Player.Step(30); break;
+				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
+				case "quit": break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME, send METHOD, step [N], texts, buttons, scene, quit"); break;
+			}
 		}
 	}
 }
