@@ -36,6 +36,7 @@ namespace GameServer
 		public readonly List<ItemState> Items = new List<ItemState>();
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
+		public readonly VersusState Versus = new VersusState();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 

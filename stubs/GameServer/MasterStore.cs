@@ -103,6 +103,14 @@ namespace GameServer
 			return n;
 		}
 
+		// The charts of a difficulty: (chart id, music id), in id order.
+		public List<(long ChartId, long MusicId)> Charts(long difficulty)
+		{
+			var list = new List<(long, long)>();
+			query("SELECT chart_id, music_id FROM m_live_chart_new WHERE difficulty = " + difficulty + " ORDER BY chart_id", r => list.Add((r.GetInt64(0), r.GetInt64(1))));
+			return list;
+		}
+
 		// Runs a query; a table or column the file lacks reads as no rows.
 		void query(string sql, Action<SqliteDataReader> onRow)
 		{
