@@ -22,6 +22,7 @@ namespace GameServer
 			Table["livepvp/main"] = pvpMain;
 			Table["livepvp/unit"] = pvpUnit;
 			Table["livepvp/preparation"] = pvpPreparation;
+			Table["livepvp/start"] = pvpStart;
 			Table["livepvp/result"] = pvpResult;
 			Table["teambattle/main"] = teamBattleMain;
 			Table["teambattle/team/list"] = teamBattleTeamList;
@@ -81,7 +82,10 @@ namespace GameServer
 			if (charts.Count == 0) {
 				throw new ApiError(ApiError.NotFound, "No chart of difficulty " + r.GetLong("difficulty") + ".");
 			}
-			v.ChartId = charts[(int)(nextVersusId++ % charts.Count)].ChartId;
+			var drawn = charts[(int)(nextVersusId++ % charts.Count)];
+			v.ChartId = drawn.ChartId;
+			v.MusicId = drawn.MusicId;
+			v.Difficulty = r.GetLong("difficulty");
 			return new JsonObject {
 				["timeLimit"] = PvpTimeLimit,
 				["pvpEventChartList"] = new JsonArray(charts.Select(c => (JsonNode)new JsonObject {
@@ -121,6 +125,41 @@ namespace GameServer
 				["SessionId"] = v.SessionId,
 				["userPvpEventStarStatus"] = starStatus(v),
 				["rivalPvpEventStatus"] = rival,
+			};
+		}
+
+		// livepvp/start (ResPvpLiveStart): the live of the match SessionId begins; useNumEventStar stars are spent (at
+		// least one, as the star panel always holds one in use).
+		JsonObject pvpStart(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			VersusState v = recoverStars(p);
+			if (v.SessionId == 0 || v.SessionId != r.GetLong("SessionId")) {
+				throw new ApiError(ApiError.BadRequest, "No match " + r.GetLong("SessionId") + ".");
+			}
+			long stars = Math.Max(1, r.GetLong("useNumEventStar"));
+			if (stars > v.EventStar) {
+				throw new ApiError(ShortageError, "Not enough stars.");
+			}
+			if (v.EventStar >= v.MaxEventStar) {
+				v.EventStarTime = now;
+			}
+			v.EventStar -= stars;
+			v.UsedStars = stars;
+			UnitState unit = p.Units.First(u => u.Id == v.UnitId);
+			var members = unit.Slots.Where(s => s.Value != 0).Select(s => p.Cards.First(c => c.UserCardId == s.Value)).ToList();
+			return new JsonObject {
+				["playId"] = v.SessionId,
+				["musicId"] = v.MusicId,
+				["difficulty"] = v.Difficulty,
+				["unitTotalTension"] = 0,
+				["groupList"] = new JsonArray(),
+				["unitMemberList"] = new JsonArray(members.Select((c, i) => (JsonNode)new JsonObject { ["memberNumber"] = i, ["userCardId"] = c.UserCardId, ["cardId"] = c.CardId }).ToArray()),
+				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
+				["timeLimit"] = PvpTimeLimit,
+				["nextConnectionFrame"] = 0,
+				["userNextAction"] = NextActionSuccess,
+				["eventCp"] = starStatus(v),
 			};
 		}
 

@@ -17,6 +17,8 @@ namespace GameServer
 		public readonly List<long> Results = new List<long>();
 		// The chart asked for at livepvp/unit and the match begun at livepvp/preparation (0: none).
 		public long ChartId;
+		public long MusicId;
+		public long Difficulty;
 		public long SessionId;
 		public long UnitId;
 		public long UsedStars;
