@@ -414,6 +414,10 @@ namespace GameServer
 			if (chosen.Count != 3 || cards.Any(c => c == null) || chosen.Distinct().Count() != 3 || chosen.Any(b.PlayerCards.Contains)) {
 				throw new ApiError(ApiError.BadRequest, "Three unused cards of the player must be chosen.");
 			}
+			var unitCards = p.Versus.EventUnit.Values.Where(id => id != 0).ToList();
+			if (unitCards.Count > 0 && chosen.Any(id => !unitCards.Contains(id))) {
+				throw new ApiError(ApiError.BadRequest, "The cards must be in the event unit.");
+			}
 			var rivalRound = b.RivalCards.Skip(b.Round * 3).Take(3).ToList();
 			b.Round++;
 			b.PlayerCards.AddRange(chosen);
