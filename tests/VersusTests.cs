@@ -146,8 +146,10 @@ namespace Tests
 				d.AddParam(new StringParam<long>("score", score));
 				return d;
 			});
-			Game.Load<PvpResultManager>(Scene.PvpResult, param);
-			Assert.True(Host.Player.StepUntil(() => me.Versus.SessionId == 0, 600));
+			var m = Game.Load<PvpResultManager>(Scene.PvpResult, param);
+			var data = typeof(PvpResultManager).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic);
+			Assert.True(Host.Player.StepUntil(() => data.GetValue(m) != null, 600));
+			Assert.Equal(MatchResult.Win, ((PvpResultManager.Data)data.GetValue(m)).MatchResult);
 			Assert.Equal(rating + 20, me.Versus.Rating);
 			Assert.Equal(1, me.Versus.Results.Last());
 		}
