@@ -23,11 +23,16 @@ namespace Tests
 			Game.Server.Log += line => { lock (requests) { requests.Add(line); } };
 		}
 
-		static bool requested(string path)
+		static int count(string path)
 		{
 			lock (requests) {
-				return requests.Any(l => l.StartsWith("POST /" + path + " -> 200") || l.StartsWith("GET /" + path + " -> 200"));
+				return requests.Count(l => l.StartsWith("POST /" + path + " -> 200") || l.StartsWith("GET /" + path + " -> 200"));
 			}
+		}
+
+		static bool requested(string path)
+		{
+			return count(path) > 0;
 		}
 
 		// Taps the button that a scene part holds (a field path from the manager), as the player's tap does.
@@ -80,8 +85,10 @@ namespace Tests
 			}
 			Game.Load<PerforMatchEntryManager>(Scene.PerforMatchEntry);
 			var select = Game.Load<PerforMatchTeamSelectManager>(Scene.PerforMatchTeamSelect);
+			int mains = count("teambattle/main");
 			typeof(PerforMatchTeamSelectManager).GetMethod("connectTeamSelect", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(select, new object[] { team });
-			Host.Player.StepUntil(() => me.Versus.Team != 0 && SceneManager.Instance.LoadingScene != Scene.PerforMatchTeamSelect, 600);
+			// Back on the entry screen once it has asked for the event again (and taken the answer).
+			Host.Player.StepUntil(() => count("teambattle/main") > mains, 600);
 			Host.Player.Step(30);
 		}
 

@@ -177,7 +177,6 @@ namespace GameServer
 			bool win = score > rivalScore;
 			long rating = v.Rating, ratingClass = v.RatingClass, points = win ? 200 : 50;
 			v.Rating = Math.Max(0, v.Rating + (win ? 20 : -20));
-			v.RatingClass = Math.Min(4, v.Rating / 500);
 			v.EventPoint += points;
 			v.StraightWins = win ? v.StraightWins + 1 : 0;
 			v.Results.Add(win ? ResultWin : ResultLose);

@@ -11,7 +11,8 @@ namespace GameServer
 		public long MaxEventStar = 5;
 		public long EventStarTime;
 		public long Rating = 1000;
-		public long RatingClass;
+		// The rating's class as shown (a rank a 500 points, 0 to 4).
+		public long RatingClass { get { return System.Math.Min(4, Rating / 500); } }
 		public long EventPoint;
 		public long StraightWins;
 		public readonly List<long> Results = new List<long>();
