@@ -201,6 +201,7 @@ namespace Tests
 			Assert.Equal(cp - 1, me.Versus.EventCp);
 			Assert.Equal(me.Versus.Battle.Id, PerforMatchPlayStatus.Instance.BattlePreparation.battleId);
 			Assert.True(SaveManager.HasKey(SaveKey.perforMatchStatus));
+			dropSavedBattle();
 		}
 
 		[Fact]
@@ -232,6 +233,13 @@ namespace Tests
 			return PerforMatchPlayStatus.Instance.BattlePreparation;
 		}
 
+		// A battle left unfinished is saved for Title to offer resuming it; the other tests' Title should not see it.
+		static void dropSavedBattle()
+		{
+			SaveManager.DeleteKey(SaveKey.perforMatchStatus);
+			SaveManager.Save();
+		}
+
 		// One round as the battle's start button sends it (0, then three user cards) and keeps its answer.
 		static long[] fight(long battleId, long[] userCardIds)
 		{
@@ -253,6 +261,7 @@ namespace Tests
 			var m = Game.Load<PerforMatchBattleAnimationManager>(Scene.PerforMatchBattleAnimation, new PerforMatchBattleAnimationLoadParameter(ids));
 			Assert.Equal(1, me.Versus.Battle.Round);
 			Assert.Equal(cards.Select(id => Player.Instance.UserCardList.First(c => c.userCardId == id).cardId), m.BattlePlayer.CardList.Select(c => (long)c.Master.CardId));
+			dropSavedBattle();
 		}
 
 		// A finished battle's result: the saved play status is dropped and the player's money is the server's.

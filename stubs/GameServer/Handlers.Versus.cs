@@ -32,6 +32,16 @@ namespace GameServer
 			Table["teambattle/preparation"] = teamBattlePreparation;
 			Table["teambattle/fight"] = teamBattleFight;
 			Table["teambattle/result"] = teamBattleResult;
+			// login also carries the team battle's event unit once one is made (the client makes a blank one else).
+			Func<ApiRequest, JsonObject> login = Table["login"];
+			Table["login"] = r => {
+				JsonObject res = login(r);
+				PlayerState p = state.Find(r.Pid);
+				if (p != null && p.Versus.EventUnit.Count > 0) {
+					res["userEventUnitList"] = new JsonArray(eventUnit(p.Versus));
+				}
+				return res;
+			};
 		}
 
 		// livepvp/main (ResPvpLiveMain): the event (open a week around now), its charts and the player's standing.
@@ -336,11 +346,14 @@ namespace GameServer
 			for (int i = 0; i < 9; i++) {
 				v.EventUnit[(i / 3 + 1, i % 3 + 1)] = i < ids.Count ? ids[i] : 0;
 			}
+			return new JsonObject { ["teamBattleUserUnit"] = eventUnit(v) };
+		}
+
+		static JsonObject eventUnit(VersusState v)
+		{
 			return new JsonObject {
-				["teamBattleUserUnit"] = new JsonObject {
-					["unitName"] = v.EventUnitName,
-					["unitCardList"] = new JsonArray(v.EventUnit.Select(s => (JsonNode)new JsonObject { ["group"] = s.Key.Group, ["position"] = s.Key.Position, ["userCardId"] = s.Value }).ToArray()),
-				},
+				["unitName"] = v.EventUnitName,
+				["unitCardList"] = new JsonArray(v.EventUnit.Select(s => (JsonNode)new JsonObject { ["group"] = s.Key.Group, ["position"] = s.Key.Position, ["userCardId"] = s.Value }).ToArray()),
 			};
 		}
 
