@@ -48,7 +48,9 @@ namespace Tests
 
 			title.ConnectInherit(player.UserCode, player.Password);
 			Assert.True(Host.Player.StepUntil(() => player.Uuid != oldKey));
-			Host.Player.Step(30);
+			// The device saves the new key and logs in with it.
+			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 300);
+			Host.Player.Step(60);
 			Assert.True(requestSucceeds());
 		}
 
@@ -72,10 +74,8 @@ namespace Tests
 		[Fact]
 		public void MyPageButtonLoadsItsScene()
 		{
-			Game.Start();
-			SceneManager.Instance.LoadScene(Scene.MyPage);
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("present")));
-			Host.Player.Tap("present");
+			Game.ToMyPage();
+			Assert.True(Host.Player.Tap("present"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Present));
 		}
 

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,13 +35,28 @@ namespace Tests
 			Host.Player.PlayToMyPage();
 		}
 
+		// Goes back to MyPage (as its button on each screen does) and steps until its own buttons are bound; MyPage's
+		// load itself stops in its menu, whose buttons are scene content that is not written.
+		public static void ToMyPage()
+		{
+			Start();
+			var before = UnityEngine.Object.FindObjectsOfType<MyPageManager>();
+			SceneManager.Instance.LoadScene(Scene.MyPage);
+			var answer = typeof(MyPageManager).GetField("res", BindingFlags.Instance | BindingFlags.NonPublic);
+			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<MyPageManager>().Any(m => !before.Contains(m) && answer.GetValue(m) != null), 600);
+			Host.Player.Step(5);
+		}
+
 		// Loads a scene as the button that leads to it does and steps until its manager has loaded (or frames run out).
+		// A scene whose load stopped stays behind, so the manager is the newest one.
 		public static T Load<T>(Scene scene, ISceneLoadParameter parameter = null) where T : SceneBase
 		{
 			Start();
+			var before = UnityEngine.Object.FindObjectsOfType<T>();
 			SceneManager.Instance.LoadScene(scene, parameter);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null && UnityEngine.Object.FindObjectOfType<T>().DidFinishLoad, 600);
-			return UnityEngine.Object.FindObjectOfType<T>();
+			T manager = null;
+			Host.Player.StepUntil(() => (manager = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(m => !before.Contains(m))) != null && manager.DidFinishLoad, 600);
+			return manager;
 		}
 	}
 }

@@ -94,7 +94,7 @@ namespace GameServer
 			var res = new JsonObject {
 				["userStatus"] = userStatus(p),
 				["userCardList"] = new JsonArray(p.Cards.Select(userCard).ToArray()),
-				["userCardPotential"] = new JsonArray(),
+				["userCardPotential"] = userCardPotentials(p, p.Cards),
 				["userUnitList"] = new JsonArray(p.Units.Select(userUnit).ToArray()),
 				["userItemList"] = new JsonArray(p.Items.Select(userItem).ToArray()),
 				["charismaRecoverySecond"] = state.StaminaRecoverySecond,
@@ -286,7 +286,7 @@ namespace GameServer
 			return new JsonObject {
 				["resultMessage"] = message,
 				["userCardList"] = new JsonArray(newCards.Select(userCard).ToArray()),
-				["userCardPotential"] = new JsonArray(),
+				["userCardPotential"] = userCardPotentials(p, newCards),
 				["userItemList"] = new JsonArray(changedItems.Distinct().Select(userItem).ToArray()),
 				["userOrnamentList"] = new JsonArray(),
 				["userStatus"] = new JsonObject {
@@ -376,10 +376,10 @@ namespace GameServer
 				["maxFriendNum"] = maxFriend > 0 ? maxFriend : p.MaxFriendNum,
 				["profileCardId"] = p.ProfileCardId,
 				["charismaRecoveryTime"] = p.StaminaTime,
-				["raidRequestFlg"] = true,
-				["privateLessonFlg"] = false,
-				["greetingFlg"] = false,
-				["gachaChanceVariationFlg"] = false,
+				["raidRequestFlg"] = p.RaidRequest,
+				["privateLessonFlg"] = p.PrivateLesson,
+				["greetingFlg"] = p.Greeting,
+				["gachaChanceVariationFlg"] = p.GachaChanceVariation,
 				["userCode"] = p.UserCode,
 				["seventhPoint"] = p.SeventhPoint,
 			};

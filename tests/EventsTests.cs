@@ -1,0 +1,231 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Donuts.Network;
+using NetworkModel;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// The team event's scenes (JackTop, JackCharacterSelect, JackMap, JackBattlePreparation, JackBattleResult), the
+	// profile (PlayerInfo), the settings (Option), the friend screen and the credits, each loaded as its button does.
+	public class EventsTests : IDisposable
+	{
+		// Each test leaves for MyPage, as the header's home button does, so the next one starts from there.
+		public void Dispose()
+		{
+			SceneManager.Instance.LoadScene(Scene.MyPage);
+			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<MyPageManager>() != null, 300);
+		}
+
+		// A request as the game's own code makes it (the callers named at each use), answered by the server stand-in.
+		static T send<T>(params IParamElement[] param) where T : BaseResponse
+		{
+			T res = null;
+			Error error = null;
+			var request = ApiClient.Instance.MakeRequest<T>(param);
+			request.OnSuccess += r => res = r;
+			request.OnError -= request.DefaultError;
+			request.OnError += e => error = e;
+			ConnectingManager.Instance.StartCoroutine(request.Connect());
+			Host.Player.StepUntil(() => res != null || error != null, 300);
+			Assert.True(error == null, error == null ? null : error.errorMessage);
+			return res;
+		}
+
+		static GameServer.PlayerState me
+		{
+			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
+		}
+
+		// Entry as JackCharacterIconBase's decide button sends it: the character of team 1.
+		static void enter()
+		{
+			Game.Start();
+			if (me.JackTeamId == 0)
+			{
+				send<ResJackCharacterSelect>(new StringParam<long>("selectCharacterId", 1));
+			}
+		}
+
+		// A site the player's team may attack, by the game's own rule (SiteInfo.CanAttack over the master's lines,
+		// linked as JackMapManager links them).
+		static long attackableSite()
+		{
+			var map = send<ResJackMap>();
+			foreach (var line in JackLineMaster.Load())
+			{
+				var a = map.siteInfoList.First(i => i.siteId == line.SiteId1);
+				var b = map.siteInfoList.First(i => i.siteId == line.SiteId2);
+				a.LinkedSiteInfoList.Add(b);
+				b.LinkedSiteInfoList.Add(a);
+			}
+			return map.siteInfoList.First(s => s.Master.Type == (int)JackMapSite.Type.Normal && s.CanAttack(map.teamId)).siteId;
+		}
+
+		static string text(string objectName)
+		{
+			var line = Host.Player.Texts().FirstOrDefault(t => t.StartsWith(objectName + ": ", StringComparison.Ordinal));
+			return line == null ? null : line.Substring(objectName.Length + 2);
+		}
+
+		[Fact]
+		public void OptionSavesTheSettingsAndReadsThemBack()
+		{
+			var scene = Game.Load<OptionSceneManager>(Scene.Option);
+			var manager = UnityEngine.Object.FindObjectOfType<OptionManager>();
+			// What the game panel's name field and the text speed toggle would set (the panels are scene content).
+			var option = (Option)typeof(OptionManager).GetField("option", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+			option.Game.UserName = "Renamed";
+			option.Game.TextSpeed = (int)Option.TextSpeed.Slow;
+			option.Notification.Greeting = true;
+			option.Notification.Request = false;
+			Assert.True(Host.Player.Tap("saveButton"));
+			Assert.True(Host.Player.StepUntil(() => me.Name == "Renamed", 300));
+			Host.Player.Step(5);
+			Assert.True(me.Greeting);
+			Assert.False(me.RaidRequest);
+			Assert.Equal("Renamed", Player.Instance.UserStatus.userName);
+			Assert.Equal((int)Option.TextSpeed.Slow, Option.Load().Game.TextSpeed);
+			Assert.Equal((int)Option.TextSpeed.Slow, Player.Instance.Option.Game.TextSpeed);
+			Assert.False(manager.IsChanged);
+			// The next login (TitleManager's) hands the notification settings back to Player.Create.
+			var login = send<ResLogin>();
+			Assert.True(login.userStatus.greetingFlg);
+			Assert.False(login.userStatus.raidRequestFlg);
+		}
+
+		[Fact]
+		public void PlayerInfoShowsTheOwnProfileAndLeadsToTheIdolChoice()
+		{
+			Game.Start();
+			// The name as changed elsewhere (another device): the profile brings it in.
+			me.Name = "ServerName";
+			var scene = Game.Load<PlayerInfoManager>(Scene.PlayerInfo);
+			Assert.Equal("ServerName", Player.Instance.UserStatus.userName);
+			// The home image button opens the picker; a tap on the picked-up picture (its button calls OnTap) keeps its id.
+			SaveManager.SetInt(SaveKey.BackgroundID, -1);
+			Assert.True(Host.Player.Tap("changeHomeImageButton"));
+			var picker = UnityEngine.Object.FindObjectOfType<SelectBackgroundManager>();
+			Assert.True(picker.gameObject.activeInHierarchy);
+			var picture = UnityEngine.Object.FindObjectsOfType<SelectBackgroundNode>().Single(n => n.IsPickuped);
+			picture.OnTap();
+			Assert.Equal(Player.Instance.Backgrounds[0].id, SaveManager.GetInt(SaveKey.BackgroundID));
+			Assert.False(picker.gameObject.activeSelf);
+			// The own profile's buttons are bound: the idol button leads to SelectProfileIdol.
+			Assert.True(Host.Player.Tap("changeProfileIdolButton"));
+			Assert.Equal(Scene.SelectProfileIdol, SceneManager.Instance.LoadingScene);
+		}
+
+		[Fact]
+		public void CreditShowsTheCreditText()
+		{
+			var scene = Game.Load<CreditManager>(Scene.Credit);
+			Assert.True(scene.DidFinishLoad);
+			Assert.StartsWith("STAFF", text("creditText"));
+		}
+
+		[Fact]
+		public void FriendTabConnectsForTheLists()
+		{
+			var scene = Game.Load<FriendTopManager>(Scene.Friend, new FriendTopLoadParameter(FriendTopManager.Type.Friend));
+			Assert.Equal(Scene.Friend, SceneManager.Instance.LoadingScene);
+			// The friend tab's content (FriendMenuNode's ContentManager), connected as the tab's activation connects it:
+			// the lists by RelationType (0 unused), this player having no friends or requests.
+			var tab = UnityEngine.Object.FindObjectsOfType<FriendManager>().First();
+			bool connected = false;
+			tab.Connect(() => connected = true);
+			Assert.True(Host.Player.StepUntil(() => connected, 300));
+			var lists = (System.Collections.Generic.List<System.Collections.Generic.List<FriendListData>>)typeof(FriendManager)
+				.GetField("listData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tab);
+			Assert.Equal(4, lists.Count);
+			Assert.All(lists, l => Assert.Empty(l));
+		}
+
+		[Fact]
+		public void JackTopForTheEndAnimationGoesBackWhenThereIsNone()
+		{
+			Game.Start();
+			SaveManager.DeleteKey(SaveKey.JackEventFisrtShow);
+			Game.Load<JackTopManager>(Scene.JackTop, new JackTopLoadParameter(true));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 300));
+			Assert.Equal((int)JackSceneBase.FirstShowType.EventEnd, SaveManager.GetInt(SaveKey.JackEventFisrtShow));
+		}
+
+		[Fact]
+		public void JackTopAsksForTheEvent()
+		{
+			string asked = null;
+			Game.Start();
+			Game.Server.Log = line => { if (line.Contains("/jack/top")) asked = line; };
+			try
+			{
+				var scene = Game.Load<JackTopManager>(Scene.JackTop);
+				Assert.NotNull(scene);
+				Assert.Contains("-> 200", asked);
+				Assert.True(Game.Server.State.Jack.Begun);
+			}
+			finally
+			{
+				Game.Server.Log = null;
+			}
+		}
+
+		[Fact]
+		public void JackCharacterSelectBuildsTheTeamsOfTheMaster()
+		{
+			Game.Start();
+			Game.Load<JackCharacterSelectManager>(Scene.JackCharacterSelect, new JackCharacterSelectLoadParameter(2));
+			Assert.Equal(Scene.JackCharacterSelect, SceneManager.Instance.LoadingScene);
+			// The first team of the master gets its panel (a copy of the scene's teamBase), which then needs the scene's
+			// team art.
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<JackTeamPanelBase>(), p => p.name.EndsWith("(Clone)") && p.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void JackMapShowsTheRoundAndTheBoost()
+		{
+			enter();
+			Game.Load<JackMapManager>(Scene.JackMap);
+			Assert.Equal("1/3", text("roundId"));
+			Assert.Equal(MessageID.MediaJack, Player.Instance.EventCP.Name);
+			Assert.Equal(me.JackBoost, Player.Instance.EventCP.currentNum);
+		}
+
+		[Fact]
+		public void JackBattlePreparationKeepsTheBattleForResume()
+		{
+			enter();
+			SaveManager.DeleteKey(SaveKey.JackBattleStatus);
+			// As JackMapPopupManager's battle button on a site the team may attack.
+			var res = send<ResJackBattleUserPreparation>(new StringParam<long>("siteId", attackableSite()));
+			Game.Load<JackBattlePreparationManager>(Scene.JackBattlePreparation, new JackBattleLoadParameter(res));
+			Assert.Equal(Scene.JackBattlePreparation, SceneManager.Instance.LoadingScene);
+			Assert.True(Player.Instance.GetSession(SessionKey.DisableMypageButton, false));
+			var kept = Donuts.Datas.Json.Parse<JackBattleLoadParameter>(SaveManager.GetString(SaveKey.JackBattleStatus, string.Empty));
+			Assert.True(kept.IsUser);
+			Assert.Equal(me.JackTeamId, kept.Data.teamId);
+			// Left as the battle's start leaves them (goBattle), so that Title offers no resume and MyPage's buttons work.
+			SaveManager.DeleteKey(SaveKey.JackBattleStatus);
+			SaveManager.Save();
+			Player.Instance.DeleteSession(SessionKey.DisableMypageButton);
+		}
+
+		[Fact]
+		public void JackBattleResultCountsThePoints()
+		{
+			enter();
+			long before = me.JackEventPoint;
+			long site = attackableSite();
+			send<ResJackBattleUserPreparation>(new StringParam<long>("siteId", site));
+			// As JackBattlePreparationManager's battle connection, then Battle's end hands the answer on.
+			var res = send<ResJackBattleUserResult>(new StringParam<bool>("useBoost", false));
+			Assert.Equal(before + res.getEventPoint, res.numEventPoint);
+			Assert.Equal(me.JackEventPoint, res.numEventPoint);
+			Assert.Equal(res.battle.result.winOrLose == 1, Game.Server.State.Jack.Sites[site].Now == me.JackTeamId);
+			Game.Load<JackBattleResultManager>(Scene.JackBattleResult, new BattleLoadParameter(res, BattleManager.Type.Jack));
+			Assert.Equal(Scene.JackBattleResult, SceneManager.Instance.LoadingScene);
+		}
+	}
+}
