@@ -60,6 +60,7 @@ namespace GameServer
 		public readonly List<MissionState> Missions = new List<MissionState>();
 		public readonly List<TrainingPlayState> TrainingPlays = new List<TrainingPlayState>();
 		public readonly List<IngMailState> IngMails = new List<IngMailState>();
+		public readonly VersusState Versus = new VersusState();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 

@@ -103,6 +103,14 @@ namespace GameServer
 			return n;
 		}
 
+		// The charts of a difficulty: (chart id, music id), in id order.
+		public List<(long ChartId, long MusicId)> Charts(long difficulty)
+		{
+			var list = new List<(long, long)>();
+			query("SELECT chart_id, music_id FROM m_live_chart_new WHERE difficulty = $d ORDER BY chart_id", r => list.Add((r.GetInt64(0), r.GetInt64(1))), ("$d", difficulty));
+			return list;
+		}
+
 		// Runs a query for an answer that needs other master rows (one call a row), its values as parameters.
 		public void Read(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
 		{
