@@ -78,7 +78,7 @@ namespace Host
 			{ "PerforMatchUnit", "PerforMatchUnitManager" },
 			{ "PerforMatchAttackSelect", "PerforMatchAttackSelectManager" },
 			{ "PerforMatchBattle", "PerforMatchBattleManager" },
-			{ "PerforMatchBattleAnimation", "PerforMatchBattleAnimation" },
+			{ "PerforMatchBattleAnimation", "PerforMatchBattleAnimationManager" },
 			{ "PerforMatchBattleResult", "PerforMatchBattleResultManager" },
 			{ "IngHome", "IngHomeManager" },
 			{ "IngCharacterSelect", "IngCharacterSelectManager" },

@@ -249,15 +249,13 @@ namespace Tests
 			return ids;
 		}
 
-		// The animation scene's root is its manager (the table names PerforMatchBattleAnimation, a part of the battle
-		// scene): it takes the cards chosen, in order, for the player's side.
+		// The animation scene takes the cards chosen, in order, for the player's side.
 		[Fact]
 		public void PerforMatchBattleAnimationTakesTheCardsChosen()
 		{
 			var prep = beginBattle();
 			var cards = Player.Instance.UserCardList.Take(3).Select(c => c.userCardId).ToArray();
 			var ids = fight(prep.battleId, cards);
-			UnityEngine.SceneManagement.SceneManager.SceneTable["PerforMatchBattleAnimation"] = typeof(PerforMatchBattleAnimationManager);
 			var m = Game.Load<PerforMatchBattleAnimationManager>(Scene.PerforMatchBattleAnimation, new PerforMatchBattleAnimationLoadParameter(ids));
 			Assert.Equal(1, me.Versus.Battle.Round);
 			Assert.Equal(cards.Select(id => Player.Instance.UserCardList.First(c => c.userCardId == id).cardId), m.BattlePlayer.CardList.Select(c => (long)c.Master.CardId));
