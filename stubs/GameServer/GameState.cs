@@ -36,6 +36,13 @@ namespace GameServer
 		public readonly List<ItemState> Items = new List<ItemState>();
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
+		// Story progress: the story the scout map offers next (0: the first one of the master).
+		public long NextStoryId;
+		// User battles: won and lost, the log of them (newest first), and the collection items held (id -> count).
+		public long WinNum;
+		public long LoseNum;
+		public readonly List<BattleLogState> BattleLog = new List<BattleLogState>();
+		public readonly Dictionary<long, long> CollectionItems = new Dictionary<long, long>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -77,6 +84,15 @@ namespace GameServer
 		public string Message;
 		// 0: kept until received; else the unix time it must be received by.
 		public long ReceiveDeadline;
+	}
+
+	public class BattleLogState
+	{
+		public long EnemyId;
+		public bool Won;
+		public long Time;
+		public long CollectionItemId;
+		public long Money;
 	}
 
 	public class UnitState

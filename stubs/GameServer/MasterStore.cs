@@ -103,6 +103,20 @@ namespace GameServer
 			return n;
 		}
 
+		// The rows of a query, each as its column values (null for NULL).
+		public List<object[]> Rows(string sql)
+		{
+			var rows = new List<object[]>();
+			query(sql, r => {
+				var row = new object[r.FieldCount];
+				for (int i = 0; i < row.Length; i++) {
+					row[i] = r.IsDBNull(i) ? null : r.GetValue(i);
+				}
+				rows.Add(row);
+			});
+			return rows;
+		}
+
 		// Runs a query; a table or column the file lacks reads as no rows.
 		void query(string sql, Action<SqliteDataReader> onRow)
 		{

@@ -74,6 +74,10 @@ namespace GameServer
 			MasterStore master = MasterStore.Open(Environment.GetEnvironmentVariable("GAME_MASTER_DB"));
 			if (master == null) {
 				string dir = Path.Combine(AppContext.BaseDirectory, "master");
+				if (!Directory.Exists(dir)) {
+					// Beside the game (the host, the tests) the copy of src/Master is named as in src.
+					dir = Path.Combine(AppContext.BaseDirectory, "Master");
+				}
 				string seed = Environment.GetEnvironmentVariable("GAME_MASTER_SEED");
 				if (string.IsNullOrEmpty(seed)) {
 					seed = Directory.Exists(Path.Combine(dir, "seed")) ? Path.Combine(dir, "seed") : dir;

@@ -1,0 +1,444 @@
+// Stand-in for the game server's story and battle API (server not available here): the scout map's progress, story
+// boss battles fought out turn by turn from the cards' stats, user battles between players, their log, the
+// collection sets, the legend map and the episode list, built from GameState and the master database.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Handlers
+	{
+		// Battle outcome as the game reads winOrLose (BattleResultManager.WinOrLose).
+		const int BattleWin = 1, BattleLose = 2, RewardCollectItem = 6;
+		// Charisma a story boss battle or a user battle takes, and what a win gives.
+		public const long StoryBattleCost = 5, UserBattleCost = 3, BattleRewardExp = 30, BattleRewardMoney = 500;
+
+		partial void addStory()
+		{
+			Table["story/select"] = storySelect;
+			Table["story/clear"] = storyClear;
+			Table["story/preparation"] = storyPreparation;
+			Table["story/result"] = storyResult;
+			Table["legend/main"] = legendMain;
+			Table["stage/battle/history"] = battleHistory;
+			Table["stage/battle/select"] = battleSelect;
+			Table["stage/battle/result"] = userBattleResult;
+			Table["collection/main"] = collectionMain;
+			Table["episode/main"] = episodeMain;
+		}
+
+		// Story master rows (id, city, before scenario, after scenario, bg image, battle flag), in id order.
+		List<(long Id, long City, long Before, long After, string Bg, bool Battle)> stories()
+		{
+			var list = new List<(long, long, long, long, string, bool)>();
+			if (server.Master != null) {
+				foreach (var r in server.Master.Rows("SELECT story_id, city_id, before_scenario_id, after_scenario_id, bg_image_name, battle_flg FROM m_story ORDER BY story_id")) {
+					list.Add((toLong(r[0]), toLong(r[1]), toLong(r[2]), toLong(r[3]), r[4] as string ?? string.Empty, toLong(r[5]) != 0));
+				}
+			}
+			return list;
+		}
+
+		static long toLong(object o)
+		{
+			return o == null ? 0 : Convert.ToInt64(o, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		// The story the player may play next: the first story with an id above 0 until one is cleared.
+		long nextStory(PlayerState p)
+		{
+			if (p.NextStoryId == 0) {
+				var first = stories().Where(s => s.Id > 0).Select(s => s.Id).DefaultIfEmpty(1).First();
+				p.NextStoryId = first;
+			}
+			return p.NextStoryId;
+		}
+
+		// Clearing the story the player is on moves progress to the story after it (past the last: last id + 1).
+		void clearStory(PlayerState p, long storyId)
+		{
+			if (storyId != nextStory(p)) {
+				return;
+			}
+			var later = stories().Where(s => s.Id > storyId).Select(s => s.Id).ToList();
+			p.NextStoryId = later.Count > 0 ? later.Min() : storyId + 1;
+		}
+
+		(long Id, long City, long Before, long After, string Bg, bool Battle) story(long storyId)
+		{
+			foreach (var s in stories()) {
+				if (s.Id == storyId) {
+					return s;
+				}
+			}
+			throw new ApiError(ApiError.BadRequest, "No story " + storyId + ".");
+		}
+
+		// A story the player has not reached yet cannot be played.
+		void checkReached(PlayerState p, long storyId)
+		{
+			if (storyId > nextStory(p)) {
+				throw new ApiError(ApiError.BadRequest, "Story " + storyId + " is not open yet.");
+			}
+		}
+
+		// story/select (ResStorySelect): where the player is on the scout map; the day of week picks daily stories.
+		JsonObject storySelect(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			bool hasLegend = server.Master != null && server.Master.Rows("SELECT legend_id FROM m_legend WHERE delete_flg = 0").Count > 0;
+			return new JsonObject {
+				["nextStoryId"] = nextStory(p),
+				["hasLegend"] = hasLegend,
+				["cutinFlg"] = false,
+				["currentDayOfWeek"] = (long)DateTimeOffset.FromUnixTimeSeconds(now).DayOfWeek,
+			};
+		}
+
+		// story/clear (ResStoryClear): a story without a battle is cleared when its scenario is played.
+		JsonObject storyClear(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long storyId = r.GetLong("storyId");
+			story(storyId);
+			checkReached(p, storyId);
+			clearStory(p, storyId);
+			return new JsonObject();
+		}
+
+		// The boss party of a story: the master cards (not material-only) counted from the story id, three of them.
+		List<long> bossCards(long storyId)
+		{
+			var ids = new List<long>();
+			if (server.Master != null) {
+				foreach (var row in server.Master.Rows("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 ORDER BY card_id")) {
+					ids.Add(toLong(row[0]));
+				}
+			}
+			if (ids.Count == 0) {
+				return ids;
+			}
+			return Enumerable.Range(0, 3).Select(i => ids[(int)((storyId + i) % ids.Count)]).ToList();
+		}
+
+		long cardType(long cardId)
+		{
+			if (server.Master == null) {
+				return 0;
+			}
+			var rows = server.Master.Rows("SELECT card_type_id FROM m_card WHERE card_id = " + cardId);
+			return rows.Count == 0 ? 0 : toLong(rows[0][0]);
+		}
+
+		// story/preparation (ResStoryBossBattlePreparation): the boss party the story's battle is fought against.
+		JsonObject storyPreparation(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var s = story(r.GetLong("storyId"));
+			checkReached(p, s.Id);
+			var boss = bossCards(s.Id);
+			long leader = boss.Count > 0 ? boss[0] : 0;
+			return new JsonObject {
+				["leaderCardId"] = leader,
+				["partyName"] = "Rival Unit " + s.Id,
+				["partyLevel"] = s.Id * 5,
+				["partyType"] = cardType(leader),
+				["bgImageName"] = s.Bg.Length == 0 ? string.Empty : s.Bg + ".jpg",
+				["bgmSoundName"] = string.Empty,
+			};
+		}
+
+		// The cards of the player's main unit: (team, user card).
+		List<(int Team, CardState Card)> mainUnitCards(PlayerState p)
+		{
+			var list = new List<(int, CardState)>();
+			UnitState unit = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
+			if (unit != null) {
+				foreach (var slot in unit.Slots) {
+					CardState c = p.Cards.FirstOrDefault(x => x.UserCardId == slot.Value);
+					if (c != null) {
+						list.Add((slot.Key.Group, c));
+					}
+				}
+			}
+			return list;
+		}
+
+		static JsonObject battleUnit(IEnumerable<(int Team, long CardId)> cards, long baseHp, long cardTypeId)
+		{
+			var teams = new JsonArray();
+			foreach (var g in cards.GroupBy(c => c.Team).OrderBy(g => g.Key)) {
+				teams.Add(new JsonObject {
+					["no"] = g.Key,
+					["cardList"] = new JsonArray(g.Select(c => (JsonNode)new JsonObject { ["cardId"] = c.CardId }).ToArray()),
+				});
+			}
+			return new JsonObject { ["baseHp"] = baseHp, ["cardTypeId"] = cardTypeId, ["teamList"] = teams };
+		}
+
+		// A battle fought out turn by turn: the sides strike in turn, team by team, each strike the team's attack, until
+		// one side's HP is gone (at most 30 turns; then the side with more HP left wins). Answers the turns and whether
+		// the player won.
+		static (JsonArray Turns, bool Won) fight(long playerHp, List<long> playerTeamAtk, long enemyHp, List<long> enemyTeamAtk)
+		{
+			var turns = new JsonArray();
+			long[] hp = { playerHp, enemyHp };
+			var atk = new[] { playerTeamAtk.DefaultIfEmpty(0).ToList(), enemyTeamAtk.DefaultIfEmpty(0).ToList() };
+			for (int turn = 1; turn <= 30 && hp[0] > 0 && hp[1] > 0; turn++) {
+				// attacker 1: the player, 2: the enemy; the side struck loses the damage.
+				int side = (turn - 1) % 2;
+				int team = ((turn - 1) / 2) % atk[side].Count;
+				long damage = Math.Max(1, atk[side][team]);
+				int target = 1 - side;
+				long before = hp[target];
+				hp[target] = Math.Max(0, before - damage);
+				turns.Add(new JsonObject {
+					["turnNum"] = turn,
+					["skillEffectList"] = new JsonArray(),
+					["skillActivatedList"] = new JsonArray(),
+					["attacker"] = side + 1,
+					["team"] = team + 1,
+					["damage"] = new JsonArray(damage),
+					["totalDamage"] = damage,
+					["beforeHp"] = before,
+					["afterHp"] = hp[target],
+				});
+			}
+			return (turns, hp[1] <= 0 || (hp[0] > 0 && hp[0] >= hp[1]));
+		}
+
+		// Charisma is spent for a battle; without enough the battle is refused.
+		void spendStamina(PlayerState p, long cost)
+		{
+			normalizeStamina(p);
+			if (p.Stamina < cost) {
+				throw new ApiError(ApiError.BadRequest, "Not enough charisma.");
+			}
+			if (p.Stamina >= p.MaxStamina) {
+				p.StaminaTime = now;
+			}
+			p.Stamina -= cost;
+		}
+
+		// A battle's result block: rewards on a win, level ups from the user level master, the status after it.
+		JsonObject battleResult(PlayerState p, bool won, long collectionItemId)
+		{
+			int level = p.Level;
+			long exp = won ? BattleRewardExp : BattleRewardExp / 3;
+			long money = won ? BattleRewardMoney : 0;
+			p.Exp += exp;
+			p.Money += money;
+			if (server.Master != null) {
+				foreach (var row in server.Master.Rows("SELECT level FROM m_user_level WHERE accumulate_exp <= " + p.Exp + " ORDER BY level DESC LIMIT 1")) {
+					p.Level = Math.Max(p.Level, (int)toLong(row[0]));
+				}
+			}
+			var rewardItems = new JsonArray();
+			if (won && collectionItemId != 0) {
+				p.CollectionItems[collectionItemId] = (p.CollectionItems.TryGetValue(collectionItemId, out long held) ? held : 0) + 1;
+				rewardItems.Add(new JsonObject { ["rewardType"] = RewardCollectItem, ["rewardId"] = collectionItemId, ["rewardNum"] = 1, ["isSell"] = false });
+			}
+			return new JsonObject {
+				["winOrLose"] = won ? BattleWin : BattleLose,
+				["rewardItemList"] = rewardItems,
+				["reward"] = new JsonObject { ["rewardExp"] = exp, ["rewardMoney"] = money },
+				["levelUpFlg"] = p.Level > level,
+				["userStatus"] = new JsonObject {
+					["level"] = p.Level, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina,
+					["charismaRecoveryTime"] = p.StaminaTime, ["maxFriendNum"] = p.MaxFriendNum, ["exp"] = p.Exp,
+					["money"] = p.Money, ["winNum"] = p.WinNum, ["loseNum"] = p.LoseNum,
+				},
+				["trapFlg"] = false,
+				["targetCollectItemId"] = collectionItemId,
+				["collectionCompReward"] = null,
+			};
+		}
+
+		JsonObject battle(string bossName, JsonObject playerUnit, JsonObject enemyUnit, JsonArray turns, JsonObject result)
+		{
+			return new JsonObject {
+				["bossName"] = bossName,
+				["playerUnit"] = playerUnit,
+				["enemyUnit"] = enemyUnit,
+				["combo"] = new JsonObject { ["playerComboList"] = new JsonArray(), ["enemyComboList"] = new JsonArray() },
+				["cardTypeEffect"] = new JsonObject { ["playerTypeEffectList"] = new JsonArray(), ["enemyTypeEffectList"] = new JsonArray() },
+				["turn"] = turns,
+				["result"] = result,
+			};
+		}
+
+		// story/result (ResStoryBossBattleResult): the story boss battle. A first win clears the story and names the
+		// scenario played after it.
+		JsonObject storyResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var s = story(r.GetLong("storyId"));
+			checkReached(p, s.Id);
+			spendStamina(p, StoryBattleCost);
+			var mine = mainUnitCards(p);
+			var boss = bossCards(s.Id);
+			var bossStats = boss.Select(cardStats).ToList();
+			// The boss grows with the story: each card's stats times (1 + id / 10).
+			double scale = 1 + s.Id / 10.0;
+			var enemyAtk = bossStats.Select(b => (long)(b.Atk * scale)).ToList();
+			long enemyHp = (long)(bossStats.Sum(b => b.Hp) * scale);
+			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(), enemyHp, enemyAtk);
+			bool firstClear = fought.Won && s.Id == nextStory(p);
+			if (fought.Won) {
+				clearStory(p, s.Id);
+			}
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var enemyUnit = battleUnit(boss.Select((id, i) => (i + 1, id)), enemyHp, boss.Count > 0 ? cardType(boss[0]) : 0);
+			return new JsonObject {
+				["scenarioId"] = firstClear ? s.After : 0,
+				["battle"] = battle("Rival Unit " + s.Id, playerUnit, enemyUnit, fought.Turns, battleResult(p, fought.Won, 0)),
+			};
+		}
+
+		// legend/main (ResLegendStageMain): the legends of the master, none beaten yet.
+		JsonObject legendMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var legends = new JsonArray();
+			if (server.Master != null) {
+				foreach (var row in server.Master.Rows("SELECT legend_id FROM m_legend WHERE delete_flg = 0 ORDER BY legend_id")) {
+					long id = toLong(row[0]);
+					var boss = bossCards(id);
+					legends.Add(new JsonObject {
+						["legendId"] = id, ["scenarioFlg"] = false, ["level"] = 1, ["win"] = 0, ["needWins"] = 3,
+						["nextReward"] = string.Empty, ["cutinFlg"] = false, ["bgImageName"] = string.Empty,
+						["bossId"] = boss.Count > 0 ? boss[0] : 0, ["partyType"] = boss.Count > 0 ? cardType(boss[0]) : 0,
+					});
+				}
+			}
+			bool hasDaily = nextStory(p) >= stories().Select(s => s.Id).DefaultIfEmpty(0).Max();
+			return new JsonObject { ["userLegendList"] = legends, ["hasDaily"] = hasDaily };
+		}
+
+		// stage/battle/history (ResBattleHistory): the player's user battles, newest first.
+		JsonObject battleHistory(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var list = new JsonArray();
+			foreach (var b in p.BattleLog) {
+				PlayerState enemy = state.Find(b.EnemyId);
+				list.Add(new JsonObject {
+					["userId"] = b.EnemyId,
+					["userName"] = enemy == null ? string.Empty : enemy.Name,
+					["battleDate"] = DateTimeOffset.FromUnixTimeSeconds(b.Time).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture),
+					["profileCardId"] = enemy == null ? 0 : enemy.ProfileCardId,
+					["winOrLose"] = b.Won ? BattleWin : BattleLose,
+					["collectionItemId"] = b.CollectionItemId,
+					["money"] = b.Money,
+					["battleType"] = 1,
+					["trapFlg"] = false,
+				});
+			}
+			return new JsonObject { ["historyList"] = list };
+		}
+
+		// stage/battle/select (ResUserBattleSelectPlayer): the other players to battle, and the item battled for.
+		JsonObject battleSelect(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			normalizeStamina(p);
+			long itemId = r.GetLong("collectionItemId");
+			var enemies = new JsonArray();
+			foreach (PlayerState e in state.Players.Where(x => x.Id != p.Id && x.SetupComplete)) {
+				enemies.Add(new JsonObject {
+					["userId"] = e.Id, ["userName"] = e.Name, ["level"] = e.Level, ["userTypeId"] = e.TypeId, ["friendNum"] = 0,
+					["maxFriendNum"] = e.MaxFriendNum, ["winNum"] = e.WinNum, ["loseNum"] = e.LoseNum, ["profileCardId"] = e.ProfileCardId,
+				});
+			}
+			return new JsonObject {
+				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
+				["targetCollection"] = new JsonObject { ["collectionItemId"] = itemId, ["retentionNum"] = p.CollectionItems.TryGetValue(itemId, out long n) ? n : 0 },
+				["enemyList"] = enemies,
+			};
+		}
+
+		// stage/battle/result (ResUserBattleResult): a battle against another player's main unit; a win takes one of
+		// the item battled for. Both players' records and logs are kept.
+		JsonObject userBattleResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			PlayerState enemy = state.Find(r.GetLong("enemyId"));
+			if (enemy == null || enemy.Id == p.Id) {
+				throw new ApiError(ApiError.BadRequest, "No such opponent.");
+			}
+			long itemId = r.GetLong("collectionItemId");
+			spendStamina(p, UserBattleCost);
+			var mine = mainUnitCards(p);
+			var theirs = mainUnitCards(enemy);
+			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(),
+				theirs.Sum(c => c.Card.Hp), theirs.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList());
+			if (fought.Won) {
+				p.WinNum++;
+				enemy.LoseNum++;
+			} else {
+				p.LoseNum++;
+				enemy.WinNum++;
+			}
+			var result = battleResult(p, fought.Won, itemId);
+			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? itemId : 0, Money = fought.Won ? BattleRewardMoney : 0 });
+			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now });
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var enemyUnit = battleUnit(theirs.Select(c => (c.Team, c.Card.CardId)), theirs.Sum(c => c.Card.Hp), theirs.Count > 0 ? cardType(theirs[0].Card.CardId) : 0);
+			return new JsonObject {
+				["enemyUserStatus"] = new JsonObject { ["userId"] = enemy.Id },
+				["battle"] = battle(enemy.Name, playerUnit, enemyUnit, fought.Turns, result),
+			};
+		}
+
+		// collection/main (ResCollection): each collection set of the master with the player's items of it; a set
+		// counts as completed as many times as the player holds every item of it.
+		JsonObject collectionMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var sets = new JsonArray();
+			if (server.Master != null) {
+				foreach (var set in server.Master.Rows("SELECT collection_set_id FROM m_collection_set WHERE delete_flg = 0 ORDER BY collection_set_id")) {
+					long setId = toLong(set[0]);
+					var items = server.Master.Rows("SELECT collection_item_id FROM m_collection_item WHERE delete_flg = 0 AND collection_set_id = " + setId + " ORDER BY collection_item_id")
+						.Select(i => toLong(i[0])).ToList();
+					var held = items.Select(id => p.CollectionItems.TryGetValue(id, out long n) ? n : 0).ToList();
+					sets.Add(new JsonObject {
+						["collectionSetId"] = setId,
+						["completeCount"] = held.Count == 0 ? 0 : held.Min(),
+						["userCollectionItemList"] = new JsonArray(items.Select((id, i) => (JsonNode)new JsonObject {
+							["collectionItemId"] = id, ["retentionNum"] = held[i], ["trapNum"] = 0,
+						}).ToArray()),
+					});
+				}
+			}
+			return new JsonObject { ["userCollectionSetList"] = sets };
+		}
+
+		// The episode layer file the episode top reads (served from the resource folder).
+		public const string EpisodeLayerFile = "episode_layer.json";
+
+		// episode/main (ResEpisodeMain): the scenarios open to the player (those of the stories reached), the newest
+		// of them marked new, and the friend points an episode key costs.
+		JsonObject episodeMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long next = nextStory(p);
+			var open = new List<long>();
+			foreach (var s in stories().Where(s => s.Id < next)) {
+				open.AddRange(new[] { s.Before, s.After }.Where(id => id != 0));
+			}
+			var newIds = open.Count > 0 ? new List<long> { open.Last() } : new List<long>();
+			return new JsonObject {
+				["jsonFileName"] = EpisodeLayerFile,
+				["episodeInfo"] = new JsonObject {
+					["openIds"] = new JsonArray(open.Except(newIds).Distinct().Select(id => (JsonNode)id).ToArray()),
+					["newIds"] = new JsonArray(newIds.Select(id => (JsonNode)id).ToArray()),
+				},
+				["userStatus"] = new JsonObject { ["friendPoint"] = p.FriendPoint },
+				["webViewUrl"] = string.Empty,
+			};
+		}
+	}
+}
