@@ -124,5 +124,130 @@ namespace Tests
 			Assert.Equal("+" + res.reward.rewardMoney.ToString("N0"), field<Text>(result, "rewardMoney").text);
 			Assert.EndsWith(me.Money.ToString("N0"), field<Text>(result, "totalMoney").text);
 		}
-	}
+	
+		// A second player on the server, to battle against (players sign up on their own devices).
+		static GameServer.PlayerState rival()
+		{
+			var other = Game.Server.State.Players.FirstOrDefault(p => p.Id != me.Id);
+			if (other == null)
+			{
+				other = Game.Server.State.CreatePlayer(Game.Server.Now(), me.Cards.Select(c => c.CardId).ToList(), id => (1000L, 800L));
+				other.SetupComplete = true;
+			}
+			return other;
+		}
+
+		// A command button's prefab wires its Button's click to UnitButton.OnClick; this does what that tap does.
+		static void tapCommandButton(object owner, MessageID label)
+		{
+			field<ButtonGroupManager>(owner, "buttonGroupManager").GetComponentsInChildren<CommandButton>()
+				.First(b => b.GetComponentsInChildren<Text>().Any(t => t.text == MessageManager.GetMessage(label))).OnClick();
+		}
+
+		[Fact]
+		public void BattleLogShowsTheUnitToBattleWith()
+		{
+			Game.Load<BattleLogManager>(Scene.BattleLog);
+			var log = newest<BattleLogManager>();
+			var frame = field<UnitChangeFrame>(log, "unitChangeFrame");
+			var totalHp = field<Text>(frame, "totalHp");
+			Host.Player.StepUntil(() => totalHp.text.Length > 0, 600);
+			Assert.Equal(Player.Instance.GetMainUnit().GetTotalHP().ToString(), totalHp.text);
+			Assert.Equal(me.Cards.Where(c => me.Units[0].Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp).ToString(), totalHp.text);
+		}
+
+		[Fact]
+		public void CollectSetSelectLeadsToTheBattleLog()
+		{
+			Game.Load<UserBattleCollectSetManager>(Scene.UserBattleCollectSetSelect);
+			var select = newest<UserBattleCollectSetManager>();
+			var bar = field<Text>(field<MessageBar>(select, "messageBar"), "messageText");
+			Host.Player.StepUntil(() => field<ButtonGroupManager>(select, "buttonGroupManager").GetComponentsInChildren<CommandButton>().Length > 0, 600);
+			Assert.Equal(MessageManager.GetMessage(MessageID.UserBattleSelectSetOrCollectGuard), bar.text);
+			tapCommandButton(select, MessageID.ButtonLabelBattleHistory);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.BattleLog, 300));
+		}
+
+		[Fact]
+		public void CollectItemSelectShowsTheSetAndGoesBack()
+		{
+			Game.Start();
+			Game.Load<UserBattleCollectItemManager>(Scene.UserBattleCollectItemSelect, new UserBattleCollectItemLoadParameter(1));
+			var item = newest<UserBattleCollectItemManager>();
+			Assert.True(Host.Player.StepUntil(() => item.DidFinishLoad, 600));
+			Assert.Equal(Scene.UserBattleCollectItemSelect, SceneManager.Instance.currentScene);
+			Assert.Equal(MessageManager.GetMessage(MessageID.UserBattleSelectItemOrCollectGuard), field<Text>(field<MessageBar>(item, "messageBar"), "messageText").text);
+			var items = field<System.Collections.Generic.List<NetworkModel.UserCollectionItem>>(field<CollectItemsPanel>(item, "collectItemsPanel"), "userCollectionItemList");
+			Assert.Equal(CollectionItemMaster.FindAll(m => m.CollectionSetId == 1).Select(m => (long)m.CollectionItemId), items.Select(i => i.collectionItemId));
+			tap(item, "collectionSetButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene != Scene.UserBattleCollectItemSelect, 300));
+		}
+
+		[Fact]
+		public void EnemySelectListsTheOtherPlayers()
+		{
+			var other = rival();
+			Game.Load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
+			var select = newest<UserBattleEnemySelectManager>();
+			Host.Player.StepUntil(() => field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList").Count > 0, 600);
+			var enemies = field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList");
+			Assert.Contains(enemies, e => e.userId == other.Id && e.userName == other.Name);
+			Assert.DoesNotContain(enemies, e => e.userId == me.Id);
+		}
+
+		[Fact]
+		public void EpisodeTopShowsTheKeysAndFriendPoints()
+		{
+			Game.Start();
+			me.FriendPoint = 120;
+			Game.Load<EpisodeTopManager>(Scene.EpisodeTop);
+			var top = newest<EpisodeTopManager>();
+			var friendPoints = field<Text>(top, "friendPointCountText");
+			Host.Player.StepUntil(() => friendPoints.text.Length > 0, 600);
+			Assert.Equal("120", friendPoints.text);
+			Assert.Equal(Player.Instance.GetItemNum(43).ToString(), field<Text>(top, "episodeKeyCountText").text);
+		}
+
+		// As a story node plays a story's scenario: the script is fetched from the server and played page by page;
+		// the last page waits for a tap, which ends the player.
+		[Fact]
+		public void EpisodePlaysTheScenarioToItsEnd()
+		{
+			Game.Start();
+			AdvPlayer player = null;
+			bool finished = false;
+			AdvPlayer.CreateInstance(ScenarioMaster.GetByPK(2).TxtPath, p =>
+			{
+				player = p;
+				p.Finish += () => finished = true;
+				p.Play(true, true, true, AdvPlayer.SkipType.HasRecollection);
+			});
+			Assert.True(Host.Player.StepUntil(() => player != null, 300));
+			var performer = field<AdvPerformer>(player, "performer");
+			var text = field<Text>(performer, "windowText");
+			Assert.True(Host.Player.StepUntil(() => text.text == "Then let us give them a song!\nOne they will remember.\n", 600));
+			Assert.Equal("Mika", field<Text>(performer, "speakerText").text);
+			Assert.False(finished);
+			Host.Player.StepUntil(() => (int)field<object>(player, "mode") == 2, 300);
+			tap(player, "screenButton");
+			Assert.True(finished);
+		}
+
+		// The script format: a page is its tag lines ("BG name"), a speaker line, then dialogue in brackets over one or
+		// more lines, which ends the page; blank lines between pages are skipped.
+		[Fact]
+		public void ScriptAnalyzerSplitsPagesSpeakersAndDialogue()
+		{
+			Game.Start();
+			var pages = new AdvScriptAnalyzer("BG bg_001\r\nTI title_01,sub_01\r\nAoi\r\n「Hello.」\r\n\r\nMika\r\n「Two\r\nlines.」\r\n", null).Pages().ToList();
+			Assert.Equal(2, pages.Count);
+			Assert.Equal("bg_001", pages[0].Background);
+			Assert.Equal(new[] { "title_01", "sub_01" }, pages[0].Title);
+			Assert.Equal("Aoi", pages[0].SpeakerName);
+			Assert.Equal("Hello.\n", pages[0].Text);
+			Assert.Null(pages[1].Background);
+			Assert.Equal("Mika", pages[1].SpeakerName);
+			Assert.Equal("Two\nlines.\n", pages[1].Text);
+		}
+}
 }
