@@ -19,6 +19,14 @@ namespace Tests
 			return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault();
 		}
 
+		// Steps until a scene root of type T newer than the `before` ones has started with its load parameter.
+		static BattleManager newBattle(int before)
+		{
+			Func<BattleManager> found = () => UnityEngine.Object.FindObjectsOfType<BattleManager>().Skip(before).LastOrDefault();
+			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Battle && found() != null && found().Param != null, 300);
+			return found();
+		}
+
 		static T field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
@@ -52,9 +60,9 @@ namespace Tests
 			preBoss = newest<PreBossManager>();
 			var boss = field<Text>(preBoss, "bossName");
 			Host.Player.StepUntil(() => boss.text.Length > 0, 600);
+			int before = UnityEngine.Object.FindObjectsOfType<BattleManager>().Length;
 			tap(preBoss, "battleButton");
-			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Battle && newest<BattleManager>() != null && newest<BattleManager>().Param != null, 300);
-			return newest<BattleManager>();
+			return newBattle(before);
 		}
 
 		[Fact]
@@ -97,6 +105,29 @@ namespace Tests
 			Assert.Equal(me.MaxStamina - GameServer.Handlers.StoryBattleCost, me.Stamina);
 		}
 
+		// As a legend node of the legend map leads to it: the legend boss with the player's wins over it.
+		[Fact]
+		public void PreBossBattleShowsTheLegendBossAndFightsIt()
+		{
+			Game.Start();
+			me.Stamina = me.MaxStamina;
+			long wins = me.LegendWins.TryGetValue(1, out long w) ? w : 0;
+			Game.Load<PreBossManager>(Scene.PreBossBattle, new LegendPreBossBattleLoadParameter(1));
+			var preBoss = newest<PreBossManager>();
+			var hp = field<Text>(preBoss, "hp");
+			Host.Player.StepUntil(() => hp.text.Length > 0, 600);
+			Assert.Equal(LegendMaster.GetByPK(1).BossName, field<Text>(preBoss, "bossName").text);
+			Assert.Equal(wins.ToString(), field<Text>(preBoss, "winCount").text);
+			Assert.Matches(@"^(\d+)/\1$", hp.text);
+			// Before a first win the scenario after the battle is kept for the result screen.
+			Assert.Equal(wins == 0 ? "legend_001_03.txt" : null, Player.Instance.GetSession<string>(SessionKey.LegendBossScenarioFileName));
+			int before = UnityEngine.Object.FindObjectsOfType<BattleManager>().Length;
+			tap(preBoss, "battleButton");
+			var battle = newBattle(before);
+			Assert.Equal(BattleManager.Type.Legend, battle.Param.type);
+			Assert.Equal(wins + (battle.Battle.result.winOrLose == 1 ? 1 : 0), me.LegendWins.TryGetValue(1, out w) ? w : 0);
+		}
+
 		[Fact]
 		public void BattleTakesTheFightItWasLoadedWith()
 		{
@@ -116,9 +147,11 @@ namespace Tests
 			PreBossManager preBoss;
 			var battle = fightStoryBoss(out preBoss);
 			// The last battle phase's end, which the scene's phases would raise.
+			int before = UnityEngine.Object.FindObjectsOfType<BattleResultManager>().Length;
 			battle.GetType().GetMethod("endScene", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, null);
-			Host.Player.StepUntil(() => newest<BattleResultManager>() != null, 100);
+			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<BattleResultManager>().Length > before, 100);
 			var result = newest<BattleResultManager>();
+			Host.Player.StepUntil(() => field<Text>(result, "rewardExp").text.Length > 0, 100);
 			var res = ((BattleLoadParameter)SceneManager.Instance.LoadParameter).response.battle.result;
 			Assert.Equal("+" + res.reward.rewardExp, field<Text>(result, "rewardExp").text);
 			Assert.Equal("+" + res.reward.rewardMoney.ToString("N0"), field<Text>(result, "rewardMoney").text);

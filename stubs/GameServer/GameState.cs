@@ -43,6 +43,8 @@ namespace GameServer
 		public long LoseNum;
 		public readonly List<BattleLogState> BattleLog = new List<BattleLogState>();
 		public readonly Dictionary<long, long> CollectionItems = new Dictionary<long, long>();
+		// Legend bosses beaten: legend id -> wins.
+		public readonly Dictionary<long, long> LegendWins = new Dictionary<long, long>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 

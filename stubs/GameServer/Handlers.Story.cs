@@ -22,6 +22,8 @@ namespace GameServer
 			Table["story/preparation"] = storyPreparation;
 			Table["story/result"] = storyResult;
 			Table["legend/main"] = legendMain;
+			Table["legend/battle/preparation"] = legendPreparation;
+			Table["legend/battle/result"] = legendResult;
 			Table["stage/battle/history"] = battleHistory;
 			Table["stage/battle/select"] = battleSelect;
 			Table["stage/battle/result"] = userBattleResult;
@@ -297,24 +299,86 @@ namespace GameServer
 			};
 		}
 
-		// legend/main (ResLegendStageMain): the legends of the master, none beaten yet.
+		// Wins over a legend boss; each win raises its level by one.
+		public const long LegendNeedWins = 3;
+
+		long legendWins(PlayerState p, long legendId)
+		{
+			return p.LegendWins.TryGetValue(legendId, out long wins) ? wins : 0;
+		}
+
+		// A legend of the master: its boss party (counted from 100 + the legend id) and name.
+		(long Id, string Boss, List<long> Cards) legend(long legendId)
+		{
+			if (server.Master != null) {
+				foreach (var row in server.Master.Rows("SELECT legend_id, boss_name FROM m_legend WHERE delete_flg = 0 AND legend_id = " + legendId)) {
+					return (legendId, row[1] as string ?? string.Empty, bossCards(100 + legendId));
+				}
+			}
+			throw new ApiError(ApiError.BadRequest, "No legend " + legendId + ".");
+		}
+
+		// A legend boss's HP and attack: its cards' level-1 stats grown by half for each win over it.
+		(long Hp, List<long> Atk) legendStats(PlayerState p, (long Id, string Boss, List<long> Cards) l)
+		{
+			double scale = 1 + legendWins(p, l.Id) / 2.0;
+			var stats = l.Cards.Select(cardStats).ToList();
+			return ((long)(stats.Sum(s => s.Hp) * scale), stats.Select(s => (long)(s.Atk * scale)).ToList());
+		}
+
+		// legend/main (ResLegendStageMain): the legends of the master with the player's wins over them; a legend
+		// beaten once has had its scenario.
 		JsonObject legendMain(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			var legends = new JsonArray();
 			if (server.Master != null) {
 				foreach (var row in server.Master.Rows("SELECT legend_id FROM m_legend WHERE delete_flg = 0 ORDER BY legend_id")) {
-					long id = toLong(row[0]);
-					var boss = bossCards(id);
+					var l = legend(toLong(row[0]));
+					long wins = legendWins(p, l.Id);
 					legends.Add(new JsonObject {
-						["legendId"] = id, ["scenarioFlg"] = false, ["level"] = 1, ["win"] = 0, ["needWins"] = 3,
+						["legendId"] = l.Id, ["scenarioFlg"] = wins > 0, ["level"] = wins + 1, ["win"] = wins, ["needWins"] = LegendNeedWins,
 						["nextReward"] = string.Empty, ["cutinFlg"] = false, ["bgImageName"] = string.Empty,
-						["bossId"] = boss.Count > 0 ? boss[0] : 0, ["partyType"] = boss.Count > 0 ? cardType(boss[0]) : 0,
+						["bossId"] = l.Cards.Count > 0 ? l.Cards[0] : 0, ["partyType"] = l.Cards.Count > 0 ? cardType(l.Cards[0]) : 0,
 					});
 				}
 			}
 			bool hasDaily = nextStory(p) >= stories().Select(s => s.Id).DefaultIfEmpty(0).Max();
 			return new JsonObject { ["userLegendList"] = legends, ["hasDaily"] = hasDaily };
+		}
+
+		// legend/battle/preparation (ResLegendBattlePreparation): the legend boss as it stands for this player.
+		JsonObject legendPreparation(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			normalizeStamina(p);
+			var l = legend(r.GetLong("legendId"));
+			long wins = legendWins(p, l.Id);
+			long leader = l.Cards.Count > 0 ? l.Cards[0] : 0;
+			return new JsonObject {
+				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
+				["legendBoss"] = new JsonObject {
+					["legendId"] = l.Id, ["bossId"] = leader, ["partyName"] = l.Boss, ["partyType"] = cardType(leader),
+					["level"] = wins + 1, ["win"] = wins, ["hp"] = legendStats(p, l).Hp, ["bgImageName"] = string.Empty, ["bgmSoundName"] = string.Empty,
+				},
+			};
+		}
+
+		// legend/battle/result (ResLegendBattleResult): the battle against a legend boss; a win counts towards it.
+		JsonObject legendResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var l = legend(r.GetLong("legendId"));
+			spendStamina(p, StoryBattleCost);
+			var mine = mainUnitCards(p);
+			var boss = legendStats(p, l);
+			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(), boss.Hp, boss.Atk);
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var enemyUnit = battleUnit(l.Cards.Select((id, i) => (i + 1, id)), boss.Hp, l.Cards.Count > 0 ? cardType(l.Cards[0]) : 0);
+			if (fought.Won) {
+				p.LegendWins[l.Id] = legendWins(p, l.Id) + 1;
+			}
+			return new JsonObject { ["battle"] = battle(l.Boss, playerUnit, enemyUnit, fought.Turns, battleResult(p, fought.Won, 0)) };
 		}
 
 		// stage/battle/history (ResBattleHistory): the player's user battles, newest first.
