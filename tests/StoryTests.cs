@@ -103,6 +103,9 @@ namespace Tests
 			tap(preBoss, "battleButton");
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Battle, 300));
 			Assert.Equal(me.MaxStamina - GameServer.Handlers.StoryBattleCost, me.Stamina);
+			// The status after the battle is the player's now.
+			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
+			Assert.Equal(me.Exp, Player.Instance.UserStatus.exp);
 		}
 
 		// As a legend node of the legend map leads to it: the legend boss with the player's wins over it.
@@ -156,6 +159,9 @@ namespace Tests
 			Assert.Equal("+" + res.reward.rewardExp, field<Text>(result, "rewardExp").text);
 			Assert.Equal("+" + res.reward.rewardMoney.ToString("N0"), field<Text>(result, "rewardMoney").text);
 			Assert.EndsWith(me.Money.ToString("N0"), field<Text>(result, "totalMoney").text);
+			// The word of a win or a loss.
+			bool won = res.winOrLose == (int)BattleResultManager.WinOrLose.Win;
+			Assert.Same(field<Sprite>(result, won ? "winSprite" : "loseSprite"), field<Image>(result, "winOrLoseWord").sprite);
 		}
 	
 		// A second player on the server, to battle against (players sign up on their own devices).
