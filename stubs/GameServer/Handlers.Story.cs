@@ -480,8 +480,8 @@ namespace GameServer
 			return new JsonObject { ["userCollectionSetList"] = sets };
 		}
 
-		// The episode layer file the episode top reads (served from the resource folder).
-		public const string EpisodeLayerFile = "episode_layer.json";
+		// The episode layer file the episode top reads (resources/episode_layer.json: the game adds ".json").
+		public const string EpisodeLayerFile = "episode_layer";
 
 		// episode/main (ResEpisodeMain): the scenarios open to the player (those of the stories reached), the newest
 		// of them marked new, and the friend points an episode key costs.
