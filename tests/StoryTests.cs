@@ -164,18 +164,6 @@ namespace Tests
 			Assert.Same(field<Sprite>(result, won ? "winSprite" : "loseSprite"), field<Image>(result, "winOrLoseWord").sprite);
 		}
 	
-		// A second player on the server, to battle against (players sign up on their own devices).
-		static GameServer.PlayerState rival()
-		{
-			var other = Game.Server.State.Players.FirstOrDefault(p => p.Id != me.Id);
-			if (other == null)
-			{
-				other = Game.Server.State.CreatePlayer(Game.Server.Now(), me.Cards.Select(c => c.CardId).ToList(), id => (1000L, 800L));
-				other.SetupComplete = true;
-			}
-			return other;
-		}
-
 		// A command button's prefab wires its Button's click to UnitButton.OnClick; this does what that tap does.
 		static void tapCommandButton(object owner, MessageID label)
 		{
@@ -223,15 +211,15 @@ namespace Tests
 		}
 
 		[Fact]
-		public void EnemySelectListsTheOtherPlayers()
+		public void EnemySelectListsTheOpponents()
 		{
-			var other = rival();
 			Game.Load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
 			var select = newest<UserBattleEnemySelectManager>();
 			Host.Player.StepUntil(() => field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList").Count > 0, 600);
 			var enemies = field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList");
-			Assert.Contains(enemies, e => e.userId == other.Id && e.userName == other.Name);
-			Assert.DoesNotContain(enemies, e => e.userId == me.Id);
+			// The opponents the server offers (computer players besides other players), never the player.
+			Assert.Equal(Game.Server.State.Rivals.Select(x => x.Id), enemies.Select(e => e.userId));
+			Assert.Equal(Game.Server.State.Rivals.Select(x => x.Name), enemies.Select(e => e.userName));
 		}
 
 		[Fact]

@@ -25,6 +25,8 @@ namespace GameServer
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
 		public long StaminaTime;
+		public long LoginBonusDay = -1;   // the server day (unix time / 86400) of the last login bonus given
+		public long LoginBonusCount;      // the day of the login bonus sheet stamped last
 		public long ProfileCardId;
 		public int MaxCardNum = 100;
 		public int MaxFriendNum = 20;
@@ -45,6 +47,14 @@ namespace GameServer
 		public readonly Dictionary<long, long> CollectionItems = new Dictionary<long, long>();
 		// Legend bosses beaten: legend id -> wins.
 		public readonly Dictionary<long, long> LegendWins = new Dictionary<long, long>();
+		// Every master card id the player has owned (a card is "new" the first time).
+		public readonly HashSet<long> OwnedCardIds = new HashSet<long>();
+		// The raising mode and missions (Handlers.Characters.cs).
+		public readonly List<IngCharacterState> IngCharacters = new List<IngCharacterState>();
+		public readonly List<OrnamentState> Ornaments = new List<OrnamentState>();
+		public readonly List<MissionState> Missions = new List<MissionState>();
+		public readonly List<TrainingPlayState> TrainingPlays = new List<TrainingPlayState>();
+		public readonly List<IngMailState> IngMails = new List<IngMailState>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -68,6 +78,8 @@ namespace GameServer
 		public long Atk;
 		public long IntimatePoint;
 		public bool New = true;
+		// The level cap raised by sparkles in group lessons; 0: the card's master max_level.
+		public long LevelMax;
 	}
 
 	public class ItemState
@@ -104,6 +116,64 @@ namespace GameServer
 		public int Flags;
 		// group (1..3), position (1..3) -> user card id (0: empty).
 		public readonly SortedDictionary<(int Group, int Position), long> Slots = new SortedDictionary<(int, int), long>();
+	}
+
+	public class IngCharacterState
+	{
+		public long CharacterId;
+		public long IngLevel = 1;
+		public long IngPoint;
+		public long Tension;
+		public long Slot = 1;
+	}
+
+	public class OrnamentState
+	{
+		public long UserOrnamentId;
+		public long OrnamentId;
+		// 0: not worn; else the character wearing it, in slot SlotPosition.
+		public long CharacterId;
+		public long SlotPosition = -1;
+		public long EquipmentCount;
+	}
+
+	public class MissionState
+	{
+		public long UserMissionId;
+		public long MissionId;
+		public long Category;
+		public string Description;
+		public long AchievementNum;
+		public long TargetNum;
+		public bool Received;
+		public int RewardType;
+		public long RewardId;
+		public long RewardNum;
+	}
+
+	public class IngMailState
+	{
+		public long MailId;
+		public long CharacterId;
+		// IngMailListManager.MailType.
+		public int Type;
+		public string Subject;
+		public string Body;
+		public long ReceiveTime;
+		public bool Unread = true;
+		public bool Guard;
+	}
+
+	public class TrainingPlayState
+	{
+		public long PlayId;
+		public long CharacterId;
+		public long TrainingId;
+		public long Difficulty;
+		// Set by ing/training/result.
+		public bool Finished;
+		public long Rank;
+		public long Score;
 	}
 
 	public class GameState
@@ -145,6 +215,11 @@ namespace GameServer
 		public long ResourceRevision = 1;
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
+
+		// Opponents offered for user battles besides the other players: computer players, not signed up (filled by
+		// Handlers.Story.cs on first use); RivalCount of them.
+		public readonly List<PlayerState> Rivals = new List<PlayerState>();
+		public int RivalCount = 3;
 
 		public PlayerState Find(long id)
 		{
@@ -197,6 +272,7 @@ namespace GameServer
 		{
 			var card = new CardState { UserCardId = nextUserCardId++, CardId = cardId, Hp = stats.Hp, Atk = stats.Atk };
 			p.Cards.Add(card);
+			p.OwnedCardIds.Add(cardId);
 			return card;
 		}
 

@@ -36,11 +36,25 @@ namespace GameServer
 		{
 			var list = new List<(long, long, long, long, string, bool)>();
 			if (server.Master != null) {
-				foreach (var r in server.Master.Rows("SELECT story_id, city_id, before_scenario_id, after_scenario_id, bg_image_name, battle_flg FROM m_story ORDER BY story_id")) {
+				foreach (var r in masterRows("SELECT story_id, city_id, before_scenario_id, after_scenario_id, bg_image_name, battle_flg FROM m_story ORDER BY story_id")) {
 					list.Add((toLong(r[0]), toLong(r[1]), toLong(r[2]), toLong(r[3]), r[4] as string ?? string.Empty, toLong(r[5]) != 0));
 				}
 			}
 			return list;
+		}
+
+		// The rows of a master query, each as its column values (null for NULL).
+		List<object[]> masterRows(string sql)
+		{
+			var rows = new List<object[]>();
+			server.Master.Read(sql, r => {
+				var row = new object[r.FieldCount];
+				for (int i = 0; i < row.Length; i++) {
+					row[i] = r.IsDBNull(i) ? null : r.GetValue(i);
+				}
+				rows.Add(row);
+			});
+			return rows;
 		}
 
 		static long toLong(object o)
@@ -90,7 +104,7 @@ namespace GameServer
 		JsonObject storySelect(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
-			bool hasLegend = server.Master != null && server.Master.Rows("SELECT legend_id FROM m_legend WHERE delete_flg = 0").Count > 0;
+			bool hasLegend = server.Master != null && masterRows("SELECT legend_id FROM m_legend WHERE delete_flg = 0").Count > 0;
 			return new JsonObject {
 				["nextStoryId"] = nextStory(p),
 				["hasLegend"] = hasLegend,
@@ -115,7 +129,7 @@ namespace GameServer
 		{
 			var ids = new List<long>();
 			if (server.Master != null) {
-				foreach (var row in server.Master.Rows("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 ORDER BY card_id")) {
+				foreach (var row in masterRows("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 ORDER BY card_id")) {
 					ids.Add(toLong(row[0]));
 				}
 			}
@@ -130,7 +144,7 @@ namespace GameServer
 			if (server.Master == null) {
 				return 0;
 			}
-			var rows = server.Master.Rows("SELECT card_type_id FROM m_card WHERE card_id = " + cardId);
+			var rows = masterRows("SELECT card_type_id FROM m_card WHERE card_id = " + cardId);
 			return rows.Count == 0 ? 0 : toLong(rows[0][0]);
 		}
 
@@ -233,7 +247,7 @@ namespace GameServer
 			p.Exp += exp;
 			p.Money += money;
 			if (server.Master != null) {
-				foreach (var row in server.Master.Rows("SELECT level FROM m_user_level WHERE accumulate_exp <= " + p.Exp + " ORDER BY level DESC LIMIT 1")) {
+				foreach (var row in masterRows("SELECT level FROM m_user_level WHERE accumulate_exp <= " + p.Exp + " ORDER BY level DESC LIMIT 1")) {
 					p.Level = Math.Max(p.Level, (int)toLong(row[0]));
 				}
 			}
@@ -311,7 +325,7 @@ namespace GameServer
 		(long Id, string Boss, List<long> Cards) legend(long legendId)
 		{
 			if (server.Master != null) {
-				foreach (var row in server.Master.Rows("SELECT legend_id, boss_name FROM m_legend WHERE delete_flg = 0 AND legend_id = " + legendId)) {
+				foreach (var row in masterRows("SELECT legend_id, boss_name FROM m_legend WHERE delete_flg = 0 AND legend_id = " + legendId)) {
 					return (legendId, row[1] as string ?? string.Empty, bossCards(100 + legendId));
 				}
 			}
@@ -333,7 +347,7 @@ namespace GameServer
 			PlayerState p = authenticate(r, r.Pid);
 			var legends = new JsonArray();
 			if (server.Master != null) {
-				foreach (var row in server.Master.Rows("SELECT legend_id FROM m_legend WHERE delete_flg = 0 ORDER BY legend_id")) {
+				foreach (var row in masterRows("SELECT legend_id FROM m_legend WHERE delete_flg = 0 ORDER BY legend_id")) {
 					var l = legend(toLong(row[0]));
 					long wins = legendWins(p, l.Id);
 					legends.Add(new JsonObject {
@@ -387,7 +401,7 @@ namespace GameServer
 			PlayerState p = authenticate(r, r.Pid);
 			var list = new JsonArray();
 			foreach (var b in p.BattleLog) {
-				PlayerState enemy = state.Find(b.EnemyId);
+				PlayerState enemy = opponent(b.EnemyId);
 				list.Add(new JsonObject {
 					["userId"] = b.EnemyId,
 					["userName"] = enemy == null ? string.Empty : enemy.Name,
@@ -403,14 +417,40 @@ namespace GameServer
 			return new JsonObject { ["historyList"] = list };
 		}
 
-		// stage/battle/select (ResUserBattleSelectPlayer): the other players to battle, and the item battled for.
+		// The computer opponents: ids from 1,000,000 up, each with the master's starter cards in the first unit.
+		List<PlayerState> rivals()
+		{
+			if (state.Rivals.Count == 0) {
+				var cards = starterCards();
+				for (int i = 0; i < state.RivalCount; i++) {
+					var rival = new PlayerState { Id = 1000000 + i, Name = "Rival " + (char)('A' + i), Level = 1 + i * 2, SetupComplete = true };
+					var unit = new UnitState { Id = rival.Id, Name = "UNIT-01", Flags = 1 };
+					// Each rival fields the cards from its own offset, so the three differ.
+					for (int c = 0; c < cards.Count; c++) {
+						unit.Slots[(1, c + 1)] = state.AddCard(rival, cards[(c + i) % cards.Count], cardStats(cards[(c + i) % cards.Count])).UserCardId;
+					}
+					rival.ProfileCardId = rival.Cards.Count > 0 ? rival.Cards[0].CardId : 0;
+					rival.Units.Add(unit);
+					state.Rivals.Add(rival);
+				}
+			}
+			return state.Rivals;
+		}
+
+		PlayerState opponent(long id)
+		{
+			return state.Find(id) ?? rivals().FirstOrDefault(x => x.Id == id);
+		}
+
+		// stage/battle/select (ResUserBattleSelectPlayer): the other players and the computer opponents to battle, and
+		// the item battled for.
 		JsonObject battleSelect(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			normalizeStamina(p);
 			long itemId = r.GetLong("collectionItemId");
 			var enemies = new JsonArray();
-			foreach (PlayerState e in state.Players.Where(x => x.Id != p.Id && x.SetupComplete)) {
+			foreach (PlayerState e in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(rivals())) {
 				enemies.Add(new JsonObject {
 					["userId"] = e.Id, ["userName"] = e.Name, ["level"] = e.Level, ["userTypeId"] = e.TypeId, ["friendNum"] = 0,
 					["maxFriendNum"] = e.MaxFriendNum, ["winNum"] = e.WinNum, ["loseNum"] = e.LoseNum, ["profileCardId"] = e.ProfileCardId,
@@ -428,7 +468,7 @@ namespace GameServer
 		JsonObject userBattleResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
-			PlayerState enemy = state.Find(r.GetLong("enemyId"));
+			PlayerState enemy = opponent(r.GetLong("enemyId"));
 			if (enemy == null || enemy.Id == p.Id) {
 				throw new ApiError(ApiError.BadRequest, "No such opponent.");
 			}
@@ -463,9 +503,9 @@ namespace GameServer
 			PlayerState p = authenticate(r, r.Pid);
 			var sets = new JsonArray();
 			if (server.Master != null) {
-				foreach (var set in server.Master.Rows("SELECT collection_set_id FROM m_collection_set WHERE delete_flg = 0 ORDER BY collection_set_id")) {
+				foreach (var set in masterRows("SELECT collection_set_id FROM m_collection_set WHERE delete_flg = 0 ORDER BY collection_set_id")) {
 					long setId = toLong(set[0]);
-					var items = server.Master.Rows("SELECT collection_item_id FROM m_collection_item WHERE delete_flg = 0 AND collection_set_id = " + setId + " ORDER BY collection_item_id")
+					var items = masterRows("SELECT collection_item_id FROM m_collection_item WHERE delete_flg = 0 AND collection_set_id = " + setId + " ORDER BY collection_item_id")
 						.Select(i => toLong(i[0])).ToList();
 					var held = items.Select(id => p.CollectionItems.TryGetValue(id, out long n) ? n : 0).ToList();
 					sets.Add(new JsonObject {
