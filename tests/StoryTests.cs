@@ -76,6 +76,27 @@ namespace Tests
 			Assert.NotEqual(0, me.NextStoryId);
 		}
 
+		// The scout button of a battle result opens the map in Auto: the map type of the last visit, else Daily once the
+		// last story is reached, else Normal.
+		[Fact]
+		public void MapInAutoTakesTheLastMapTypeElseTheProgress()
+		{
+			Game.Start();
+			Player.Instance.DeleteSession(SessionKey.LastMapType);
+			loadMap(MapType.Auto);
+			var map = newest<MapManager>();
+			Host.Player.StepUntil(() => field<MapType>(map, "mapType") != MapType.Auto, 600);
+			var byProgress = me.NextStoryId >= StoryMaster.Load().Max(m => m.StoryId) ? MapType.Daily : MapType.Normal;
+			Assert.Equal(byProgress, field<MapType>(map, "mapType"));
+			Assert.Equal(byProgress, Player.Instance.GetSession<MapType>(SessionKey.LastMapType));
+			var other = byProgress == MapType.Daily ? MapType.Normal : MapType.Daily;
+			Player.Instance.SetSession(SessionKey.LastMapType, other);
+			loadMap(MapType.Auto);
+			map = newest<MapManager>();
+			Host.Player.StepUntil(() => field<MapType>(map, "mapType") != MapType.Auto, 600);
+			Assert.Equal(other, field<MapType>(map, "mapType"));
+		}
+
 		[Fact]
 		public void LegendMapShowsTheLegendAreas()
 		{
