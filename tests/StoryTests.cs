@@ -38,6 +38,19 @@ namespace Tests
 			ExecuteEvents.Execute(field<Component>(owner, name).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 		}
 
+		// Loads a scene as its button does; a scene already on its way (a load that stopped) is left for MyPage first,
+		// as its MyPage button does, so that the scene loads anew.
+		static T load<T>(Scene scene, ISceneLoadParameter parameter = null) where T : SceneBase
+		{
+			Game.Start();
+			if (SceneManager.Instance.LoadingScene == scene)
+			{
+				Game.ToMyPage();
+			}
+			Game.Load<T>(scene, parameter);
+			return newest<T>();
+		}
+
 		// As the map's own area buttons (MapButtons) load it: a reload when the map is already on its way.
 		static void loadMap(MapType type)
 		{
@@ -56,7 +69,7 @@ namespace Tests
 			Game.Start();
 			me.Stamina = me.MaxStamina;
 			long storyId = StoryMaster.Load().Where(s => s.BattleFlg != 0).Select(s => (long)s.StoryId).First();
-			Game.Load<PreBossManager>(Scene.PreBossBattle, new StoryPreBossBattleLoadParameter(storyId, new RewardData[0]));
+			load<PreBossManager>(Scene.PreBossBattle, new StoryPreBossBattleLoadParameter(storyId, new RewardData[0]));
 			preBoss = newest<PreBossManager>();
 			var boss = field<Text>(preBoss, "bossName");
 			Host.Player.StepUntil(() => boss.text.Length > 0, 600);
@@ -116,7 +129,7 @@ namespace Tests
 		{
 			Game.Start();
 			me.Stamina = me.MaxStamina;
-			Game.Load<PreBossManager>(Scene.PreBossBattle, new StoryPreBossBattleLoadParameter(1, new RewardData[0]));
+			load<PreBossManager>(Scene.PreBossBattle, new StoryPreBossBattleLoadParameter(1, new RewardData[0]));
 			var preBoss = newest<PreBossManager>();
 			Host.Player.StepUntil(() => field<Text>(preBoss, "bossName").text.Length > 0, 600);
 			Assert.Equal("Rival Unit 1", field<Text>(preBoss, "bossName").text);
@@ -136,7 +149,7 @@ namespace Tests
 			Game.Start();
 			me.Stamina = me.MaxStamina;
 			long wins = me.LegendWins.TryGetValue(1, out long w) ? w : 0;
-			Game.Load<PreBossManager>(Scene.PreBossBattle, new LegendPreBossBattleLoadParameter(1));
+			load<PreBossManager>(Scene.PreBossBattle, new LegendPreBossBattleLoadParameter(1));
 			var preBoss = newest<PreBossManager>();
 			var hp = field<Text>(preBoss, "hp");
 			Host.Player.StepUntil(() => hp.text.Length > 0, 600);
@@ -195,19 +208,19 @@ namespace Tests
 		[Fact]
 		public void BattleLogShowsTheUnitToBattleWith()
 		{
-			Game.Load<BattleLogManager>(Scene.BattleLog);
+			load<BattleLogManager>(Scene.BattleLog);
 			var log = newest<BattleLogManager>();
 			var frame = field<UnitChangeFrame>(log, "unitChangeFrame");
 			var totalHp = field<Text>(frame, "totalHp");
 			Host.Player.StepUntil(() => totalHp.text.Length > 0, 600);
 			Assert.Equal(Player.Instance.GetMainUnit().GetTotalHP().ToString(), totalHp.text);
-			Assert.Equal(me.Cards.Where(c => me.Units[0].Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp).ToString(), totalHp.text);
+			Assert.Equal(me.Cards.Where(c => me.Units.First(u => (u.Flags & 1) != 0).Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp).ToString(), totalHp.text);
 		}
 
 		[Fact]
 		public void CollectSetSelectLeadsToTheBattleLog()
 		{
-			Game.Load<UserBattleCollectSetManager>(Scene.UserBattleCollectSetSelect);
+			load<UserBattleCollectSetManager>(Scene.UserBattleCollectSetSelect);
 			var select = newest<UserBattleCollectSetManager>();
 			var bar = field<Text>(field<MessageBar>(select, "messageBar"), "messageText");
 			Host.Player.StepUntil(() => field<ButtonGroupManager>(select, "buttonGroupManager").GetComponentsInChildren<CommandButton>().Length > 0, 600);
@@ -220,7 +233,7 @@ namespace Tests
 		public void CollectItemSelectShowsTheSetAndGoesBack()
 		{
 			Game.Start();
-			Game.Load<UserBattleCollectItemManager>(Scene.UserBattleCollectItemSelect, new UserBattleCollectItemLoadParameter(1));
+			load<UserBattleCollectItemManager>(Scene.UserBattleCollectItemSelect, new UserBattleCollectItemLoadParameter(1));
 			var item = newest<UserBattleCollectItemManager>();
 			Assert.True(Host.Player.StepUntil(() => item.DidFinishLoad, 600));
 			Assert.Equal(Scene.UserBattleCollectItemSelect, SceneManager.Instance.currentScene);
@@ -234,7 +247,7 @@ namespace Tests
 		[Fact]
 		public void EnemySelectListsTheOpponents()
 		{
-			Game.Load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
+			load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
 			var select = newest<UserBattleEnemySelectManager>();
 			Host.Player.StepUntil(() => field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList").Count > 0, 600);
 			var enemies = field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList");
@@ -248,7 +261,7 @@ namespace Tests
 		{
 			Game.Start();
 			me.FriendPoint = 120;
-			Game.Load<EpisodeTopManager>(Scene.EpisodeTop);
+			load<EpisodeTopManager>(Scene.EpisodeTop);
 			var top = newest<EpisodeTopManager>();
 			var friendPoints = field<Text>(top, "friendPointCountText");
 			Host.Player.StepUntil(() => friendPoints.text.Length > 0, 600);

@@ -21,6 +21,12 @@ namespace GameServer
 		public long PaidCoins;
 		public long FriendPoint;
 		public long SeventhPoint;
+		// Event points to spend on the event box draw, and that box's state: the slots drawn from it, boxes gone through.
+		public long EventPoint;
+		public readonly List<int> EventBoxTaken = new List<int>();
+		public long EventBoxLoop;
+		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
+		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
@@ -31,6 +37,11 @@ namespace GameServer
 		public int MaxCardNum = 100;
 		public int MaxFriendNum = 20;
 		public string CustomToken;
+		// Settings sent by option/result, and the profile comment (player/comment/result).
+		public bool RaidRequest = true, PrivateLesson, Greeting, GachaChanceVariation;
+		public string Comment = string.Empty;
+		// The team event (jack/*): the team and character chosen (0: not entered), its points and boosts.
+		public long JackTeamId, JackCharacterId, JackEventPoint, JackStraightWins, JackWins, JackLosses, JackBoost = 3, JackSiteId, JackChanges;
 		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.
 		public long HandoverRequestId;
 		public string HandoverUuid;
@@ -47,6 +58,9 @@ namespace GameServer
 		public readonly Dictionary<long, long> CollectionItems = new Dictionary<long, long>();
 		// Legend bosses beaten: legend id -> wins.
 		public readonly Dictionary<long, long> LegendWins = new Dictionary<long, long>();
+		public readonly List<DormitoryState> Dormitories = new List<DormitoryState>();
+		// (potential group, card type) -> the trait's potential, 0 until raised (the game's userCardPotential).
+		public readonly Dictionary<(long Group, long CardTypeId), long> Potentials = new Dictionary<(long, long), long>();
 		// Every master card id the player has owned (a card is "new" the first time).
 		public readonly HashSet<long> OwnedCardIds = new HashSet<long>();
 		// The raising mode and missions (Handlers.Characters.cs).
@@ -213,6 +227,12 @@ namespace GameServer
 		public string InspectionUrl = string.Empty;
 		// The resource revision the client is brought to by setup/resource/result.
 		public long ResourceRevision = 1;
+		// The team event the jack/* paths answer from (Handlers.Events.cs).
+		public JackEventState Jack = new JackEventState();
+		// Friendships, friend requests and greetings (Handlers.Events.cs).
+		public FriendBook Friends = new FriendBook();
+		// Store orders whose coins were credited (payment/result), order id -> player: a receipt counts once.
+		public readonly Dictionary<string, long> CreditedOrders = new Dictionary<string, long>();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 

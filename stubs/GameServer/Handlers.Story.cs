@@ -43,20 +43,6 @@ namespace GameServer
 			return list;
 		}
 
-		// The rows of a master query, each as its column values (null for NULL).
-		List<object[]> masterRows(string sql)
-		{
-			var rows = new List<object[]>();
-			server.Master.Read(sql, r => {
-				var row = new object[r.FieldCount];
-				for (int i = 0; i < row.Length; i++) {
-					row[i] = r.IsDBNull(i) ? null : r.GetValue(i);
-				}
-				rows.Add(row);
-			});
-			return rows;
-		}
-
 		static long toLong(object o)
 		{
 			return o == null ? 0 : Convert.ToInt64(o, System.Globalization.CultureInfo.InvariantCulture);

@@ -7,7 +7,7 @@ using Microsoft.Data.Sqlite;
 
 namespace GameServer
 {
-	public class MasterStore : IDisposable
+	public partial class MasterStore : IDisposable
 	{
 		public const string FileName = "mst.7th";
 
@@ -119,7 +119,7 @@ namespace GameServer
 		}
 
 		// Runs a query with its values as parameters; a table or column the file lacks reads as no rows.
-		void query(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
+		internal void query(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
 		{
 			var builder = new SqliteConnectionStringBuilder { DataSource = path, Mode = SqliteOpenMode.ReadOnly, Pooling = false };
 			using (var connection = new SqliteConnection(builder.ToString())) {
