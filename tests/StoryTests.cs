@@ -19,7 +19,7 @@ namespace Tests
 			return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault();
 		}
 
-		// Steps until a scene root of type T newer than the `before` ones has started with its load parameter.
+		// Steps until a Battle root newer than the `before` ones has started with its load parameter.
 		static BattleManager newBattle(int before)
 		{
 			Func<BattleManager> found = () => UnityEngine.Object.FindObjectsOfType<BattleManager>().Skip(before).LastOrDefault();
@@ -63,7 +63,7 @@ namespace Tests
 			get { return Game.Server.State.Find(Donuts.Network.ApiClient.Instance.UserId); }
 		}
 
-		// From the scout map's story node: the pre-boss screen of the player's next story, then its battle button.
+		// As a story node of the scout map leads to it: the pre-boss screen of the first battle story, then its battle button.
 		static BattleManager fightStoryBoss(out PreBossManager preBoss)
 		{
 			Game.Start();
