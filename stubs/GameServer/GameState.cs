@@ -49,6 +49,15 @@ namespace GameServer
 		public readonly List<ItemState> Items = new List<ItemState>();
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
+		// Story progress: the story the scout map offers next (0: the first one of the master).
+		public long NextStoryId;
+		// User battles: won and lost, the log of them (newest first), and the collection items held (id -> count).
+		public long WinNum;
+		public long LoseNum;
+		public readonly List<BattleLogState> BattleLog = new List<BattleLogState>();
+		public readonly Dictionary<long, long> CollectionItems = new Dictionary<long, long>();
+		// Legend bosses beaten: legend id -> wins.
+		public readonly Dictionary<long, long> LegendWins = new Dictionary<long, long>();
 		public readonly List<DormitoryState> Dormitories = new List<DormitoryState>();
 		// (potential group, card type) -> the trait's potential, 0 until raised (the game's userCardPotential).
 		public readonly Dictionary<(long Group, long CardTypeId), long> Potentials = new Dictionary<(long, long), long>();
@@ -104,6 +113,15 @@ namespace GameServer
 		public string Message;
 		// 0: kept until received; else the unix time it must be received by.
 		public long ReceiveDeadline;
+	}
+
+	public class BattleLogState
+	{
+		public long EnemyId;
+		public bool Won;
+		public long Time;
+		public long CollectionItemId;
+		public long Money;
 	}
 
 	public class UnitState
@@ -218,6 +236,11 @@ namespace GameServer
 		public readonly Dictionary<string, long> CreditedOrders = new Dictionary<string, long>();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
+
+		// Opponents offered for user battles besides the other players: computer players, not signed up (filled by
+		// Handlers.Story.cs on first use); RivalCount of them.
+		public readonly List<PlayerState> Rivals = new List<PlayerState>();
+		public int RivalCount = 3;
 
 		public PlayerState Find(long id)
 		{
