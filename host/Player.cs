@@ -120,11 +120,14 @@ namespace Host
 			return StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 300);
 		}
 
-		// Calls a method of the current scene's manager as an event that the scene wires to it (an animation's or a
+		// Calls a method of the scene's manager as an event that the scene wires to it (an animation's or a
 		// fade's end, say) would; answers whether the manager has it.
 		public static bool Send(string method)
 		{
-			var root = UnityEngine.Object.FindObjectsOfType<SceneBase>().FirstOrDefault(s => s.GetType().Name == EngineScenes.SceneTable[CurrentScene].Name);
+			// The manager of the scene last asked for (its load may not have finished), the newest if it stands twice.
+			Type rootType;
+			EngineScenes.SceneTable.TryGetValue(SceneManager.Instance.LoadingScene.ToString(), out rootType);
+			var root = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().LastOrDefault(s => s.GetType() == rootType);
 			var target = root == null ? null : root.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			if (target == null)
 			{

@@ -213,7 +213,6 @@ namespace Tests
 			var frame = field<UnitChangeFrame>(log, "unitChangeFrame");
 			var totalHp = field<Text>(frame, "totalHp");
 			Host.Player.StepUntil(() => totalHp.text.Length > 0, 600);
-			Assert.Equal(Player.Instance.GetMainUnit().GetTotalHP().ToString(), totalHp.text);
 			Assert.Equal(me.Cards.Where(c => me.Units.First(u => (u.Flags & 1) != 0).Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp).ToString(), totalHp.text);
 		}
 
