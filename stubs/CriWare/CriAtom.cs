@@ -44,6 +44,15 @@ public class CriAtom : MonoBehaviour
         return name != null && cueSheets.TryGetValue(name, out cueSheet) ? cueSheet : null;
     }
 
+    // The acb of a loaded sheet that holds the cue (the last loaded first), or null.
+    public static CriAtomExAcb FindAcb(string cueName)
+    {
+        CriAtomExAcb found = null;
+        foreach (CriAtomCueSheet sheet in cueSheets.Values)
+            if (sheet.acb != null && sheet.acb.Exists(cueName)) found = sheet.acb;
+        return found;
+    }
+
     private static string FullPath(string file)
     {
         if (string.IsNullOrEmpty(file) || Path.IsPathRooted(file) || file.Contains("://")) return file;

@@ -1,6 +1,7 @@
 // Stand-in for CRI ADX2's CriAtomExPlayer and CriAtomExPlayback (middleware not available here): no sound is output.
-// A sound "plays" for its length, and the stand-in cannot read a cue's length from its data, so a non-looping cue reaches
-// PlayEnd at once; a looping cue reports Playing until stopped. A playing playback's time runs on the engine's unscaled
+// A non-looping cue "plays" for its length as its cue sheet's audio header gives it (CriAtomExAcb.GetLengthMs), then
+// reaches PlayEnd; one whose length the stand-in can't read reaches PlayEnd at once; a looping cue reports Playing
+// until stopped. A cue set without a cue sheet is looked up in every loaded sheet, as the device does. A playing playback's time runs on the engine's unscaled
 // clock (Time.realtimeSinceStartup) from the start time, and stands still while paused.
 using System;
 using UnityEngine;
@@ -31,7 +32,9 @@ public class CriAtomExPlayer : IDisposable
     public CriAtomExPlayback Start()
     {
         if (current != null) current.Stop();
-        current = new CriAtomExPlayback.Record(CueName, IsLooping, StartTimeMs, IsPaused);
+        CriAtomExAcb acb = Acb ?? CriAtom.FindAcb(CueName);
+        long lengthMs = acb != null && acb.Exists(CueName) ? acb.GetLengthMs() : 0;
+        current = new CriAtomExPlayback.Record(CueName, IsLooping, StartTimeMs, IsPaused, lengthMs);
         return new CriAtomExPlayback(current);
     }
 
@@ -75,22 +78,40 @@ public struct CriAtomExPlayback
         private float resumedAt;
         private double playedSeconds;
         private bool paused;
+        private bool loop;
+        private long lengthMs;
+        private CriAtomExPlayer.Status status;
 
-        public Record(string cueName, bool loop, long startTimeMs, bool paused)
+        public Record(string cueName, bool loop, long startTimeMs, bool paused, long lengthMs)
         {
             CueName = cueName;
             playedSeconds = startTimeMs / 1000.0;
             this.paused = paused;
+            this.loop = loop;
+            this.lengthMs = lengthMs;
             resumedAt = Time.realtimeSinceStartup;
-            Status = loop ? CriAtomExPlayer.Status.Playing : CriAtomExPlayer.Status.PlayEnd;
+            status = loop || startTimeMs < lengthMs ? CriAtomExPlayer.Status.Playing : CriAtomExPlayer.Status.PlayEnd;
         }
 
         public string CueName { get; private set; }
-        public CriAtomExPlayer.Status Status { get; private set; }
+
+        // A non-looping cue ends once its played time reaches its length.
+        public CriAtomExPlayer.Status Status
+        {
+            get
+            {
+                if (status == CriAtomExPlayer.Status.Playing && !loop && PlayedMs() >= lengthMs) status = CriAtomExPlayer.Status.PlayEnd;
+                return status;
+            }
+        }
 
         public long TimeMs()
         {
-            if (Status != CriAtomExPlayer.Status.Playing) return -1;
+            return Status == CriAtomExPlayer.Status.Playing ? PlayedMs() : -1;
+        }
+
+        private long PlayedMs()
+        {
             double seconds = playedSeconds + (paused ? 0.0 : Time.realtimeSinceStartup - resumedAt);
             return (long)(seconds * 1000.0);
         }
@@ -105,7 +126,7 @@ public struct CriAtomExPlayback
 
         public void Stop()
         {
-            Status = CriAtomExPlayer.Status.Stop;
+            status = CriAtomExPlayer.Status.Stop;
         }
     }
 }

@@ -36,6 +36,7 @@ namespace GameServer
 		public readonly List<ItemState> Items = new List<ItemState>();
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
+		public readonly List<LivePlayState> Lives = new List<LivePlayState>();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -88,6 +89,20 @@ namespace GameServer
 		public readonly SortedDictionary<(int Group, int Position), long> Slots = new SortedDictionary<(int, int), long>();
 	}
 
+	// A live played (live/start) and, once sent (live/result), its result.
+	public class LivePlayState
+	{
+		public long PlayId;
+		public long ChartId;
+		public long UnitId;
+		public long GuestUserId;
+		public bool Finished;
+		public long Score;
+		public long MaxCombo;
+		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last).
+		public List<long> Judges = new List<long>();
+	}
+
 	public class GameState
 	{
 		readonly List<PlayerState> players = new List<PlayerState>();
@@ -97,6 +112,12 @@ namespace GameServer
 		long nextPresentId = 1;
 		long nextUnitId = 1;
 		long nextRequestId = 1;
+		long nextPlayId = 1;
+
+		public long NewPlayId()
+		{
+			return nextPlayId++;
+		}
 
 		public GameState(int seed = 0)
 		{

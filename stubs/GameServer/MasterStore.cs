@@ -103,6 +103,14 @@ namespace GameServer
 			return n;
 		}
 
+		// The rows of a query, each as its column values (a table or column the file lacks reads as no rows).
+		public List<object[]> Rows(string sql)
+		{
+			var rows = new List<object[]>();
+			query(sql, r => { var v = new object[r.FieldCount]; r.GetValues(v); rows.Add(v); });
+			return rows;
+		}
+
 		// Runs a query; a table or column the file lacks reads as no rows.
 		void query(string sql, Action<SqliteDataReader> onRow)
 		{

@@ -74,6 +74,10 @@ namespace GameServer
 			MasterStore master = MasterStore.Open(Environment.GetEnvironmentVariable("GAME_MASTER_DB"));
 			if (master == null) {
 				string dir = Path.Combine(AppContext.BaseDirectory, "master");
+				// Beside the game (host, tests) the game's own copy is named Master.
+				if (!Directory.Exists(dir)) {
+					dir = Path.Combine(AppContext.BaseDirectory, "Master");
+				}
 				string seed = Environment.GetEnvironmentVariable("GAME_MASTER_SEED");
 				if (string.IsNullOrEmpty(seed)) {
 					seed = Directory.Exists(Path.Combine(dir, "seed")) ? Path.Combine(dir, "seed") : dir;

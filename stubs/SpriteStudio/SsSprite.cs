@@ -1,6 +1,6 @@
 // Stand-in for SpriteStudio's SsSprite component (plugin not available here): plays an SsAnimation by frame number and
 // raises its frame events and AnimationFinished; textures, parts and alpha are stored, nothing is drawn.
-// Timing: each Update advances AnimFrame by the engine's Time.deltaTime * FPS * Speed (FPS 30 without an animation).
+// Timing: each Update advances AnimFrame by the engine's unscaled frame time * FPS * Speed (FPS 30 without an animation).
 // Frame events fire once each time playback passes their frame. When AnimFrame reaches EndFrame a pass ends; after
 // PlayCount passes (0 = loop forever) playback stops and AnimationFinished is raised. An animation of unknown length
 // (no SsAnimation or EndFrame 0) runs to its last frame event, or ends on the next Update if it has none.
@@ -81,8 +81,9 @@ public class SsSprite : MonoBehaviour
     {
         if (!playing) return;
         float fps = animation != null && animation.FPS > 0 ? animation.FPS : DefaultFps;
-        float frames = Time.deltaTime * fps * Speed;
-        // With no time passing (Time.timeScale 0 or Speed 0) the animation stands still.
+        // Sprites play on unscaled frame time, as the game plays its overlays while Time.timeScale is 0 (a live's start
+        // and finish); with Speed 0 the animation stands still.
+        float frames = EnginePlayer.FrameStep * fps * Speed;
         if (frames > 0f) Step(frames);
     }
 

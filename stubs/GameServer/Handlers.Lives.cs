@@ -1,0 +1,176 @@
+// Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
+// (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
+// appeal) and its result (live/result: the score kept, rewards given), and the live event list (exlive/select).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public partial class Handlers
+	{
+		partial void addLives()
+		{
+			Table["live/main"] = liveMain;
+			Table["live/guest"] = liveGuest;
+			Table["live/unit"] = liveUnit;
+			Table["live/start"] = liveStart;
+			Table["live/result"] = liveResult;
+			Table["exlive/select"] = liveSelect;
+		}
+
+		// exlive/select (ResLiveSelect): no live event is running on this server.
+		JsonObject liveSelect(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			return new JsonObject { ["liveEventList"] = new JsonArray() };
+		}
+
+		// live/main (ResLiveStageMain): every chart of the master, with the player's best score on it; no event.
+		JsonObject liveMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			normalizeStamina(p);
+			var charts = new JsonArray();
+			foreach (long chartId in liveCharts().Keys) {
+				long best = p.Lives.Where(l => l.Finished && l.ChartId == chartId).Select(l => l.Score).DefaultIfEmpty(0).Max();
+				charts.Add(new JsonObject {
+					["chartId"] = chartId,
+					["userAchieveList"] = new JsonArray(new JsonObject { ["highValue"] = best, ["highRank"] = 0 }),
+					["isPlayablePanicTune"] = false,
+					["jacketCover"] = 0,
+					["multiPanicClearStatus"] = new JsonArray(),
+				});
+			}
+			return new JsonObject {
+				["message"] = string.Empty,
+				["chartList"] = charts,
+				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
+			};
+		}
+
+		// live/guest (ResLiveStageGuest): the other players, with the leaders of their first unit.
+		JsonObject liveGuest(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var guests = new JsonArray();
+			foreach (PlayerState g in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Take(10)) {
+				UnitState unit = g.Units.FirstOrDefault();
+				var leaders = new JsonArray();
+				for (int group = 1; unit != null && group <= 3; group++) {
+					long userCardId = unit.Slots[(group, 1)];
+					leaders.Add(g.Cards.Where(c => c.UserCardId == userCardId).Select(c => c.CardId).FirstOrDefault());
+				}
+				guests.Add(new JsonObject {
+					["userId"] = g.Id, ["userName"] = g.Name, ["unitName"] = unit == null ? string.Empty : unit.Name, ["level"] = g.Level,
+					["guestType"] = 0, ["friendPoint"] = 10, ["groupLeaderList"] = leaders,
+				});
+			}
+			return new JsonObject { ["message"] = string.Empty, ["guestList"] = guests };
+		}
+
+		// live/unit (ResLiveStageUnit): no event, no panic tune.
+		JsonObject liveUnit(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			return new JsonObject { ["message"] = string.Empty };
+		}
+
+		// live/start (ResLiveStageStart): spends the chart's stamina and starts a play with the chosen unit: its nine
+		// members (group by group), each group's appeal (the base score of a tap: its cards' attack) and the unit's
+		// total tension (the live's HP: its cards' HP).
+		JsonObject liveStart(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long chartId = r.GetLong("chartId");
+			(long MusicId, long Difficulty, long Cost) chart;
+			if (!liveCharts().TryGetValue(chartId, out chart)) {
+				throw new ApiError(ApiError.BadRequest, "No chart " + chartId + ".");
+			}
+			UnitState unit = p.Units.FirstOrDefault(u => u.Id == r.GetLong("unitId"));
+			if (unit == null) {
+				throw new ApiError(ApiError.BadRequest, "No unit " + r.GetLong("unitId") + ".");
+			}
+			normalizeStamina(p);
+			if (p.Stamina < chart.Cost) {
+				throw new ApiError(ApiError.BadRequest, "Not enough CP.");
+			}
+			if (p.Stamina >= p.MaxStamina) {
+				p.StaminaTime = now;
+			}
+			p.Stamina -= chart.Cost;
+			var play = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId, UnitId = unit.Id, GuestUserId = r.GetLong("guestUserId") };
+			p.Lives.Add(play);
+			var members = new JsonArray();
+			var groups = new JsonArray();
+			long tension = 0;
+			for (int group = 1; group <= 3; group++) {
+				long appeal = 0;
+				for (int pos = 1; pos <= 3; pos++) {
+					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots[(group, pos)]);
+					members.Add(new JsonObject { ["memberNumber"] = pos - 1, ["userCardId"] = card == null ? 0 : card.UserCardId, ["cardId"] = card == null ? 0 : card.CardId });
+					appeal += card == null ? 0 : card.Atk;
+					tension += card == null ? 0 : card.Hp;
+				}
+				groups.Add(new JsonObject { ["normalTimeValue"] = Math.Max(1, appeal), ["sistersTimeValue"] = Math.Max(1, appeal * 3 / 2) });
+			}
+			return new JsonObject {
+				["playId"] = play.PlayId,
+				["musicId"] = chart.MusicId,
+				["difficulty"] = chart.Difficulty,
+				["unitTotalTension"] = Math.Max(1, tension),
+				["groupList"] = groups,
+				["unitMemberList"] = members,
+				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
+			};
+		}
+
+		// live/result (ResLiveStageResult): keeps the play's score, combo and judgements; gives money (a tenth of the
+		// score) and experience (ten a cleared live), and friend points to a play with a guest.
+		JsonObject liveResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			LivePlayState play = p.Lives.FirstOrDefault(l => l.PlayId == r.GetLong("playId"));
+			if (play == null || play.Finished) {
+				throw new ApiError(ApiError.BadRequest, "No live " + r.GetLong("playId") + " in play.");
+			}
+			play.Finished = true;
+			play.Score = r.GetLong("score");
+			play.MaxCombo = r.GetLong("maxCombo");
+			play.Judges = r.GetLongList("noteJudgeList");
+			long money = play.Score / 10, exp = r.GetLong("result") == 1 ? 10 : 0, friendPoint = play.GuestUserId != 0 ? 10 : 0;
+			p.Money += money;
+			p.Exp += exp;
+			p.FriendPoint += friendPoint;
+			return new JsonObject {
+				["cardRewardList"] = new JsonArray(),
+				["getFriendPoint"] = friendPoint,
+				["getExp"] = exp,
+				["levelUpFlg"] = false,
+				["getMoney"] = money,
+				["getCardList"] = new JsonArray(),
+				["userCardList"] = new JsonArray(),
+				["userStatus"] = new JsonObject {
+					["level"] = p.Level, ["exp"] = p.Exp, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["money"] = p.Money,
+					["friendPoint"] = p.FriendPoint, ["cardNum"] = p.Cards.Count, ["maxFriendNum"] = p.MaxFriendNum, ["charismaRecoveryTime"] = p.StaminaTime,
+				},
+				["isMaxMode"] = false,
+				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(),
+				["rewardPopupList"] = new JsonArray(),
+			};
+		}
+
+		// chart id -> (music, difficulty, stamina a play costs), from the master.
+		Dictionary<long, (long MusicId, long Difficulty, long Cost)> liveCharts()
+		{
+			var charts = new Dictionary<long, (long, long, long)>();
+			if (server.Master != null) {
+				foreach (object[] row in server.Master.Rows("SELECT chart_id, music_id, difficulty, resource_num FROM m_live_chart_new ORDER BY chart_id")) {
+					charts[Convert.ToInt64(row[0])] = (Convert.ToInt64(row[1]), Convert.ToInt64(row[2]), Convert.ToInt64(row[3]));
+				}
+			}
+			return charts;
+		}
+	}
+}

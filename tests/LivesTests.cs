@@ -1,0 +1,185 @@
+using System;
+using System.Linq;
+using Donuts.Network;
+using NetworkModel;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+	public class LivesTests
+	{
+		readonly ITestOutputHelper output;
+
+		public LivesTests(ITestOutputHelper output)
+		{
+			this.output = output;
+		}
+
+		// Sends one request through the game's network layer and steps until it is answered.
+		static T Ask<T>(params IParamElement[] elements) where T : BaseResponse
+		{
+			Game.Start();
+			T answer = null;
+			Request<T> request = ApiClient.Instance.MakeRequest<T>(elements);
+			request.OnSuccess += res => answer = res;
+			SoundManager.Instance.StartCoroutine(request.Connect());
+			Assert.True(Host.Player.StepUntil(() => answer != null, 300));
+			return answer;
+		}
+
+		// What song select, guest select and unit select leave for the live (chart, guest, unit, no panic tune), then
+		// live/start as the unit screen's start button sends it: answers the start data the live is loaded with.
+		static ResLiveStageStart StartLive(long chartId)
+		{
+			Chart chart = Ask<ResLiveStageMain>().chartList.First(c => c.chartId == chartId);
+			global::Player.Instance.SetSession(SessionKey.LiveStageChart, chart);
+			global::Player.Instance.SetSession(SessionKey.LiveStagePanicTune, new PanicTune());
+			UserUnit unit = global::Player.Instance.UserUnitList.First();
+			global::Player.Instance.SetSession(SessionKey.LiveStageUnit, unit);
+			var res = Ask<ResLiveStageStart>(new StringParam<long>("chartId", chartId), new StringParam<long>("guestUserId", 0L),
+				new StringParam<long>("unitId", unit.userUnitId), new StringParam<long>("selectPanicTuneId", 0L));
+			new LiveStagePlayStatus(res, false).Save();
+			// The music's cue sheet, on the device as the resource download leaves it (fetched and saved by the game's
+			// own loader).
+			bool fetched = false;
+			ResourceManager.Instance.LoadText("M01.acb", _ => fetched = true);
+			Assert.True(Host.Player.StepUntil(() => fetched, 300));
+			return res;
+		}
+
+		// The live scene's main part, loaded additively by LiveStageLoader (the host's scene table lacks it).
+		// What the written scene holds and the blank placeholders lack: the note template is an inactive object that the
+		// note pool copies, and the panic-tune title and damage-rate labels sit in header objects of their own (the
+		// manager destroys those headers when they are not needed).
+		static void RegisterLiveStageMain()
+		{
+			Game.Start();
+			if (UnityEngine.SceneManagement.SceneManager.SceneTable.ContainsKey("LiveStageMain"))
+			{
+				return;
+			}
+			UnityEngine.SceneManagement.SceneManager.SceneTable["LiveStageMain"] = typeof(LiveStageManager);
+			var built = UnityEngine.SceneManagement.SceneManager.SceneBuilt;
+			UnityEngine.SceneManagement.SceneManager.SceneBuilt = (scene, root) =>
+			{
+				built?.Invoke(scene, root);
+				if (scene.name != "LiveStageMain" || root == null)
+				{
+					return;
+				}
+				var live = root.GetComponent<LiveStageManager>();
+				Field<Note>(live, "noteBase").gameObject.SetActive(false);
+				InHeader(Field<GameObject>(live, "panicTuneTitleLabel").transform, "panicTuneHeader");
+				InHeader(Field<Image>(live, "damageRateInt").transform, "damageRateHeader");
+				// The scene's animation data: tap buttons (normal and skill-boosted), overlays (start, finish, game
+				// over, count down), ranks D to S, and a hit item a lane with an animation for each judgement.
+				var tap = Field<TapButton>(live, "tapButton");
+				foreach (string name in new[] { "leftDeactive", "leftActive", "rightDeactive", "rightActive" })
+				{
+					SetField(tap, name, Animations(2));
+				}
+				SetField(live, "overlayDatas", Animations(4));
+				SetField(Field<ScoreManager>(live, "scoreManager"), "rankDatas", Animations(5));
+				var hits = new HitItem[2];
+				for (int i = 0; i < hits.Length; i++)
+				{
+					var item = new GameObject("hitItem" + i);
+					item.transform.SetParent(root.transform, false);
+					hits[i] = item.AddComponent<HitItem>();
+					EnginePlayer.FillPlaceholders(hits[i]);
+					SetField(hits[i], "evaluationDFData", Animations(6));
+					SetField(hits[i], "evaluationEXData", Animations(6));
+				}
+				SetField(live, "hitItems", hits);
+				// The notes' container (one object, that the note template sits in) with a note animation for each
+				// note part (start, middle, end) and colour (normal, long, double, active).
+				var container = Field<NotesContainer>(live, "notesContainer");
+				Type holder = typeof(NotesContainer).GetNestedType("AnimationContainer", System.Reflection.BindingFlags.NonPublic);
+				Array parts = Array.CreateInstance(holder, 3);
+				for (int i = 0; i < parts.Length; i++)
+				{
+					object part = Activator.CreateInstance(holder, true);
+					holder.GetField("States").SetValue(part, Animations(4));
+					parts.SetValue(part, i);
+				}
+				SetField(container, "noteDatas", parts);
+				SetField(Field<Note>(live, "noteBase"), "container", container);
+				// The scene's camera (one world unit a pixel) and the pause button in the top right corner.
+				var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+				camera.transform.SetParent(root.transform, false);
+				camera.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
+				Field<SsSprite>(live, "pauseButton").transform.position = new Vector3(Screen.width / 2f - 40f, Screen.height / 2f - 40f, 0f);
+			};
+		}
+
+		static SsAnimation[] Animations(int count)
+		{
+			return Enumerable.Range(0, count).Select(i => ScriptableObject.CreateInstance<SsAnimation>()).ToArray();
+		}
+
+		static void SetField(object owner, string name, object value)
+		{
+			owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
+		}
+
+		static void InHeader(Transform label, string header)
+		{
+			var holder = new GameObject(header);
+			holder.transform.SetParent(label.parent, false);
+			label.SetParent(holder.transform, false);
+		}
+
+		static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		// A tap on the left or right half of the screen that the live sees at song time t.
+		static void TapAt(float t, bool left)
+		{
+			var sound = SoundManager.Instance;
+			Assert.True(Host.Player.StepUntil(() => sound.Time + EnginePlayer.FrameStep * 1.5f >= t, 600));
+			Input.BeginTouch(0, new Vector2(left ? ScreenManager.Width * 0.25f : ScreenManager.Width * 0.75f, 10f));
+			Host.Player.Step(1);
+			Input.EndTouch(0);
+			Host.Player.Step(2);
+		}
+
+		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far
+		// they are from the note (on time: Perfect; 0.12 s late: Good; 0.075 s early: Great; none: Miss) and scored
+		// from the group's appeal; at the music's end the result is sent and the result scene loaded.
+		[Fact]
+		public void LiveStageJudgesTapsAndSendsTheScore()
+		{
+			RegisterLiveStageMain();
+			ResLiveStageStart start = StartLive(1);
+			Game.Load<LiveStageLoader>(Scene.LiveStage, new LiveStageLoadParameter(start));
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<LiveStageManager>() != null, 60));
+			var live = UnityEngine.Object.FindObjectOfType<LiveStageManager>();
+			// The music starts after the fades and the start overlay; its play time moves on the engine's clock.
+			Assert.True(Host.Player.StepUntil(() => SoundManager.Instance.IsPlaying && SoundManager.Instance.Time > 0f, 600));
+			Assert.Equal("M01", SoundManager.Instance.CurrentBgm);
+			// Chart M01: notes at 2.0 (left), 2.5 (right), 3.0 (left), 3.5 (right), 4.0 (left), 4.5 s (right).
+			TapAt(2.0f, true);
+			TapAt(2.5f, false);
+			TapAt(3.12f, true);
+			TapAt(4.0f, true);
+			TapAt(4.425f, false);
+			var score = Field<ScoreManager>(live, "scoreManager");
+			// Counts from Max down to Miss.
+			Assert.Equal(new[] { 0, 3, 1, 1, 0, 1 }, score.Evaluations.Select(e => e.Value).ToArray());
+			int appeal = (int)start.groupList[0].normalTimeValue;
+			int expected = 3 * (int)Math.Ceiling(appeal * 1.0) + (int)Math.Ceiling(appeal * 0.5f) + (int)Math.Ceiling(appeal * 0.8f);
+			Assert.Equal(expected, score.NowScore.Value);
+			Assert.Equal(3, score.MaxCombo.Value);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveStageResult, 900));
+			GameServer.LivePlayState play = Game.Server.State.Players[0].Lives.Single(l => l.PlayId == start.playId);
+			Assert.True(play.Finished);
+			Assert.Equal(expected, play.Score);
+			Assert.Equal(new long[] { 0, 3, 1, 1, 0, 1 }, play.Judges);
+		}
+	}
+}
