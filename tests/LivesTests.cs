@@ -66,6 +66,33 @@ namespace Tests
 			UnityEngine.SceneManagement.SceneManager.SceneBuilt = (scene, root) =>
 			{
 				built?.Invoke(scene, root);
+				// The song title's art on the live screens: an icon a music type and a difficulty.
+				var liveScreen = root == null ? null : root.GetComponent<LiveStageSceneBase>();
+				if (liveScreen != null)
+				{
+					SetField(liveScreen, "songTypeSprites", Sprites(4), typeof(LiveStageSceneBase));
+					SetField(liveScreen, "songDifficultySprites", Sprites(6), typeof(LiveStageSceneBase));
+				}
+				// Song select's difficulty tabs (easy to panic; slot 0 stands for none).
+				var songSelect = root == null ? null : root.GetComponent<SongSelectManager>();
+				if (songSelect != null)
+				{
+					SetField(songSelect, "difficultyButtons", Enumerable.Range(0, 5).Select(i => i == 0 ? null : Part<DifficultyButton>(root.transform, "difficulty" + i)).ToArray());
+				}
+				// A unit's node on the unit screen holds an icon a slot (three groups of three).
+				var unitSelect = root == null ? null : root.GetComponent<LiveStageUnitSelectManager>();
+				if (unitSelect != null)
+				{
+					var node = Field<LiveStageUnitNode>(unitSelect, "nodeBase");
+					SetField(node, "icons", Enumerable.Range(0, 9).Select(i =>
+					{
+						// A card icon's frames (a live card type each) and rarity marks.
+						var icon = Part<LiveStageIcon>(node.transform, "icon" + i);
+						SetField(icon, "frameSprites", Sprites(4), typeof(CardIcon));
+						SetField(icon, "raritySprites", Sprites(8), typeof(CardIcon));
+						return icon;
+					}).ToArray());
+				}
 				if (scene.name != "LiveStageMain" || root == null)
 				{
 					return;
@@ -86,10 +113,7 @@ namespace Tests
 				var hits = new HitItem[2];
 				for (int i = 0; i < hits.Length; i++)
 				{
-					var item = new GameObject("hitItem" + i);
-					item.transform.SetParent(root.transform, false);
-					hits[i] = item.AddComponent<HitItem>();
-					EnginePlayer.FillPlaceholders(hits[i]);
+					hits[i] = Part<HitItem>(root.transform, "hitItem" + i);
 					SetField(hits[i], "evaluationDFData", Animations(6));
 					SetField(hits[i], "evaluationEXData", Animations(6));
 				}
@@ -115,14 +139,29 @@ namespace Tests
 			};
 		}
 
+		// A part of a scene or prefab: an object under parent holding a T with blank placeholders.
+		static T Part<T>(Transform parent, string name) where T : Component
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			T part = go.AddComponent<T>();
+			EnginePlayer.FillPlaceholders(part);
+			return part;
+		}
+
 		static SsAnimation[] Animations(int count)
 		{
 			return Enumerable.Range(0, count).Select(i => ScriptableObject.CreateInstance<SsAnimation>()).ToArray();
 		}
 
-		static void SetField(object owner, string name, object value)
+		static Sprite[] Sprites(int count)
 		{
-			owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
+			return Enumerable.Range(0, count).Select(i => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero)).ToArray();
+		}
+
+		static void SetField(object owner, string name, object value, Type declaring = null)
+		{
+			(declaring ?? owner.GetType()).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
 		}
 
 		static void InHeader(Transform label, string header)
@@ -146,6 +185,108 @@ namespace Tests
 			Host.Player.Step(1);
 			Input.EndTouch(0);
 			Host.Player.Step(2);
+		}
+
+		// Loads a scene as its button does and steps until cond holds for its manager (the newest: scenes whose load
+		// stopped before finishing stay beside it); answers the manager.
+		static T LoadUntil<T>(Scene scene, Func<T, bool> cond) where T : SceneBase
+		{
+			Game.Start();
+			SceneManager.Instance.LoadScene(scene);
+			T found = null;
+			Assert.True(Host.Player.StepUntil(() => (found = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault()) != null && cond(found), 600));
+			return found;
+		}
+
+		// A user the server offers as a guest: a level 5 idol fan whose unit is led by the first three cards.
+		static void EnsureGuest()
+		{
+			var state = Game.Server.State;
+			lock (state)
+			{
+				if (state.GuestUsers.Count == 0)
+				{
+					var guest = new GameServer.PlayerState { Id = 900001, Name = "GuestFan", Level = 5, SetupComplete = true };
+					var unit = new GameServer.UnitState { Id = 900001, Name = "GUEST-UNIT" };
+					for (int g = 1; g <= 3; g++)
+					{
+						guest.Cards.Add(new GameServer.CardState { UserCardId = 900000 + g, CardId = g, Hp = 100, Atk = 100 });
+						for (int pos = 1; pos <= 3; pos++)
+						{
+							unit.Slots[(g, pos)] = pos == 1 ? 900000 + g : 0;
+						}
+					}
+					guest.Units.Add(unit);
+					state.GuestUsers.Add(guest);
+				}
+			}
+		}
+
+		// What song select leaves when a chart is chosen (SongSelectManager.decide): the chart and no panic tune.
+		static Chart ChooseChart(long chartId)
+		{
+			RegisterLiveStageMain();
+			Chart chart = Ask<ResLiveStageMain>().chartList.First(c => c.chartId == chartId);
+			global::Player.Instance.SetSession(SessionKey.LiveStageChart, chart);
+			global::Player.Instance.SetSession(SessionKey.LiveStagePanicTune, new PanicTune());
+			return chart;
+		}
+
+		// LiveSelect: no live event runs on the server, so no banner; the idle-list entry loads the idol select.
+		[Fact]
+		public void LiveSelectOpensTheIdleList()
+		{
+			var manager = Game.Load<LiveSelectManager>(Scene.LiveSelect);
+			Assert.True(manager.DidFinishLoad);
+			Assert.True(Host.Player.Tap("goIdleList"));
+			Assert.Equal(Scene.IngCharacterSelect, SceneManager.Instance.LoadingScene);
+		}
+
+		// SongSelect: asks live/main for the charts (every chart of the master) and takes the stamina it reports;
+		// building the screen stops at the difficulty tabs, scene content that is not written.
+		[Fact]
+		public void SongSelectReadsTheCharts()
+		{
+			RegisterLiveStageMain();
+			var manager = LoadUntil<SongSelectManager>(Scene.SongSelect, m => Field<ResLiveStageMain>(m, "data") != null);
+			var data = Field<ResLiveStageMain>(manager, "data");
+			Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6 }, data.chartList.Select(c => c.chartId).ToArray());
+			Assert.Equal("First Step", data.chartList[0].MusicMaster.MusicName);
+			Assert.Equal(Game.Server.State.Players[0].Stamina, global::Player.Instance.UserStatus.charisma);
+		}
+
+		// GuestSelect: shows the chosen chart's title and asks live/guest for the guests (the other players); building
+		// the list stops at the list's node prefab (its ListNode), content that is not written.
+		[Fact]
+		public void GuestSelectShowsTheChartAndAsksForGuests()
+		{
+			EnsureGuest();
+			ChooseChart(4);
+			Game.Load<GuestSelectManager>(Scene.GuestSelect);
+			Assert.Contains("songTitle: Moonlight Rhythm", Host.Player.Texts());
+			var guests = Ask<ResLiveStageGuest>(new StringParam<long>("chartId", 4L)).guestList;
+			Assert.Equal(new[] { "GuestFan" }, guests.Select(g => g.userName));
+			Assert.Equal(new long[] { 1, 2, 3 }, guests[0].groupLeaderList);
+		}
+
+		// LiveStageUnitSelect: with the chart and guest chosen, asks live/unit and lists the units that hold cards, the
+		// first picked up (kept for the live, its name shown); showing its tension stops at the digits' art (an
+		// ImageString's sprites, scene content that is not written), before start is enabled.
+		[Fact]
+		public void LiveStageUnitSelectPicksUpTheFirstUnit()
+		{
+			EnsureGuest();
+			ChooseChart(1);
+			Guest guest = Ask<ResLiveStageGuest>(new StringParam<long>("chartId", 1L)).guestList.First();
+			global::Player.Instance.SetSession(SessionKey.LiveStageGuest, guest);
+			global::Player.Instance.DeleteSession(SessionKey.LiveStageUnit);
+			var manager = LoadUntil<LiveStageUnitSelectManager>(Scene.LiveStageUnitSelect, m => global::Player.Instance.GetSession<UserUnit>(SessionKey.LiveStageUnit) != null);
+			Assert.Contains("songTitle: First Step", Host.Player.Texts());
+			var units = Field<Carousel>(manager, "carousel").Nodes;
+			Assert.Equal(global::Player.Instance.UserUnitList.Count(u => u.ActiveList.Any()), units.Length);
+			var first = global::Player.Instance.UserUnitList.First(u => u.ActiveList.Any());
+			Assert.Equal(first.userUnitId, global::Player.Instance.GetSession<UserUnit>(SessionKey.LiveStageUnit).userUnitId);
+			Assert.Contains("unitName: " + first.unitName, Host.Player.Texts());
 		}
 
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far

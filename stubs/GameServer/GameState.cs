@@ -151,6 +151,10 @@ namespace GameServer
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 
+		// Users offered as live guests besides the players (users the server knows who do not play on this device's
+		// server, e.g. added by a test).
+		public readonly List<PlayerState> GuestUsers = new List<PlayerState>();
+
 		public PlayerState Find(long id)
 		{
 			return players.FirstOrDefault(p => p.Id == id);

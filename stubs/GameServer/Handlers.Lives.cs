@@ -50,12 +50,12 @@ namespace GameServer
 			};
 		}
 
-		// live/guest (ResLiveStageGuest): the other players, with the leaders of their first unit.
+		// live/guest (ResLiveStageGuest): the other players and guest users, with the leaders of their first unit.
 		JsonObject liveGuest(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			var guests = new JsonArray();
-			foreach (PlayerState g in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Take(10)) {
+			foreach (PlayerState g in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Take(10)) {
 				UnitState unit = g.Units.FirstOrDefault();
 				var leaders = new JsonArray();
 				for (int group = 1; unit != null && group <= 3; group++) {
