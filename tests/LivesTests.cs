@@ -9,13 +9,22 @@ using Xunit.Abstractions;
 
 namespace Tests
 {
-	public class LivesTests
+	public class LivesTests : IDisposable
 	{
 		readonly ITestOutputHelper output;
 
 		public LivesTests(ITestOutputHelper output)
 		{
 			this.output = output;
+		}
+
+		// Each test ends back on MyPage, where the game's start leaves the next test (a scene load that stopped leaves
+		// input blocked: let go).
+		public void Dispose()
+		{
+			InputBlocker.Instance.ForceRelease();
+			SceneManager.Instance.LoadScene(Scene.MyPage);
+			Host.Player.StepUntil(() => Host.Player.Buttons().Contains("present"), 300);
 		}
 
 		// Sends one request through the game's network layer and steps until it is answered.
