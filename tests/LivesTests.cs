@@ -298,6 +298,26 @@ namespace Tests
 			Assert.Contains("unitName: " + first.unitName, Host.Player.Texts());
 		}
 
+		// LiveStageResult: a live played without a tap (every note missed) sends score 0 and six misses; the result
+		// scene takes the rewards the server answers into the player's status (money, experience); showing the
+		// result stops at the difficulty icons (LiveStageResultCommon's sprites, scene art that is not written).
+		[Fact]
+		public void LiveStageResultTakesTheRewards()
+		{
+			RegisterLiveStageMain();
+			ResLiveStageStart start = StartLive(1);
+			Game.Load<LiveStageLoader>(Scene.LiveStage, new LiveStageLoadParameter(start));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveStageResult, 1200));
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<LiveStageResultManager>().Any(), 120));
+			var me = Game.Server.State.Find(ApiClient.Instance.UserId);
+			GameServer.LivePlayState play = me.Lives.Single(l => l.PlayId == start.playId);
+			Assert.Equal(0, play.Score);
+			Assert.Equal(new long[] { 0, 0, 0, 0, 0, 6 }, play.Judges);
+			Host.Player.Step(2);
+			Assert.Equal(me.Money, global::Player.Instance.UserStatus.money);
+			Assert.Equal(me.Exp, global::Player.Instance.UserStatus.exp);
+		}
+
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far
 		// they are from the note (on time: Perfect; 0.12 s late: Good; 0.075 s early: Great; none: Miss) and scored
 		// from the group's appeal; at the music's end the result is sent and the result scene loaded.
