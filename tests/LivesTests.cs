@@ -318,6 +318,40 @@ namespace Tests
 			Assert.Equal(me.Exp, global::Player.Instance.UserStatus.exp);
 		}
 
+		// CardLimitedLiveTop: a unit that meets the limit conditions (none are set in the master: any unit with cards)
+		// enables start, which opens song select on the card-limited charts; the screen's side menu stops the load
+		// (its buttons are scene content that is not written).
+		[Fact]
+		public void CardLimitedLiveTopStartsSongSelectOnItsCharts()
+		{
+			var manager = LoadUntil<CardLimitedLiveTopManager>(Scene.CardLimitedLiveTop, m => true);
+			try
+			{
+				var start = Field<Button>(manager, "startButton");
+				Assert.True(start.interactable);
+				start.onClick.Invoke();
+				Assert.Equal(Scene.SongSelect, SceneManager.Instance.LoadingScene);
+				Assert.Equal((int)ChartCategory.CardLimited, LiveStageSongSelectStatus.Load().Category);
+			}
+			finally
+			{
+				// As LiveSelect does on the way back.
+				LiveStageSongSelectStatus.UpdateCategory(ChartCategory.Normal);
+			}
+		}
+
+		// MultiPanicLiveTop: asks exlive/panic/top; with no earlier play the previous place is hidden, and showing the
+		// previous score ("---") stops at its digits' art (an ImageString's sprites, scene content). Its unit button
+		// opens the unit editor.
+		[Fact]
+		public void MultiPanicLiveTopShowsNoEarlierPlay()
+		{
+			var manager = LoadUntil<MultiPanicLiveTopManager>(Scene.MultiPanicLiveTop, m => !Field<RawImage>(m, "prevPlace").gameObject.activeSelf);
+			Assert.False(Field<RawImage>(manager, "prevPlace").gameObject.activeSelf);
+			Field<Button>(manager, "unitEditButton").onClick.Invoke();
+			Assert.Equal(Scene.UnitEdit, SceneManager.Instance.LoadingScene);
+		}
+
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far
 		// they are from the note (on time: Perfect; 0.12 s late: Good; 0.075 s early: Great; none: Miss) and scored
 		// from the group's appeal; at the music's end the result is sent and the result scene loaded.
