@@ -352,6 +352,26 @@ namespace Tests
 			Assert.Equal(Scene.UnitEdit, SceneManager.Instance.LoadingScene);
 		}
 
+		// NextNumberLiveTop: the event is held (nnlive/top), so its start button opens song select on the event's
+		// charts; building the screen stops at the deadline timer (EventDeadlineTimer: its digit art is scene content).
+		[Fact]
+		public void NextNumberLiveTopStartsSongSelectOnTheEventCharts()
+		{
+			var manager = LoadUntil<NextNumberLiveTopManager>(Scene.NextNumberLiveTop, m => Field<ResNextNumberLiveTop>(m, "res") != null);
+			try
+			{
+				var start = Field<Button>(manager, "startButton");
+				Assert.True(start.gameObject.activeSelf);
+				start.onClick.Invoke();
+				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.SongSelect, 60));
+				Assert.Equal((int)ChartCategory.Macaroon, LiveStageSongSelectStatus.Load().Category);
+			}
+			finally
+			{
+				LiveStageSongSelectStatus.UpdateCategory(ChartCategory.Normal);
+			}
+		}
+
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far
 		// they are from the note (on time: Perfect; 0.12 s late: Good; 0.075 s early: Great; none: Miss) and scored
 		// from the group's appeal; at the music's end the result is sent and the result scene loaded.

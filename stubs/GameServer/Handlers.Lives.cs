@@ -1,6 +1,7 @@
 // Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
 // (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
-// appeal) and its result (live/result: the score kept, rewards given), and the live event list (exlive/select).
+// appeal) and its result (live/result: the score kept, rewards given), the live event list (exlive/select) and the
+// next-number live event's top (nnlive/top).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +19,21 @@ namespace GameServer
 			Table["live/start"] = liveStart;
 			Table["live/result"] = liveResult;
 			Table["exlive/select"] = liveSelect;
+			Table["nnlive/top"] = nextNumberLiveTop;
+		}
+
+		// nnlive/top (ResNextNumberLiveTop): the next-number live event, held from a day ago for a week (eventStatus 1:
+		// held, 0: ended); the player's event status starts empty.
+		JsonObject nextNumberLiveTop(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/top"));
+			var info = (JsonObject)res["eventInfo"];
+			info["eventStatus"] = 1;
+			info["startTime"] = now - 86400;
+			info["endTime"] = now + 6 * 86400;
+			info["message"] = "Next number live is on.";
+			return res;
 		}
 
 		// exlive/select (ResLiveSelect): no live event is running on this server.
