@@ -372,6 +372,20 @@ namespace Tests
 			}
 		}
 
+		// LiveBattleTop: asks betalivebattle/top and wires its buttons (the unit button opens the unit editor); showing
+		// the playable count stops at its digits' art (an ImageString's sprites), and its difficulty buttons, which
+		// would ask for a battle and lead to LiveBattlePreparation, are scene content that is not written.
+		[Fact]
+		public void LiveBattleTopOpensTheUnitEditor()
+		{
+			var manager = LoadUntil<LiveBattleTopManager>(Scene.LiveBattleTop, m => true);
+			var unitEdit = Field<Button>(manager, "unitEdit");
+			// The answer comes within a few frames; the button is wired when it does.
+			Host.Player.Step(30);
+			unitEdit.onClick.Invoke();
+			Assert.Equal(Scene.UnitEdit, SceneManager.Instance.LoadingScene);
+		}
+
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far
 		// they are from the note (on time: Perfect; 0.12 s late: Good; 0.075 s early: Great; none: Miss) and scored
 		// from the group's appeal; at the music's end the result is sent and the result scene loaded.
