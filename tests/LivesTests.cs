@@ -259,7 +259,7 @@ namespace Tests
 			RegisterLiveStageMain();
 			var manager = LoadUntil<SongSelectManager>(Scene.SongSelect, m => Field<ResLiveStageMain>(m, "data") != null);
 			var data = Field<ResLiveStageMain>(manager, "data");
-			Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6 }, data.chartList.Select(c => c.chartId).ToArray());
+			Assert.Equal(new long[] { 1, 2, 3, 4, 5, 6, 7 }, data.chartList.Select(c => c.chartId).ToArray());
 			Assert.Equal("First Step", data.chartList[0].MusicMaster.MusicName);
 			Assert.Equal(Game.Server.State.Players[0].Stamina, global::Player.Instance.UserStatus.charisma);
 		}
@@ -384,6 +384,21 @@ namespace Tests
 			Host.Player.Step(30);
 			unitEdit.onClick.Invoke();
 			Assert.Equal(Scene.UnitEdit, SceneManager.Instance.LoadingScene);
+		}
+
+		// NextNumberLivePanicTune: for the event's new song (chart 7), chosen at song select with a point rate, the
+		// roulette opens a live session on the server (nnlive/rouletteselect), keeps it for the live and goes on to
+		// guest select.
+		[Fact]
+		public void NextNumberLivePanicTuneOpensASessionForTheNewSong()
+		{
+			ChooseChart(7);
+			Game.Start();
+			SceneManager.Instance.LoadScene(Scene.NextNumberLivePanicTune, new PanicTuneLoadParameter(1));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GuestSelect, 300));
+			var session = Game.Server.State.Find(ApiClient.Instance.UserId).Lives.Last();
+			Assert.Equal(7, session.ChartId);
+			Assert.Equal(session.PlayId, LiveStagePlayStatus.Instance.SessionId);
 		}
 
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far

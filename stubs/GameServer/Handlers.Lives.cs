@@ -20,6 +20,24 @@ namespace GameServer
 			Table["live/result"] = liveResult;
 			Table["exlive/select"] = liveSelect;
 			Table["nnlive/top"] = nextNumberLiveTop;
+			Table["nnlive/rouletteselect"] = nextNumberRouletteSelect;
+		}
+
+		// nnlive/rouletteselect (ResNextNumberRouletteSelect): opens a live session on the chosen event chart (no panic
+		// tune drawn), which the event live's start names.
+		JsonObject nextNumberRouletteSelect(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long chartId = r.GetLong("chartId");
+			if (!liveCharts().ContainsKey(chartId)) {
+				throw new ApiError(ApiError.BadRequest, "No chart " + chartId + ".");
+			}
+			var session = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId };
+			p.Lives.Add(session);
+			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/rouletteselect"));
+			res["sessionId"] = session.PlayId;
+			res["selectedChart"] = new JsonObject { ["chartId"] = chartId, ["userAchieveList"] = new JsonArray(), ["multiPanicClearStatus"] = new JsonArray() };
+			return res;
 		}
 
 		// nnlive/top (ResNextNumberLiveTop): the next-number live event, held from a day ago for a week (eventStatus 1:
