@@ -5,19 +5,11 @@ using NetworkModel;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
 	public class LivesTests : IDisposable
 	{
-		readonly ITestOutputHelper output;
-
-		public LivesTests(ITestOutputHelper output)
-		{
-			this.output = output;
-		}
-
 		// Each test ends back on MyPage, where the game's start leaves the next test (a scene load that stopped leaves
 		// input blocked: let go).
 		public void Dispose()
@@ -43,9 +35,7 @@ namespace Tests
 		// live/start as the unit screen's start button sends it: answers the start data the live is loaded with.
 		static ResLiveStageStart StartLive(long chartId)
 		{
-			Chart chart = Ask<ResLiveStageMain>().chartList.First(c => c.chartId == chartId);
-			global::Player.Instance.SetSession(SessionKey.LiveStageChart, chart);
-			global::Player.Instance.SetSession(SessionKey.LiveStagePanicTune, new PanicTune());
+			ChooseChart(chartId);
 			UserUnit unit = global::Player.Instance.UserUnitList.First();
 			global::Player.Instance.SetSession(SessionKey.LiveStageUnit, unit);
 			var res = Ask<ResLiveStageStart>(new StringParam<long>("chartId", chartId), new StringParam<long>("guestUserId", 0L),
