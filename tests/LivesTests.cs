@@ -41,12 +41,17 @@ namespace Tests
 			var res = Ask<ResLiveStageStart>(new StringParam<long>("chartId", chartId), new StringParam<long>("guestUserId", 0L),
 				new StringParam<long>("unitId", unit.userUnitId), new StringParam<long>("selectPanicTuneId", 0L));
 			new LiveStagePlayStatus(res, false).Save();
-			// The music's cue sheet, on the device as the resource download leaves it (fetched and saved by the game's
-			// own loader).
-			bool fetched = false;
-			ResourceManager.Instance.LoadText("M01.acb", _ => fetched = true);
-			Assert.True(Host.Player.StepUntil(() => fetched, 300));
+			FetchMusic("M01");
 			return res;
+		}
+
+		// The music's cue sheet, on the device as the resource download leaves it (fetched and saved by the game's own
+		// loader).
+		static void FetchMusic(string name)
+		{
+			bool fetched = false;
+			ResourceManager.Instance.LoadText(name + ".acb", _ => fetched = true);
+			Assert.True(Host.Player.StepUntil(() => fetched, 300));
 		}
 
 		// The live scene's main part, loaded additively by LiveStageLoader (the host's scene table lacks it).
@@ -389,6 +394,57 @@ namespace Tests
 			var session = Game.Server.State.Find(ApiClient.Instance.UserId).Lives.Last();
 			Assert.Equal(7, session.ChartId);
 			Assert.Equal(session.PlayId, LiveStagePlayStatus.Instance.SessionId);
+		}
+
+		// LiveBattlePreparation: reached as LiveBattleTop's difficulty button does (betalivebattle/preparation, then the
+		// scene with its answer): shows both sides; the song roulette lands on the battle chart (its animations' events,
+		// which the scene wires, are raised as they would be), the ready button plays the versus animation, and at its
+		// end the battle is loaded with the same answer.
+		[Fact]
+		public void LiveBattlePreparationLeadsToTheBattle()
+		{
+			EnsureGuest();
+			var res = Ask<ResLiveBattlePreparation>(new StringParam<long>("difficulty", 1L));
+			SceneManager.Instance.LoadScene(Scene.LiveBattlePreparation, new LiveBattleLoadParameter(res));
+			LiveBattlePreparationManager manager = null;
+			Assert.True(Host.Player.StepUntil(() => (manager = UnityEngine.Object.FindObjectsOfType<LiveBattlePreparationManager>().LastOrDefault()) != null && manager.DidFinishLoad, 300));
+			Assert.Contains("userName: GuestFan", Host.Player.Texts());
+			Assert.Contains("userName: " + Game.Server.State.Find(ApiClient.Instance.UserId).Name, Host.Player.Texts());
+			Host.Player.Step(60);
+			Field<AnimationCallback>(manager, "songDecideAnimationCallback").Trigger();
+			Assert.Contains("chartName: First Step Battle", Host.Player.Texts());
+			Field<AnimationCallback>(manager, "songDecideAnimationCallback").Finish();
+			Field<AnimationCallback>(manager, "panelFadeInAnimationCallback").Finish();
+			var ready = Field<PreLiveReadyPanel>(manager, "readyPanel");
+			Assert.True(Host.Player.StepUntil(() => ready.gameObject.activeSelf, 120));
+			Field<Button>(ready, "button").onClick.Invoke();
+			Field<AnimationCallback>(manager, "vsShowAnimationCallback").Finish();
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveBattle, 120));
+			Assert.Same(res, ((LiveBattleLoadParameter)SceneManager.Instance.LoadParameter).Data);
+
+		}
+
+		// LiveBattle: loaded with the preparation's answer (as LiveBattlePreparation does), the battle runs on the
+		// music's play time until the music ends or a side's HP is gone; the result animation (its clips are scene
+		// content) would call SendResult, which sends betalivebattle/result and loads LiveBattleResult.
+		[Fact]
+		public void LiveBattleSendsItsResult()
+		{
+			EnsureGuest();
+			FetchMusic("M01");
+			var res = Ask<ResLiveBattlePreparation>(new StringParam<long>("difficulty", 1L));
+			SoundManager.Instance.StopBGM();
+			SceneManager.Instance.LoadScene(Scene.LiveBattle, new LiveBattleLoadParameter(res));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LiveBattle, 300));
+			Assert.True(Host.Player.StepUntil(() => SoundManager.Instance.IsPlaying, 300));
+			Assert.True(Host.Player.StepUntil(() => !SoundManager.Instance.IsPlaying, 600));
+			Assert.True(Host.Player.Send("SendResult"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveBattleResult, 120));
+			var me = Game.Server.State.Find(ApiClient.Instance.UserId);
+			GameServer.LivePlayState battle = me.Lives.Single(l => l.PlayId == res.battleInfo.sessionId);
+			Assert.True(battle.Finished);
+			Assert.InRange(battle.Result, 1, 3);
+			Assert.Equal(me.Money, global::Player.Instance.UserStatus.money);
 		}
 
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far

@@ -101,6 +101,8 @@ namespace GameServer
 		public bool Finished;
 		public long Score;
 		public long MaxCombo;
+		// A live battle's outcome (1: win, 2: lose, 3: draw).
+		public long Result;
 		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last).
 		public List<long> Judges = new List<long>();
 	}

@@ -21,6 +21,79 @@ namespace GameServer
 			Table["exlive/select"] = liveSelect;
 			Table["nnlive/top"] = nextNumberLiveTop;
 			Table["nnlive/rouletteselect"] = nextNumberRouletteSelect;
+			Table["betalivebattle/preparation"] = liveBattlePreparation;
+			Table["betalivebattle/result"] = liveBattleResult;
+		}
+
+		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome; a win gives 100 money and 10
+		// experience, a draw or a loss 5 experience.
+		JsonObject liveBattleResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			LivePlayState battle = p.Lives.FirstOrDefault(l => l.PlayId == r.GetLong("sessionId"));
+			if (battle == null || battle.Finished) {
+				throw new ApiError(ApiError.BadRequest, "No battle " + r.GetLong("sessionId") + " in play.");
+			}
+			battle.Finished = true;
+			battle.Result = r.GetLong("result");
+			battle.MaxCombo = r.GetLong("maxCombo");
+			long money = battle.Result == 1 ? 100 : 0, exp = battle.Result == 1 ? 10 : 5;
+			p.Money += money;
+			p.Exp += exp;
+			return new JsonObject {
+				["rewardEventAchieveList"] = new JsonArray(),
+				["getExp"] = exp,
+				["levelUpFlg"] = false,
+				["getMoney"] = money,
+				["userStatus"] = new JsonObject { ["level"] = p.Level, ["exp"] = p.Exp, ["money"] = p.Money, ["friendPoint"] = p.FriendPoint },
+			};
+		}
+
+		// betalivebattle/preparation (ResLiveBattlePreparation): a battle at the chosen difficulty between the player's
+		// first unit and a guest user's (else the player's own) on the first battle chart of the master; hp and attack
+		// are the cards' sums.
+		JsonObject liveBattlePreparation(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long musicId = 0;
+			if (server.Master != null) {
+				foreach (object[] row in server.Master.Rows("SELECT id FROM m_gearbattle_chart ORDER BY id LIMIT 1")) {
+					musicId = Convert.ToInt64(row[0]);
+				}
+			}
+			var session = new LivePlayState { PlayId = state.NewPlayId() };
+			p.Lives.Add(session);
+			PlayerState enemy = state.GuestUsers.FirstOrDefault() ?? p;
+			return new JsonObject {
+				["player"] = battleUser(p),
+				["enemy"] = battleUser(enemy),
+				["battleInfo"] = new JsonObject { ["sessionId"] = session.PlayId, ["difficulty"] = r.GetLong("difficulty"), ["musicId"] = musicId },
+			};
+		}
+
+		JsonObject battleUser(PlayerState p)
+		{
+			UnitState unit = p.Units.First();
+			var teams = new JsonArray();
+			long hp = 0, atk = 0;
+			for (int group = 1; group <= 3; group++) {
+				var cards = new JsonArray();
+				for (int pos = 1; pos <= 3; pos++) {
+					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots[(group, pos)]);
+					if (card != null) {
+						cards.Add(new JsonObject { ["cardId"] = card.CardId, ["cardTypeId"] = 0, ["hp"] = card.Hp, ["atk"] = card.Atk, ["leaderSkillId"] = 0, ["memberSkillId"] = 0 });
+						hp += card.Hp;
+						atk += card.Atk;
+					}
+				}
+				if (cards.Count > 0) {
+					teams.Add(new JsonObject { ["cardList"] = cards });
+				}
+			}
+			return new JsonObject {
+				["baseHp"] = hp, ["baseAtk"] = atk, ["effectedHp"] = hp, ["effectedAtk"] = atk, ["typeId"] = p.TypeId, ["name"] = p.Name,
+				["level"] = p.Level, ["teamList"] = teams, ["comboRate"] = 1.0, ["isDefenseUnit"] = false, ["specialSkillConditionList"] = new JsonArray(),
+			};
 		}
 
 		// nnlive/rouletteselect (ResNextNumberRouletteSelect): opens a live session on the chosen event chart (no panic
