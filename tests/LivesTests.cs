@@ -191,14 +191,15 @@ namespace Tests
 			Host.Player.Step(2);
 		}
 
-		// Loads a scene as its button does and steps until cond holds for its manager (the newest: scenes whose load
+		// Loads a scene as its button does and steps until cond holds for its manager (a new one: scenes whose load
 		// stopped before finishing stay beside it); answers the manager.
-		static T LoadUntil<T>(Scene scene, Func<T, bool> cond) where T : SceneBase
+		static T LoadUntil<T>(Scene scene, Func<T, bool> cond, ISceneLoadParameter parameter = null, bool hasInterval = true) where T : SceneBase
 		{
 			Game.Start();
-			SceneManager.Instance.LoadScene(scene);
+			var before = UnityEngine.Object.FindObjectsOfType<T>().ToList();
+			SceneManager.Instance.LoadScene(scene, parameter, hasInterval);
 			T found = null;
-			Assert.True(Host.Player.StepUntil(() => (found = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault()) != null && cond(found), 600));
+			Assert.True(Host.Player.StepUntil(() => (found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(m => !before.Contains(m))) != null && cond(found), 600));
 			return found;
 		}
 
@@ -301,7 +302,7 @@ namespace Tests
 		{
 			RegisterLiveStageMain();
 			ResLiveStageStart start = StartLive(1);
-			Game.Load<LiveStageLoader>(Scene.LiveStage, new LiveStageLoadParameter(start));
+			LoadUntil<LiveStageLoader>(Scene.LiveStage, m => m.DidFinishLoad, new LiveStageLoadParameter(start));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveStageResult, 1200));
 			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<LiveStageResultManager>().Any(), 120));
 			var me = Game.Server.State.Find(ApiClient.Instance.UserId);
@@ -405,9 +406,7 @@ namespace Tests
 		{
 			EnsureGuest();
 			var res = Ask<ResLiveBattlePreparation>(new StringParam<long>("difficulty", 1L));
-			SceneManager.Instance.LoadScene(Scene.LiveBattlePreparation, new LiveBattleLoadParameter(res));
-			LiveBattlePreparationManager manager = null;
-			Assert.True(Host.Player.StepUntil(() => (manager = UnityEngine.Object.FindObjectsOfType<LiveBattlePreparationManager>().LastOrDefault()) != null && manager.DidFinishLoad, 300));
+			var manager = LoadUntil<LiveBattlePreparationManager>(Scene.LiveBattlePreparation, m => m.DidFinishLoad, new LiveBattleLoadParameter(res));
 			Assert.Contains("userName: GuestFan", Host.Player.Texts());
 			Assert.Contains("userName: " + Game.Server.State.Find(ApiClient.Instance.UserId).Name, Host.Player.Texts());
 			Host.Player.Step(60);
@@ -447,6 +446,26 @@ namespace Tests
 			Assert.Equal(me.Money, global::Player.Instance.UserStatus.money);
 		}
 
+		// LiveBattleResult: loaded with a won battle's betalivebattle/result answer (as LiveBattle's SendResult does), it
+		// shows the event points gained (0) and stops at the total event points (an ImageString without digit art,
+		// scene content); its tap prompt (OnTapNext, wired by the scene) goes back to LiveBattleTop.
+		[Fact]
+		public void LiveBattleResultShowsTheGainAndGoesBackToTheTop()
+		{
+			EnsureGuest();
+			var prep = Ask<ResLiveBattlePreparation>(new StringParam<long>("difficulty", 2L));
+			var res = Ask<ResLiveBattleResult>(new StringParam<long>("sessionId", prep.battleInfo.sessionId), new StringParam<long>("result", 1L),
+				new StringParam<long>("finishTurn", 8L), new StringParam<long>("playerHp", 100L), new StringParam<long>("enemyHp", 0L), new StringParam<long>("maxCombo", 12L));
+			Assert.Equal(100, res.getMoney);
+			var manager = LoadUntil<LiveBattleResultManager>(Scene.LiveBattleResult, m => true, new LiveBattleResultLoadParameter(res, LiveBattleManager.Result.Win), false);
+			Host.Player.Step(2);
+			var gained = Field<ImageString>(Field<LiveBattleResultScore>(manager, "score"), "getEventPoint");
+			Assert.Single(gained.Images);
+			Assert.True(gained.Images[0].gameObject.activeSelf);
+			manager.OnTapNext();
+			Assert.Equal(Scene.LiveBattleTop, SceneManager.Instance.LoadingScene);
+		}
+
 		// LiveStage: the chart is read, notes come in time with the music's play time, taps are judged by how far
 		// they are from the note (on time: Perfect; 0.12 s late: Good; 0.075 s early: Great; none: Miss) and scored
 		// from the group's appeal; at the music's end the result is sent and the result scene loaded.
@@ -455,9 +474,10 @@ namespace Tests
 		{
 			RegisterLiveStageMain();
 			ResLiveStageStart start = StartLive(1);
-			Game.Load<LiveStageLoader>(Scene.LiveStage, new LiveStageLoadParameter(start));
-			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<LiveStageManager>() != null, 60));
-			var live = UnityEngine.Object.FindObjectOfType<LiveStageManager>();
+			var before = UnityEngine.Object.FindObjectsOfType<LiveStageManager>().ToList();
+			LoadUntil<LiveStageLoader>(Scene.LiveStage, m => m.DidFinishLoad, new LiveStageLoadParameter(start));
+			LiveStageManager live = null;
+			Assert.True(Host.Player.StepUntil(() => (live = UnityEngine.Object.FindObjectsOfType<LiveStageManager>().FirstOrDefault(m => !before.Contains(m))) != null, 60));
 			// The music starts after the fades and the start overlay; its play time moves on the engine's clock.
 			Assert.True(Host.Player.StepUntil(() => SoundManager.Instance.IsPlaying && SoundManager.Instance.Time > 0f, 600));
 			Assert.Equal("M01", SoundManager.Instance.CurrentBgm);

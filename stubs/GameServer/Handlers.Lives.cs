@@ -41,6 +41,7 @@ namespace GameServer
 			p.Money += money;
 			p.Exp += exp;
 			return new JsonObject {
+				["liveBattleEventResult"] = new JsonObject { ["userEventPoint"] = 0, ["getUserEventPoint"] = 0 },
 				["rewardEventAchieveList"] = new JsonArray(),
 				["getExp"] = exp,
 				["levelUpFlg"] = false,
