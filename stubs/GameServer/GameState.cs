@@ -21,6 +21,12 @@ namespace GameServer
 		public long PaidCoins;
 		public long FriendPoint;
 		public long SeventhPoint;
+		// Event points to spend on the event box draw, and that box's state: the slots drawn from it, boxes gone through.
+		public long EventPoint;
+		public readonly List<int> EventBoxTaken = new List<int>();
+		public long EventBoxLoop;
+		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
+		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
@@ -31,6 +37,11 @@ namespace GameServer
 		public int MaxCardNum = 100;
 		public int MaxFriendNum = 20;
 		public string CustomToken;
+		// Settings sent by option/result, and the profile comment (player/comment/result).
+		public bool RaidRequest = true, PrivateLesson, Greeting, GachaChanceVariation;
+		public string Comment = string.Empty;
+		// The team event (jack/*): the team and character chosen (0: not entered), its points and boosts.
+		public long JackTeamId, JackCharacterId, JackEventPoint, JackStraightWins, JackWins, JackLosses, JackBoost = 3, JackSiteId, JackChanges;
 		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.
 		public long HandoverRequestId;
 		public string HandoverUuid;
@@ -39,6 +50,27 @@ namespace GameServer
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
 		public readonly List<LivePlayState> Lives = new List<LivePlayState>();
+		// Story progress: the story the scout map offers next (0: the first one of the master).
+		public long NextStoryId;
+		// User battles: won and lost, the log of them (newest first), and the collection items held (id -> count).
+		public long WinNum;
+		public long LoseNum;
+		public readonly List<BattleLogState> BattleLog = new List<BattleLogState>();
+		public readonly Dictionary<long, long> CollectionItems = new Dictionary<long, long>();
+		// Legend bosses beaten: legend id -> wins.
+		public readonly Dictionary<long, long> LegendWins = new Dictionary<long, long>();
+		public readonly List<DormitoryState> Dormitories = new List<DormitoryState>();
+		// (potential group, card type) -> the trait's potential, 0 until raised (the game's userCardPotential).
+		public readonly Dictionary<(long Group, long CardTypeId), long> Potentials = new Dictionary<(long, long), long>();
+		// Every master card id the player has owned (a card is "new" the first time).
+		public readonly HashSet<long> OwnedCardIds = new HashSet<long>();
+		// The raising mode and missions (Handlers.Characters.cs).
+		public readonly List<IngCharacterState> IngCharacters = new List<IngCharacterState>();
+		public readonly List<OrnamentState> Ornaments = new List<OrnamentState>();
+		public readonly List<MissionState> Missions = new List<MissionState>();
+		public readonly List<TrainingPlayState> TrainingPlays = new List<TrainingPlayState>();
+		public readonly List<IngMailState> IngMails = new List<IngMailState>();
+		public readonly VersusState Versus = new VersusState();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
 
@@ -62,6 +94,8 @@ namespace GameServer
 		public long Atk;
 		public long IntimatePoint;
 		public bool New = true;
+		// The level cap raised by sparkles in group lessons; 0: the card's master max_level.
+		public long LevelMax;
 	}
 
 	public class ItemState
@@ -82,6 +116,15 @@ namespace GameServer
 		public long ReceiveDeadline;
 	}
 
+	public class BattleLogState
+	{
+		public long EnemyId;
+		public bool Won;
+		public long Time;
+		public long CollectionItemId;
+		public long Money;
+	}
+
 	public class UnitState
 	{
 		public long Id;
@@ -89,6 +132,64 @@ namespace GameServer
 		public int Flags;
 		// group (1..3), position (1..3) -> user card id (0: empty).
 		public readonly SortedDictionary<(int Group, int Position), long> Slots = new SortedDictionary<(int, int), long>();
+	}
+
+	public class IngCharacterState
+	{
+		public long CharacterId;
+		public long IngLevel = 1;
+		public long IngPoint;
+		public long Tension;
+		public long Slot = 1;
+	}
+
+	public class OrnamentState
+	{
+		public long UserOrnamentId;
+		public long OrnamentId;
+		// 0: not worn; else the character wearing it, in slot SlotPosition.
+		public long CharacterId;
+		public long SlotPosition = -1;
+		public long EquipmentCount;
+	}
+
+	public class MissionState
+	{
+		public long UserMissionId;
+		public long MissionId;
+		public long Category;
+		public string Description;
+		public long AchievementNum;
+		public long TargetNum;
+		public bool Received;
+		public int RewardType;
+		public long RewardId;
+		public long RewardNum;
+	}
+
+	public class IngMailState
+	{
+		public long MailId;
+		public long CharacterId;
+		// IngMailListManager.MailType.
+		public int Type;
+		public string Subject;
+		public string Body;
+		public long ReceiveTime;
+		public bool Unread = true;
+		public bool Guard;
+	}
+
+	public class TrainingPlayState
+	{
+		public long PlayId;
+		public long CharacterId;
+		public long TrainingId;
+		public long Difficulty;
+		// Set by ing/training/result.
+		public bool Finished;
+		public long Rank;
+		public long Score;
 	}
 
 	// A live played (live/start) and, once sent (live/result), its result.
@@ -150,12 +251,23 @@ namespace GameServer
 		public string InspectionUrl = string.Empty;
 		// The resource revision the client is brought to by setup/resource/result.
 		public long ResourceRevision = 1;
+		// The team event the jack/* paths answer from (Handlers.Events.cs).
+		public JackEventState Jack = new JackEventState();
+		// Friendships, friend requests and greetings (Handlers.Events.cs).
+		public FriendBook Friends = new FriendBook();
+		// Store orders whose coins were credited (payment/result), order id -> player: a receipt counts once.
+		public readonly Dictionary<string, long> CreditedOrders = new Dictionary<string, long>();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
 
 		// Users offered as live guests besides the players (users the server knows who do not play on this device's
 		// server, e.g. added by a test).
 		public readonly List<PlayerState> GuestUsers = new List<PlayerState>();
+
+		// Opponents offered for user battles besides the other players: computer players, not signed up (filled by
+		// Handlers.Story.cs on first use); RivalCount of them.
+		public readonly List<PlayerState> Rivals = new List<PlayerState>();
+		public int RivalCount = 3;
 
 		public PlayerState Find(long id)
 		{
@@ -208,6 +320,7 @@ namespace GameServer
 		{
 			var card = new CardState { UserCardId = nextUserCardId++, CardId = cardId, Hp = stats.Hp, Atk = stats.Atk };
 			p.Cards.Add(card);
+			p.OwnedCardIds.Add(cardId);
 			return card;
 		}
 

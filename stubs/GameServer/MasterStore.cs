@@ -7,7 +7,7 @@ using Microsoft.Data.Sqlite;
 
 namespace GameServer
 {
-	public class MasterStore : IDisposable
+	public partial class MasterStore : IDisposable
 	{
 		public const string FileName = "mst.7th";
 
@@ -111,6 +111,20 @@ namespace GameServer
 			return rows;
 		}
 
+		// The charts of a difficulty: (chart id, music id), in id order.
+		public List<(long ChartId, long MusicId)> Charts(long difficulty)
+		{
+			var list = new List<(long, long)>();
+			query("SELECT chart_id, music_id FROM m_live_chart_new WHERE difficulty = $d ORDER BY chart_id", r => list.Add((r.GetInt64(0), r.GetInt64(1))), ("$d", difficulty));
+			return list;
+		}
+
+		// Runs a query for an answer that needs other master rows (one call a row), its values as parameters.
+		public void Read(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
+		{
+			query(sql, onRow, parameters);
+		}
+
 		// The rewards of a day of a login bonus sheet: (reward type, reward id, number) of its detail rows.
 		public List<(long Type, long Id, long Num)> LoginBonusRewards(long loginBonusId, long day)
 		{
@@ -121,7 +135,7 @@ namespace GameServer
 		}
 
 		// Runs a query with its values as parameters; a table or column the file lacks reads as no rows.
-		void query(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
+		internal void query(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
 		{
 			var builder = new SqliteConnectionStringBuilder { DataSource = path, Mode = SqliteOpenMode.ReadOnly, Pooling = false };
 			using (var connection = new SqliteConnection(builder.ToString())) {
