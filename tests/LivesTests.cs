@@ -184,7 +184,8 @@ namespace Tests
 		static void TapAt(float t, bool left)
 		{
 			var sound = SoundManager.Instance;
-			Assert.True(Host.Player.StepUntil(() => sound.Time + EnginePlayer.FrameStep * 1.5f >= t, 600));
+			// The frame that sees the touch judges it at the play time read now (to half a frame).
+			Assert.True(Host.Player.StepUntil(() => sound.Time + EnginePlayer.FrameStep * 0.5f >= t, 600));
 			Input.BeginTouch(0, new Vector2(left ? ScreenManager.Width * 0.25f : ScreenManager.Width * 0.75f, 10f));
 			Host.Player.Step(1);
 			Input.EndTouch(0);

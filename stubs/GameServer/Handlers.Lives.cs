@@ -39,12 +39,12 @@ namespace GameServer
 			battle.MaxCombo = r.GetLong("maxCombo");
 			long money = battle.Result == 1 ? 100 : 0, exp = battle.Result == 1 ? 10 : 5;
 			p.Money += money;
-			p.Exp += exp;
+			bool levelUp = gainLiveExp(p, exp);
 			return new JsonObject {
 				["liveBattleEventResult"] = new JsonObject { ["userEventPoint"] = 0, ["getUserEventPoint"] = 0 },
 				["rewardEventAchieveList"] = new JsonArray(),
 				["getExp"] = exp,
-				["levelUpFlg"] = false,
+				["levelUpFlg"] = levelUp,
 				["getMoney"] = money,
 				["userStatus"] = new JsonObject { ["level"] = p.Level, ["exp"] = p.Exp, ["money"] = p.Money, ["friendPoint"] = p.FriendPoint },
 			};
@@ -249,13 +249,13 @@ namespace GameServer
 			play.Judges = r.GetLongList("noteJudgeList");
 			long money = play.Score / 10, exp = r.GetLong("result") == 1 ? 10 : 0, friendPoint = play.GuestUserId != 0 ? 10 : 0;
 			p.Money += money;
-			p.Exp += exp;
+			bool levelUp = gainLiveExp(p, exp);
 			p.FriendPoint += friendPoint;
 			return new JsonObject {
 				["cardRewardList"] = new JsonArray(),
 				["getFriendPoint"] = friendPoint,
 				["getExp"] = exp,
-				["levelUpFlg"] = false,
+				["levelUpFlg"] = levelUp,
 				["getMoney"] = money,
 				["getCardList"] = new JsonArray(),
 				["userCardList"] = new JsonArray(),
@@ -267,6 +267,20 @@ namespace GameServer
 				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(),
 				["rewardPopupList"] = new JsonArray(),
 			};
+		}
+
+		// Experience gained: the level rises to the highest whose accumulated experience is reached (user level
+		// master); answers whether it rose.
+		bool gainLiveExp(PlayerState p, long exp)
+		{
+			int level = p.Level;
+			p.Exp += exp;
+			if (server.Master != null) {
+				foreach (object[] row in server.Master.Rows("SELECT level FROM m_user_level WHERE accumulate_exp <= " + p.Exp + " ORDER BY level DESC LIMIT 1")) {
+					p.Level = Math.Max(p.Level, Convert.ToInt32(row[0]));
+				}
+			}
+			return p.Level > level;
 		}
 
 		// chart id -> (music, difficulty, stamina a play costs), from the master.
