@@ -49,6 +49,7 @@ namespace GameServer
 		public readonly List<ItemState> Items = new List<ItemState>();
 		public readonly List<PresentState> Presents = new List<PresentState>();
 		public readonly List<UnitState> Units = new List<UnitState>();
+		public readonly List<LivePlayState> Lives = new List<LivePlayState>();
 		// Story progress: the story the scout map offers next (0: the first one of the master).
 		public long NextStoryId;
 		// User battles: won and lost, the log of them (newest first), and the collection items held (id -> count).
@@ -191,6 +192,22 @@ namespace GameServer
 		public long Score;
 	}
 
+	// A live played (live/start) and, once sent (live/result), its result.
+	public class LivePlayState
+	{
+		public long PlayId;
+		public long ChartId;
+		public long UnitId;
+		public long GuestUserId;
+		public bool Finished;
+		public long Score;
+		public long MaxCombo;
+		// A live battle's outcome (1: win, 2: lose, 3: draw).
+		public long Result;
+		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last).
+		public List<long> Judges = new List<long>();
+	}
+
 	public class GameState
 	{
 		readonly List<PlayerState> players = new List<PlayerState>();
@@ -200,6 +217,12 @@ namespace GameServer
 		long nextPresentId = 1;
 		long nextUnitId = 1;
 		long nextRequestId = 1;
+		long nextPlayId = 1;
+
+		public long NewPlayId()
+		{
+			return nextPlayId++;
+		}
 
 		public GameState(int seed = 0)
 		{
@@ -236,6 +259,10 @@ namespace GameServer
 		public readonly Dictionary<string, long> CreditedOrders = new Dictionary<string, long>();
 
 		public IList<PlayerState> Players { get { return players.AsReadOnly(); } }
+
+		// Users offered as live guests besides the players (users the server knows who do not play on this device's
+		// server, e.g. added by a test).
+		public readonly List<PlayerState> GuestUsers = new List<PlayerState>();
 
 		// Opponents offered for user battles besides the other players: computer players, not signed up (filled by
 		// Handlers.Story.cs on first use); RivalCount of them.
