@@ -58,6 +58,7 @@ namespace Host
 			{ "GuestSelect", "GuestSelectManager" },
 			{ "LiveStageUnitSelect", "LiveStageUnitSelectManager" },
 			{ "LiveStage", "LiveStageLoader" },
+			{ "LiveStageMain", "LiveStageManager" },
 			{ "LiveStageResult", "LiveStageResultManager" },
 			{ "LiveSelect", "LiveSelectManager" },
 			{ "MultiPanicLiveTop", "MultiPanicLiveTopManager" },

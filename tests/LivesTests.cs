@@ -54,18 +54,20 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => fetched, 300));
 		}
 
-		// The live scene's main part, loaded additively by LiveStageLoader (the host's scene table lacks it).
+		// The live scene's main part, loaded additively by LiveStageLoader.
 		// What the written scene holds and the blank placeholders lack: the note template is an inactive object that the
 		// note pool copies, and the panic-tune title and damage-rate labels sit in header objects of their own (the
 		// manager destroys those headers when they are not needed).
+		static bool registered;
+
 		static void RegisterLiveStageMain()
 		{
 			Game.Start();
-			if (UnityEngine.SceneManagement.SceneManager.SceneTable.ContainsKey("LiveStageMain"))
+			if (registered)
 			{
 				return;
 			}
-			UnityEngine.SceneManagement.SceneManager.SceneTable["LiveStageMain"] = typeof(LiveStageManager);
+			registered = true;
 			var built = UnityEngine.SceneManagement.SceneManager.SceneBuilt;
 			UnityEngine.SceneManagement.SceneManager.SceneBuilt = (scene, root) =>
 			{
