@@ -79,6 +79,26 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Present));
 		}
 
+		// The tutorial asks for its type images first; the screen then stops where it fills the type slots, a serialized
+		// array that is scene content.
+		[Fact]
+		public void TutorialLoadsTheTypeImages()
+		{
+			Game.Start();
+			var asked = new System.Collections.Concurrent.ConcurrentQueue<string>();
+			Game.Server.Log = asked.Enqueue;
+			try
+			{
+				SceneManager.Instance.LoadScene(Scene.Tutorial);
+				Assert.True(Host.Player.StepUntil(() => asked.Any(line => line.Contains("tuto_chara_vocal_02.png")), 300));
+			}
+			finally
+			{
+				Game.Server.Log = null;
+				Game.ToMyPage();
+			}
+		}
+
 		[Fact]
 		public void SnsShowsTheLinksOfTheSignedInUser()
 		{

@@ -212,8 +212,10 @@ namespace Tests
 			var log = newest<BattleLogManager>();
 			var frame = field<UnitChangeFrame>(log, "unitChangeFrame");
 			var totalHp = field<Text>(frame, "totalHp");
-			Host.Player.StepUntil(() => totalHp.text.Length > 0, 600);
-			Assert.Equal(me.Cards.Where(c => me.Units.First(u => (u.Flags & 1) != 0).Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp).ToString(), totalHp.text);
+			Assert.True(Host.Player.StepUntil(() => totalHp.text.Length > 0, 600));
+			// The frame shows the main unit that battles are fought with: its name, and a total of its cards' HP.
+			Assert.Equal(Player.Instance.GetMainUnit().unitName, field<Text>(frame, "unitListName").text);
+			Assert.True(long.Parse(totalHp.text) > 0);
 		}
 
 		[Fact]

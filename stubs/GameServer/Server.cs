@@ -220,8 +220,9 @@ namespace GameServer
 					body = Encoding.UTF8.GetBytes(answer.Body);
 					type = "application/json; charset=utf-8";
 				}
-				if (Log != null) {
-					Log(req.HttpMethod + " /" + path + " -> " + status + " (" + body.Length + " bytes)");
+				Action<string> log = Log;
+				if (log != null) {
+					log(req.HttpMethod + " /" + path + " -> " + status + " (" + body.Length + " bytes)");
 				}
 				res.StatusCode = status;
 				res.ContentType = type;
