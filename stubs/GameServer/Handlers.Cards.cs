@@ -42,14 +42,14 @@ namespace GameServer
 		// The traits of a potential group: the card types of the group's master cards, in card id order.
 		List<(long CardTypeId, long TypePotential, long SkillPotential)> groupTraits(long group)
 		{
-			return masterRows("SELECT card_type_id, type_potential, skill_potential FROM m_card WHERE delete_flg = 0 AND potential_group = " + group + " ORDER BY card_id")
+			return masterRows("SELECT card_type_id, type_potential, skill_potential FROM m_card WHERE delete_flg = 0 AND potential_group = $group ORDER BY card_id", ("$group", group))
 				.Select(x => (Convert.ToInt64(x[0]), x[1] == null ? 0 : Convert.ToInt64(x[1]), x[2] == null ? 0 : Convert.ToInt64(x[2])))
 				.GroupBy(t => t.Item1).Select(g => g.First()).ToList();
 		}
 
 		long potentialGroupOf(long cardId)
 		{
-			return masterRows("SELECT potential_group FROM m_card WHERE card_id = " + cardId).Select(x => x[0] == null ? 0 : Convert.ToInt64(x[0])).FirstOrDefault();
+			return masterRows("SELECT potential_group FROM m_card WHERE card_id = $id", ("$id", cardId)).Select(x => x[0] == null ? 0 : Convert.ToInt64(x[0])).FirstOrDefault();
 		}
 
 		JsonNode userCardPotential(PlayerState p, long group)
@@ -84,7 +84,7 @@ namespace GameServer
 			if (trait.CardTypeId == 0 || !p.Cards.Any(c => potentialGroupOf(c.CardId) == group)) {
 				throw new ApiError(ApiError.BadRequest, "The player holds no card of that trait.");
 			}
-			var item = masterRows("SELECT effect FROM m_item WHERE item_category = 2 AND item_id = " + itemId).FirstOrDefault();
+			var item = masterRows("SELECT effect FROM m_item WHERE item_category = 2 AND item_id = $id", ("$id", itemId)).FirstOrDefault();
 			ItemState held = p.Items.FirstOrDefault(i => i.ItemId == itemId);
 			if (item == null || useNum <= 0 || held == null || held.Num < useNum) {
 				throw new ApiError(ApiError.BadRequest, "Not enough of that produce item.");
@@ -107,19 +107,9 @@ namespace GameServer
 		}
 
 		// The rows of a master query, each column as stored (long, double, string or null).
-		List<object[]> masterRows(string sql)
+		List<object[]> masterRows(string sql, params (string Name, object Value)[] parameters)
 		{
-			var rows = new List<object[]>();
-			if (server.Master != null) {
-				server.Master.Read(sql, r => {
-					var row = new object[r.FieldCount];
-					for (int i = 0; i < row.Length; i++) {
-						row[i] = r.IsDBNull(i) ? null : r.GetValue(i);
-					}
-					rows.Add(row);
-				});
-			}
-			return rows;
+			return server.Master == null ? new List<object[]>() : server.Master.Rows(sql, parameters);
 		}
 
 		// library/main (ResLibraryMain): the characters the player holds a card of, out of all characters.
@@ -149,7 +139,7 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			long characterId = r.GetLong("characterId");
-			var cards = masterRows("SELECT card_id, max_intimate FROM m_card WHERE delete_flg = 0 AND character_id = " + characterId + " ORDER BY card_id")
+			var cards = masterRows("SELECT card_id, max_intimate FROM m_card WHERE delete_flg = 0 AND character_id = $id ORDER BY card_id", ("$id", characterId))
 				.Select(x => (Id: Convert.ToInt64(x[0]), MaxIntimate: x[1] == null ? 0 : Convert.ToInt64(x[1]))).ToList();
 			var list = new JsonArray();
 			long intimate = 0;
@@ -286,7 +276,7 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "A card in a unit or on the profile can't be sold.");
 			}
 			foreach (CardState c in cards) {
-				var row = masterRows("SELECT rarity_id, payback_7thpt FROM m_card WHERE card_id = " + c.CardId).FirstOrDefault();
+				var row = masterRows("SELECT rarity_id, payback_7thpt FROM m_card WHERE card_id = $id", ("$id", c.CardId)).FirstOrDefault();
 				long rarity = row == null || row[0] == null ? 1 : Convert.ToInt64(row[0]);
 				p.Money += (10 + c.Level) * salePriceBase[rarity >= 0 && rarity < salePriceBase.Length ? rarity : 1] / 10;
 				p.SeventhPoint += row == null || row[1] == null ? 0 : Convert.ToInt64(row[1]);

@@ -35,7 +35,7 @@ namespace GameServer
 		{
 			LessonCard card = null;
 			if (server.Master != null) {
-				server.Master.Read("SELECT c.card_id, character_id, c.rarity_id, card_type_id, max_level, break_max_level, hp_grow_type, attack_grow_type, "
+				server.Master.query("SELECT c.card_id, character_id, c.rarity_id, card_type_id, max_level, break_max_level, hp_grow_type, attack_grow_type, "
 					+ "default_hp, max_hp, break_max_hp, default_attack, max_attack, break_max_attack, basic_exp, role, payback_7thpt, IFNULL(r.exp_coefficient, 1) "
 					+ "FROM m_card c LEFT JOIN m_rarity r ON r.rarity_id = c.rarity_id WHERE c.card_id = $id", r => {
 					long[] v = Enumerable.Range(0, 17).Select(i => r.IsDBNull(i) ? 0 : r.GetInt64(i)).ToArray();
@@ -57,7 +57,7 @@ namespace GameServer
 		{
 			(double, double) rates = (1, 1);
 			if (server.Master != null) {
-				server.Master.Read("SELECT effect_rate, money_rate FROM m_produce_campaign WHERE id = $id", r => rates = (r.GetDouble(0), r.GetDouble(1)), ("$id", id));
+				server.Master.query("SELECT effect_rate, money_rate FROM m_produce_campaign WHERE id = $id", r => rates = (r.GetDouble(0), r.GetDouble(1)), ("$id", id));
 			}
 			return rates;
 		}
@@ -67,7 +67,7 @@ namespace GameServer
 		{
 			long level = 1;
 			if (server.Master != null) {
-				server.Master.Read("SELECT MAX(level) FROM m_card_level WHERE delete_flg = 0 AND rarity_id = $rarity AND accumulate_exp <= $exp",
+				server.Master.query("SELECT MAX(level) FROM m_card_level WHERE delete_flg = 0 AND rarity_id = $rarity AND accumulate_exp <= $exp",
 					r => level = r.IsDBNull(0) ? 1 : r.GetInt64(0), ("$rarity", rarityId), ("$exp", exp));
 			}
 			return level;
@@ -218,7 +218,7 @@ namespace GameServer
 		{
 			long id = 0;
 			if (server.Master != null) {
-				server.Master.Read("SELECT evolution_card_id FROM m_evolution WHERE delete_flg = 0 AND base_card_id = $base AND material_card_id = $material",
+				server.Master.query("SELECT evolution_card_id FROM m_evolution WHERE delete_flg = 0 AND base_card_id = $base AND material_card_id = $material",
 					r => id = r.GetInt64(0), ("$base", baseCardId), ("$material", materialCardId));
 			}
 			return id;

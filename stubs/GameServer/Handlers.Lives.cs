@@ -276,9 +276,7 @@ namespace GameServer
 			int level = p.Level;
 			p.Exp += exp;
 			if (server.Master != null) {
-				foreach (object[] row in server.Master.Rows("SELECT level FROM m_user_level WHERE accumulate_exp <= " + p.Exp + " ORDER BY level DESC LIMIT 1")) {
-					p.Level = Math.Max(p.Level, Convert.ToInt32(row[0]));
-				}
+				p.Level = Math.Max(p.Level, (int)server.Master.LevelOf(p.Exp));
 			}
 			return p.Level > level;
 		}

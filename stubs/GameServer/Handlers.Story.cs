@@ -130,7 +130,7 @@ namespace GameServer
 			if (server.Master == null) {
 				return 0;
 			}
-			var rows = masterRows("SELECT card_type_id FROM m_card WHERE card_id = " + cardId);
+			var rows = masterRows("SELECT card_type_id FROM m_card WHERE card_id = $id", ("$id", cardId));
 			return rows.Count == 0 ? 0 : toLong(rows[0][0]);
 		}
 
@@ -233,9 +233,7 @@ namespace GameServer
 			p.Exp += exp;
 			p.Money += money;
 			if (server.Master != null) {
-				foreach (var row in masterRows("SELECT level FROM m_user_level WHERE accumulate_exp <= " + p.Exp + " ORDER BY level DESC LIMIT 1")) {
-					p.Level = Math.Max(p.Level, (int)toLong(row[0]));
-				}
+				p.Level = Math.Max(p.Level, (int)server.Master.LevelOf(p.Exp));
 			}
 			var rewardItems = new JsonArray();
 			if (won && collectionItemId != 0) {
@@ -311,7 +309,7 @@ namespace GameServer
 		(long Id, string Boss, List<long> Cards) legend(long legendId)
 		{
 			if (server.Master != null) {
-				foreach (var row in masterRows("SELECT legend_id, boss_name FROM m_legend WHERE delete_flg = 0 AND legend_id = " + legendId)) {
+				foreach (var row in masterRows("SELECT legend_id, boss_name FROM m_legend WHERE delete_flg = 0 AND legend_id = $id", ("$id", legendId))) {
 					return (legendId, row[1] as string ?? string.Empty, bossCards(100 + legendId));
 				}
 			}
@@ -491,7 +489,7 @@ namespace GameServer
 			if (server.Master != null) {
 				foreach (var set in masterRows("SELECT collection_set_id FROM m_collection_set WHERE delete_flg = 0 ORDER BY collection_set_id")) {
 					long setId = toLong(set[0]);
-					var items = masterRows("SELECT collection_item_id FROM m_collection_item WHERE delete_flg = 0 AND collection_set_id = " + setId + " ORDER BY collection_item_id")
+					var items = masterRows("SELECT collection_item_id FROM m_collection_item WHERE delete_flg = 0 AND collection_set_id = $id ORDER BY collection_item_id", ("$id", setId))
 						.Select(i => toLong(i[0])).ToList();
 					var held = items.Select(id => p.CollectionItems.TryGetValue(id, out long n) ? n : 0).ToList();
 					sets.Add(new JsonObject {

@@ -103,12 +103,27 @@ namespace GameServer
 			return n;
 		}
 
-		// The rows of a query, each as its column values (a table or column the file lacks reads as no rows).
-		public List<object[]> Rows(string sql)
+		// The rows of a query with its values as parameters, each as its column values (NULL as null; a table or column
+		// the file lacks reads as no rows).
+		public List<object[]> Rows(string sql, params (string Name, object Value)[] parameters)
 		{
 			var rows = new List<object[]>();
-			query(sql, r => { var v = new object[r.FieldCount]; r.GetValues(v); rows.Add(v); });
+			query(sql, r => {
+				var row = new object[r.FieldCount];
+				for (int i = 0; i < row.Length; i++) {
+					row[i] = r.IsDBNull(i) ? null : r.GetValue(i);
+				}
+				rows.Add(row);
+			}, parameters);
 			return rows;
+		}
+
+		// The player level that accumulated experience reaches (0 when no level row is reached).
+		public long LevelOf(long exp)
+		{
+			long level = 0;
+			query("SELECT level FROM m_user_level WHERE accumulate_exp <= $exp ORDER BY level DESC LIMIT 1", r => level = r.GetInt64(0), ("$exp", exp));
+			return level;
 		}
 
 		// The charts of a difficulty: (chart id, music id), in id order.
@@ -117,12 +132,6 @@ namespace GameServer
 			var list = new List<(long, long)>();
 			query("SELECT chart_id, music_id FROM m_live_chart_new WHERE difficulty = $d ORDER BY chart_id", r => list.Add((r.GetInt64(0), r.GetInt64(1))), ("$d", difficulty));
 			return list;
-		}
-
-		// Runs a query for an answer that needs other master rows (one call a row), its values as parameters.
-		public void Read(string sql, Action<SqliteDataReader> onRow, params (string Name, object Value)[] parameters)
-		{
-			query(sql, onRow, parameters);
 		}
 
 		// The rewards of a day of a login bonus sheet: (reward type, reward id, number) of its detail rows.

@@ -105,7 +105,8 @@ namespace Donuts.Network
 					onChecked();
 				}
 			};
-			RequestRunner.Instance.StartCoroutine(request.Connect());
+			// No scene object owns this request; the connecting indicator, which lives through every scene, runs it.
+			global::ConnectingManager.Instance.StartCoroutine(request.Connect());
 		}
 
 		/// <summary>
