@@ -41,6 +41,7 @@ namespace Host
 					UnityEngine.Debug.LogWarning("scene " + line.Key + ": no root class " + (line.Value ?? "in the game's files"));
 				}
 			}
+			EnginePlayer.Content = new SceneContent();
 			EngineScenes.SceneBuilt = OnSceneBuilt;
 			EngineScenes.LoadScene("Boot");
 			Step();
@@ -140,6 +141,50 @@ namespace Host
 			catch (TargetInvocationException e)
 			{
 				UnityEngine.Debug.LogException(e.InnerException);
+			}
+			return true;
+		}
+
+		// Calls a method of a component on the active object of that name, as an event wired to it in the scene (a
+		// clip's event on a part, say) would; answers whether one has it.
+		public static bool Send(string objectName, string method)
+		{
+			foreach (var part in ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()))
+			{
+				var target = part.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				if (target != null)
+				{
+					try
+					{
+						target.Invoke(part, null);
+					}
+					catch (TargetInvocationException e)
+					{
+						UnityEngine.Debug.LogException(e.InnerException);
+					}
+					return true;
+				}
+			}
+			return false;
+		}
+
+		// Types text into the input field on the active object of that name as a player does, then ends the edit as
+		// leaving the field does; answers whether there is one.
+		public static bool TypeText(string objectName, string text)
+		{
+			var field = ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<InputField>()).FirstOrDefault();
+			if (field == null)
+			{
+				return false;
+			}
+			try
+			{
+				field.text = text;
+				field.OnDeselect(new BaseEventData(EventSystem.current));
+			}
+			catch (Exception e)
+			{
+				UnityEngine.Debug.LogException(e);
 			}
 			return true;
 		}

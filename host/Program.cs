@@ -13,7 +13,10 @@ namespace Host
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen
 	//   buttons        prints the names of the objects that take a tap
-	//   send METHOD    calls a method of the scene's manager as an event wired to it in the scene would
+	//   send [OBJECT] METHOD
+	//                  calls a method of the scene's manager (or of a part on the object of that name) as an event
+	//                  wired to it in the scene, a clip's event say, would
+	//   type NAME TEXT types the text into the input field on the object of that name and ends the edit
 	//   scene          prints the current scene
 	//   quit
 	public static class Program
@@ -61,10 +64,11 @@ namespace Host
 				case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
 				case "texts": Player.Texts().ForEach(Console.WriteLine); break;
 				case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
-				case "send": Console.WriteLine(Player.Send(words[1]) ? "sent " + words[1] : "no method " + words[1]); Player.Step(30); break;
+				case "send": Console.WriteLine((words.Length > 2 ? Player.Send(words[1], words[2]) : Player.Send(words[1])) ? "sent " + words[words.Length - 1] : "no method " + words[words.Length - 1]); Player.Step(30); break;
+				case "type": Console.WriteLine(Player.TypeText(words[1], string.Join(" ", words.Skip(2))) ? "typed into " + words[1] : "no input field " + words[1]); Player.Step(30); break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME, send METHOD, step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME, send [OBJECT] METHOD, type NAME TEXT, step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

@@ -109,17 +109,24 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            if (all.Length > 0 || !isPlaceholder) return all.Length > 0 ? all[0] : default(T);
+            var all = new List<T>();
+            Collect(this, includeInactive, all);
+            if (all.Count > 0 || !isPlaceholder) return all.Count > 0 ? all[0] : default(T);
             // Unwritten content holds what is asked for below it: a blank child with the component.
             return (T)(object)EnginePlayer.BlankComponent(EnginePlayer.BlankChild(transform, typeof(T).Name).gameObject, typeof(T));
         }
 
-        // Self first, then descendants depth first; inactive objects are skipped unless includeInactive.
+        // Self first, then descendants depth first; inactive objects are skipped unless includeInactive. Unwritten
+        // content that holds none holds one blank.
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
             Collect(this, includeInactive, found);
+            if (found.Count == 0 && isPlaceholder && (includeInactive || activeInHierarchy))
+            {
+                T blank = GetComponentInChildren<T>(includeInactive);
+                if (blank != null) found.Add(blank);
+            }
             return found.ToArray();
         }
 
@@ -132,16 +139,19 @@ namespace UnityEngine
                 Collect(child.gameObject, includeInactive, found);
         }
 
-        // Self, then ancestors; objects inactive in the hierarchy are skipped, as in Unity.
+        // Self, then ancestors; objects inactive in the hierarchy are skipped, as in Unity. Where none holds it, the
+        // nearest placeholder (unwritten content) answers with a blank one.
         public T GetComponentInParent<T>()
         {
+            GameObject placeholder = null;
             for (Transform t = transform; !(t is null); t = t.parentTransform)
             {
                 if (!t.gameObject.activeInHierarchy) continue;
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
+                foreach (Component c in t.gameObject.components)
+                    if (c is T found) return found;
+                if (placeholder is null && t.gameObject.isPlaceholder) placeholder = t.gameObject;
             }
-            return default(T);
+            return placeholder is null ? default(T) : (T)(object)EnginePlayer.BlankComponent(placeholder, typeof(T));
         }
 
         // An active live object by name, or by path "a/b/c" from a root.

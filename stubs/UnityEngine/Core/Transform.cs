@@ -152,7 +152,16 @@ namespace UnityEngine
                 {
                     if (c.name == part) { next = c; break; }
                 }
-                if (next is null && t.gameObject.isPlaceholder) next = EnginePlayer.BlankChild(t, part);
+                // Unwritten content: a blank reference sits in a blank area of its own (EnginePlayer.FillPlaceholders),
+                // so it is looked for there too; else a blank child stands for the one asked.
+                if (next is null && t.gameObject.isPlaceholder)
+                {
+                    foreach (Transform area in t.children)
+                        if (area.gameObject.isPlaceholder && next is null)
+                            foreach (Transform c in area.children)
+                                if (c.name == part) { next = c; break; }
+                    if (next is null) next = EnginePlayer.BlankChild(t, part);
+                }
                 if (next is null) return null;
                 t = next;
             }

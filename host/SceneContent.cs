@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	// Scene content that is not written and that the types don't say (plan.md): how many blank elements an empty
+	// serialized array or list holds, plain values the code divides by, counts to or looks up, and the class a blank
+	// node holds where the code casts it. A line a field ("Class.field"); never layout, positions, art or texts.
+	public class SceneContent : BlankContent
+	{
+		// Blank elements of an empty array or list: enough for the enums and digits (0 to 9) that index most of them.
+		public const int DefaultCount = 10;
+
+		// A line a field: "Class.field", or "OwnerClass Class.field" where the class that holds it decides.
+		static readonly Dictionary<string, int> counts = new Dictionary<string, int>
+		{
+			{ "MyPageMenu.buttons", 17 },
+			// The characters besides digits that the code prints in images.
+			{ "ImageString.customSprites", 8 },
+		};
+
+		static readonly Dictionary<string, object> values = new Dictionary<string, object>
+		{
+			{ "CharSpritePair.Key", " /×-+:,." },
+			// Children of a row: the blank row holds one.
+			{ "IconListManagerBase.childNodeNum", 1 },
+			{ "GachaResultManager GachaResultManagerBase.execType", GachaExecType.Normal },
+			{ "EventBoxGachaResultManager GachaResultManagerBase.execType", GachaExecType.EventBox },
+		};
+
+		// "RootClass Class.field" (the scene's or prefab's root) or "Class.field": the class that its blank holds.
+		static readonly Dictionary<string, string> classes = new Dictionary<string, string>
+		{
+			{ "ItemManager TabListMenu.nodeBaseList", "ItemMenuNode" },
+			{ "ShopManager TabListMenu.nodeBaseList", "ShopMenuNode" },
+			{ "GachaManager TabListMenu.nodeBaseList", "GachaMenuNode" },
+			{ "EventGachaManager TabListMenu.nodeBaseList", "GachaMenuNode" },
+			{ "PresentManager TabListMenu.nodeBaseList", "PresentMenuNode" },
+			{ "UnitEditManager TabListMenu.nodeBaseList", "UnitEditMenuNode" },
+			{ "FriendTopManager TabListMenu.nodeBaseList", "FriendMenuNode" },
+		};
+
+		static readonly Assembly game = typeof(Boot).Assembly;
+		static Type[] components;
+
+		static string key(FieldInfo field)
+		{
+			string owner = field.DeclaringType.Name;
+			return (owner.Contains('`') ? owner.Substring(0, owner.IndexOf('`')) : owner) + "." + field.Name;
+		}
+
+		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
+		{
+			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found) || table.TryGetValue(key(field), out found);
+		}
+
+		public override int Count(FieldInfo field, Component owner)
+		{
+			int count;
+			return find(counts, field, owner, out count) ? count : DefaultCount;
+		}
+
+		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)
+		{
+			if (!find(values, field, owner, out value))
+			{
+				return false;
+			}
+			// A text for a character field: one character an element.
+			if (value is string text && field.FieldType == typeof(char))
+			{
+				value = text[Math.Max(index, 0) % text.Length];
+			}
+			return true;
+		}
+
+		// The table's class, else the asked one; for an abstract one, the game's only concrete class of it, or the one
+		// whose generic arguments name a component that the object or one above it holds (a ListNode under a
+		// ShopScrollList: ShopNode).
+		public override Type Concrete(Type type, GameObject at, FieldInfo field)
+		{
+			string name;
+			Transform top = at.transform;
+			while (top.parent != null)
+			{
+				top = top.parent;
+			}
+			var root = top.GetComponents<MonoBehaviour>().FirstOrDefault();
+			if (field != null && ((root != null && classes.TryGetValue(root.GetType().Name + " " + key(field), out name)) || classes.TryGetValue(key(field), out name)))
+			{
+				return game.GetType(name, true);
+			}
+			if (!type.IsAbstract)
+			{
+				return type;
+			}
+			components = components ?? game.GetTypes().Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToArray();
+			var candidates = components.Where(type.IsAssignableFrom).ToArray();
+			if (candidates.Length <= 1)
+			{
+				return candidates.FirstOrDefault();
+			}
+			for (Transform t = at.transform; t != null; t = t.parent)
+			{
+				foreach (var held in t.GetComponents<Component>())
+				{
+					var fit = candidates.Where(c => genericArguments(c).Any(a => a.IsInstanceOfType(held))).ToArray();
+					if (fit.Length == 1)
+					{
+						return fit[0];
+					}
+				}
+			}
+			return null;
+		}
+
+		static IEnumerable<Type> genericArguments(Type type)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				if (t.IsGenericType)
+				{
+					foreach (var a in t.GetGenericArguments())
+					{
+						yield return a;
+					}
+				}
+			}
+		}
+	}
+}
