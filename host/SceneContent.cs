@@ -20,6 +20,25 @@ namespace Host
 			{ "MyPageMenu.buttons", 17 },
 			// The characters besides digits that the code prints in images.
 			{ "ImageString.customSprites", 8 },
+
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
 		};
 
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>
@@ -29,6 +48,25 @@ namespace Host
 			{ "IconListManagerBase.childNodeNum", 1 },
 			{ "GachaResultManager GachaResultManagerBase.execType", GachaExecType.Normal },
 			{ "EventBoxGachaResultManager GachaResultManagerBase.execType", GachaExecType.EventBox },
+
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
 		};
 
 		// "RootClass Class.field" (the scene's or prefab's root) or "Class.field": the class that its blank holds.
@@ -41,6 +79,25 @@ namespace Host
 			{ "PresentManager TabListMenu.nodeBaseList", "PresentMenuNode" },
 			{ "UnitEditManager TabListMenu.nodeBaseList", "UnitEditMenuNode" },
 			{ "FriendTopManager TabListMenu.nodeBaseList", "FriendMenuNode" },
+
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
 		};
 
 		static readonly Assembly game = typeof(Boot).Assembly;
