@@ -71,6 +71,13 @@ namespace Tests
 			Assert.Equal("TEST UNIT", second.Name);
 			Assert.Equal(card, second.Slots[(1, 1)]);
 			Assert.Equal(0, Me.Units[0].Flags & (int)UnitFlag.Main);
+			// No screen took the answer, so the client still holds the units as they were: the server's go back to them
+			// (later tests fight with the server's main unit and show the client's).
+			foreach (UserUnit unit in Player.Instance.UserUnitList.Where(u => u.userUnitId == second.Id || u.IsMain))
+			{
+				Request<ResUnitEditResult>(new StringParam<long>("userUnitId", unit.userUnitId), new StringParam<string>("unitName", unit.unitName), new StringParam<long>("unitFlg", unit.unitFlg),
+					new ListParam<long>("position", new long[] { 0 }.Concat(unit.GetUserCardList().Select(c => c == null ? 0 : c.userCardId))));
+			}
 		}
 
 		// Sell: the sell button's connection (CommonConnection.SellCards) sells the chosen cards for their price.

@@ -216,6 +216,7 @@ namespace Tests
 			// The frame shows the main unit that battles are fought with: its name, and a total of its cards' HP.
 			Assert.Equal(Player.Instance.GetMainUnit().unitName, field<Text>(frame, "unitListName").text);
 			Assert.True(long.Parse(totalHp.text) > 0);
+			Assert.Equal(me.Cards.Where(c => me.Units.First(u => (u.Flags & 1) != 0).Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp).ToString(), totalHp.text);
 		}
 
 		[Fact]
