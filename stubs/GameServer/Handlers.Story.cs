@@ -152,29 +152,32 @@ namespace GameServer
 			};
 		}
 
-		// The cards of the player's main unit: (team, user card).
-		List<(int Team, CardState Card)> mainUnitCards(PlayerState p)
+		// The cards of the player's main unit: (team, position, user card).
+		List<(int Team, int Position, CardState Card)> mainUnitCards(PlayerState p)
 		{
-			var list = new List<(int, CardState)>();
+			var list = new List<(int, int, CardState)>();
 			UnitState unit = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
 			if (unit != null) {
 				foreach (var slot in unit.Slots) {
 					CardState c = p.Cards.FirstOrDefault(x => x.UserCardId == slot.Value);
 					if (c != null) {
-						list.Add((slot.Key.Group, c));
+						list.Add((slot.Key.Group, slot.Key.Position, c));
 					}
 				}
 			}
 			return list;
 		}
 
-		static JsonObject battleUnit(IEnumerable<(int Team, long CardId)> cards, long baseHp, long cardTypeId)
+		// A unit as the battle shows it: its three teams of three places each (card id 0: an empty place).
+		static JsonObject battleUnit(IEnumerable<(int Team, int Position, long CardId)> cards, long baseHp, long cardTypeId)
 		{
 			var teams = new JsonArray();
-			foreach (var g in cards.GroupBy(c => c.Team).OrderBy(g => g.Key)) {
+			for (int team = 1; team <= 3; team++) {
 				teams.Add(new JsonObject {
-					["no"] = g.Key,
-					["cardList"] = new JsonArray(g.Select(c => (JsonNode)new JsonObject { ["cardId"] = c.CardId }).ToArray()),
+					["no"] = team,
+					["cardList"] = new JsonArray(Enumerable.Range(1, 3).Select(pos => (JsonNode)new JsonObject {
+						["cardId"] = cards.Where(c => c.Team == team && c.Position == pos).Select(c => c.CardId).FirstOrDefault(),
+					}).ToArray()),
 				});
 			}
 			return new JsonObject { ["baseHp"] = baseHp, ["cardTypeId"] = cardTypeId, ["teamList"] = teams };
@@ -289,8 +292,8 @@ namespace GameServer
 			if (fought.Won) {
 				clearStory(p, s.Id);
 			}
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
-			var enemyUnit = battleUnit(boss.Select((id, i) => (i + 1, id)), enemyHp, boss.Count > 0 ? cardType(boss[0]) : 0);
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var enemyUnit = battleUnit(boss.Select((id, i) => (i + 1, 1, id)), enemyHp, boss.Count > 0 ? cardType(boss[0]) : 0);
 			return new JsonObject {
 				["scenarioId"] = firstClear ? s.After : 0,
 				["battle"] = battle("Rival Unit " + s.Id, playerUnit, enemyUnit, fought.Turns, battleResult(p, fought.Won, 0)),
@@ -371,8 +374,8 @@ namespace GameServer
 			var mine = mainUnitCards(p);
 			var boss = legendStats(p, l);
 			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(), boss.Hp, boss.Atk);
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
-			var enemyUnit = battleUnit(l.Cards.Select((id, i) => (i + 1, id)), boss.Hp, l.Cards.Count > 0 ? cardType(l.Cards[0]) : 0);
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var enemyUnit = battleUnit(l.Cards.Select((id, i) => (i + 1, 1, id)), boss.Hp, l.Cards.Count > 0 ? cardType(l.Cards[0]) : 0);
 			if (fought.Won) {
 				p.LegendWins[l.Id] = legendWins(p, l.Id) + 1;
 			}
@@ -472,8 +475,8 @@ namespace GameServer
 			var result = battleResult(p, fought.Won, itemId);
 			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? itemId : 0, Money = fought.Won ? BattleRewardMoney : 0 });
 			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now });
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
-			var enemyUnit = battleUnit(theirs.Select(c => (c.Team, c.Card.CardId)), theirs.Sum(c => c.Card.Hp), theirs.Count > 0 ? cardType(theirs[0].Card.CardId) : 0);
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var enemyUnit = battleUnit(theirs.Select(c => (c.Team, c.Position, c.Card.CardId)), theirs.Sum(c => c.Card.Hp), theirs.Count > 0 ? cardType(theirs[0].Card.CardId) : 0);
 			return new JsonObject {
 				["enemyUserStatus"] = new JsonObject { ["userId"] = enemy.Id },
 				["battle"] = battle(enemy.Name, playerUnit, enemyUnit, fought.Turns, result),

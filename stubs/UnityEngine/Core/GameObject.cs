@@ -170,7 +170,8 @@ namespace UnityEngine
             }
             foreach (GameObject go in EnginePlayer.LiveObjects())
                 if (go.name == name && go.activeInHierarchy) return go;
-            return null;
+            // Scene content is not written: an object that the scene last loaded would hold stands as a blank in it.
+            return SceneManagement.SceneManager.BlankObject(name);
         }
     }
 }

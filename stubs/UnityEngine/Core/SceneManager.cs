@@ -102,6 +102,16 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        // A blank object named `name` under the root of the scene last loaded, when that root is blank content.
+        internal static GameObject BlankObject(string name)
+        {
+            int handle = scenes[scenes.Count - 1].handle;
+            foreach (GameObject root in EnginePlayer.LiveObjects())
+                if (root.transform.parentTransform is null && root.sceneHandle == handle && root.isPlaceholder && root.activeInHierarchy)
+                    return EnginePlayer.BlankChild(root.transform, name).gameObject;
+            return null;
+        }
+
         static void DestroyRoots(Func<int, bool> match)
         {
             foreach (GameObject go in new List<GameObject>(EnginePlayer.LiveObjects()))
