@@ -149,7 +149,7 @@ namespace Host
 		// clip's event on a part, say) would; answers whether one has it.
 		public static bool Send(string objectName, string method)
 		{
-			foreach (var part in ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()))
+			foreach (var part in Named(objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()))
 			{
 				var target = part.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 				if (target != null)
@@ -172,7 +172,7 @@ namespace Host
 		// leaving the field does; answers whether there is one.
 		public static bool TypeText(string objectName, string text)
 		{
-			var field = ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<InputField>()).FirstOrDefault();
+			var field = Named(objectName).SelectMany(o => o.GetComponents<InputField>()).FirstOrDefault();
 			if (field == null)
 			{
 				return false;
@@ -220,7 +220,7 @@ namespace Host
 		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
 		public static bool Tap(string objectName)
 		{
-			var target = ActiveObjects().FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null);
+			var target = Named(objectName).FirstOrDefault(o => o.GetComponent<IPointerClickHandler>() != null);
 			if (target == null)
 			{
 				return false;
@@ -251,6 +251,26 @@ namespace Host
 		public static List<string> Buttons()
 		{
 			return ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).Select(o => o.name).Distinct().ToList();
+		}
+
+		// The active objects of that name; "A/B" names a B below an object named A (as two objects of one name, the
+		// buttons of two panels say, are told apart).
+		static IEnumerable<GameObject> Named(string name)
+		{
+			var parts = name.Split('/');
+			return ActiveObjects().Where(o => o.name == parts[parts.Length - 1] && below(o.transform.parent, parts, parts.Length - 2));
+		}
+
+		static bool below(Transform t, string[] parts, int i)
+		{
+			for (; i >= 0 && t != null; t = t.parent)
+			{
+				if (t.name == parts[i])
+				{
+					i--;
+				}
+			}
+			return i < 0;
 		}
 
 		static IEnumerable<GameObject> ActiveObjects()

@@ -38,6 +38,9 @@ namespace Host
 			// Character raising, private lessons, missions
 
 			// Event map, friends, player info, options, credits
+			{ "OptionItemSimpleButtons.buttons", 2 },
+			{ "FriendTopManager TabListMenu.nodeBaseList", 1 },
+			{ "FriendMenuNode.settings", 3 },
 
 		};
 
@@ -66,10 +69,28 @@ namespace Host
 			// Character raising, private lessons, missions
 
 			// Event map, friends, player info, options, credits
+			// A friend tab's list is the scene's own list of that tab.
+			{ "FriendManager.listManager", new Link("FriendTopManager", "friendListManager") },
+			{ "FriendSearchManager.listManager", new Link("FriendTopManager", "searchListManager") },
+			{ "FriendCommentManager.listManager", new Link("FriendTopManager", "commentListManager") },
 
 		};
 
-		// "RootClass Class.field" (the scene's or prefab's root) or "Class.field": the class that its blank holds.
+		// A reference to what a component above holds under another field (one object that the written scene refers to
+		// from two places).
+		class Link
+		{
+			public readonly string Holder, Field;
+
+			public Link(string holder, string field)
+			{
+				Holder = holder;
+				Field = field;
+			}
+		}
+
+		// "RootClass Class.field" (the scene's or prefab's root) or "Class.field": the class that its blank holds (for
+		// an array, one a name in the elements' order).
 		static readonly Dictionary<string, string> classes = new Dictionary<string, string>
 		{
 			{ "ItemManager TabListMenu.nodeBaseList", "ItemMenuNode" },
@@ -97,6 +118,10 @@ namespace Host
 			// Character raising, private lessons, missions
 
 			// Event map, friends, player info, options, credits
+			// One panel an OptionCategory, in its order.
+			{ "OptionManager.groups", "OptionGamePanel OptionSoundPanel OptionLiveStagePanel OptionNotificationPanel" },
+			// A friend tab's content a FriendTopManager.Type.
+			{ "Setting.ContentManager", "FriendManager FriendSearchManager FriendCommentManager" },
 
 		};
 
@@ -109,15 +134,46 @@ namespace Host
 			return (owner.Contains('`') ? owner.Substring(0, owner.IndexOf('`')) : owner) + "." + field.Name;
 		}
 
+		// The line for the field: by the class that holds it, by the scene's (or prefab's) root class, or for any.
 		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
 		{
-			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found) || table.TryGetValue(key(field), out found);
+			var root = rootOf(owner.gameObject);
+			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found)
+				|| (root != null && table.TryGetValue(root.GetType().Name + " " + key(field), out found)) || table.TryGetValue(key(field), out found);
 		}
 
+		static MonoBehaviour rootOf(GameObject at)
+		{
+			Transform top = at.transform;
+			while (top.parent != null)
+			{
+				top = top.parent;
+			}
+			return top.GetComponents<MonoBehaviour>().FirstOrDefault();
+		}
+
+		// The table's count, else one element a concrete class where the elements' class is abstract (an option panel
+		// a kind), else the default.
 		public override int Count(FieldInfo field, Component owner)
 		{
 			int count;
-			return find(counts, field, owner, out count) ? count : DefaultCount;
+			string classNames;
+			if (find(counts, field, owner, out count))
+			{
+				return count;
+			}
+			if (find(classes, field, owner, out classNames) && classNames.Contains(' '))
+			{
+				return classNames.Split(' ').Length;
+			}
+			Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+			return element.IsAbstract && typeof(Component).IsAssignableFrom(element) ? Math.Max(concrete(element).Length, 1) : DefaultCount;
+		}
+
+		static Type[] concrete(Type type)
+		{
+			components = components ?? game.GetTypes().Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).OrderBy(t => t.Name).ToArray();
+			return components.Where(type.IsAssignableFrom).ToArray();
 		}
 
 		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)
@@ -125,6 +181,17 @@ namespace Host
 			if (!find(values, field, owner, out value))
 			{
 				return false;
+			}
+			var link = value as Link;
+			if (link != null)
+			{
+				MonoBehaviour holder = null;
+				for (Transform t = owner.transform; t != null && holder == null; t = t.parent)
+				{
+					holder = t.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == link.Holder);
+				}
+				value = holder == null ? null : holder.GetType().GetField(link.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(holder);
+				return value != null;
 			}
 			// A text for a character field: one character an element.
 			if (value is string text && field.FieldType == typeof(char))
@@ -136,26 +203,21 @@ namespace Host
 
 		// The table's class, else the asked one; for an abstract one, the game's only concrete class of it, or the one
 		// whose generic arguments name a component that the object or one above it holds (a ListNode under a
-		// ShopScrollList: ShopNode).
-		public override Type Concrete(Type type, GameObject at, FieldInfo field)
+		// ShopScrollList: ShopNode), else for an array's element the index-th of its concrete classes.
+		public override Type Concrete(Type type, GameObject at, FieldInfo field, int index)
 		{
 			string name;
-			Transform top = at.transform;
-			while (top.parent != null)
-			{
-				top = top.parent;
-			}
-			var root = top.GetComponents<MonoBehaviour>().FirstOrDefault();
+			var root = rootOf(at);
 			if (field != null && ((root != null && classes.TryGetValue(root.GetType().Name + " " + key(field), out name)) || classes.TryGetValue(key(field), out name)))
 			{
-				return game.GetType(name, true);
+				var names = name.Split(' ');
+				return game.GetType(names[Math.Max(index, 0) % names.Length], true);
 			}
 			if (!type.IsAbstract)
 			{
 				return type;
 			}
-			components = components ?? game.GetTypes().Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToArray();
-			var candidates = components.Where(type.IsAssignableFrom).ToArray();
+			var candidates = concrete(type);
 			if (candidates.Length <= 1)
 			{
 				return candidates.FirstOrDefault();
@@ -171,7 +233,7 @@ namespace Host
 					}
 				}
 			}
-			return null;
+			return index >= 0 ? candidates[index % candidates.Length] : null;
 		}
 
 		static IEnumerable<Type> genericArguments(Type type)

@@ -156,10 +156,25 @@ namespace GameServer
 				},
 				["userAppealUnit"] = new JsonObject { ["unitName"] = main == null ? string.Empty : main.Name, ["unitCardList"] = cards },
 				["userRecord"] = new JsonObject {
-					["liveStageDifficulties"] = new JsonArray(), ["maxMusicCount"] = 0, ["scoutClearCount"] = 0, ["maxScoutCount"] = 0,
+					["liveStageDifficulties"] = liveRecords(p), ["maxMusicCount"] = 0, ["scoutClearCount"] = 0, ["maxScoutCount"] = 0,
 					["legendClearCount"] = 0, ["maxLegendCount"] = 0, ["userLibraryCount"] = p.Cards.Select(c => c.CardId).Distinct().Count(),
 				},
 			};
+		}
+
+		// The player's record a difficulty (easy, normal, hard): best score and combo of the finished lives, lives cleared.
+		JsonArray liveRecords(PlayerState p)
+		{
+			var charts = liveCharts();
+			var records = new JsonArray();
+			for (long difficulty = 1; difficulty <= 3; difficulty++) {
+				var plays = p.Lives.Where(l => l.Finished && charts.TryGetValue(l.ChartId, out var c) && c.Difficulty == difficulty).ToList();
+				records.Add(new JsonObject {
+					["score"] = plays.Select(l => l.Score).DefaultIfEmpty(0).Max(), ["combo"] = plays.Select(l => l.MaxCombo).DefaultIfEmpty(0).Max(),
+					["clear"] = plays.Count,
+				});
+			}
+			return records;
 		}
 
 		// player/comment/result (ResPlayerCommentEdit): the profile comment.
