@@ -24,6 +24,19 @@ namespace Host
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 
 			// Story map, battles, user battles, episodes
+			// One a MapType value (Auto 0 to Legend 4).
+			{ "MapButtons.buttons", 5 },
+			// One a collection item of the set shown (the seed's sets hold two).
+			{ "CollectItemsPanel.itemInfoList", 2 },
+			// One an EpisodeCategory.
+			{ "EpisodeTopManager.banners", 3 },
+			// One a character segment (IngCharacterSelectFilter.Segment, 1 to 4).
+			{ "EpisodeSearchPopup.toggles", 5 },
+			{ "EpisodeSearchPopup.toggleLabels", 5 },
+			{ "EpisodeSearchPopup.toggleContents", 5 },
+			// The story player's skip, fast-forward, auto and log buttons, and a menu sprite a MenuButtonState.
+			{ "AdvControlButtonManager.buttons", 4 },
+			{ "AdvControlButtonManager.sprites", 3 },
 
 			// Idols, units, selling, library, items, presents
 
@@ -104,6 +117,8 @@ namespace Host
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 
 			// Story map, battles, user battles, episodes
+			// The battle's phases in the order they play.
+			{ "BattleManager.battlePhaseList", "BattleBeginningPhase BattleVsPhase BattleCountdownPhase BattleComboPhase BattleTurnPhase BattleEndPhase CollectItemPhase" },
 
 			// Idols, units, selling, library, items, presents
 

@@ -251,7 +251,7 @@ public class SimplePopup : BasePopUp<SimplePopup> {
 	public void AddButton(MessageID buttonType1, Action callback1, MessageID buttonType2, Action callback2
 		, bool isActiveCancel, bool isInteractableRight) {
 		this.getChild<Button>("CloseArea").interactable = isActiveCancel;
-		AddButton(buttonType1, callback1, buttonType2, callback2, false, !isInteractableRight);
+		AddButton(buttonType1, callback1, buttonType2, callback2, disableButton2: !isInteractableRight);
 	}
 
 	public class ButtonConfig {

@@ -231,7 +231,8 @@ namespace GameServer
 
 		// Settings the answers are built from.
 		public long StaminaRecoverySecond = 300;
-		public long StartStamina = 20;
+		// Enough for the starter unit's cost (25), which a user battle takes.
+		public long StartStamina = 30;
 		public long StartMoney = 10000;
 		public long StartFreeCoins = 50;
 		public long StartFriendPoint = 0;

@@ -12,8 +12,9 @@ namespace GameServer
 	{
 		// Battle outcome as the game reads winOrLose (BattleResultManager.WinOrLose).
 		const int BattleWin = 1, BattleLose = 2, RewardCollectItem = 6;
-		// Charisma a story boss battle or a user battle takes, and what a win gives.
-		public const long StoryBattleCost = 5, UserBattleCost = 3, BattleRewardExp = 30, BattleRewardMoney = 500;
+		// Charisma a story boss battle takes (a user battle takes the cost of the player's main unit, as the client
+		// checks it), and what a win gives.
+		public const long StoryBattleCost = 5, BattleRewardExp = 30, BattleRewardMoney = 500;
 
 		partial void addStory()
 		{
@@ -132,6 +133,12 @@ namespace GameServer
 			}
 			var rows = masterRows("SELECT card_type_id FROM m_card WHERE card_id = $id", ("$id", cardId));
 			return rows.Count == 0 ? 0 : toLong(rows[0][0]);
+		}
+
+		long cardCost(long cardId)
+		{
+			var rows = server.Master == null ? null : masterRows("SELECT cost FROM m_card WHERE card_id = $id", ("$id", cardId));
+			return rows == null || rows.Count == 0 ? 0 : toLong(rows[0][0]);
 		}
 
 		// story/preparation (ResStoryBossBattlePreparation): the boss party the story's battle is fought against.
@@ -460,8 +467,8 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No such opponent.");
 			}
 			long itemId = r.GetLong("collectionItemId");
-			spendStamina(p, UserBattleCost);
 			var mine = mainUnitCards(p);
+			spendStamina(p, mine.Sum(c => cardCost(c.Card.CardId)));
 			var theirs = mainUnitCards(enemy);
 			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(),
 				theirs.Sum(c => c.Card.Hp), theirs.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList());
