@@ -76,6 +76,40 @@ namespace Host
 
 		};
 
+		// "Class.field" -> the field of the same class whose object holds its blank part(s) in written content.
+		static readonly Dictionary<string, string> holders = new Dictionary<string, string>
+		{
+			// The option panels sit in the option view.
+			{ "OptionManager.groups", "view" },
+		};
+
+		public override string Holder(FieldInfo field, Component owner)
+		{
+			string holder;
+			return find(holders, field, owner, out holder) ? holder : null;
+		}
+
+		// Events that written content connects on a part: class -> its method that a click on the Button of its object
+		// calls (a command or canvas button's prefab wires its Button to OnClick).
+		static readonly Dictionary<string, string> clicks = new Dictionary<string, string>
+		{
+			{ "UnitButton", "OnClick" },
+		};
+
+		public override void Wire(Component part)
+		{
+			for (Type t = part.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				string method;
+				if (clicks.TryGetValue(t.Name, out method))
+				{
+					var call = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+					part.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => call.Invoke(part, null));
+					return;
+				}
+			}
+		}
+
 		// A reference to what a component above holds under another field (one object that the written scene refers to
 		// from two places).
 		class Link

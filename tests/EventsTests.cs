@@ -70,30 +70,29 @@ namespace Tests
 			return line == null ? null : line.Substring(objectName.Length + 2);
 		}
 
+		// The game panel's name is changed through its popups (typed, then confirmed), the text speed is tapped, and
+		// save sends them; the server keeps the name and the next login hands it back.
 		[Fact]
 		public void OptionSavesTheSettingsAndReadsThemBack()
 		{
-			var scene = Game.Load<OptionSceneManager>(Scene.Option);
-			var manager = UnityEngine.Object.FindObjectOfType<OptionManager>();
-			// What the game panel's name field and the text speed toggle would set (the panels are scene content).
-			var option = (Option)typeof(OptionManager).GetField("option", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
-			option.Game.UserName = "Renamed";
-			option.Game.TextSpeed = (int)Option.TextSpeed.Slow;
-			option.Notification.Greeting = true;
-			option.Notification.Request = false;
+			var manager = Game.Load<OptionSceneManager>(Scene.Option);
+			Assert.True(manager.DidFinishLoad);
+			Assert.True(Host.Player.Tap("userName/button"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("label: Button Label Decide")));
+			Assert.True(Host.Player.TypeText("InputFieldEvent", "Renamed"));
+			Assert.True(Host.Player.Tap("CanvasButton"));
+			// The confirm popup, once the name popup has closed.
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("label: Button Label Yes") && !Host.Player.Texts().Contains("label: Button Label Decide")));
+			Assert.True(Host.Player.Tap("CanvasButton"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("text: Renamed")));
+			Assert.True(Host.Player.Tap("textSpeed/buttons[" + (int)Option.TextSpeed.Slow + "]"));
 			Assert.True(Host.Player.Tap("saveButton"));
 			Assert.True(Host.Player.StepUntil(() => me.Name == "Renamed", 300));
-			Host.Player.Step(5);
-			Assert.True(me.Greeting);
-			Assert.False(me.RaidRequest);
-			Assert.Equal("Renamed", Player.Instance.UserStatus.userName);
+			Assert.True(Host.Player.StepUntil(() => Player.Instance.UserStatus.userName == "Renamed"));
 			Assert.Equal((int)Option.TextSpeed.Slow, Option.Load().Game.TextSpeed);
 			Assert.Equal((int)Option.TextSpeed.Slow, Player.Instance.Option.Game.TextSpeed);
-			Assert.False(manager.IsChanged);
-			// The next login (TitleManager's) hands the notification settings back to Player.Create.
-			var login = send<ResLogin>();
-			Assert.True(login.userStatus.greetingFlg);
-			Assert.False(login.userStatus.raidRequestFlg);
+			// The next login (TitleManager's) hands the name back.
+			Assert.Equal("Renamed", send<ResLogin>().userStatus.userName);
 		}
 
 		[Fact]

@@ -32,8 +32,12 @@ namespace Tests
 			server = GameServer.Server.Start();
 			var data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Host.Player.Start(server.Url, data);
-			Host.Player.PlayToMyPage();
+			StartedOnMyPage = Host.Player.PlayToMyPage() && UnityEngine.Object.FindObjectsOfType<MyPageManager>().Any(m => m.DidFinishLoad)
+				&& UnityEngine.Object.FindObjectOfType<SimplePopup>() == null;
 		}
+
+		// Whether the start ended on MyPage with its load finished and no error popup.
+		public static bool StartedOnMyPage { get; private set; }
 
 		// Goes back to MyPage (as its button on each screen does) and steps until its own buttons are bound; MyPage's
 		// load itself stops in its menu, whose buttons are scene content that is not written.

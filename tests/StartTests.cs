@@ -18,6 +18,8 @@ namespace Tests
 			var player = Assert.Single(Game.Server.State.Players);
 			Assert.True(player.SetupComplete);
 			Assert.Equal(player.Id, Donuts.Network.ApiClient.Instance.UserId);
+			// MyPage's load finished on its blank scene content, with no error popup.
+			Assert.True(Game.StartedOnMyPage);
 		}
 	}
 }

@@ -30,6 +30,9 @@ namespace UnityEngine
             GameObject clone = Shell(source, null, map, pairs);
             clone.name = source.name + "(Clone)";
             foreach (var pair in pairs) CopyFields(pair.Key, pair.Value, map);
+            // A copy of unwritten content is connected as the content is (the engine copies persistent listeners).
+            foreach (var pair in pairs)
+                if (pair.Key.gameObject.isPlaceholder) EnginePlayer.Content.Wire(pair.Value);
             if (position.HasValue) clone.transform.localPosition = position.Value;
             if (rotation.HasValue) clone.transform.localRotation = rotation.Value;
             // The clone root is built inactive; taking the original's active flag now runs Awake/OnEnable on it.
