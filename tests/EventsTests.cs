@@ -15,8 +15,7 @@ namespace Tests
 		// Each test leaves for MyPage, as the header's home button does, so the next one starts from there.
 		public void Dispose()
 		{
-			SceneManager.Instance.LoadScene(Scene.MyPage);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<MyPageManager>() != null, 300);
+			Game.ToMyPage();
 		}
 
 		// A request as the game's own code makes it (the callers named at each use), answered by the server stand-in.

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,16 +38,11 @@ namespace Tests
 		// Whether the start ended on MyPage with its load finished and no error popup.
 		public static bool StartedOnMyPage { get; private set; }
 
-		// Goes back to MyPage (as its button on each screen does) and steps until its own buttons are bound; MyPage's
-		// load itself stops in its menu, whose buttons are scene content that is not written.
+		// Goes back to MyPage (as its button on each screen does) and steps until its load has finished (its buttons
+		// bound).
 		public static void ToMyPage()
 		{
-			Start();
-			var before = UnityEngine.Object.FindObjectsOfType<MyPageManager>();
-			SceneManager.Instance.LoadScene(Scene.MyPage);
-			var answer = typeof(MyPageManager).GetField("res", BindingFlags.Instance | BindingFlags.NonPublic);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<MyPageManager>().Any(m => !before.Contains(m) && answer.GetValue(m) != null), 600);
-			Host.Player.Step(5);
+			Load<MyPageManager>(Scene.MyPage);
 		}
 
 		// Loads a scene as the button that leads to it does and steps until its manager has loaded (or frames run out).
