@@ -227,7 +227,11 @@ namespace Host
 			}
 			try
 			{
-				ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+				// As a finger does: the press, the release, then the click (a list's card takes its tap on release).
+				var finger = new PointerEventData(EventSystem.current);
+				ExecuteEvents.Execute(target, finger, ExecuteEvents.pointerDownHandler);
+				ExecuteEvents.Execute(target, finger, ExecuteEvents.pointerUpHandler);
+				ExecuteEvents.Execute(target, finger, ExecuteEvents.pointerClickHandler);
 			}
 			catch (Exception e)
 			{
