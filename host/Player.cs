@@ -241,6 +241,14 @@ namespace Host
 			return true;
 		}
 
+		// A tap on the screen away from any button (a scene that reads the touch itself: a skip, "tap to go on").
+		public static void TapScreen()
+		{
+			var middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			Input.PressMouse(0, middle);
+			Input.ReleaseMouse(0, middle);
+		}
+
 		// The texts on screen: each active Text with something in it, as "object: text".
 		public static List<string> Texts()
 		{
@@ -258,11 +266,18 @@ namespace Host
 		}
 
 		// The active objects of that name; "A/B" names a B below an object named A (as two objects of one name, the
-		// buttons of two panels say, are told apart).
+		// buttons of two panels say, are told apart); "NAME#N" the Nth of them (a group's third command button).
 		static IEnumerable<GameObject> Named(string name)
 		{
+			int nth = 0;
+			int hash = name.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			{
+				name = name.Substring(0, hash);
+			}
 			var parts = name.Split('/');
-			return ActiveObjects().Where(o => o.name == parts[parts.Length - 1] && below(o.transform.parent, parts, parts.Length - 2));
+			var found = ActiveObjects().Where(o => o.name == parts[parts.Length - 1] && below(o.transform.parent, parts, parts.Length - 2));
+			return nth > 0 ? found.Skip(nth - 1).Take(1) : found;
 		}
 
 		static bool below(Transform t, string[] parts, int i)

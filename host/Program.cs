@@ -9,7 +9,9 @@ namespace Host
 	//   load SCENE [PARAMETER VALUES...]
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)
-	//   tap NAME       taps the active button on the object of that name ("A/B": a B below an object named A)
+	//   tap NAME       taps the active button on the object of that name ("A/B": a B below an object named A;
+	//                  "NAME#N": the Nth of them)
+	//   tap            taps the screen away from any button (a skip, "tap to go on")
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen
 	//   buttons        prints the names of the objects that take a tap
@@ -60,6 +62,7 @@ namespace Host
 			switch (words[0])
 			{
 				case "load": Player.LoadScene(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); Player.Step(30); break;
+				case "tap" when words.Length < 2: Player.TapScreen(); Console.WriteLine("tapped the screen"); Player.Step(30); break;
 				case "tap": Console.WriteLine(Player.Tap(words[1]) ? "tapped " + words[1] : "no button " + words[1]); Player.Step(30); break;
 				case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
 				case "texts": Player.Texts().ForEach(Console.WriteLine); break;
@@ -68,7 +71,7 @@ namespace Host
 				case "type": Console.WriteLine(Player.TypeText(words[1], string.Join(" ", words.Skip(2))) ? "typed into " + words[1] : "no input field " + words[1]); Player.Step(30); break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME, send [OBJECT] METHOD, type NAME TEXT, step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

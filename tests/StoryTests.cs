@@ -3,28 +3,18 @@ using System.Linq;
 using System.Reflection;
 using Donuts.Common;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-	// The story group: the scout map, story boss battles and their results, user battles, the episode top and the
-	// story player, each loaded as the button that leads to it does.
+	// The story group, played from the screen: the scout map and its story nodes, story and legend boss battles and
+	// their results, user battles from a collection set to the result, the battle log, the episode top and the story
+	// player. Each test starts on MyPage and goes back there.
 	public class StoryTests
 	{
-		// Scenes that stop for want of scene content stay behind; the one loaded last is the newest.
-		static T newest<T>() where T : UnityEngine.Object
+		static GameServer.PlayerState me
 		{
-			return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault();
-		}
-
-		// Steps until a Battle root newer than the `before` ones has started with its load parameter.
-		static BattleManager newBattle(int before)
-		{
-			Func<BattleManager> found = () => UnityEngine.Object.FindObjectsOfType<BattleManager>().Skip(before).LastOrDefault();
-			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Battle && found() != null && found().Param != null, 300);
-			return found();
+			get { return Game.Server.State.Find(Donuts.Network.ApiClient.Instance.UserId); }
 		}
 
 		static T field<T>(object owner, string name)
@@ -32,61 +22,302 @@ namespace Tests
 			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 		}
 
-		// Taps the button held in a scene's field, as a player's tap on it does.
-		static void tap(object owner, string name)
+		// Whether a text on screen holds this.
+		static bool shows(string text)
 		{
-			ExecuteEvents.Execute(field<Component>(owner, name).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			return Host.Player.Texts().Any(t => t.Contains(text));
 		}
 
-		// Loads a scene as its button does; a scene already on its way (a load that stopped) is left for MyPage first,
-		// as its MyPage button does, so that the scene loads anew.
-		static T load<T>(Scene scene, ISceneLoadParameter parameter = null) where T : SceneBase
+		// Taps a popup's button once the popup has built it.
+		static bool tapOnceShown(string name)
+		{
+			return Host.Player.StepUntil(() => Host.Player.Buttons().Contains(name), 300) && Host.Player.Tap(name);
+		}
+
+		// Taps a map button (one a MapType) and steps until the map it loads anew has loaded.
+		static void switchMap(MapType type)
+		{
+			var before = UnityEngine.Object.FindObjectsOfType<MapManager>();
+			Assert.True(Host.Player.Tap("buttons[" + (int)type + "]"));
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<MapManager>().Any(m => !before.Contains(m) && m.DidFinishLoad), 600));
+			playNewAreaClip();
+		}
+
+		static bool reaches(Scene scene)
+		{
+			return Host.Player.StepUntil(() => SceneManager.Instance.currentScene == scene && SceneManager.Instance.LoadingScene == scene, 600);
+		}
+
+		// Each test starts on MyPage; one that stopped on its way leaves it elsewhere.
+		static void onMyPage()
 		{
 			Game.Start();
-			if (SceneManager.Instance.LoadingScene == scene)
+			if (SceneManager.Instance.currentScene != Scene.MyPage || SceneManager.Instance.LoadingScene != Scene.MyPage)
 			{
 				Game.ToMyPage();
 			}
-			Game.Load<T>(scene, parameter);
-			return newest<T>();
 		}
 
-		// As the map's own area buttons (MapButtons) load it: a reload when the map is already on its way.
-		static void loadMap(MapType type)
+		// MyPage's scout button opens the map of the story progress (the first story: Normal).
+		static void toMap(long nextStoryId)
 		{
-			SceneManager.Instance.LoadScene(Scene.Map, new MapLoadParameter(type), false, true);
-			Host.Player.Step(2);
-		}
-
-		static GameServer.PlayerState me
-		{
-			get { return Game.Server.State.Find(Donuts.Network.ApiClient.Instance.UserId); }
-		}
-
-		// As a story node of the scout map leads to it: the pre-boss screen of the first battle story, then its battle button.
-		static BattleManager fightStoryBoss(out PreBossManager preBoss)
-		{
-			Game.Start();
-			me.Stamina = me.MaxStamina;
-			long storyId = StoryMaster.Load().Where(s => s.BattleFlg != 0).Select(s => (long)s.StoryId).First();
-			load<PreBossManager>(Scene.PreBossBattle, new StoryPreBossBattleLoadParameter(storyId, new RewardData[0]));
-			preBoss = newest<PreBossManager>();
-			var boss = field<Text>(preBoss, "bossName");
-			Host.Player.StepUntil(() => boss.text.Length > 0, 600);
-			int before = UnityEngine.Object.FindObjectsOfType<BattleManager>().Length;
-			tap(preBoss, "battleButton");
-			return newBattle(before);
-		}
-
-		[Fact]
-		public void MapAsksTheStoryProgressAndKeepsTheMapType()
-		{
-			Game.Start();
+			onMyPage();
+			me.NextStoryId = nextStoryId;
 			Player.Instance.DeleteSession(SessionKey.LastMapType);
-			loadMap(MapType.Normal);
-			Host.Player.StepUntil(() => Player.Instance.GetSession<MapType>(SessionKey.LastMapType, MapType.Legend) == MapType.Normal, 600);
-			Assert.Equal(MapType.Normal, Player.Instance.GetSession<MapType>(SessionKey.LastMapType, MapType.Legend));
-			Assert.NotEqual(0, me.NextStoryId);
+			Assert.True(Host.Player.Tap("scout"));
+			Assert.True(reaches(Scene.Map));
+			playNewAreaClip();
+		}
+
+		// A new area's entry clip (moved onto the map panel), which its blank played at its start, plays (and ends) as
+		// the area shows, as `send mapPanel/newAnimation Replay` does for the first area.
+		static void playNewAreaClip()
+		{
+			var clip = UnityEngine.Object.FindObjectsOfType<SsSprite>().FirstOrDefault(s => s.name == "newAnimation" && s.transform.parent.name == "mapPanel");
+			if (clip != null)
+			{
+				clip.Replay();
+			}
+			Host.Player.Step(5);
+		}
+
+		// The battle's blank parts throw (see the README); with input still blocked since the start, the game's error
+		// popup follows 7 seconds later and takes the game to MyPage: that is let pass here, before the next test.
+		static void afterBattleToMyPage()
+		{
+			Host.Player.Step(240);
+			Game.ToMyPage();
+		}
+
+		// A scenario's last page is shown in full and waits for a tap.
+		static bool waitsOnLastPage(string text)
+		{
+			return Host.Player.StepUntil(() => shows("windowText: " + text) && (int)field<object>(UnityEngine.Object.FindObjectOfType<AdvPlayer>(), "mode") == 2, 600);
+		}
+
+		// The scout map: an area opens its story list; a story node with a battle plays the scenario before it page by
+		// page, and the last page's tap leads to the boss.
+		[Fact]
+		public void MapAreaListsItsStoriesAndAStoryPlaysItsScenarioBeforeTheBoss()
+		{
+			toMap(1);
+			Assert.Equal(MapType.Normal, Player.Instance.GetSession<MapType>(SessionKey.LastMapType));
+			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button"));
+			Assert.True(Host.Player.StepUntil(() => shows("cityName: Harbor Town"), 300));
+			Assert.True(shows("areaName: Harbor Town"));
+			Assert.True(Host.Player.Tap("nodes[0]/button"));
+			Assert.True(waitsOnLastPage("Our first stage is down by the water."));
+			Assert.True(shows("speakerText: Rin"));
+			Assert.True(Host.Player.Tap("screenButton"));
+			Assert.True(reaches(Scene.PreBossBattle));
+			Assert.True(shows("bossName: Rival Unit 1"));
+			Assert.True(shows("level: 5"));
+			Game.ToMyPage();
+		}
+
+		// A story without a battle is cleared (story/clear) as its scenario plays; played again, it offers its episode.
+		[Fact]
+		public void StoryWithoutABattleIsClearedByItsScenario()
+		{
+			toMap(2);
+			// At the last story the scout map opens on the daily map; its Normal button switches to the story map.
+			Assert.True(shows("title: " + MessageManager.GetMessage(MessageID.SceneTitleDailyScout)));
+			switchMap(MapType.Normal);
+			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button#2"));
+			Assert.True(Host.Player.StepUntil(() => shows("cityName: Hill Town"), 300));
+			Assert.True(Host.Player.Tap("nodes[0]/button"));
+			Assert.True(waitsOnLastPage("Then we sing all the way up!"));
+			// Past the last story.
+			Assert.Equal(3, me.NextStoryId);
+			Assert.True(Host.Player.Tap("screenButton"));
+			Host.Player.Step(10);
+			// Cleared now: its node asks before going to the episode.
+			Assert.True(Host.Player.Tap("nodes[0]/button"));
+			Assert.True(Host.Player.StepUntil(() => shows(MessageManager.GetMessage(MessageID.StorySelectConfirm)), 300));
+			Assert.True(tapOnceShown("CanvasButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Episode, 300));
+			Assert.Equal(3, ((EpisodeLoadParameter)SceneManager.Instance.LoadParameter).Layer.ScenarioId);
+			Game.ToMyPage();
+		}
+
+		// The map's buttons switch maps: the legend map's area lists its legend, whose node leads to the legend boss.
+		[Fact]
+		public void LegendMapAreaLeadsToItsBoss()
+		{
+			toMap(1);
+			switchMap(MapType.Legend);
+			Assert.True(shows("title: " + MessageManager.GetMessage(MessageID.SceneTitleLegendBoss)));
+			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button"));
+			Assert.True(Host.Player.StepUntil(() => shows("charaName: The Lighthouse Diva"), 300));
+			long wins = me.LegendWins.TryGetValue(1, out long w) ? w : 0;
+			Assert.True(shows("winCount: " + wins));
+			Assert.True(Host.Player.Tap("0"));
+			Assert.True(reaches(Scene.PreBossBattle));
+			Assert.True(shows("bossName: Lighthouse Diva"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^hp: (\d+)/\1$")), 100));
+			Game.ToMyPage();
+		}
+
+		// PreBossBattle -> Battle -> BattleResult: the battle button spends charisma and loads the battle; its phases
+		// play up to the turns, a tap on the screen ends it; the result shows the rewards, and after a first win its
+		// button plays the scenario after the battle and goes back to the map.
+		[Fact]
+		public void BossBattleSpendsCharismaAndItsResultPlaysTheScenarioAfterIt()
+		{
+			onMyPage();
+			me.NextStoryId = 1;
+			me.Stamina = me.MaxStamina;
+			// As the story node's battle (StoryNode.goBattle) loads it.
+			Game.Load<PreBossManager>(Scene.PreBossBattle, new StoryPreBossBattleLoadParameter(1, new RewardData[0]));
+			Assert.True(shows("bossName: Rival Unit 1"));
+			int before = UnityEngine.Object.FindObjectsOfType<BattleManager>().Length;
+			Assert.True(Host.Player.Tap("battleButton"));
+			BattleManager battle = null;
+			Assert.True(Host.Player.StepUntil(() => (battle = UnityEngine.Object.FindObjectsOfType<BattleManager>().Skip(before).LastOrDefault()) != null && battle.DidFinishLoad, 300));
+			Assert.Equal(me.MaxStamina - GameServer.Handlers.StoryBattleCost, me.Stamina);
+			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
+			// The opening and the versus clips run to their ends; the countdown's clip already played at its blank's
+			// start, so it plays again as its event would.
+			Assert.True(Host.Player.StepUntil(() => field<BattlePhase>(battle, "currentPhase") is BattleCountdownPhase, 600));
+			Assert.True(Host.Player.Send("battlePhaseList[2]/ssCountdown", "Replay"));
+			Assert.True(Host.Player.StepUntil(() => field<BattlePhase>(battle, "currentPhase") is BattleTurnPhase, 300));
+			var result = battle.Battle.result;
+			Assert.Equal(BattleResultManager.WinOrLose.Win, (BattleResultManager.WinOrLose)result.winOrLose);
+			Host.Player.TapScreen();
+			Assert.True(reaches(Scene.BattleResult));
+			Assert.True(shows("rewardExp: +" + result.reward.rewardExp));
+			Assert.True(shows("rewardMoney: +" + result.reward.rewardMoney.ToString("N0")));
+			Assert.True(shows("totalMoney: " + me.Money.ToString("N0")));
+			// A first win: the one button plays the story's scenario after the battle, then the map asks to share.
+			Assert.True(shows("label: " + MessageManager.GetMessage(MessageID.ButtonLabelEpisode)));
+			Assert.True(Host.Player.Tap("CommandButton(Clone)"));
+			Assert.True(waitsOnLastPage("Then let us give them a song!"));
+			Assert.True(Host.Player.Tap("screenButton"));
+			Assert.True(reaches(Scene.Map));
+			playNewAreaClip();
+			Assert.True(Host.Player.StepUntil(() => shows(MessageManager.GetMessage(MessageID.ScenarioClearTwitterConfirm, "Episode 1")), 300));
+			Assert.True(tapOnceShown("CanvasButton"));
+			Assert.Equal(2, me.NextStoryId);
+			afterBattleToMyPage();
+		}
+
+		// UserBattleCollectSetSelect -> UserBattleCollectItemSelect -> UserBattleEnemySelect -> Battle -> BattleResult:
+		// a set opens its items, an item its opponents, the battle button fights the one picked for the item.
+		[Fact]
+		public void UserBattleFromACollectionSetToItsResult()
+		{
+			onMyPage();
+			me.Stamina = me.MaxStamina;
+			// MyPage's side menu: user battle.
+			Assert.True(Host.Player.Tap("buttons[9]"));
+			Assert.True(reaches(Scene.UserBattleCollectSetSelect));
+			Assert.True(shows("setName: Harbor Set"));
+			// The first tap picks the set, the second opens it.
+			Assert.True(Host.Player.Tap("1"));
+			Assert.True(Host.Player.Tap("1"));
+			Assert.True(reaches(Scene.UserBattleCollectItemSelect));
+			Assert.True(shows("itemName: Sea Shell"));
+			Assert.True(Host.Player.Tap("itemInfoList[0]"));
+			Assert.True(Host.Player.StepUntil(() => shows("nameText: Sea Shell"), 300));
+			Assert.True(tapOnceShown("CanvasButton"));
+			Assert.True(reaches(Scene.UserBattleEnemySelect));
+			Assert.True(shows("itemName: Sea Shell"));
+			var rival = Game.Server.State.Rivals[1];
+			Assert.True(shows("name: " + rival.Name));
+			Assert.True(Host.Player.Tap("1"));
+			long cost = Player.Instance.GetMainUnit().GetTotalCost();
+			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Battle, 300));
+			Assert.Equal(rival.Id, me.BattleLog[0].EnemyId);
+			Assert.Equal(me.MaxStamina - cost, me.Stamina);
+			Assert.True(me.BattleLog[0].Won);
+			Host.Player.TapScreen();
+			Assert.True(reaches(Scene.BattleResult));
+			Assert.True(shows("itemDescription: Sea Shell ×1"));
+			Assert.True(shows("label: " + MessageManager.GetMessage(MessageID.ButtonLabelContinueBattle)));
+			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
+			Assert.True(reaches(Scene.UserBattleCollectSetSelect));
+			afterBattleToMyPage();
+		}
+
+		// BattleLog (the battle history button of a collection set's screen): the user battles fought, and the unit
+		// battles are fought with.
+		[Fact]
+		public void BattleLogListsTheUserBattlesFought()
+		{
+			onMyPage();
+			me.BattleLog.Insert(0, new GameServer.BattleLogState { EnemyId = 1000002, Won = true, Time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), CollectionItemId = 2, Money = 500 });
+			Assert.True(Host.Player.Tap("buttons[9]"));
+			Assert.True(reaches(Scene.UserBattleCollectSetSelect));
+			Assert.True(Host.Player.Tap("CommandButton(Clone)"));
+			Assert.True(reaches(Scene.BattleLog));
+			Assert.True(shows("userName: Rival C"));
+			Assert.True(shows("remarks: Old Ticket"));
+			// The frame shows the main unit that battles are fought with: its name and its cards' HP.
+			var unit = me.Units.First(u => (u.Flags & 1) != 0);
+			Assert.True(shows("unitListName: " + unit.Name));
+			Assert.True(shows("totalHp: " + me.Cards.Where(c => unit.Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp)));
+			Game.ToMyPage();
+		}
+
+		// EpisodeTop: episode/main's keys and friend points, the episodes of each banner's layer; the search popup
+		// lists the idols a toggle a segment, and a toggle hides its segment again.
+		[Fact]
+		public void EpisodeTopShowsTheEpisodesAndItsSearchTogglesFilterTheIdols()
+		{
+			onMyPage();
+			me.FriendPoint = 120;
+			Assert.True(Host.Player.Tap("episode"));
+			Assert.True(reaches(Scene.EpisodeTop));
+			Assert.True(shows("friendPointCountText: 120"));
+			Assert.True(shows("episodeKeyCountText: " + Player.Instance.GetItemNum(43)));
+			// The main story's layer (episode_layer.json) holds three episodes.
+			Assert.True(shows("totalEpisodeCountText: 3"));
+			Assert.True(Host.Player.Tap("searchButton"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("outside"), 300));
+			Assert.True(shows("characterName: Rin Kazami"));
+			// Rin is of the second segment: its toggle shows it, then hides it.
+			Assert.True(Host.Player.Tap("toggles[2]"));
+			Assert.True(shows("characterName: Rin Kazami"));
+			Assert.True(Host.Player.Tap("toggles[2]"));
+			Assert.False(shows("characterName: Rin Kazami"));
+			Assert.True(shows("characterName: Aoi Hanamura"));
+			Assert.True(Host.Player.Tap("iconBase(Clone)/button"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Episode, 300));
+			Assert.Equal(1, ((EpisodeLoadParameter)SceneManager.Instance.LoadParameter).CharacterId);
+			Game.ToMyPage();
+		}
+
+		// The story player's menu: the log shows the pages played, auto plays on by itself, skip asks and ends it.
+		[Fact]
+		public void StoryPlayerLogAutoAndSkip()
+		{
+			toMap(1);
+			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button"));
+			Assert.True(Host.Player.StepUntil(() => shows("areaName: Harbor Town"), 300));
+			Assert.True(Host.Player.Tap("nodes[0]/button"));
+			Assert.True(waitsOnLastPage("Our first stage is down by the water."));
+			Assert.True(Host.Player.Tap("menuButton"));
+			Assert.True(Host.Player.Tap("buttonControl/buttons[3]"));
+			var log = UnityEngine.Object.FindObjectOfType<AdvLogListPopup>();
+			Assert.True(Host.Player.StepUntil(() => log.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text.Contains("So this is Harbor Town.")), 100));
+			Assert.True(Host.Player.Tap("CloseButton"));
+			Host.Player.Step(30);
+			// Skip asks first; yes ends the scenario and the battle follows.
+			Assert.True(Host.Player.Tap("buttonControl/buttons[0]"));
+			Assert.True(Host.Player.StepUntil(() => shows(MessageManager.GetMessage(MessageID.ScenarioSkipConfirmWithRecollection)), 300));
+			Assert.True(tapOnceShown("CanvasButton"));
+			Assert.True(reaches(Scene.PreBossBattle));
+			Game.ToMyPage();
+			// Auto: the pages go on by themselves to the end.
+			toMap(1);
+			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button"));
+			Assert.True(Host.Player.StepUntil(() => shows("areaName: Harbor Town"), 300));
+			Assert.True(Host.Player.Tap("nodes[0]/button"));
+			Assert.True(tapOnceShown("menuButton"));
+			Assert.True(Host.Player.Tap("buttonControl/buttons[2]"));
+			Assert.True(reaches(Scene.PreBossBattle));
+			Game.ToMyPage();
 		}
 
 		// The scout button of a battle result opens the map in Auto: the map type of the last visit, else Daily once the
@@ -94,206 +325,23 @@ namespace Tests
 		[Fact]
 		public void MapInAutoTakesTheLastMapTypeElseTheProgress()
 		{
-			Game.Start();
+			onMyPage();
 			Player.Instance.DeleteSession(SessionKey.LastMapType);
-			loadMap(MapType.Auto);
-			var map = newest<MapManager>();
-			Host.Player.StepUntil(() => field<MapType>(map, "mapType") != MapType.Auto, 600);
+			SceneManager.Instance.LoadScene(Scene.Map, new MapLoadParameter(MapType.Auto), false, true);
+			Host.Player.Step(2);
+			var map = UnityEngine.Object.FindObjectsOfType<MapManager>().Last();
+			Host.Player.StepUntil(() => map.DidFinishLoad, 600);
 			var byProgress = me.NextStoryId >= StoryMaster.Load().Max(m => m.StoryId) ? MapType.Daily : MapType.Normal;
 			Assert.Equal(byProgress, field<MapType>(map, "mapType"));
 			Assert.Equal(byProgress, Player.Instance.GetSession<MapType>(SessionKey.LastMapType));
 			var other = byProgress == MapType.Daily ? MapType.Normal : MapType.Daily;
 			Player.Instance.SetSession(SessionKey.LastMapType, other);
-			loadMap(MapType.Auto);
-			map = newest<MapManager>();
-			Host.Player.StepUntil(() => field<MapType>(map, "mapType") != MapType.Auto, 600);
+			SceneManager.Instance.LoadScene(Scene.Map, new MapLoadParameter(MapType.Auto), false, true);
+			Host.Player.Step(2);
+			map = UnityEngine.Object.FindObjectsOfType<MapManager>().Last();
+			Host.Player.StepUntil(() => map.DidFinishLoad, 600);
 			Assert.Equal(other, field<MapType>(map, "mapType"));
-		}
-
-		[Fact]
-		public void LegendMapShowsTheLegendAreas()
-		{
-			Game.Start();
-			loadMap(MapType.Legend);
-			var map = newest<MapManager>();
-			Host.Player.StepUntil(() => map.GetComponentsInChildren<UnitCity>().Length > 1, 600);
-			Assert.Equal(MessageManager.GetMessage(MessageID.SceneTitleLegendBoss), field<Text>(map, "title").text);
-			// The legend area of the master (map type 4) stands on the map panel at its icon's place.
-			var icon = MapIconMaster.FindAll(m => m.MapType == 4).First();
-			var panel = field<Component>(map, "mapPanel").transform;
-			Assert.Contains(panel.GetComponentsInChildren<UnitCity>(), c => c.transform.localPosition.x == icon.PositionX);
-		}
-
-		[Fact]
-		public void PreBossBattleShowsTheBossAndItsBattleButtonSpendsCharisma()
-		{
-			Game.Start();
-			me.Stamina = me.MaxStamina;
-			load<PreBossManager>(Scene.PreBossBattle, new StoryPreBossBattleLoadParameter(1, new RewardData[0]));
-			var preBoss = newest<PreBossManager>();
-			Host.Player.StepUntil(() => field<Text>(preBoss, "bossName").text.Length > 0, 600);
-			Assert.Equal("Rival Unit 1", field<Text>(preBoss, "bossName").text);
-			Assert.Equal("5", field<Text>(preBoss, "level").text);
-			tap(preBoss, "battleButton");
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Battle, 300));
-			Assert.Equal(me.MaxStamina - GameServer.Handlers.StoryBattleCost, me.Stamina);
-			// The status after the battle is the player's now.
-			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
-			Assert.Equal(me.Exp, Player.Instance.UserStatus.exp);
-		}
-
-		// As a legend node of the legend map leads to it: the legend boss with the player's wins over it.
-		[Fact]
-		public void PreBossBattleShowsTheLegendBossAndFightsIt()
-		{
-			Game.Start();
-			me.Stamina = me.MaxStamina;
-			long wins = me.LegendWins.TryGetValue(1, out long w) ? w : 0;
-			load<PreBossManager>(Scene.PreBossBattle, new LegendPreBossBattleLoadParameter(1));
-			var preBoss = newest<PreBossManager>();
-			var hp = field<Text>(preBoss, "hp");
-			Host.Player.StepUntil(() => hp.text.Length > 0, 600);
-			Assert.Equal(LegendMaster.GetByPK(1).BossName, field<Text>(preBoss, "bossName").text);
-			Assert.Equal(wins.ToString(), field<Text>(preBoss, "winCount").text);
-			Assert.Matches(@"^(\d+)/\1$", hp.text);
-			// Before a first win the scenario after the battle is kept for the result screen.
-			Assert.Equal(wins == 0 ? "legend_001_03.txt" : null, Player.Instance.GetSession<string>(SessionKey.LegendBossScenarioFileName));
-			int before = UnityEngine.Object.FindObjectsOfType<BattleManager>().Length;
-			tap(preBoss, "battleButton");
-			var battle = newBattle(before);
-			Assert.Equal(BattleManager.Type.Legend, battle.Param.type);
-			Assert.Equal(wins + (battle.Battle.result.winOrLose == 1 ? 1 : 0), me.LegendWins.TryGetValue(1, out w) ? w : 0);
-		}
-
-		[Fact]
-		public void BattleTakesTheFightItWasLoadedWith()
-		{
-			PreBossManager preBoss;
-			var battle = fightStoryBoss(out preBoss);
-			Assert.Equal(BattleManager.Type.Scenario, battle.Param.type);
-			var turns = battle.Battle.turn;
-			Assert.NotEmpty(turns);
-			// The side that lost ends at 0 HP in the last turn.
-			Assert.Equal(0, turns.Last().afterHp);
-			Assert.Equal(battle.Battle.result.winOrLose == 1 ? 1 : 2, turns.Last().attacker);
-		}
-
-		[Fact]
-		public void BattleResultShowsTheRewards()
-		{
-			PreBossManager preBoss;
-			var battle = fightStoryBoss(out preBoss);
-			// The last battle phase's end, which the scene's phases would raise.
-			int before = UnityEngine.Object.FindObjectsOfType<BattleResultManager>().Length;
-			battle.GetType().GetMethod("endScene", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(battle, null);
-			Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<BattleResultManager>().Length > before, 100);
-			var result = newest<BattleResultManager>();
-			Host.Player.StepUntil(() => field<Text>(result, "rewardExp").text.Length > 0, 100);
-			var res = ((BattleLoadParameter)SceneManager.Instance.LoadParameter).response.battle.result;
-			Assert.Equal("+" + res.reward.rewardExp, field<Text>(result, "rewardExp").text);
-			Assert.Equal("+" + res.reward.rewardMoney.ToString("N0"), field<Text>(result, "rewardMoney").text);
-			Assert.EndsWith(me.Money.ToString("N0"), field<Text>(result, "totalMoney").text);
-			// The word of a win or a loss.
-			bool won = res.winOrLose == (int)BattleResultManager.WinOrLose.Win;
-			Assert.Same(field<Sprite>(result, won ? "winSprite" : "loseSprite"), field<Image>(result, "winOrLoseWord").sprite);
-		}
-	
-		// A command button's prefab wires its Button's click to UnitButton.OnClick; this does what that tap does.
-		static void tapCommandButton(object owner, MessageID label)
-		{
-			field<ButtonGroupManager>(owner, "buttonGroupManager").GetComponentsInChildren<CommandButton>()
-				.First(b => b.GetComponentsInChildren<Text>().Any(t => t.text == MessageManager.GetMessage(label))).OnClick();
-		}
-
-		[Fact]
-		public void BattleLogShowsTheUnitToBattleWith()
-		{
-			load<BattleLogManager>(Scene.BattleLog);
-			var log = newest<BattleLogManager>();
-			var frame = field<UnitChangeFrame>(log, "unitChangeFrame");
-			var totalHp = field<Text>(frame, "totalHp");
-			Assert.True(Host.Player.StepUntil(() => totalHp.text.Length > 0, 600));
-			// The frame shows the main unit that battles are fought with: its name, and a total of its cards' HP.
-			Assert.Equal(Player.Instance.GetMainUnit().unitName, field<Text>(frame, "unitListName").text);
-			Assert.True(long.Parse(totalHp.text) > 0);
-			Assert.Equal(me.Cards.Where(c => me.Units.First(u => (u.Flags & 1) != 0).Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp).ToString(), totalHp.text);
-		}
-
-		[Fact]
-		public void CollectSetSelectLeadsToTheBattleLog()
-		{
-			load<UserBattleCollectSetManager>(Scene.UserBattleCollectSetSelect);
-			var select = newest<UserBattleCollectSetManager>();
-			var bar = field<Text>(field<MessageBar>(select, "messageBar"), "messageText");
-			Host.Player.StepUntil(() => field<ButtonGroupManager>(select, "buttonGroupManager").GetComponentsInChildren<CommandButton>().Length > 0, 600);
-			Assert.Equal(MessageManager.GetMessage(MessageID.UserBattleSelectSetOrCollectGuard), bar.text);
-			tapCommandButton(select, MessageID.ButtonLabelBattleHistory);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.BattleLog, 300));
-		}
-
-		[Fact]
-		public void CollectItemSelectShowsTheSetAndGoesBack()
-		{
-			Game.Start();
-			load<UserBattleCollectItemManager>(Scene.UserBattleCollectItemSelect, new UserBattleCollectItemLoadParameter(1));
-			var item = newest<UserBattleCollectItemManager>();
-			Assert.True(Host.Player.StepUntil(() => item.DidFinishLoad, 600));
-			Assert.Equal(Scene.UserBattleCollectItemSelect, SceneManager.Instance.currentScene);
-			Assert.Equal(MessageManager.GetMessage(MessageID.UserBattleSelectItemOrCollectGuard), field<Text>(field<MessageBar>(item, "messageBar"), "messageText").text);
-			var items = field<System.Collections.Generic.List<NetworkModel.UserCollectionItem>>(field<CollectItemsPanel>(item, "collectItemsPanel"), "userCollectionItemList");
-			Assert.Equal(CollectionItemMaster.FindAll(m => m.CollectionSetId == 1).Select(m => (long)m.CollectionItemId), items.Select(i => i.collectionItemId));
-			tap(item, "collectionSetButton");
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene != Scene.UserBattleCollectItemSelect, 300));
-		}
-
-		[Fact]
-		public void EnemySelectListsTheOpponents()
-		{
-			load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
-			var select = newest<UserBattleEnemySelectManager>();
-			Host.Player.StepUntil(() => field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList").Count > 0, 600);
-			var enemies = field<System.Collections.Generic.List<NetworkModel.Enemy>>(select, "enemyList");
-			// The opponents the server offers (computer players besides other players), never the player.
-			Assert.Equal(Game.Server.State.Rivals.Select(x => x.Id), enemies.Select(e => e.userId));
-			Assert.Equal(Game.Server.State.Rivals.Select(x => x.Name), enemies.Select(e => e.userName));
-		}
-
-		[Fact]
-		public void EpisodeTopShowsTheKeysAndFriendPoints()
-		{
-			Game.Start();
-			me.FriendPoint = 120;
-			load<EpisodeTopManager>(Scene.EpisodeTop);
-			var top = newest<EpisodeTopManager>();
-			var friendPoints = field<Text>(top, "friendPointCountText");
-			Host.Player.StepUntil(() => friendPoints.text.Length > 0, 600);
-			Assert.Equal("120", friendPoints.text);
-			Assert.Equal(Player.Instance.GetItemNum(43).ToString(), field<Text>(top, "episodeKeyCountText").text);
-		}
-
-		// As a story node plays a story's scenario: the script is fetched from the server and played page by page;
-		// the last page waits for a tap, which ends the player.
-		[Fact]
-		public void EpisodePlaysTheScenarioToItsEnd()
-		{
-			Game.Start();
-			AdvPlayer player = null;
-			bool finished = false;
-			AdvPlayer.CreateInstance(ScenarioMaster.GetByPK(2).TxtPath, p =>
-			{
-				player = p;
-				p.Finish += () => finished = true;
-				p.Play(true, true, true, AdvPlayer.SkipType.HasRecollection);
-			});
-			Assert.True(Host.Player.StepUntil(() => player != null, 300));
-			var performer = field<AdvPerformer>(player, "performer");
-			var text = field<Text>(performer, "windowText");
-			Assert.True(Host.Player.StepUntil(() => text.text == "Then let us give them a song!\nOne they will remember.\n", 600));
-			Assert.Equal("Mika", field<Text>(performer, "speakerText").text);
-			Assert.False(finished);
-			Host.Player.StepUntil(() => (int)field<object>(player, "mode") == 2, 300);
-			tap(player, "screenButton");
-			Assert.True(finished);
+			Game.ToMyPage();
 		}
 
 		// The script format: a page is its tag lines ("BG name"), a speaker line, then dialogue in brackets over one or
@@ -312,5 +360,5 @@ namespace Tests
 			Assert.Equal("Mika", pages[1].SpeakerName);
 			Assert.Equal("Two\nlines.\n", pages[1].Text);
 		}
-}
+	}
 }

@@ -15,13 +15,15 @@ namespace UnityEngine.UI
         // Serialized, as the engine's are: unwritten content gives them blank parts.
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private RectTransform m_Viewport;
+        [SerializeField] private Scrollbar m_HorizontalScrollbar;
+        [SerializeField] private Scrollbar m_VerticalScrollbar;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
-        public Scrollbar horizontalScrollbar { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
+        public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { m_HorizontalScrollbar = value; } }
+        public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 

@@ -31,8 +31,10 @@ namespace UnityEngine.UI
         public class ScrollEvent : UnityEvent<float> { }
 
         private float m_Value;
+        // Serialized, as the engine's is: unwritten content gives it a blank part.
+        [SerializeField] private RectTransform m_HandleRect;
 
-        public RectTransform handleRect { get; set; }
+        public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; } }
         public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
 
         public float value
