@@ -191,8 +191,9 @@ namespace Tests
 			// A first win: the one button plays the story's scenario after the battle, then the map asks to share.
 			Assert.True(shows("label: " + MessageManager.GetMessage(MessageID.ButtonLabelEpisode)));
 			Assert.True(Host.Player.Tap("CommandButton(Clone)"));
-			Assert.True(waitsOnLastPage("Then let us give them a song!"));
-			Assert.True(Host.Player.Tap("screenButton"));
+			// Fast-forward runs the pages to the end.
+			Assert.True(tapOnceShown("menuButton"));
+			Assert.True(Host.Player.Tap("buttonControl/buttons[1]"));
 			Assert.True(reaches(Scene.Map));
 			playNewAreaClip();
 			Assert.True(Host.Player.StepUntil(() => shows(MessageManager.GetMessage(MessageID.ScenarioClearTwitterConfirm, "Episode 1")), 300));
@@ -238,6 +239,26 @@ namespace Tests
 			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
 			Assert.True(reaches(Scene.UserBattleCollectSetSelect));
 			afterBattleToMyPage();
+		}
+
+		// A user battle takes the main unit's cost in charisma: with less, the battle button offers the recovery items
+		// and fights none.
+		[Fact]
+		public void UserBattleWithoutTheUnitsCostInCharismaOffersRecovery()
+		{
+			onMyPage();
+			me.Stamina = Player.Instance.GetMainUnit().GetTotalCost() - 1;
+			me.StaminaTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			int fought = me.BattleLog.Count;
+			// As an item's battle button (CollectItemInfo) loads it.
+			Game.Load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
+			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<ItemUseListPopup>() != null, 300));
+			Host.Player.Step(30);
+			Assert.Equal(fought, me.BattleLog.Count);
+			Assert.Equal(Scene.UserBattleEnemySelect, SceneManager.Instance.currentScene);
+			me.Stamina = me.MaxStamina;
+			Game.ToMyPage();
 		}
 
 		// BattleLog (the battle history button of a collection set's screen): the user battles fought, and the unit
@@ -288,7 +309,7 @@ namespace Tests
 			Game.ToMyPage();
 		}
 
-		// The story player's menu: the log shows the pages played, auto plays on by itself, skip asks and ends it.
+		// The story player's menu: the log shows the pages played, skip asks and ends it, auto plays on by itself.
 		[Fact]
 		public void StoryPlayerLogAutoAndSkip()
 		{
