@@ -38,7 +38,7 @@ namespace Tests
 		static void switchMap(MapType type)
 		{
 			var before = UnityEngine.Object.FindObjectsOfType<MapManager>();
-			Assert.True(Host.Player.Tap("buttons[" + (int)type + "]"));
+			Assert.True(Host.Player.Tap("mapButtons/buttons[" + (int)type + "]"));
 			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<MapManager>().Any(m => !before.Contains(m) && m.DidFinishLoad), 600));
 			playNewAreaClip();
 		}
