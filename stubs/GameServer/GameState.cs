@@ -31,6 +31,9 @@ namespace GameServer
 		public long MaxStamina;
 		// Unix time from which the stamina above recovers (the game's charismaRecoveryTime).
 		public long StaminaTime;
+		// The tutorial (the game's TutorialKind): the step the player is at, and whether it is still going on.
+		public long TutorialStep;
+		public bool InTutorial;
 		public long LoginBonusDay = -1;   // the server day (unix time / 86400) of the last login bonus given
 		public long LoginBonusCount;      // the day of the login bonus sheet stamped last
 		public long ProfileCardId;
@@ -246,6 +249,9 @@ namespace GameServer
 		};
 		// While set, every API call but inspection answers ErrorCode.Maintenance.
 		public bool Maintenance;
+		// Whether a new player starts in the tutorial (env GAME_SERVER_TUTORIAL=1). Off: its later steps go through the
+		// map, battle, live and gacha screens, which don't play through in the host yet (README, Jobs).
+		public bool NewPlayerTutorial;
 		// Answered by the inspection API: true sends the client to InspectionUrl.
 		public bool UnderReview;
 		public string InspectionUrl = string.Empty;
@@ -292,6 +298,8 @@ namespace GameServer
 				MaxStamina = StartStamina,
 				Stamina = StartStamina,
 				StaminaTime = now,
+				InTutorial = NewPlayerTutorial,
+				TutorialStep = NewPlayerTutorial ? 40 : 0,   // TutorialKind.SelectCharacter, the first step
 			};
 			p.UserCode = (100000000 + p.Id).ToString(System.Globalization.CultureInfo.InvariantCulture);
 			p.Name = "Player" + p.UserCode;

@@ -102,6 +102,7 @@ namespace GameServer
 				["downloadConfig"] = new JsonObject { ["domain"] = server.Url + "/", ["subDomain"] = string.Empty, ["oneByOneDownloadPath"] = Server.ResourcePrefix },
 				["userOrnamentList"] = new JsonArray(),
 				["ingCharacterList"] = new JsonArray(),
+				["tutorial"] = tutorial(p),
 			};
 			// Cards are reported new once.
 			p.Cards.ForEach(c => c.New = false);

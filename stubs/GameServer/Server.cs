@@ -96,7 +96,8 @@ namespace GameServer
 					}
 					continue;
 				}
-				return new Server(listener, p, new GameState(), master, resources);
+				var state = new GameState { NewPlayerTutorial = Environment.GetEnvironmentVariable("GAME_SERVER_TUTORIAL") == "1" };
+				return new Server(listener, p, state, master, resources);
 			}
 		}
 

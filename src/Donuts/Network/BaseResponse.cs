@@ -7,5 +7,9 @@ namespace Donuts.Network
 	public class BaseResponse
 	{
 		public static string ApiName = string.Empty;
+
+		/// <summary> The player's tutorial step, in the answers that carry it (Request hands it to TutorialManager). </summary>
+		[Donuts.Datas.JsonField]
+		public NetworkModel.Tutorial tutorial { get; private set; }
 	}
 }

@@ -108,6 +108,9 @@ namespace Donuts.Network
 			// Text that is not JSON throws here; the logged exception reaches ErrorManager, which
 			// treats a non-JSON last response as a connection problem.
 			T res = Json.Parse<T>(text);
+			if (res != null && res.tutorial != null) {
+				global::TutorialManager.Instance.UpdateState(res.tutorial);
+			}
 			if (OnSuccess != null) {
 				OnSuccess(res);
 			}
