@@ -50,6 +50,8 @@ namespace Host
 			{ "EventBoxGachaResultManager GachaResultManagerBase.execType", GachaExecType.EventBox },
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// The download screen's characters (the tutorial's pick): one the master knows.
+			{ "DownloadCharaPanel Data.CharacterId", 1 },
 
 			// Story map, battles, user battles, episodes
 

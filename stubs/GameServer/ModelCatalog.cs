@@ -68,9 +68,14 @@ namespace GameServer
 
 		// Every [JsonField] member present: 0, false, "", empty arrays and lists, nested objects filled the same way
 		// down to MaxDepth (deeper, and a type already being filled further up, give null).
+		// The answers' common part (BaseResponse: the player's tutorial step) is left to the handlers that know it.
 		public static JsonObject Fill(Type type)
 		{
-			return fillObject(type, 0, new HashSet<Type>());
+			JsonObject obj = fillObject(type, 0, new HashSet<Type>());
+			foreach (PropertyInfo p in typeof(BaseResponse).GetProperties()) {
+				obj.Remove(p.Name);
+			}
+			return obj;
 		}
 
 		static JsonObject fillObject(Type type, int depth, HashSet<Type> open)
