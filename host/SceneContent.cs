@@ -22,6 +22,8 @@ namespace Host
 			{ "ImageString.customSprites", 8 },
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// MyPage's lesson ticket popup: a node a ticket it lists (LessonTicketPopupManager.LessonTicketIds).
+			{ "LessonTicketPopupManager.ticketNodes", 2 },
 
 			// Story map, battles, user battles, episodes
 

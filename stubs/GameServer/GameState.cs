@@ -252,6 +252,8 @@ namespace GameServer
 		// Whether a new player starts in the tutorial (env GAME_SERVER_TUTORIAL=1). Off: its later steps go through the
 		// map, battle, live and gacha screens, which don't play through in the host yet (README, Jobs).
 		public bool NewPlayerTutorial;
+		// The pages of update information MyPage's menu shows (ResMyPage.updateInfoPage).
+		public int UpdateInfoPages = 1;
 		// Answered by the inspection API: true sends the client to InspectionUrl.
 		public bool UnderReview;
 		public string InspectionUrl = string.Empty;

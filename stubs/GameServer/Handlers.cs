@@ -211,7 +211,7 @@ namespace GameServer
 				["message"] = string.Empty,
 				["character"] = new JsonObject { ["cardId"] = p.ProfileCardId, ["voiceDownloadFlg"] = false, ["charaVoice"] = voices },
 				["background"] = new JsonArray(new JsonObject { ["id"] = 0, ["filename"] = server.BackgroundFile }),
-				["updateInfoPage"] = 0,
+				["updateInfoPage"] = state.UpdateInfoPages,
 				["updateInfoVersion"] = string.Empty,
 				["subRev"] = r.GetLong("subRev"),
 				["loginBonusList"] = loginBonus,
