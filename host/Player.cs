@@ -48,12 +48,13 @@ namespace Host
 		}
 
 		// The objects that the boot scene holds under "DontDestroyObjects" besides Boot: the managers that live
-		// through every scene and that the game finds in its scene rather than creating them.
+		// through every scene and that the game finds in its scene rather than creating them, and FacebookManager,
+		// which nothing creates and which starts the Facebook SDK at its Awake.
 		static readonly Type[] bootSceneObjects =
 		{
 			typeof(ConnectingManager), typeof(InputBlocker), typeof(ErrorManager), typeof(BackgroundManager),
 			typeof(TitleDisplayManager), typeof(ResourceManager), typeof(Returner), typeof(TutorialPointerManager),
-			typeof(SoundManager),
+			typeof(SoundManager), typeof(FacebookManager),
 		};
 
 		// The boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
@@ -217,10 +218,13 @@ namespace Host
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
-		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
+		// Taps the active button (or other click handler) on the object of that name, else the one whose label (a text
+		// in it) reads so, as copies of one button stand under one name; answers whether one was found.
 		public static bool Tap(string objectName)
 		{
-			var target = ActiveObjects().FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null);
+			var buttons = ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).ToList();
+			var target = buttons.FirstOrDefault(o => o.name == objectName)
+				?? buttons.FirstOrDefault(o => o.GetComponentsInChildren<Text>().Any(t => t.text == objectName));
 			if (target == null)
 			{
 				return false;

@@ -24,6 +24,8 @@ namespace Host
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 			// MyPage's lesson ticket popup: a node a ticket it lists (LessonTicketPopupManager.LessonTicketIds).
 			{ "LessonTicketPopupManager.ticketNodes", 2 },
+			// "Object Type": blank parts that a lookup of many finds. Title's transfer popup: the code and the password.
+			{ "Inherit InputFieldEvent", 2 },
 
 			// Story map, battles, user battles, episodes
 
@@ -122,6 +124,12 @@ namespace Host
 		{
 			int count;
 			return find(counts, field, owner, out count) ? count : DefaultCount;
+		}
+
+		public override int Count(GameObject at, Type type)
+		{
+			int count;
+			return counts.TryGetValue(at.name.Replace("(Clone)", string.Empty) + " " + type.Name, out count) ? count : 1;
 		}
 
 		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)

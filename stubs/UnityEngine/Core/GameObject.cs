@@ -117,15 +117,20 @@ namespace UnityEngine
         }
 
         // Self first, then descendants depth first; inactive objects are skipped unless includeInactive. Unwritten
-        // content that holds none holds one blank.
+        // content that holds none holds one blank, or as many as the content says (named "Type[i]" then).
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
             Collect(this, includeInactive, found);
             if (found.Count == 0 && isPlaceholder && (includeInactive || activeInHierarchy))
             {
-                T blank = GetComponentInChildren<T>(includeInactive);
-                if (blank != null) found.Add(blank);
+                int count = EnginePlayer.Content.Count(this, typeof(T));
+                for (int i = 0; i < count; i++)
+                {
+                    T blank = count == 1 ? GetComponentInChildren<T>(includeInactive)
+                        : (T)(object)EnginePlayer.BlankComponent(EnginePlayer.BlankChild(transform, typeof(T).Name + "[" + i + "]").gameObject, typeof(T));
+                    if (blank != null) found.Add(blank);
+                }
             }
             return found.ToArray();
         }
