@@ -219,12 +219,13 @@ namespace Host
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
 		// Taps the active button (or other click handler) on the object of that name, else the one whose label (a text
-		// in it) reads so, as copies of one button stand under one name; answers whether one was found.
+		// in it, the nearest) reads so, as copies of one button stand under one name; answers whether one was found.
 		public static bool Tap(string objectName)
 		{
 			var buttons = ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).ToList();
 			var target = buttons.FirstOrDefault(o => o.name == objectName)
-				?? buttons.FirstOrDefault(o => o.GetComponentsInChildren<Text>().Any(t => t.text == objectName));
+				?? buttons.Where(o => o.GetComponentsInChildren<Text>().Any(t => t.text == objectName))
+					.OrderBy(o => o.GetComponentsInChildren<Text>().Length).FirstOrDefault();
 			if (target == null)
 			{
 				return false;

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Donuts.Network;
 using NetworkModel;
@@ -5,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	// Title (login with the stored user, account transfer), Download, LoginBonus, MyPage, Tutorial, SNS.
+	// Title (login with the stored user, account transfer, a new player's tutorial), LoginBonus, MyPage, SNS, Download.
 	public class AccountTests
 	{
 		static bool requestSucceeds()
@@ -19,6 +20,109 @@ namespace Tests
 			return ok == true;
 		}
 
+		static bool shows(string text)
+		{
+			return Host.Player.Texts().Any(t => t.EndsWith(": " + text));
+		}
+
+		static bool showsLabel(MessageID label)
+		{
+			return shows(MessageManager.GetMessage(label));
+		}
+
+		// A player taps once the popups on screen have slid in or out (the game blocks input until then).
+		static bool tap(string name)
+		{
+			return free() && Host.Player.Tap(name);
+		}
+
+		static bool free()
+		{
+			return Host.Player.StepUntil(() => !UnityEngine.Object.FindObjectsOfType<iTween>().Any(t => inPopup(t.transform)), 600);
+		}
+
+		static bool inPopup(UnityEngine.Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				foreach (var part in t.GetComponents<UnityEngine.MonoBehaviour>())
+				{
+					for (Type type = part.GetType(); type != null; type = type.BaseType)
+					{
+						if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(BasePopUp<>))
+						{
+							return true;
+						}
+					}
+				}
+			}
+			return false;
+		}
+
+		// A SimplePopup's buttons: the first (Yes, Decide, OK) and its copy (No, Cancel); their prefab wires the
+		// button's click to CanvasButton.OnClick, which this sends as that wiring would, once the popup before it has
+		// closed and this one has slid in.
+		static void answer(bool first)
+		{
+			bool sent = false;
+			Assert.True(free() && Host.Player.StepUntil(() => sent || (UnityEngine.Object.FindObjectsOfType<SimplePopup>().Count(shown) == 1
+				&& (sent = Host.Player.Send(first ? "CanvasButton" : "CanvasButton(Clone)", "OnClick"))), 600));
+		}
+
+		// A popup on screen: one that has closed keeps no background.
+		static bool shown(SimplePopup popup)
+		{
+			var background = popup.transform.Find("Background");
+			return popup.gameObject.activeInHierarchy && background != null && background.gameObject.activeInHierarchy;
+		}
+
+		// Taps the scenario on screen through (a page a tap) until the condition holds.
+		static bool tapThroughScenario(Func<bool> until)
+		{
+			return Host.Player.StepUntil(() =>
+			{
+				if (until())
+				{
+					return true;
+				}
+				Host.Player.Tap("screenButton");
+				return false;
+			}, 1200);
+		}
+
+		// Title as a player finds it: loaded, its fade ended (the clip's event), the menu open.
+		static void openTitleMenu()
+		{
+			Game.Load<TitleManager>(Scene.Title);
+			Assert.True(Host.Player.Send("OnFadeComplete"));
+			Assert.True(tap("menuButton"));
+		}
+
+		// The title menu's transfer button, then "ID and password": the code and password typed, decide.
+		static void transfer(string code, string password)
+		{
+			Assert.True(tap("inheritButton"));
+			Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelIdPassword), 300));
+			Assert.True(tap(MessageManager.GetMessage(MessageID.ButtonLabelIdPassword)));
+			Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelDecide), 300));
+			Assert.True(free() && Host.Player.TypeText("InputFieldEvent[0]", code));
+			Assert.True(Host.Player.TypeText("InputFieldEvent[1]", password));
+			answer(true);
+		}
+
+		// The start button; a device whose downloaded files are missing is asked to repair them first (OK).
+		static void tapStart(Func<bool> until)
+		{
+			Assert.True(tap("startButton"));
+			Assert.True(Host.Player.StepUntil(() => until() || shows(MessageManager.GetMessage(MessageID.RepairResources)), 900));
+			if (!until())
+			{
+				answer(true);
+				Assert.True(Host.Player.StepUntil(until, 900));
+			}
+		}
+
+		// A known player logs in with the stored user and key and goes on to MyPage, not to the tutorial.
 		[Fact]
 		public void TitleLogsInWithTheStoredUser()
 		{
@@ -26,41 +130,144 @@ namespace Tests
 			long user = ApiClient.Instance.UserId;
 			Game.Load<TitleManager>(Scene.Title);
 			Host.Player.Send("OnFadeComplete");
-			Assert.True(Host.Player.Tap("startButton"));
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage));
+			tapStart(() => SceneManager.Instance.LoadingScene == Scene.MyPage);
 			Assert.Single(Game.Server.State.Players);
 			Assert.Equal(user, ApiClient.Instance.UserId);
+			Assert.False(TutorialManager.Instance.InTutorial);
+			Game.ToMyPage();
 		}
 
-		// The transfer popup's decide button hands the typed code and password to ConnectInherit; the device then
-		// holds the new key that the server issued, and the old one no longer works.
+		// The transfer popup: a wrong password shows the server's error and leaves the account where it is; the right
+		// code and password hand it to this device, which holds the new key and logs in with it.
 		[Fact]
 		public void TitleTransfersTheAccountByCodeAndPassword()
 		{
 			Game.Start();
 			var player = Game.Server.State.Players.Single();
 			string oldKey = player.Uuid;
-			var title = Game.Load<TitleManager>(Scene.Title);
-			title.ConnectInherit(player.UserCode, "wrong password");
-			Host.Player.Step(60);
+			openTitleMenu();
+			transfer(player.UserCode, "wrong password");
+			Assert.True(Host.Player.StepUntil(() => shows("The ID or the password is wrong."), 300));
 			Assert.Equal(oldKey, player.Uuid);
+			answer(true);
 			Assert.True(requestSucceeds());
 
-			title.ConnectInherit(player.UserCode, player.Password);
-			Assert.True(Host.Player.StepUntil(() => player.Uuid != oldKey));
-			// The device saves the new key and logs in with it.
-			Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 300);
-			Host.Player.Step(60);
+			Assert.True(tap("menuButton"));
+			transfer(player.UserCode, player.Password);
+			Assert.True(Host.Player.StepUntil(() => player.Uuid != oldKey && SceneManager.Instance.currentScene == Scene.MyPage, 900));
 			Assert.True(requestSucceeds());
 		}
 
+		// A new player (the server puts new players in the tutorial) signs up from the title menu's "new game" and is
+		// taken through the tutorial: the favourite character picked on the download screen, the prologue, the name
+		// typed, the type chosen, then the tutorial's map. The device then goes back to its own account.
 		[Fact]
-		public void LoginBonusStampsTheDayAndSendsItsReward()
+		public void TutorialTakesANewPlayerFromThePickToTheMap()
+		{
+			Game.Start();
+			var me = Game.Server.State.Players.Single();
+			Game.Server.State.NewPlayerTutorial = true;
+			GameServer.PlayerState fresh = null;
+			try
+			{
+				openTitleMenu();
+				Assert.True(tap("newButton"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.StartNewGame), 300));
+				answer(true);
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.LastConfirm), 300));
+				answer(true);
+				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Download, 900));
+				fresh = Game.Server.State.Players.Single(p => p != me);
+				Assert.True(TutorialManager.Instance.InTutorial);
+
+				// The pick's scenario (the screen comes back when it ends), the screen's decide (wired in the scene), Yes.
+				var download = UnityEngine.Object.FindObjectsOfType<DownloadManager>().Last();
+				Assert.True(tapThroughScenario(() => download.transform.localPosition.y == 0));
+				Assert.True(free() && Host.Player.Send("Decide"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
+				answer(true);
+				Assert.True(Host.Player.StepUntil(() => fresh.Cards.Count == 4, 300));
+				Assert.Equal(1, Game.Server.Master.CharacterOf(fresh.Cards.Last().CardId));
+				// Its scenario, then the title again (at once if the download has finished, else when it has: OK, finish):
+				// the next login brings the next step.
+				string complete = MessageManager.GetMessage(MessageID.DownloadComplete);
+				Assert.True(tapThroughScenario(() => SceneManager.Instance.currentScene == Scene.Title || shows(complete)));
+				if (SceneManager.Instance.currentScene != Scene.Title)
+				{
+					answer(true);
+					Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("finishButton"), 300));
+					Assert.True(tap("finishButton"));
+					Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Title, 600));
+				}
+				Assert.True(Host.Player.Send("OnFadeComplete"));
+				tapStart(() => SceneManager.Instance.currentScene == Scene.Tutorial);
+
+				// The prologue, then the name.
+				Assert.True(tapThroughScenario(() => showsLabel(MessageID.TutorialSetName)));
+				Assert.True(free() && Host.Player.TypeText("inputField", "Taro"));
+				Assert.True(Host.Player.Send("decisionButton", "OnClick"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
+				answer(true);
+				Assert.True(Host.Player.StepUntil(() => fresh.Name == "Taro", 300));
+
+				// The type scenario, then the type (the second) and its confirmation.
+				Assert.True(tapThroughScenario(() => Host.Player.Buttons().Contains("typeUnits[2]")));
+				Assert.True(tap("typeUnits[2]"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelDecide), 300));
+				Assert.True(free() && Host.Player.Send("decisionButton", "OnClick"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
+				answer(true);
+				Assert.True(tapThroughScenario(() => SceneManager.Instance.currentScene == Scene.Map));
+				Assert.Equal(2, fresh.TypeId);
+				Assert.Equal(3, fresh.TutorialStep);
+				Assert.True(TutorialManager.Instance.InTutorial);
+				Assert.Equal(TutorialKind.SelectType, TutorialManager.Instance.Kind);
+			}
+			finally
+			{
+				Game.Server.State.NewPlayerTutorial = false;
+				if (fresh != null)
+				{
+					Game.Server.State.RemovePlayer(fresh);
+				}
+				// Back to the device's own account: the tutorial is left where it stands (a player can't leave it, so
+				// its scenario's input block is lifted), the title's transfer takes the account back.
+				InputBlocker.Instance.ForceRelease();
+				openTitleMenu();
+				transfer(me.UserCode, me.Password);
+				Host.Player.StepUntil(() => ApiClient.Instance.UserId == me.Id && SceneManager.Instance.currentScene == Scene.MyPage, 900);
+			}
+			Assert.False(TutorialManager.Instance.InTutorial);
+		}
+
+		// The first MyPage of a day shows the day's login bonus: the sheet is stamped, its reward is in the present box,
+		// the reward popup shows, and tapping on goes to MyPage.
+		[Fact]
+		public void LoginBonusShowsOnTheFirstMyPageOfADay()
 		{
 			Game.Start();
 			var player = Game.Server.State.Players.Single();
-			Assert.Equal(1, player.LoginBonusCount);
-			Assert.Contains(player.Presents, p => p.Message == "Login bonus day 1" && p.Num == 1000);
+			long day = player.LoginBonusCount, stamped = player.LoginBonusDay;
+			var clock = Game.Server.Now;
+			Game.Server.Now = () => clock() + 86400;
+			try
+			{
+				Host.Player.LoadScene("MyPage");
+				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LoginBonus, 900));
+				Assert.True(Host.Player.StepUntil(() => shows("Login bonus"), 900));
+				Assert.Equal(day + 1, player.LoginBonusCount);
+				Assert.Contains(player.Presents, p => p.Message == "Login bonus day " + (day + 1));
+				// The reward popup closes, then the screen is tapped on.
+				Assert.True(tap("Background"));
+				Assert.True(Host.Player.StepUntil(() => !Host.Player.Buttons().Contains("Background"), 300));
+				Assert.True(tap("nextButton"));
+				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 900));
+			}
+			finally
+			{
+				Game.Server.Now = clock;
+				player.LoginBonusDay = stamped;
+			}
 		}
 
 		[Fact]
@@ -68,42 +275,83 @@ namespace Tests
 		{
 			Game.Load<DownloadManager>(Scene.Download);
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.EndsWith("Download Complete"))));
+			Game.ToMyPage();
 		}
 
-		// MyPage's own buttons lead on to their scenes (its menu's buttons are scene content that is not written).
-		[Fact]
-		public void MyPageButtonLoadsItsScene()
+		static MyPageManager myPage()
 		{
 			Game.ToMyPage();
-			Assert.True(Host.Player.Tap("present"));
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Present));
+			var page = UnityEngine.Object.FindObjectsOfType<MyPageManager>().Last();
+			Assert.True(Host.Player.StepUntil(() => page.DidFinishLoad, 600));
+			return page;
 		}
 
-		// The tutorial asks for its type images first; the screen then stops where it fills the type slots, a serialized
-		// array that is scene content.
+		// MyPage's buttons lead on: a page button to its scene, the character to a line of its own, the side menu's
+		// buttons to a popup that asks the server (dormitories), a popup of the page's own (update information) and a
+		// scene (SNS).
 		[Fact]
-		public void TutorialLoadsTheTypeImages()
+		public void MyPageButtonsLeadToTheirScreensAndPopups()
 		{
-			Game.Start();
-			var asked = new System.Collections.Concurrent.ConcurrentQueue<string>();
-			Game.Server.Log = asked.Enqueue;
+			myPage();
+			Assert.True(tap("present"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Present));
+
+			myPage();
+			Assert.True(tap("Character1"));
+			Assert.Contains("message: Hm? What is it?", Host.Player.Texts());
+
+			Assert.True(tap("menu"));
+			Assert.True(tap("buttons[3]"));
+			Assert.True(Host.Player.StepUntil(() => shows("Dormitory 1"), 300));
+
+			myPage();
+			Assert.True(tap("menu"));
+			Assert.True(tap("buttons[14]"));
+			Assert.True(Host.Player.StepUntil(() => shows("/ " + Game.Server.State.UpdateInfoPages), 300));
+
+			myPage();
+			Assert.True(tap("menu"));
+			Assert.True(tap("buttons[15]"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SNS, 600));
+			Game.ToMyPage();
+		}
+
+		// The SNS screen shows the signed-in user's links; linking Facebook asks first: No leaves it, Yes goes to the
+		// sign-in, which answers cancelled (nothing linked) unless the player signs in, when the link is made and shown.
+		[Fact]
+		public void SnsLinkAsksFirstAndShowsWhatTheSignInAnswers()
+		{
+			var sns = Game.Load<SNSSyncManager>(Scene.SNS);
+			Assert.True(Host.Player.StepUntil(() => sns.DidFinishLoad, 600));
+			Assert.Contains("facebookText: ยังไม่ได้เชื่อมต่อไอดี", Host.Player.Texts());
+			var user = Firebase.Auth.FirebaseAuth.DefaultInstance.CurrentUser;
 			try
 			{
-				SceneManager.Instance.LoadScene(Scene.Tutorial);
-				Assert.True(Host.Player.StepUntil(() => asked.Any(line => line.Contains("tuto_chara_vocal_02.png")), 300));
+				Assert.True(tap("FacebookBtn"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelNo), 300));
+				answer(false);
+				Assert.True(Host.Player.StepUntil(() => !showsLabel(MessageID.ButtonLabelNo), 300));
+
+				Assert.True(tap("FacebookBtn"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
+				answer(true);
+				Assert.True(Host.Player.StepUntil(() => !showsLabel(MessageID.ButtonLabelYes), 300));
+				Assert.Contains("facebookText: ยังไม่ได้เชื่อมต่อไอดี", Host.Player.Texts());
+				Assert.DoesNotContain(user.ProviderData, p => p.ProviderId == "facebook.com");
+
+				Facebook.Unity.FB.TestAccessToken = new Facebook.Unity.AccessToken("fb-token", "fb-user", DateTime.Now.AddDays(1), new[] { "public_profile" });
+				Assert.True(tap("FacebookBtn"));
+				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
+				answer(true);
+				Assert.True(Host.Player.StepUntil(() => shows("ซิงค์ข้อมูลเรียบร้อย"), 600));
+				Assert.Contains(user.ProviderData, p => p.ProviderId == "facebook.com");
+				Assert.DoesNotContain("facebookText: ยังไม่ได้เชื่อมต่อไอดี", Host.Player.Texts());
 			}
 			finally
 			{
-				Game.Server.Log = null;
+				Facebook.Unity.FB.TestAccessToken = null;
 				Game.ToMyPage();
 			}
-		}
-
-		[Fact]
-		public void SnsShowsTheLinksOfTheSignedInUser()
-		{
-			Game.Load<SNSSyncManager>(Scene.SNS);
-			Assert.Contains("facebookText: ยังไม่ได้เชื่อมต่อไอดี", Host.Player.Texts());
 		}
 	}
 }

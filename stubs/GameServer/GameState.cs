@@ -277,6 +277,12 @@ namespace GameServer
 		public readonly List<PlayerState> Rivals = new List<PlayerState>();
 		public int RivalCount = 3;
 
+		// Drops a player and its account (a test's cleanup after a sign-up of its own).
+		public void RemovePlayer(PlayerState p)
+		{
+			players.Remove(p);
+		}
+
 		public PlayerState Find(long id)
 		{
 			return players.FirstOrDefault(p => p.Id == id);
