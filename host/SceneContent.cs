@@ -22,6 +22,10 @@ namespace Host
 			{ "ImageString.customSprites", 8 },
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// MyPage's lesson ticket popup: a node a ticket it lists (LessonTicketPopupManager.LessonTicketIds).
+			{ "LessonTicketPopupManager.ticketNodes", 2 },
+			// "Object Type": blank parts that a lookup of many finds. Title's transfer popup: the code and the password.
+			{ "Inherit InputFieldEvent", 2 },
 
 			// Story map, battles, user battles, episodes
 
@@ -53,6 +57,8 @@ namespace Host
 			{ "EventBoxGachaResultManager GachaResultManagerBase.execType", GachaExecType.EventBox },
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// The download screen's characters (the tutorial's pick): one the master knows.
+			{ "DownloadCharaPanel Data.CharacterId", 1 },
 
 			// Story map, battles, user battles, episodes
 
@@ -208,6 +214,12 @@ namespace Host
 		{
 			components = components ?? game.GetTypes().Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).OrderBy(t => t.Name).ToArray();
 			return components.Where(type.IsAssignableFrom).ToArray();
+		}
+
+		public override int Count(GameObject at, Type type)
+		{
+			int count;
+			return counts.TryGetValue(at.name.Replace("(Clone)", string.Empty) + " " + type.Name, out count) ? count : 1;
 		}
 
 		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)

@@ -102,6 +102,7 @@ namespace GameServer
 				["downloadConfig"] = new JsonObject { ["domain"] = server.Url + "/", ["subDomain"] = string.Empty, ["oneByOneDownloadPath"] = Server.ResourcePrefix },
 				["userOrnamentList"] = new JsonArray(),
 				["ingCharacterList"] = new JsonArray(),
+				["tutorial"] = tutorial(p),
 			};
 			// Cards are reported new once.
 			p.Cards.ForEach(c => c.New = false);
@@ -210,7 +211,7 @@ namespace GameServer
 				["message"] = string.Empty,
 				["character"] = new JsonObject { ["cardId"] = p.ProfileCardId, ["voiceDownloadFlg"] = false, ["charaVoice"] = voices },
 				["background"] = new JsonArray(new JsonObject { ["id"] = 0, ["filename"] = server.BackgroundFile }),
-				["updateInfoPage"] = 0,
+				["updateInfoPage"] = state.UpdateInfoPages,
 				["updateInfoVersion"] = string.Empty,
 				["subRev"] = r.GetLong("subRev"),
 				["loginBonusList"] = loginBonus,
