@@ -56,9 +56,42 @@ namespace Host
 			typeof(SoundManager),
 		};
 
-		// The boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
+		// The parts a scene holds beside its root, each on an object of its own: an event box draw's result is shown by its
+		// own result manager (GachaResult's root shows a normal draw's).
+		static readonly Dictionary<string, Type[]> besideRoot = new Dictionary<string, Type[]>
+		{
+			{ "GachaResult", new[] { typeof(EventBoxGachaResultManager) } },
+		};
+
+		// The parts a scene holds beside its root; the boot scene holds Boot (with its logo and the message data) and
+		// the "DontDestroyObjects" object.
 		static void OnSceneBuilt(UnityEngine.SceneManagement.Scene scene, GameObject root)
 		{
+			Type[] beside;
+			if (root != null && besideRoot.TryGetValue(scene.name, out beside))
+			{
+				var manager = root.GetComponents<MonoBehaviour>().First();
+				foreach (var type in beside)
+				{
+					// On the same screen it holds the root's parts under the fields that both classes have; blanks
+					// stand for its own.
+					EnginePlayer.CreateRoot(type.Name, null, false, go =>
+					{
+						var part = go.AddComponent(type);
+						for (var t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+						{
+							foreach (var f in t.IsInstanceOfType(manager) ? t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) : new FieldInfo[0])
+							{
+								if (f.GetValue(manager) is UnityEngine.Object shared)
+								{
+									f.SetValue(part, shared);
+								}
+							}
+						}
+						EnginePlayer.FillPlaceholders(part);
+					});
+				}
+			}
 			if (scene.name != "Boot" || root == null)
 			{
 				return;

@@ -30,6 +30,9 @@ namespace Host
 			// Lessons
 
 			// Shops, coin purchase, prize shop, gacha
+			// One a frame of its end-frame tables (BackCardEndFrames, ShowEndFrames).
+			{ "ScoutCaravanManager.backCards", 5 },
+			{ "ScoutCaravanManager.shows", 2 },
 
 			// Lives and live battles
 
@@ -110,6 +113,46 @@ namespace Host
 			}
 		}
 
+		// "Class.field" or "OwnerClass Class.field": its blank object (each blank element) starts hidden, as a part that
+		// the code shows itself stands in the written scene.
+		static readonly HashSet<string> hidden = new HashSet<string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+			// The draw's sprites: each shown (and so played) by the code in its turn.
+			"ScoutCaravanManager.shows", "ScoutCaravanManager.backCards", "ScoutCaravanManager.cards", "ScoutCaravanManager.star",
+			"SeventhAuditionManager.silver", "SeventhAuditionManager.gold", "SeventhAuditionManager.platinum",
+			"SeventhAuditionAnimation.onceAnimes", "SeventhAuditionAnimation.lights", "SeventhAuditionAnimation.cards",
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
+		public override bool Hidden(FieldInfo field, Component owner)
+		{
+			return hidden.Contains(owner.GetType().Name + " " + key(field)) || hidden.Contains(key(field));
+		}
+
+		// A "Class.field.targetGraphic" line of the classes: the graphic of a blank button of that field.
+		public override Type Graphic(FieldInfo field)
+		{
+			string name;
+			return classes.TryGetValue(key(field) + ".targetGraphic", out name) ? typeof(GameObject).Assembly.GetType(name, true) : null;
+		}
+
 		// A reference to what a component above holds under another field (one object that the written scene refers to
 		// from two places).
 		class Link
@@ -144,6 +187,10 @@ namespace Host
 			// Lessons
 
 			// Shops, coin purchase, prize shop, gacha
+			{ "GachaResultManager TabListMenu.nodeBaseList", "GachaMenuNode" },
+			{ "EventBoxGachaResultManager TabListMenu.nodeBaseList", "GachaMenuNode" },
+			// "Class.field.targetGraphic": the graphic that a blank button of that field shows.
+			{ "GachaLikeSceneBase.banner.targetGraphic", "UnityEngine.UI.RawImage" },
 
 			// Lives and live battles
 

@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        internal Component AddComponent(Type type)
+        public Component AddComponent(Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (Type required in RequiredComponents(type))
