@@ -67,6 +67,8 @@ namespace GameServer
 			new GachaOffer { Id = 2, Name = "Audition", Category = 2, Options = new[] {
 				new DrawOption { Id = 201, Name = "Audition x1", Payment = PayCoin, Price = 50, Count = 1 },
 				new DrawOption { Id = 202, Name = "Audition x10", Payment = PayCoin, Price = 500, Count = 10 },
+				// The audition ticket (the client's default ticket, Ticket26) that a coin gacha's tab counts.
+				new DrawOption { Id = 203, Name = "Audition Ticket x1", Payment = PayTicket, Price = 1, Count = 1, TicketItemId = 26 },
 			} },
 			new GachaOffer { Id = 3, Name = "Event Box", Category = 3, EventBox = true, Options = new[] {
 				new DrawOption { Id = 301, Name = "Event Box x1", Payment = PayEventPoint, Price = 100, Count = 1 },
@@ -345,7 +347,8 @@ namespace GameServer
 		{
 			var o = new JsonObject {
 				["description"] = g.Name + ": draw " + string.Join(" or ", g.Options.Select(d => d.Count)) + ".",
-				["url"] = string.Empty,
+				// The event box's page of its contents (the box panel holds the button that opens it).
+				["url"] = g.EventBox ? server.Url + "/gacha/box" : string.Empty,
 				["category"] = g.Category,
 				["chanceAffectedFlg"] = false,
 				["bannerPath"] = "gacha_banner_" + g.Id + ".png",
@@ -357,7 +360,8 @@ namespace GameServer
 					["gachaId"] = d.Id,
 					["gachaName"] = d.Name,
 					["paymentType"] = d.Payment,
-					["usePoint"] = d.Price,
+					// The price of one card of it (the client shows usePoint * continueNum as the draw's price).
+					["usePoint"] = d.Price / d.Count,
 					["ticketItemId"] = d.TicketItemId,
 					["continueNum"] = d.Count,
 					["buttonText"] = d.Name,
