@@ -1,62 +1,148 @@
-using System.Collections.Generic;
+using System;
 using System.Linq;
-using System.Reflection;
 using Donuts.Common;
-using Donuts.Network;
+using Donuts.Datas;
 using NetworkModel;
 using Xunit;
-using EngineScenes = UnityEngine.SceneManagement.SceneManager;
 
 namespace Tests
 {
-	// Shops and gacha: Shop, CoinPurchase, PrizeShop, Gacha, EventBoxGacha, and a draw's scenes ScoutCaravan,
-	// SeventhAudition and GachaResult.
-	public class ShopsTests : System.IDisposable
+	// Shops and gacha, played from the screens: Shop, CoinPurchase, PrizeShop, Gacha, EventBoxGacha, and a draw's
+	// scenes ScoutCaravan, SeventhAudition and GachaResult.
+	public class ShopsTests : IDisposable
 	{
-		// A popup with a button never shows here (its button part, Popup/Parts/Button, is prefab content that is not
-		// written), so it keeps holding the input blocker it took; as the player would close it, each test closes
-		// what it left open so later tests can tap.
+		// A test that fails leaves its popup open over the next screens: closed here, so the next test starts on MyPage
+		// with nothing over it.
 		public void Dispose()
 		{
 			foreach (var popup in UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().Where(t => t.gameObject.name == "PopupCanvas").ToList()) {
 				UnityEngine.Object.Destroy(popup.gameObject);
 			}
 			InputBlocker.Instance.ForceRelease();
-			Host.Player.Step();
+			Game.ToMyPage();
 		}
 
 		static GameServer.PlayerState player
 		{
-			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
+			get { return Game.Server.State.Find(Donuts.Network.ApiClient.Instance.UserId); }
 		}
 
-		// MyPage's shop button: the shop asks for its list and shows the player's coins (its tab menu is scene content);
-		// its coin button leads to the coin shop.
-		[Fact]
-		public void ShopShowsTheCoins()
+		static string message(MessageID id)
 		{
-			var shop = Game.Load<ShopManager>(Scene.Shop);
-			Assert.Contains("statusNumber: " + player.Coins.ToString("#,0"), Host.Player.Texts());
-			Assert.Equal(player.Coins, shop.ResourceNum[PaymentType.Coin.ToString()]);
-			// The coin button (the shop's own: other screens' status bars hold buttons of that name) leads to the coin shop.
-			var coinButton = (UnityEngine.UI.Button)typeof(GachaLikeSceneBase).GetField("coinButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shop);
-			UnityEngine.EventSystems.ExecuteEvents.Execute(coinButton.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.CoinPurchase, 60));
+			return MessageManager.GetMessage(id);
 		}
 
-		// The coin shop's product button: the store stand-in answers unpaid, so the purchase ends cancelled and no coin
-		// is granted.
+		static bool shows(string text)
+		{
+			// A text or one of its lines (names are shown with non-breaking spaces).
+			return Host.Player.Texts().Any(t => t.Substring(t.IndexOf(": ") + 2).Replace('\u00a0', ' ').Split('\n').Contains(text));
+		}
+
+		// Steps until all the texts show.
+		static void see(params string[] texts)
+		{
+			Assert.True(Host.Player.StepUntil(() => texts.All(shows), 300), string.Join(", ", texts) + " IN " + string.Join("\n", Host.Player.Texts()));
+		}
+
+		// The player holds this many coins (free ones), as a server answer tells the game.
+		static void coins(long n)
+		{
+			player.FreeCoins = n;
+			player.PaidCoins = 0;
+			Copier.CopyProperty(Json.Parse<Res7thCoinMain>("{\"userStatus\":{\"coin\":" + n + ",\"coinDetail\":{\"freeCoin\":" + n + "}}}").userStatus, Player.Instance.UserStatus);
+		}
+
+		// Steps until the button shows and each popup is up (its background shows once it opens), then taps it.
+		static void tap(string button)
+		{
+			Func<bool> popupsUp = () => UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().Where(t => t.name == "PopupCanvas").All(t => t.Find("Background").gameObject.activeSelf);
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains(button) && popupsUp(), 300), button);
+			// A tap comes in a frame after the one that showed the button (whose parts start before it, as the engine's
+			// input follows Start).
+			Host.Player.Step();
+			Assert.True(Host.Player.Tap(button));
+		}
+
+		// Taps the button and steps until a new manager of T (a scene loaded by it) has finished its load.
+		static T tapTo<T>(string button) where T : SceneBase
+		{
+			var before = UnityEngine.Object.FindObjectsOfType<T>();
+			tap(button);
+			T manager = null;
+			Assert.True(Host.Player.StepUntil(() => (manager = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(m => !before.Contains(m) && m.DidFinishLoad)) != null, 600));
+			return manager;
+		}
+
+		// Taps the button and steps until the text shows (and the popup that held the button, shown by `gone`, has
+		// closed).
+		static void tapUntil(string button, string text, string gone = null)
+		{
+			tap(button);
+			Assert.True(Host.Player.StepUntil(() => shows(text) && (gone == null || !shows(gone)), 300), text + " IN " + string.Join("\n", Host.Player.Texts()));
+		}
+
+		// MyPage's shop button: the first category's items with their prices; an item's shop button (the item list's)
+		// opens the shop on the item's category.
 		[Fact]
-		public void CoinPurchaseUnpaidGrantsNothing()
+		public void ShopShowsItsCategoriesWithPrices()
+		{
+			Game.ToMyPage();
+			tapTo<ShopManager>("buttons[5]");
+			see("Shop category 1.", "Stamina Drink", "10 คอยน์", "Stamina Drink (30 min)", "3 คอยน์");
+
+			Game.Load<ShopManager>(Scene.Shop, new ShopLoadParameter(ItemCategory.Ticket));
+			see("Shop category 4.", "Lesson Ticket", "5 คอยน์");
+			Assert.False(shows("Stamina Drink"));
+		}
+
+		// An item's quantity rows, then the purchase popup's yes: the price is taken and the item given.
+		[Fact]
+		public void ShopBuyTakesThePriceAndGivesTheItem()
+		{
+			coins(50);
+			long drinks = player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num);
+			Game.ToMyPage();
+			tapTo<ShopManager>("buttons[5]");
+			tapUntil("button", "Stamina Drink x1");
+			tapUntil("button", message(MessageID.ShopNodeTopInformation));
+			tapUntil("CanvasButton", message(MessageID.ShopNodePurchasedMessage));
+			Assert.Equal(40, player.Coins);
+			Assert.Equal(drinks + 1, player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num));
+			see("40", (drinks + 1) + "/999");
+			tap("CanvasButton");
+		}
+
+		// Short of coins, a row's button offers coins instead: its popup leads to the coin shop and nothing is bought.
+		[Fact]
+		public void ShopSendsThePlayerShortOfCoinsToTheCoinShop()
+		{
+			coins(5);
+			long items = player.Items.Sum(i => i.Num);
+			Game.ToMyPage();
+			tapTo<ShopManager>("buttons[5]");
+			tapUntil("button", "Stamina Drink x1");
+			see(message(MessageID.ButtonLabelSeventhCoinBuy));
+			tapUntil("button", message(MessageID.GachaErrorCoinShortage));
+			tapTo<CoinPurchaseManager>("CanvasButton");
+			Assert.Equal(5, player.Coins);
+			Assert.Equal(items, player.Items.Sum(i => i.Num));
+		}
+
+		// The shop's coin button, then a product's button: the billing stand-in answers unpaid, so the purchase ends
+		// cancelled and no coin is granted.
+		[Fact]
+		public void CoinPurchaseUnpaidEndsCancelled()
 		{
 			StorePurchaseStandIn.TestPaid = false;
-			var shop = Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
-			long coins = player.Coins;
-			shop.StartPurchase("coin.pack.small");
-			Host.Player.Step(30);
-			Assert.Equal(coins, player.Coins);
-			Assert.Equal(coins, Player.Instance.UserStatus.coin);
-			Assert.Contains(MessageManager.GetMessage(MessageID.PurchaseCancel), string.Join("\n", Host.Player.Texts()));
+			coins(10);
+			Game.ToMyPage();
+			tapTo<ShopManager>("buttons[5]");
+			tapTo<CoinPurchaseManager>("coinButton");
+			see("60", "120 บาท");
+			tapUntil("purchaseButton", message(MessageID.PurchaseCancel));
+			Assert.Equal(10, player.Coins);
+			Assert.Equal(10, Player.Instance.UserStatus.coin);
+			tap("CanvasButton");
 		}
 
 		// Paid (set by this test alone): the receipt goes through the server's check, which adds the product's coins
@@ -64,29 +150,28 @@ namespace Tests
 		[Fact]
 		public void CoinPurchasePaidIsCheckedAndCountsOnce()
 		{
-			var shop = Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
+			Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
 			long paid = player.PaidCoins;
 			string receipt = null;
-			System.Action<string, string> keep = (r, s) => receipt = r;
+			Action<string, string> keep = (r, s) => receipt = r;
 			PurchaseManager.Instance.PurchaseSucceeded += keep;
 			try {
 				StorePurchaseStandIn.TestPaid = true;
-				shop.StartPurchase("coin.pack.medium");
-				Assert.True(Host.Player.StepUntil(() => player.PaidCoins != paid, 300));
+				tapUntil("purchaseButton", "60" + message(MessageID.PurchaseComplete));
 			} finally {
 				StorePurchaseStandIn.TestPaid = false;
 				PurchaseManager.Instance.PurchaseSucceeded -= keep;
 			}
-			Assert.Equal(paid + 310, player.PaidCoins);
-			Host.Player.StepUntil(() => Player.Instance.UserStatus.coin == player.Coins, 100);
+			Assert.Equal(paid + 60, player.PaidCoins);
 			Assert.Equal(player.Coins, Player.Instance.UserStatus.coin);
 			Assert.False(PurchaseCheckManager.Instance.HasReceipt());
+			tap("CanvasButton");
 
 			// The same receipt again (as after a lost answer) is accepted without adding coins.
 			bool accepted = false;
 			PurchaseCheckManager.Instance.CheckReceipt(receipt, string.Empty, () => accepted = true);
 			Assert.True(Host.Player.StepUntil(() => accepted, 100));
-			Assert.Equal(paid + 310, player.PaidCoins);
+			Assert.Equal(paid + 60, player.PaidCoins);
 			Assert.False(PurchaseCheckManager.Instance.HasReceipt());
 		}
 
@@ -95,15 +180,18 @@ namespace Tests
 		[Fact]
 		public void CoinPurchaseForgedReceiptIsRefused()
 		{
-			var shop = Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
+			Game.Load<CoinPurchaseManager>(Scene.CoinPurchase);
 			long paid = player.PaidCoins;
+			string refused = "The receipt names no product sold here.";
 			PurchaseCheckManager.Instance.CheckReceipt("{\"orderId\":\"x-1\",\"productId\":\"coin.pack.huge\",\"quantity\":1}", string.Empty, null);
-			Host.Player.Step(60);
+			see(refused);
 			Assert.True(PurchaseCheckManager.Instance.HasReceipt());
+			tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => !shows(refused), 300));
 			try {
 				StorePurchaseStandIn.TestPaid = true;
-				shop.StartPurchase("coin.pack.small");
-				Host.Player.Step(60);
+				tapUntil("purchaseButton", refused);
+				tap("CanvasButton");
 			} finally {
 				StorePurchaseStandIn.TestPaid = false;
 				SaveManager.DeleteKey("purchaseReceipt");
@@ -111,68 +199,104 @@ namespace Tests
 			Assert.Equal(paid, player.PaidCoins);
 		}
 
-		// MyPage's prize shop button: the seventh point shop shows its title and the player's points.
+		// MyPage's prize shop button: the seventh point prizes; a trade (quantity, then confirm) takes the points and
+		// gives the prize.
 		[Fact]
-		public void PrizeShopShowsItsTitle()
+		public void PrizeShopTradeTakesThePointsAndGivesThePrize()
 		{
-			Game.Load<PrizeShopManager>(Scene.PrizeShop);
-			var texts = Host.Player.Texts();
+			player.SeventhPoint = 30;
+			long drinks = player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num);
+			Game.ToMyPage();
+			tapTo<PrizeShopManager>("buttons[7]");
 			var name = new RewardData((long)RewardType.SeventhPoint, 0, 0).Name;
-			Assert.Contains("sceneTitle: " + MessageManager.GetMessage(MessageID.PrizeShopTitle, name), texts);
-			Assert.Contains("statusFrameText: " + name, texts);
-			Assert.Equal(player.SeventhPoint, Player.Instance.UserStatus.seventhPoint);
-			// The experience to the next level comes with the points (prizes of experience are tradable below it).
-			Assert.True(Player.Instance.UserStatus.nextLvExp > 0);
+			see(MessageManager.GetMessage(MessageID.PrizeShopTitle, name), "30", "Stamina Drink");
+			tapUntil("tradeButton", message(MessageID.PrizeShopTradeSelect));
+			tapUntil("CanvasButton", message(MessageID.PrizeShopTradeConfirm), message(MessageID.PrizeShopTradeSelect));
+			tapUntil("CanvasButton", message(MessageID.PrizeShopTraded), message(MessageID.PrizeShopTradeConfirm));
+			Assert.Equal(10, player.SeventhPoint);
+			Assert.Equal(drinks + 1, player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("pointText: 10"), 300));
+			tap("CanvasButton");
 		}
 
-		// The gacha button: the status bar shows coins and card room, and the friend points answered are kept for
-		// the draws (its tab menu is scene content).
-		[Fact]
-		public void GachaShowsTheStatus()
+		// The draw's last card hovers until its end (`send finish` stands for it); then GachaResult loads.
+		static GachaResultManagerBase finishDraw()
 		{
-			var gacha = Game.Load<GachaManager>(Scene.Gacha);
-			var texts = Host.Player.Texts();
-			Assert.Contains("statusIdol: " + player.Cards.Count + "/" + player.MaxCardNum, texts);
-			Assert.Equal(player.FriendPoint, gacha.ResourceNum[PaymentType.FriendPoint.ToString()]);
-		}
-
-		// The event side menu's box gacha: asks for the event box gacha and keeps the event points to pay with.
-		[Fact]
-		public void EventBoxGachaKeepsTheEventPoints()
-		{
-			player.EventPoint = 300;
-			var gacha = Game.Load<EventGachaManager>(Scene.EventBoxGacha);
-			Assert.Equal(300, gacha.ResourceNum[PaymentType.EventPoint.ToString()]);
-			Assert.Equal(0, gacha.ResourceNum[PaymentType.Coin.ToString()]);
-		}
-
-		// An event box draw (event points) takes one slot of the box and goes straight to GachaResult.
-		[Fact]
-		public void EventBoxDrawGoesToGachaResult()
-		{
-			player.EventPoint += 100;
-			long points = player.EventPoint;
-			int taken = player.EventBoxTaken.Count;
-			var param = draw(3, 0, true);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GachaResult, 60));
-			Assert.Equal(GachaExecType.EventBox, param.ExecType);
-			Assert.Single(param.Res.getItemList);
-			Assert.Equal(points - 100, player.EventPoint);
-			Assert.Equal((taken + 1) % 10, player.EventBoxTaken.Count);
-		}
-
-		// A friend point draw goes to ScoutCaravan; the animation's end leads on to GachaResult.
-		[Fact]
-		public void FriendScoutPlaysScoutCaravan()
-		{
-			player.FriendPoint += 200;
-			int cards = player.Cards.Count;
-			draw(1, 0);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.ScoutCaravan, 600));
-			Assert.Equal(cards + 1, player.Cards.Count);
-			// The last card's hover end (scene content: its card sprites) calls finish.
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<Hoverer>().Any(h => h.OnFinish != null), 3000));
+			var before = UnityEngine.Object.FindObjectsOfType<GachaResultManagerBase>();
 			Assert.True(Host.Player.Send("finish"));
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GachaResult, 60));
+			return result(before);
+		}
+
+		// The result manager (of those the scene holds, the one for the draw's kind) that finished its load.
+		static GachaResultManagerBase result(GachaResultManagerBase[] before)
+		{
+			GachaResultManagerBase shown = null;
+			Assert.True(Host.Player.StepUntil(() => (shown = UnityEngine.Object.FindObjectsOfType<GachaResultManagerBase>().FirstOrDefault(m => !before.Contains(m) && m.DidFinishLoad)) != null, 600));
+			return shown;
+		}
+
+		static int resultCards()
+		{
+			return UnityEngine.Object.FindObjectsOfType<GachaResultCard>().Count(c => c.name == "cardBase(Clone)");
+		}
+
+		// The audition tab (as the coin shop's way back opens it): a coin draw takes the price and plays
+		// SeventhAudition; GachaResult shows the card and the seventh point popup, and its repeat-draw button draws
+		// again.
+		[Fact]
+		public void CoinDrawPlaysSeventhAuditionAndDrawsAgainFromTheResult()
+		{
+			coins(100);
+			int cards = player.Cards.Count;
+			long points = player.SeventhPoint;
+			Game.Load<GachaManager>(Scene.Gacha, new GachaLoadParameter(1));
+			tapUntil("buttonBase(Clone)", message(MessageID.GachaWarning));
+			see("100", "50");
+			tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SeventhAudition, 600));
+			Assert.Equal(50, player.Coins);
+			Assert.Equal(cards + 1, player.Cards.Count);
+
+			Assert.IsType<GachaResultManager>(finishDraw());
+			see("Audition x1");
+			Assert.Equal(1, resultCards());
+			// A rare card's share popup comes first; then the seventh points the draw gave.
+			string gained = MessageManager.GetMessage(MessageID.SeventhPointGet, 1);
+			Assert.True(Host.Player.StepUntil(() => shows(gained) || shows(message(MessageID.ButtonLabelOK)), 300));
+			if (!shows(gained)) {
+				tapUntil("CanvasButton", gained, message(MessageID.ButtonLabelOK));
+			}
+			Assert.Equal(points + 1, player.SeventhPoint);
+			tap("CloseButton");
+
+			tapUntil("repurchaseButton", "Audition x1");
+			tapUntil("buttonBase(Clone)", message(MessageID.GachaWarning));
+			tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => player.Coins == 0 && SceneManager.Instance.currentScene == Scene.SeventhAudition, 600));
+			finishDraw();
+		}
+
+		// MyPage's gacha button: the friend point scout; its banner draws ten, played by ScoutCaravan, then
+		// GachaResult shows the ten cards.
+		[Fact]
+		public void FriendScoutPlaysScoutCaravanToTheResult()
+		{
+			player.FriendPoint = 2000;
+			int cards = player.Cards.Count;
+			Game.ToMyPage();
+			tapTo<GachaManager>("gacha");
+			see("Friend Scout x10");
+			tapUntil("banner", message(MessageID.GachaWarning));
+			see("0");
+			tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.ScoutCaravan, 600));
+			Assert.Equal(0, player.FriendPoint);
+			Assert.Equal(cards + 10, player.Cards.Count);
+
+			Assert.IsType<GachaResultManager>(finishDraw());
+			see("Friend Scout x10");
+			Assert.Equal(10, resultCards());
 		}
 
 		// With auto-sell set to silver or under (the option screen's setting), such cards are sold on drawing: shown
@@ -180,98 +304,71 @@ namespace Tests
 		[Fact]
 		public void AutoSellSellsLowCardsOfADraw()
 		{
-			player.FriendPoint += 2000;
+			player.FriendPoint = 2000;
 			int cards = player.Cards.Count;
 			long money = player.Money;
 			Player.Instance.Option.Game.AutoSellGacha = (int)Option.AutoSellRarity.SilverOrUnder;
-			GachaResultLoadParameter param;
 			try {
-				param = draw(1, 1);
+				Game.ToMyPage();
+				tapTo<GachaManager>("gacha");
+				tapUntil("banner", message(MessageID.GachaWarning));
+				tap("CanvasButton");
+				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.ScoutCaravan, 600));
 			} finally {
 				Player.Instance.Option.Game.AutoSellGacha = (int)Option.AutoSellRarity.Off;
 			}
-			var sold = param.GetCards.Where(c => c.money != -1).ToList();
-			Assert.All(param.GetCards, c => Assert.Equal(c.Master.Rarity <= Rarity.SilverS, c.money != -1));
+			var drawn = ((GachaResultLoadParameter)SceneManager.Instance.LoadParameter).GetCards;
+			var sold = drawn.Where(c => c.money != -1).ToList();
+			Assert.All(drawn, c => Assert.Equal(c.Master.Rarity <= Rarity.SilverS, c.money != -1));
 			Assert.Equal(cards + 10 - sold.Count, player.Cards.Count);
 			Assert.Equal(money + sold.Sum(c => c.money), player.Money);
 		}
 
-		// A coin draw goes to SeventhAudition; it plays each card and ends in GachaResult.
+		// The event side menu's box gacha: a draw takes the box's last slot, the featured card; the event box result
+		// shows it and the box starts anew.
 		[Fact]
-		public void CoinDrawPlaysSeventhAudition()
+		public void EventBoxDrawTakesASlotAndShowsItsResult()
 		{
-			player.FreeCoins += 50;
-			long coins = player.Coins;
-			draw(2, 0);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SeventhAudition, 600));
-			Assert.Equal(coins - 50, player.Coins);
-			// The last card's animation end (scene content: its sprites) calls finish.
-			Assert.True(Host.Player.Send("finish"));
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.GachaResult, 60));
+			player.EventPoint = 300;
+			player.EventBoxTaken.Clear();
+			player.EventBoxTaken.AddRange(Enumerable.Range(1, 9));
+			long loop = player.EventBoxLoop;
+			Game.Load<EventGachaManager>(Scene.EventBoxGacha);
+			Assert.Contains("consumablePointText: 300", Host.Player.Texts());
+			Assert.Contains("boxNumText: 9", Host.Player.Texts());
+			tapUntil("buttonBase(Clone)", message(MessageID.GachaWarning));
+			see("200");
+			var before = UnityEngine.Object.FindObjectsOfType<GachaResultManagerBase>();
+			tap("CanvasButton");
+			Assert.IsType<EventBoxGachaResultManager>(result(before));
+			Assert.Equal(200, player.EventPoint);
+			Assert.Empty(player.EventBoxTaken);
+			Assert.Equal(loop + 1, player.EventBoxLoop);
+			Assert.Contains("eventPointText: 200", Host.Player.Texts());
+			// The featured card's detail comes first, then the rewards.
+			see(((GachaResultLoadParameter)SceneManager.Instance.LoadParameter).Res.getResetTarget.Master.CardName);
+			tapUntil("closeButton", message(MessageID.EventGachaResultPopupTitle));
+			tap("OK");
 		}
 
-		// GachaResult shows the draw's title and one card a drawn card.
+		// Once the featured card is drawn the box may be reset before it is empty: the reset button's popup resets it.
 		[Fact]
-		public void GachaResultShowsTheCards()
+		public void EventBoxResetsOnceItsFeaturedCardIsDrawn()
 		{
-			player.FriendPoint += 2000;
-			var param = draw(1, 1);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.ScoutCaravan, 600));
-			var previous = EngineScenes.SceneBuilt;
-			// The scene's value of the result manager's draw kind (scene content).
-			EngineScenes.SceneBuilt = (scene, root) => {
-				previous(scene, root);
-				if (root != null && root.GetComponent<GachaResultManager>() != null) {
-					typeof(GachaResultManagerBase).GetField("execType", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(root.GetComponent<GachaResultManager>(), GachaExecType.Normal);
-				}
-			};
-			try {
-				Host.Player.Send("finish");
-				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("sceneTitleText: Friend Scout x10"), 600));
-			} finally {
-				EngineScenes.SceneBuilt = previous;
-			}
-			Assert.Equal(10, param.GetCards.Length);
-			Assert.All(param.GetCards, c => Assert.NotNull(c.Master));
-		}
-
-		// As GachaMenuNode.startGacha does for the option of that gacha (index in gacha/main's list): the draw
-		// request, the drawn cards loaded, then the option's destination scene with the result.
-		static GachaResultLoadParameter draw(int gachaIndex, int optionIndex, bool eventBox = false)
-		{
-			GachaManager gacha = eventBox ? Game.Load<EventGachaManager>(Scene.EventBoxGacha) : Game.Load<GachaManager>(Scene.Gacha);
-			ResGachaMain main = null;
-			var list = eventBox ? ApiClient.Instance.MakeRequest<ResGachaMain>(new StringParam<long>("gachaExecType", 2)) : ApiClient.Instance.MakeRequest<ResGachaMain>();
-			list.OnSuccess += res => main = res;
-			gacha.StartCoroutine(list.Connect());
-			Assert.True(Host.Player.StepUntil(() => main != null, 300));
-			var detail = main.gachaList.First(g => g.gachaDetails.Any(d => d.gachaId / 100 == gachaIndex)).gachaDetails[optionIndex];
-			var resourceNum = new Dictionary<string, long>(gacha.ResourceNum);
-			var request = ApiClient.Instance.MakeRequest<ResGachaResult>(new DefaultParam(
-				new StringParam<long>("gachaId", detail.gachaId),
-				new StringParam<long>("continueNum", detail.continueNum),
-				new StringParam<long>("paymentType", detail.paymentType),
-				new StringParam<long>("sellRarity", (long)Player.Instance.Option.Game.AutoSellGacha),
-				new StringParam<long>("removeTarget", (long)Player.Instance.Option.Game.AutoSellRemoveTarget)));
-			GachaResultLoadParameter param = null;
-			request.OnSuccess += res => {
-				var oldSeventhPoint = (int)Player.Instance.UserStatus.seventhPoint;
-				Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
-				Player.Instance.AddCards(res.userCardList);
-				var task = new TaskQueue();
-				res.getCardList.ForEach(c => c.PreLoad(task));
-				if (res.getResetTarget != null) {
-					res.getResetTarget.PreLoad(task);
-				}
-				task.Enqueue(() => {
-					param = new GachaResultLoadParameter(0, res, detail.gachaName, resourceNum, oldSeventhPoint, detail.ExecType);
-					SceneManager.Instance.LoadScene(detail.GetDestinationScene(), param, false, false);
-				});
-				task.Start();
-			};
-			gacha.StartCoroutine(request.Connect());
-			Assert.True(Host.Player.StepUntil(() => param != null, 300));
-			return param;
+			player.EventBoxTaken.Clear();
+			player.EventBoxTaken.AddRange(new[] { 0, 4 });
+			long loop = player.EventBoxLoop;
+			Game.Load<EventGachaManager>(Scene.EventBoxGacha);
+			Assert.Contains("boxNumText: 2", Host.Player.Texts());
+			tapUntil("resetButton", message(MessageID.EventGachaReset));
+			tapUntil("CanvasButton", message(MessageID.EventGachaResetResult), message(MessageID.EventGachaReset));
+			Assert.Empty(player.EventBoxTaken);
+			Assert.Equal(loop + 1, player.EventBoxLoop);
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("loopCountText: " + (loop + 1)), 300));
+			Assert.Contains("boxNumText: 0", Host.Player.Texts());
+			tap("CanvasButton");
+			// The featured card is back in the box: the reset button takes no tap now.
+			Assert.False(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Single(b => b.name == "resetButton").interactable);
 		}
 	}
 }
