@@ -48,17 +48,51 @@ namespace Host
 		}
 
 		// The objects that the boot scene holds under "DontDestroyObjects" besides Boot: the managers that live
-		// through every scene and that the game finds in its scene rather than creating them.
+		// through every scene and that the game finds in its scene rather than creating them, and FacebookManager,
+		// which nothing creates and which starts the Facebook SDK at its Awake.
 		static readonly Type[] bootSceneObjects =
 		{
 			typeof(ConnectingManager), typeof(InputBlocker), typeof(ErrorManager), typeof(BackgroundManager),
 			typeof(TitleDisplayManager), typeof(ResourceManager), typeof(Returner), typeof(TutorialPointerManager),
-			typeof(SoundManager),
+			typeof(SoundManager), typeof(FacebookManager),
 		};
 
-		// The boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
+		// The parts a scene holds beside its root, each on an object of its own: an event box draw's result is shown by its
+		// own result manager (GachaResult's root shows a normal draw's).
+		static readonly Dictionary<string, Type[]> besideRoot = new Dictionary<string, Type[]>
+		{
+			{ "GachaResult", new[] { typeof(EventBoxGachaResultManager) } },
+		};
+
+		// The parts a scene holds beside its root; the boot scene holds Boot (with its logo and the message data) and
+		// the "DontDestroyObjects" object.
 		static void OnSceneBuilt(UnityEngine.SceneManagement.Scene scene, GameObject root)
 		{
+			Type[] beside;
+			if (root != null && besideRoot.TryGetValue(scene.name, out beside))
+			{
+				var manager = root.GetComponents<MonoBehaviour>().First();
+				foreach (var type in beside)
+				{
+					// On the same screen it holds the root's parts under the fields that both classes have; blanks
+					// stand for its own.
+					EnginePlayer.CreateRoot(type.Name, null, false, go =>
+					{
+						var part = go.AddComponent(type);
+						for (var t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+						{
+							foreach (var f in t.IsInstanceOfType(manager) ? t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) : new FieldInfo[0])
+							{
+								if (f.GetValue(manager) is UnityEngine.Object shared)
+								{
+									f.SetValue(part, shared);
+								}
+							}
+						}
+						EnginePlayer.FillPlaceholders(part);
+					});
+				}
+			}
 			if (scene.name != "Boot" || root == null)
 			{
 				return;
@@ -217,10 +251,14 @@ namespace Host
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
-		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
+		// Taps the active button (or other click handler) on the object of that name, else the one whose label (a text
+		// in it, the nearest) reads so, as copies of one button stand under one name; answers whether one was found.
 		public static bool Tap(string objectName)
 		{
-			var target = Named(objectName).FirstOrDefault(o => o.GetComponent<IPointerClickHandler>() != null);
+			var buttons = ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).ToList();
+			var target = Named(objectName).FirstOrDefault(o => o.GetComponent<IPointerClickHandler>() != null)
+				?? buttons.Where(o => o.GetComponentsInChildren<Text>().Any(t => t.text == objectName))
+					.OrderBy(o => o.GetComponentsInChildren<Text>().Length).FirstOrDefault();
 			if (target == null)
 			{
 				return false;

@@ -22,6 +22,10 @@ namespace Host
 			{ "ImageString.customSprites", 8 },
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// MyPage's lesson ticket popup: a node a ticket it lists (LessonTicketPopupManager.LessonTicketIds).
+			{ "LessonTicketPopupManager.ticketNodes", 2 },
+			// "Object Type": blank parts that a lookup of many finds. Title's transfer popup: the code and the password.
+			{ "Inherit InputFieldEvent", 2 },
 
 			// Story map, battles, user battles, episodes
 			// One a MapType value (Auto 0 to Legend 4).
@@ -43,6 +47,9 @@ namespace Host
 			// Lessons
 
 			// Shops, coin purchase, prize shop, gacha
+			// One a frame of its end-frame tables (BackCardEndFrames, ShowEndFrames).
+			{ "ScoutCaravanManager.backCards", 5 },
+			{ "ScoutCaravanManager.shows", 2 },
 
 			// Lives and live battles
 
@@ -66,6 +73,8 @@ namespace Host
 			{ "EventBoxGachaResultManager GachaResultManagerBase.execType", GachaExecType.EventBox },
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// The download screen's characters (the tutorial's pick): one the master knows.
+			{ "DownloadCharaPanel Data.CharacterId", 1 },
 
 			// Story map, battles, user battles, episodes
 
@@ -123,6 +132,46 @@ namespace Host
 			}
 		}
 
+		// "Class.field" or "OwnerClass Class.field": its blank object (each blank element) starts hidden, as a part that
+		// the code shows itself stands in the written scene.
+		static readonly HashSet<string> hidden = new HashSet<string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+			// The draw's sprites: each shown (and so played) by the code in its turn.
+			"ScoutCaravanManager.shows", "ScoutCaravanManager.backCards", "ScoutCaravanManager.cards", "ScoutCaravanManager.star",
+			"SeventhAuditionManager.silver", "SeventhAuditionManager.gold", "SeventhAuditionManager.platinum",
+			"SeventhAuditionAnimation.onceAnimes", "SeventhAuditionAnimation.lights", "SeventhAuditionAnimation.cards",
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
+		public override bool Hidden(FieldInfo field, Component owner)
+		{
+			return hidden.Contains(owner.GetType().Name + " " + key(field)) || hidden.Contains(key(field));
+		}
+
+		// A "Class.field.targetGraphic" line of the classes: the graphic of a blank button of that field.
+		public override Type Graphic(FieldInfo field)
+		{
+			string name;
+			return classes.TryGetValue(key(field) + ".targetGraphic", out name) ? typeof(GameObject).Assembly.GetType(name, true) : null;
+		}
+
 		// A reference to what a component above holds under another field (one object that the written scene refers to
 		// from two places).
 		class Link
@@ -159,6 +208,10 @@ namespace Host
 			// Lessons
 
 			// Shops, coin purchase, prize shop, gacha
+			{ "GachaResultManager TabListMenu.nodeBaseList", "GachaMenuNode" },
+			{ "EventBoxGachaResultManager TabListMenu.nodeBaseList", "GachaMenuNode" },
+			// "Class.field.targetGraphic": the graphic that a blank button of that field shows.
+			{ "GachaLikeSceneBase.banner.targetGraphic", "UnityEngine.UI.RawImage" },
 
 			// Lives and live battles
 
@@ -223,6 +276,12 @@ namespace Host
 		{
 			components = components ?? game.GetTypes().Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).OrderBy(t => t.Name).ToArray();
 			return components.Where(type.IsAssignableFrom).ToArray();
+		}
+
+		public override int Count(GameObject at, Type type)
+		{
+			int count;
+			return counts.TryGetValue(at.name.Replace("(Clone)", string.Empty) + " " + type.Name, out count) ? count : 1;
 		}
 
 		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)
