@@ -217,17 +217,30 @@ namespace Host
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
-		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
+		// Taps the active button (or other click handler) on the object of that name as a finger does (press, release,
+		// click), else the one whose label shows that text (buttons made from one prefab share a name); an object that
+		// takes no tap is tapped as the screen there, which the engine's Input sees. Answers whether one was found.
 		public static bool Tap(string objectName)
 		{
-			var target = ActiveObjects().FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null);
+			var active = ActiveObjects().ToList();
+			var target = active.FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null)
+				?? active.SelectMany(o => o.GetComponents<Text>()).Where(t => t.enabled && t.text == objectName).Select(t => tapTarget(t.transform)).FirstOrDefault(o => o != null);
 			if (target == null)
 			{
-				return false;
+				if (!active.Any(o => o.name == objectName))
+				{
+					return false;
+				}
+				Input.PressMouse(0, Vector2.zero);
+				Input.ReleaseMouse(0, Vector2.zero);
+				return true;
 			}
 			try
 			{
-				ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+				var data = new PointerEventData(EventSystem.current);
+				ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
+				ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
+				ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
 			}
 			catch (Exception e)
 			{
@@ -235,6 +248,19 @@ namespace Host
 				UnityEngine.Debug.LogException(e);
 			}
 			return true;
+		}
+
+		// The object at or above a label that takes a tap.
+		static GameObject tapTarget(Transform label)
+		{
+			for (var t = label; t != null; t = t.parent)
+			{
+				if (t.GetComponents<IPointerClickHandler>().Length > 0)
+				{
+					return t.gameObject;
+				}
+			}
+			return null;
 		}
 
 		// The texts on screen: each active Text with something in it, as "object: text".

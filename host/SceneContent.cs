@@ -14,7 +14,8 @@ namespace Host
 		// Blank elements of an empty array or list: enough for the enums and digits (0 to 9) that index most of them.
 		public const int DefaultCount = 10;
 
-		// A line a field: "Class.field", or "OwnerClass Class.field" where the class that holds it decides.
+		// A line a field: "Class.field", or "OwnerClass Class.field" where the class that holds it decides, or "object
+		// Class.field" where the blank object's name (its holder's field) does.
 		static readonly Dictionary<string, int> counts = new Dictionary<string, int>
 		{
 			{ "MyPageMenu.buttons", 17 },
@@ -56,6 +57,12 @@ namespace Host
 			// Idols, units, selling, library, items, presents
 
 			// Lessons
+			// The result animation of a group lesson: its last phase (Sparkle) is frame 200.
+			{ "basic SsAnimation.EndFrame", 200 },
+			// The special lesson's right panel picks the material (SpecialLessonIdolPanel.Type.Partner).
+			{ "partnerPanel SpecialLessonIdolPanel.type", 1 },
+			// The special lesson's result animation waits for the scene's load to end (SpecialLessonResultManager plays it).
+			{ "ssSpecialLesson SsSprite.PlayAtStart", false },
 
 			// Shops, coin purchase, prize shop, gacha
 
@@ -100,6 +107,66 @@ namespace Host
 
 		};
 
+		// "Class.event" of a blank component: "Class.method" of the part beside it that the written prefab wires it to.
+		static readonly Dictionary<string, string> calls = new Dictionary<string, string>
+		{
+			// A command or popup button's prefab: its Button's click calls the button part's OnClick.
+			{ "Button.onClick", "UnitButton.OnClick" },
+		};
+
+		// "RootClass Class.field" or "Class.field": the field of a holder above it that keeps the same part (written
+		// content points both at one object).
+		static readonly Dictionary<string, string> parts = new Dictionary<string, string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+			{ "CommonLessonManager.idolPanel", "idolPanel" },
+			{ "SpecialLessonManager CommonLessonManager.partnerPanel", "partnerPanel" },
+			{ "GroupLessonManager CommonLessonManager.partnerPanel", "partnersPanel" },
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
+		// "OwnerClass Class.field" or "Class.field" of blank parts that start inactive: the code turns them on.
+		static readonly HashSet<string> inactive = new HashSet<string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+			// The group lesson result's arrow (its end fills the rows) and sparkle come on at their frames.
+			"GroupLessonResultManager.baseArrow",
+			"GroupLessonResultManager.sparkleIn",
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
 		static readonly Assembly game = typeof(Boot).Assembly;
 		static Type[] components;
 
@@ -111,7 +178,8 @@ namespace Host
 
 		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
 		{
-			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found) || table.TryGetValue(key(field), out found);
+			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found) || table.TryGetValue(owner.name + " " + key(field), out found)
+				|| table.TryGetValue(key(field), out found);
 		}
 
 		public override int Count(FieldInfo field, Component owner)
@@ -132,6 +200,38 @@ namespace Host
 				value = text[Math.Max(index, 0) % text.Length];
 			}
 			return true;
+		}
+
+		public override void Wire(Component made)
+		{
+			foreach (var line in calls.Where(l => l.Key.StartsWith(made.GetType().Name + ".")))
+			{
+				string[] to = line.Value.Split('.');
+				Type type = game.GetType(to[0], true);
+				var part = made.GetComponents<MonoBehaviour>().FirstOrDefault(type.IsInstanceOfType);
+				var call = made.GetType().GetProperty(line.Key.Split('.')[1]).GetValue(made) as UnityEngine.Events.UnityEvent;
+				if (part != null && call != null)
+				{
+					call.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), part, to[1]));
+				}
+			}
+		}
+
+		public override string SamePart(FieldInfo field, Component owner)
+		{
+			string name;
+			Transform top = owner.transform;
+			while (top.parent != null)
+			{
+				top = top.parent;
+			}
+			var root = top.GetComponents<MonoBehaviour>().FirstOrDefault();
+			return (root != null && parts.TryGetValue(root.GetType().Name + " " + key(field), out name)) || parts.TryGetValue(key(field), out name) ? name : null;
+		}
+
+		public override bool StartsInactive(FieldInfo field, Component owner)
+		{
+			return inactive.Contains(owner.GetType().Name + " " + key(field)) || inactive.Contains(key(field));
 		}
 
 		// The table's class, else the asked one; for an abstract one, the game's only concrete class of it, or the one

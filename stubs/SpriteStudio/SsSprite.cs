@@ -22,7 +22,7 @@ public class SsSprite : MonoBehaviour
     public bool PlayAtStart = true;
     public float Speed = 1f;
 
-    private SsAnimation animation;
+    [SerializeField] private SsAnimation animation;
     private float animFrame;
     private float endFrame;
     [NonSerialized] private float eventCursor = -1f;
@@ -71,6 +71,12 @@ public class SsSprite : MonoBehaviour
 
     public float Alpha { get { return alpha; } }
     public bool IsMeshRendererEnabled { get { return meshRendererEnabled; } }
+
+    // The animation set in the scene (or copied by Instantiate) gives the length.
+    void Awake()
+    {
+        if (animation != null && endFrame == 0f) endFrame = animation.EndFrame;
+    }
 
     void Start()
     {
