@@ -252,7 +252,8 @@ namespace Host
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
 		// Taps the active button (or other click handler) on the object of that name, else the one whose label (a text
-		// in it, the nearest) reads so, as copies of one button stand under one name; answers whether one was found.
+		// in it, the nearest) reads so, as copies of one button stand under one name; an object that takes no tap is
+		// tapped as the screen, which the engine's Input sees. Answers whether one was found.
 		public static bool Tap(string objectName)
 		{
 			var buttons = ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).ToList();
@@ -261,7 +262,12 @@ namespace Host
 					.OrderBy(o => o.GetComponentsInChildren<Text>().Length).FirstOrDefault();
 			if (target == null)
 			{
-				return false;
+				if (!Named(objectName).Any())
+				{
+					return false;
+				}
+				TapScreen();
+				return true;
 			}
 			try
 			{

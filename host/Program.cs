@@ -10,7 +10,8 @@ namespace Host
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)
 	//   tap NAME       taps the active button on the object of that name ("A/B": a B below an object named A;
-	//                  "NAME#N": the Nth of them), else the one labelled so
+	//                  "NAME#N": the Nth of them), else the one labelled so; an object that takes no tap is tapped
+	//                  as the screen
 	//   tap            taps the screen away from any button (a skip, "tap to go on")
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen

@@ -14,7 +14,8 @@ namespace Host
 		// Blank elements of an empty array or list: enough for the enums and digits (0 to 9) that index most of them.
 		public const int DefaultCount = 10;
 
-		// A line a field: "Class.field", or "OwnerClass Class.field" where the class that holds it decides.
+		// A line a field: "Class.field", or "OwnerClass Class.field" where the class that holds it decides, or "object
+		// Class.field" where the blank object's name (its holder's field) does.
 		static readonly Dictionary<string, int> counts = new Dictionary<string, int>
 		{
 			{ "MyPageMenu.buttons", 17 },
@@ -81,6 +82,12 @@ namespace Host
 			// Idols, units, selling, library, items, presents
 
 			// Lessons
+			// The result animation of a group lesson: its last phase (Sparkle) is frame 200.
+			{ "basic SsAnimation.EndFrame", 200 },
+			// The special lesson's right panel picks the material (SpecialLessonIdolPanel.Type.Partner).
+			{ "partnerPanel SpecialLessonIdolPanel.type", 1 },
+			// The special lesson's result animation waits for the scene's load to end (SpecialLessonResultManager plays it).
+			{ "ssSpecialLesson SsSprite.PlayAtStart", false },
 
 			// Shops, coin purchase, prize shop, gacha
 
@@ -91,10 +98,6 @@ namespace Host
 			// Character raising, private lessons, missions
 
 			// Event map, friends, player info, options, credits
-			// A friend tab's list is the scene's own list of that tab.
-			{ "FriendManager.listManager", new Link("FriendTopManager", "friendListManager") },
-			{ "FriendSearchManager.listManager", new Link("FriendTopManager", "searchListManager") },
-			{ "FriendCommentManager.listManager", new Link("FriendTopManager", "commentListManager") },
 
 		};
 
@@ -143,6 +146,9 @@ namespace Host
 			// Idols, units, selling, library, items, presents
 
 			// Lessons
+			// The group lesson result's arrow (its end fills the rows) and sparkle come on at their frames.
+			"GroupLessonResultManager.baseArrow",
+			"GroupLessonResultManager.sparkleIn",
 
 			// Shops, coin purchase, prize shop, gacha
 			// The draw's sprites: each shown (and so played) by the code in its turn.
@@ -170,19 +176,6 @@ namespace Host
 		{
 			string name;
 			return classes.TryGetValue(key(field) + ".targetGraphic", out name) ? typeof(GameObject).Assembly.GetType(name, true) : null;
-		}
-
-		// A reference to what a component above holds under another field (one object that the written scene refers to
-		// from two places).
-		class Link
-		{
-			public readonly string Holder, Field;
-
-			public Link(string holder, string field)
-			{
-				Holder = holder;
-				Field = field;
-			}
 		}
 
 		// "RootClass Class.field" (the scene's or prefab's root) or "Class.field": the class that its blank holds (for
@@ -227,6 +220,33 @@ namespace Host
 
 		};
 
+		// "RootClass Class.field" or "Class.field": the field of a holder above it that keeps the same part (written
+		// content points both at one object).
+		static readonly Dictionary<string, string> parts = new Dictionary<string, string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+			{ "CommonLessonManager.idolPanel", "idolPanel" },
+			{ "SpecialLessonManager CommonLessonManager.partnerPanel", "partnerPanel" },
+			{ "GroupLessonManager CommonLessonManager.partnerPanel", "partnersPanel" },
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
 		static readonly Assembly game = typeof(Boot).Assembly;
 		static Type[] components;
 
@@ -236,11 +256,12 @@ namespace Host
 			return (owner.Contains('`') ? owner.Substring(0, owner.IndexOf('`')) : owner) + "." + field.Name;
 		}
 
-		// The line for the field: by the class that holds it, by the scene's (or prefab's) root class, or for any.
+		// The line for the field: by the class that holds it, by the name of its object, by the scene's (or prefab's) root
+		// class, or for any.
 		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
 		{
 			var root = rootOf(owner.gameObject);
-			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found)
+			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found) || table.TryGetValue(owner.name + " " + key(field), out found)
 				|| (root != null && table.TryGetValue(root.GetType().Name + " " + key(field), out found)) || table.TryGetValue(key(field), out found);
 		}
 
@@ -290,23 +311,18 @@ namespace Host
 			{
 				return false;
 			}
-			var link = value as Link;
-			if (link != null)
-			{
-				MonoBehaviour holder = null;
-				for (Transform t = owner.transform; t != null && holder == null; t = t.parent)
-				{
-					holder = t.GetComponents<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == link.Holder);
-				}
-				value = holder == null ? null : holder.GetType().GetField(link.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(holder);
-				return value != null;
-			}
 			// A text for a character field: one character an element.
 			if (value is string text && field.FieldType == typeof(char))
 			{
 				value = text[Math.Max(index, 0) % text.Length];
 			}
 			return true;
+		}
+
+		public override string SamePart(FieldInfo field, Component owner)
+		{
+			string name;
+			return find(parts, field, owner, out name) ? name : null;
 		}
 
 		// The table's class, else the asked one; for an abstract one, the game's only concrete class of it, or the one
