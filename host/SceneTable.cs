@@ -25,7 +25,7 @@ namespace Host
 			{ "UserBattleCollectItemSelect", "UserBattleCollectItemManager" },
 			{ "UserBattleEnemySelect", "UserBattleEnemySelectManager" },
 			{ "EpisodeTop", "EpisodeTopManager" },
-			{ "Episode", "AdvPlayer" },
+			{ "Episode", null },
 			{ "IdolList", "IdolListSceneManager" },
 			{ "UnitEdit", "UnitEditManager" },
 			{ "Sell", "SellManager" },
