@@ -152,7 +152,24 @@ namespace Host
 				Step(30);
 				Tap("nextButton");
 			}
-			return StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 300);
+			if (!StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 300))
+			{
+				return false;
+			}
+			// The session's first MyPage shows the news in the device's web view, which the player closes.
+			if (StepUntil(() => WebView.Instance.IsOpen, 100))
+			{
+				CloseWebView();
+			}
+			return true;
+		}
+
+		// Presses the close button of the web view that the device shows (news, help); answers whether one was open.
+		public static bool CloseWebView()
+		{
+			bool open = WebView.Instance.IsOpen;
+			WebView.Instance.PressCloseButton();
+			return open;
 		}
 
 		// Calls a method of the scene's manager as an event that the scene wires to it (an animation's or a

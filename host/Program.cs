@@ -20,6 +20,7 @@ namespace Host
 	//                  calls a method of the scene's manager (or of a part on the object of that name) as an event
 	//                  wired to it in the scene, a clip's event say, would
 	//   type NAME TEXT types the text into the input field on the object of that name and ends the edit
+	//   web close      presses the close button of the web view that the device shows (news, help)
 	//   scene          prints the current scene
 	//   quit
 	public static class Program
@@ -70,9 +71,10 @@ namespace Host
 				case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
 				case "send": Console.WriteLine((words.Length > 2 ? Player.Send(words[1], words[2]) : Player.Send(words[1])) ? "sent " + words[words.Length - 1] : "no method " + words[words.Length - 1]); Player.Step(30); break;
 				case "type": Console.WriteLine(Player.TypeText(words[1], string.Join(" ", words.Skip(2))) ? "typed into " + words[1] : "no input field " + words[1]); Player.Step(30); break;
+				case "web": Console.WriteLine(Player.CloseWebView() ? "closed the web view" : "no web view"); Player.Step(30); break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, web close, step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

@@ -8,7 +8,7 @@ using UnityEngine;
 /// <summary>
 /// The game's scene navigator. Each scene is loaded additively through the engine, so the scene on
 /// screen stays until the new one reports LoadComplete (SceneBase's reveal step); then every other
-/// loaded scene is unloaded. If the new scene fails to prepare (SceneBase.onLoadError), AbortLoadScene
+/// loaded scene is unloaded and input blocked through the change is released. If the new scene fails to prepare (SceneBase.onLoadError), AbortLoadScene
 /// puts the history back as it was and raises OnAbortLoad, and the old scene carries on.
 /// The history is a stack of the scenes left, each with the parameter it is loaded with on return.
 /// Animation scenes (battles, lives, mini-games, result animations: SceneBase.IsAnimationScene) play
@@ -190,6 +190,8 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
 			}
 		}
 		currentObject = shown;
+		// The new scene takes input: what blocked it through the change (a fade out, a redirect) is let go.
+		InputBlocker.Instance.ForceRelease();
 		int count = UnityEngine.SceneManagement.SceneManager.sceneCount;
 		// The newest scene is the one that completed; the scenes before it are let go.
 		for (int i = count - 2; i >= 0; i--)
