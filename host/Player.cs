@@ -293,6 +293,48 @@ namespace Host
 			Input.ReleaseMouse(0, middle);
 		}
 
+		// Puts a finger down on the object of that name (down: true) or lifts it (false), as a held button feels it;
+		// answers whether the object takes it.
+		public static bool Press(string objectName, bool down)
+		{
+			var target = Named(objectName).FirstOrDefault(o => o.GetComponent<IPointerDownHandler>() != null);
+			var data = new PointerEventData(EventSystem.current);
+			if (target != null)
+			{
+				pointer(() => down ? ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler) : ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler));
+			}
+			return target != null;
+		}
+
+		// Drags a finger across the object of that name by (dx, dy) in one frame and lifts it: a flick or a swipe.
+		public static bool Drag(string objectName, float dx, float dy)
+		{
+			var target = Named(objectName).FirstOrDefault(o => o.GetComponent<IDragHandler>() != null);
+			if (target != null)
+			{
+				var data = new PointerEventData(EventSystem.current);
+				pointer(() => ExecuteEvents.Execute(target, data, ExecuteEvents.beginDragHandler));
+				data.delta = new Vector2(dx, dy);
+				pointer(() => ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler));
+				data.delta = Vector2.zero;
+				pointer(() => ExecuteEvents.Execute(target, data, ExecuteEvents.endDragHandler));
+			}
+			return target != null;
+		}
+
+		// As the engine does with an exception in an event handler: logged, and play goes on.
+		static void pointer(Func<bool> send)
+		{
+			try
+			{
+				send();
+			}
+			catch (Exception e)
+			{
+				UnityEngine.Debug.LogException(e);
+			}
+		}
+
 		// The texts on screen: each active Text with something in it, as "object: text".
 		public static List<string> Texts()
 		{
@@ -301,6 +343,12 @@ namespace Host
 				.Where(t => t.enabled && !string.IsNullOrEmpty(t.text))
 				.Select(t => t.gameObject.name + ": " + t.text)
 				.ToList();
+		}
+
+		// The active objects whose names start with the prefix, as "parent/name": what images on screen show.
+		public static List<string> Objects(string prefix)
+		{
+			return ActiveObjects().Where(o => o.name.StartsWith(prefix)).Select(o => (o.transform.parent == null ? string.Empty : o.transform.parent.name + "/") + o.name).ToList();
 		}
 
 		// Names of the active objects that take a tap.

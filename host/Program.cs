@@ -20,6 +20,12 @@ namespace Host
 	//                  calls a method of the scene's manager (or of a part on the object of that name) as an event
 	//                  wired to it in the scene, a clip's event say, would
 	//   type NAME TEXT types the text into the input field on the object of that name and ends the edit
+	//   press NAME, release NAME
+	//                  puts a finger down on the object of that name (a held button), lifts it
+	//   drag NAME DX DY
+	//                  drags a finger across the object of that name by DX, DY in a frame and lifts it (a flick)
+	//   objects [PREFIX]
+	//                  prints the active objects whose names start so, as "parent/name" (what images show)
 	//   scene          prints the current scene
 	//   quit
 	public static class Program
@@ -65,14 +71,17 @@ namespace Host
 				case "load": Player.LoadScene(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); Player.Step(30); break;
 				case "tap" when words.Length < 2: Player.TapScreen(); Console.WriteLine("tapped the screen"); Player.Step(30); break;
 				case "tap": var name = string.Join(" ", words.Skip(1)); Console.WriteLine(Player.Tap(name) ? "tapped " + name : "no button " + name); Player.Step(30); break;
+				case "press": case "release": Console.WriteLine(Player.Press(words[1], words[0] == "press") ? (words[0] == "press" ? "pressed " : "released ") + words[1] : "nothing to " + words[0] + " on " + words[1]); break;
+				case "drag": Console.WriteLine(Player.Drag(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture)) ? "dragged " + words[1] : "nothing to drag on " + words[1]); break;
 				case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
 				case "texts": Player.Texts().ForEach(Console.WriteLine); break;
 				case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
 				case "send": Console.WriteLine((words.Length > 2 ? Player.Send(words[1], words[2]) : Player.Send(words[1])) ? "sent " + words[words.Length - 1] : "no method " + words[words.Length - 1]); Player.Step(30); break;
 				case "type": Console.WriteLine(Player.TypeText(words[1], string.Join(" ", words.Skip(2))) ? "typed into " + words[1] : "no input field " + words[1]); Player.Step(30); break;
+				case "objects": Player.Objects(words.Length > 1 ? words[1] : string.Empty).ForEach(Console.WriteLine); break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, press NAME, release NAME, drag NAME DX DY, objects [PREFIX], step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

@@ -57,6 +57,12 @@ namespace Host
 			// PvP and PerforMatch
 
 			// Character raising, private lessons, missions
+			// A button and a mark a lesson difficulty (PrivateLessonDifficulty, 1 to 3).
+			{ "PrivateLessonSelect.difficultyButtons", 3 },
+			{ "PrivateLessonSelect.triangles", 3 },
+			// A toggle and a label a segment (IngCharacterSelectFilter.Segment, 1 to 4).
+			{ "IngCharacterSelectFilter.buttons", 4 },
+			{ "IngCharacterSelectFilter.labels", 4 },
 
 			// Event map, friends, player info, options, credits
 			{ "OptionItemSimpleButtons.buttons", 2 },
@@ -96,6 +102,10 @@ namespace Host
 			// PvP and PerforMatch
 
 			// Character raising, private lessons, missions
+			// Only a character's node has a detail panel (IngHomeCharacterDetailNode): the others hold none.
+			{ "IngHomeMailNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
+			{ "IngHomeScheduleNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
+			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
 
 			// Event map, friends, player info, options, credits
 
@@ -161,6 +171,20 @@ namespace Host
 			// PvP and PerforMatch
 
 			// Character raising, private lessons, missions
+			// The home's bottom menu nodes and stickies (templates the code copies or adds), its training menu's entries
+			// (shown by the menu button), the lesson popup's node template, the lessons' note, line and window templates,
+			// marks and rank badges (shown in turn), the slot template, the result's phases' parts and tap prompt.
+			"IngHomeBottomMenuManager.charNode", "IngHomeBottomMenuManager.mailNode", "IngHomeBottomMenuManager.scheduleNode",
+			"IngHomeBottomMenuManager.dummyNode", "IngHomeBottomMenuNodeBase.detailNodeBase", "IngHomeStickyManager.nodeBase",
+			"IngHomeTrainingMenu.outside", "IngHomeTrainingMenu.charListMenu", "IngHomeTrainingMenu.ornamentButton",
+			"IngHomeTrainingMenu.mailMenu", "PrivateLessonSelect.nodeBase",
+			"PrivateLessonGame01NoteManager.gameObjectNote", "PrivateLessonGame01VerticalLineManager.gameObjectVerticalLine",
+			"PrivateLessonGame01VerticalLineManager.gameObjectVerticalLineGoalLine", "PrivateLessonGame01VerticalLineManager.gameObjectStartLine",
+			"PrivateLessonGame03CommandWindowManager.gameObjectWindow", "PrivateLessonGame03CommandWindow.gameObjectDirections",
+			"PrivateLessonGameScoreGauge.gameObjectRanks", "OrnamentSlotManager.nodeBase",
+			"PrivateLessonResultManager.tensionUp", "PrivateLessonResultManager.expUp", "PrivateLessonResultManager.tapToNextLabel",
+			"PrivateLessonResultManager.tapToNextButton", "PrivateLessonResultManager.tensionAnimation",
+			"PrivateLessonResultManager.ingTotalLevelUpAnimation",
 
 			// Event map, friends, player info, options, credits
 
@@ -242,10 +266,45 @@ namespace Host
 			// PvP and PerforMatch
 
 			// Character raising, private lessons, missions
+			// The home's training menu is the one the bottom menu updates; a lesson's character is the one the emotions
+			// follow.
+			{ "IngHomeBottomMenuManager.trainingMenu", "trainingMenu" },
+			{ "PrivateLessonGameEmotionManager.spineChar", "spineChar" },
 
 			// Event map, friends, player info, options, credits
 
 		};
+
+		// "Class.field" or "OwnerClass Class.field": its blank sits under the scene's root, not under its owner (a
+		// full-screen menu that a part opens: hiding the part leaves it).
+		static readonly HashSet<string> atTop = new HashSet<string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+			// The home's mail menu (the phone) opens from the training menu's mail entry, which the menu then hides.
+			"IngHomeMailMenu.mailSelectMenu",
+
+			// Event map, friends, player info, options, credits
+
+		};
+
+		public override bool AtTop(FieldInfo field, Component owner)
+		{
+			return atTop.Contains(owner.GetType().Name + " " + key(field)) || atTop.Contains(key(field));
+		}
 
 		static readonly Assembly game = typeof(Boot).Assembly;
 		static Type[] components;

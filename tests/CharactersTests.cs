@@ -1,172 +1,376 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-	// The raising mode (IngHome, character select and detail, private lessons and their result) and missions.
+	// The raising mode (IngHome, character select and detail, the lesson popup, private lessons and their result) and
+	// missions, played from the screens: taps, held and dragged fingers, and sends only for a clip's end.
 	public class CharactersTests : System.IDisposable
 	{
 		// Each test goes back to MyPage (as the home button does), where the fixture leaves the game.
 		public void Dispose()
 		{
-			SceneManager.Instance.LoadScene(Scene.MyPage);
-			Host.Player.Step(10);
+			Game.ToMyPage();
 		}
 
 		static GameServer.PlayerState player => Game.Server.State.Players.Single();
 
-		static object field(object target, string name)
+		static bool shows(string text) => Host.Player.Texts().Contains(text);
+
+		// Taps the button once it shows (a popup's buttons come after its texts), a frame later as a finger does.
+		static bool tap(string name)
 		{
-			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+			string last = name.Substring(name.LastIndexOf('/') + 1).Split('#')[0];
+			bool shown = Host.Player.StepUntil(() => Host.Player.Buttons().Contains(last), 120);
+			Host.Player.Step(2);
+			return shown && Host.Player.Tap(name);
 		}
 
-		// Starts a lesson as PrivateLessonSelect.loadLessonScene does (its popup stops earlier, at its difficulty
-		// buttons, scene content): ing/training/start, then the lesson scene with the play id. Steps until the manager
-		// holding this load parameter has loaded (managers of earlier scenes that stopped loading may still be about).
-		static PrivateLessonGameSceneBaseManager loadLesson(int trainingId, PrivateLessonDifficulty difficulty)
-		{
-			Game.Start();
-			PrivateLessonGameSceneParam param = null;
-			var request = Donuts.Network.ApiClient.Instance.MakeRequest<NetworkModel.ResIngTrainingStart>(
-				new Donuts.Network.StringParam<long>("characterId", 1),
-				new Donuts.Network.StringParam<long>("trainingId", trainingId),
-				new Donuts.Network.StringParam<long>("difficulty", (long)difficulty));
-			request.OnSuccess += res =>
-			{
-				param = new PrivateLessonGameSceneParam(IngPrivateLessonMaster.GetByPK(trainingId), 1, res.trainingPlayId, difficulty);
-				SceneManager.Instance.LoadScene((Scene)(64 + trainingId), param);
-			};
-			SceneManager.Instance.StartCoroutine(request.Connect());
-			System.Func<PrivateLessonGameSceneBaseManager> find = () => Object.FindObjectsOfType<PrivateLessonGameSceneBaseManager>().FirstOrDefault(g => field(g, "sceneParam") == param);
-			Host.Player.StepUntil(() => find() != null && find().DidFinishLoad, 600);
-			return find();
-		}
+		static bool loaded<T>() where T : SceneBase => Object.FindObjectsOfType<T>().Any(m => m.DidFinishLoad);
 
-		// The end of a mini-game as its finish overlay's end calls it (the overlay is scene content).
-		static void finishGame(PrivateLessonGameSceneBaseManager game)
-		{
-			typeof(PrivateLessonGameSceneBaseManager).GetMethod("finalizeGame", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
-		}
-
-		// MyPage's ING button (open once mypage carries the ING status) captures the screen and opens the home, which
-		// shows the total level of the characters and the unread mail.
-		[Fact]
-		public void IngHomeShowsTheTotalLevelOfTheCharacters()
+		// MyPage's ING button captures the screen and opens the home; its transition clip's end shows the home.
+		static void openHome()
 		{
 			Game.ToMyPage();
-			Assert.True(Host.Player.Tap("ingButton"));
-			Assert.True(Host.Player.StepUntil(() => Object.FindObjectOfType<IngHomeManager>() != null, 300));
-			Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.StartsWith("ingTotalLv: ")), 300);
-			Assert.IsType<IngHomeLoadParameter>(SceneManager.Instance.LoadParameter);
-			Assert.NotEmpty(player.IngCharacters);
-			Assert.Contains("ingTotalLv: " + player.IngCharacters.Sum(c => c.IngLevel), Host.Player.Texts());
-			Assert.Contains("newMailNum: " + player.IngMails.Count(m => m.Unread), Host.Player.Texts());
+			Assert.True(tap("ingButton"));
+			Assert.True(Host.Player.StepUntil(loaded<IngHomeManager>, 600));
+			Assert.True(Host.Player.Send("myPageLoadAnimationParent", "Finish"));
+			Host.Player.Step(10);
 		}
 
-		// The select list is handed the characters the server answers, one each.
-		[Fact]
-		public void IngCharacterSelectListsThePlayersCharacters()
+		// The detail of a character, as a character node's detail button opens it.
+		static void openDetail(long characterId)
 		{
-			var manager = Game.Load<IngCharacterSelectManager>(Scene.IngCharacterSelect);
-			var list = (List<NetworkModel.IngCharacter>)field(field(manager, "listManager"), "originalDatas");
-			Assert.Equal(player.IngCharacters.Select(c => c.CharacterId), list.Select(c => c.characterId));
+			Game.Load<CharacterDetailManager>(Scene.CharacterDetail, new CharacterDetailLoadParameter(characterId));
+			Assert.True(loaded<CharacterDetailManager>());
 		}
 
-		// A character node opens the detail with its character id; the screen names that character.
-		[Fact]
-		public void CharacterDetailShowsTheCharactersName()
+		// On the open lesson popup: the difficulty, then the lesson's node (a first tap picks it up, a tap on the
+		// picked one asks), then Yes; steps until the lesson has loaded and closes its rules when they show.
+		static T playLesson<T>(int trainingId, PrivateLessonDifficulty difficulty) where T : PrivateLessonGameSceneBaseManager
 		{
-			long id = player.Cards.Count > 1 ? 2 : 1;
-			Game.Load<CharacterDetailManager>(Scene.CharacterDetail, new CharacterDetailLoadParameter(id));
-			Assert.Contains("charName: " + CharacterMaster.GetByPK(id).CharacterName, Host.Player.Texts());
-		}
-
-		// A lesson scene is loaded with its lesson, character and difficulty (as PrivateLessonSelect does): it reads
-		// its chart, readies the character and shows the rules; at its end the score's rank goes to the server, which
-		// raises the character's points by rank and difficulty.
-		[Theory]
-		[InlineData(1)]
-		[InlineData(3)]
-		public void PrivateLessonGameSendsItsResult(int trainingId)
-		{
-			var game = loadLesson(trainingId, PrivateLessonDifficulty.Hard);
-			Assert.Equal("PrivateLessonGame0" + trainingId + "Manager", game.GetType().Name);
-			Assert.True(game.DidFinishLoad);
-			if (trainingId == 3)
+			// The lesson music, on the device as the resource download leaves it (fetched by the game's own loader).
+			bool fetched = false;
+			ResourceManager.Instance.LoadText("bgm_lesson.acb", _ => fetched = true);
+			Assert.True(Host.Player.StepUntil(() => fetched, 300));
+			Assert.True(Host.Player.StepUntil(() => shows("label: Button Label Yes") || Host.Player.Buttons().Contains("difficultyButtons[0]"), 120));
+			Assert.True(tap("difficultyButtons[" + ((int)difficulty - 1) + "]"));
+			Assert.True(tap("carousel/Button#" + trainingId));
+			Host.Player.Step(10);
+			if (!shows("label: Button Label Yes"))
 			{
-				// Hard: the chart's pose count and play time.
-				Assert.Contains("textRemainingCount: 10", Host.Player.Texts());
-				Assert.Contains("timeText: 30", Host.Player.Texts());
+				Assert.True(tap("carousel/Button#" + trainingId));
 			}
-			var character = player.IngCharacters.Single(c => c.CharacterId == 1);
-			long points = character.IngPoint;
-			finishGame(game);
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.PrivateLessonResult, 300));
-			var play = player.TrainingPlays.Single(x => x.PlayId == ((PrivateLessonGameSceneParam)field(game, "sceneParam")).PlayId);
-			Assert.True(play.Finished);
-			Assert.Equal((trainingId, 1L, (long)PrivateLessonDifficulty.Hard), (play.TrainingId, play.CharacterId, play.Difficulty));
-			// No mark was hit: the lowest rank.
-			Assert.Equal((long)PrivateLessonGameScoreGauge.Rank.Good, play.Rank);
-			Assert.Equal(points + 10 * 1 * 3, character.IngPoint);
+			Assert.True(Host.Player.StepUntil(() => shows("label: Button Label Yes"), 60));
+			Assert.True(tap("CanvasButton"));
+			Assert.True(Host.Player.StepUntil(loaded<T>, 600));
+			Host.Player.Step(10);
+			Host.Player.Tap("closeButton");
+			return Object.FindObjectsOfType<T>().Last();
 		}
 
-		// The result scene follows the sent result and names the lesson.
-		[Fact]
-		public void PrivateLessonResultFollowsTheGame()
+		// The flick lesson: each shown mark (the active direction of the command window) is flicked, the opposite way
+		// while fewer than `misses` marks are judged (the remaining count on screen), else its way; the window's out
+		// clip ends after each flick.
+		static void flickMarks(int misses)
 		{
-			finishGame(loadLesson(1, PrivateLessonDifficulty.Easy));
-			System.Func<PrivateLessonResultManager> find = () => Object.FindObjectsOfType<PrivateLessonResultManager>()
-				.FirstOrDefault(m => ((PrivateLessonResultLoadParameter)field(m, "loadParameter"))?.Config.Difficulty == PrivateLessonDifficulty.Easy);
-			Assert.True(Host.Player.StepUntil(() => find() != null, 300));
-			Host.Player.Step(5);
-			var config = ((PrivateLessonResultLoadParameter)field(find(), "loadParameter")).Config;
-			Assert.Equal((1, 1, (int)PrivateLessonGameScoreGauge.Rank.Good), (config.LessonType, config.CharacterId, config.Rank));
-			Assert.Contains("lessonName: " + IngPrivateLessonMaster.GetByPK(1).Name, Host.Player.Texts());
+			var drags = new[] { new Vector2(-200, 0), new Vector2(0, 200), new Vector2(200, 0), new Vector2(0, -200) };
+			int total = remaining(), left = total, seen = 0;
+			Host.Player.StepUntil(() =>
+			{
+				if (SceneManager.Instance.LoadingScene == Scene.PrivateLessonResult)
+				{
+					return true;
+				}
+				// A player flicks a moment after a mark shows (the count left falls as each is judged).
+				var mark = Host.Player.Objects("gameObjectDirections[").FirstOrDefault();
+				seen = mark == null || remaining() != left ? 0 : seen + 1;
+				left = remaining();
+				if (seen == 5)
+				{
+					int direction = mark[mark.IndexOf('[') + 1] - '0';
+					var drag = drags[total - left < misses ? (direction + 2) % 4 : direction];
+					Assert.True(Host.Player.Drag("flickField", drag.x, drag.y));
+					Assert.True(Host.Player.Send("animationCallBack", "Finish"));
+				}
+				return false;
+			}, 3000);
 		}
 
-		// Each pose caught counts a point (as the mark manager reports a right flick); 8 of Hard's 10 poses rank
-		// Excellent, which the result carries with the score, and the ornament it earns reaches the player's list.
+		static int remaining() => int.Parse(Host.Player.Texts().First(t => t.StartsWith("textRemainingCount: ")).Substring(20));
+
+		// The lesson's result as a player watches it: the frame's clip ends, each tension slot's clip ends as it shows,
+		// the level-up flash ends once the level raised shows, a reward popup is closed; until the tap prompt shows.
+		static void watchResult(long levelBefore, long levelAfter)
+		{
+			Assert.True(Host.Player.StepUntil(loaded<PrivateLessonResultManager>, 600));
+			Assert.True(Host.Player.Send("AllObjectInAnimationCallback", "Finish"));
+			var ended = new System.Collections.Generic.HashSet<string>();
+			Assert.True(Host.Player.StepUntil(() =>
+			{
+				foreach (var slot in Host.Player.Objects("tensionAnimation[").Select(o => o.Substring(o.IndexOf('['))).Where(ended.Add))
+				{
+					Assert.True(Host.Player.Send("tensionUpInAnimationCallbacks" + slot, "Finish"));
+				}
+				if (levelAfter > levelBefore && shows("ingLevel: " + levelAfter) && ended.Add("levelUp"))
+				{
+					Assert.True(Host.Player.Send("levelUpFlashCallback", "Finish"));
+				}
+				if (Object.FindObjectOfType<AchieveRewardPopup>() != null && ended.Add("reward"))
+				{
+					Assert.True(tap("Background"));
+				}
+				return Host.Player.Buttons().Contains("tapToNextButton");
+			}, 900));
+		}
+
+		// A free ornament to wear: a flick lesson played well earns one when the player has none.
+		static void earnOrnament()
+		{
+			Game.Start();
+			if (global::Player.Instance.UserOrnamentList.Any(o => o.characterId == 0))
+			{
+				return;
+			}
+			openDetail(1);
+			Assert.True(tap("lessonButton"));
+			playLesson<PrivateLessonGame03Manager>(3, PrivateLessonDifficulty.Easy);
+			flickMarks(0);
+			Assert.True(Host.Player.StepUntil(() => global::Player.Instance.UserOrnamentList.Any(o => o.characterId == 0), 600));
+		}
+
+		// The home shows the characters' total level and a node a character; a character's icon opens its panel, the
+		// level button the level popup, the present button the present box.
+		[Fact]
+		public void IngHomeOpensFromMyPageWithItsMenus()
+		{
+			openHome();
+			Assert.Contains("ingTotalLv: " + player.IngCharacters.Sum(c => c.IngLevel), Host.Player.Texts());
+			var first = CharacterMaster.GetByPK(player.IngCharacters[0].CharacterId).CharacterName;
+			Assert.DoesNotContain("characterName: " + first, Host.Player.Texts());
+			Assert.True(tap("charNode0/iconButton"));
+			Assert.True(Host.Player.StepUntil(() => shows("characterName: " + first), 60));
+			Assert.True(tap("ingLvButton"));
+			Assert.True(Host.Player.StepUntil(() => shows("levelText: " + player.IngCharacters.Sum(c => c.IngLevel)), 60));
+			Assert.True(tap("Background"));
+			Host.Player.Step(30);
+			Assert.True(tap("present"));
+			Assert.Equal(Scene.Present, SceneManager.Instance.LoadingScene);
+		}
+
+		// A character at full tension asks for a lesson: the home's schedule and sticky show it, and its mail sits in
+		// the mail menu, where opening it marks it read on the server.
+		[Fact]
+		public void IngHomeShowsTheAskedLessonAndReadsItsMail()
+		{
+			var server = Game.Server;
+			var c = player.IngCharacters.Count > 0 ? player.IngCharacters[0] : null;
+			if (c == null)
+			{
+				openHome();
+				c = player.IngCharacters[0];
+			}
+			long now = Donuts.Common.Utility.GetUnixTime();
+			c.SelfishStart = now;
+			c.SelfishEnd = now + 3600;
+			var mail = new GameServer.IngMailState { MailId = 1000, CharacterId = c.CharacterId, Type = 1, Subject = "A lesson, please", Body = "Now?", ReceiveTime = now, SelfishStart = now, SelfishEnd = now + 3600 };
+			player.IngMails.Add(mail);
+			try
+			{
+				openHome();
+				Assert.Contains("lessonNum: 1", Host.Player.Texts());
+				Assert.Contains("hour: " + GameUtility.UnixTimetoDateString((int)now, "HH:mm") + "-" + GameUtility.UnixTimetoDateString((int)now + 3600, "HH:mm"), Host.Player.Texts());
+				Assert.Contains(Host.Player.Texts(), t => t.StartsWith("remainingTime: 00:59:") || t == "remainingTime: 01:00:00");
+				Assert.True(tap("menuButton"));
+				Host.Player.Step(30);
+				Assert.True(tap("mailMenu/button"));
+				Assert.True(Host.Player.StepUntil(() => shows("title: A lesson, please"), 120));
+				Assert.True(tap("MailNode" + c.CharacterId + "SelfishMode"));
+				Assert.True(Host.Player.StepUntil(() => !mail.Unread, 120));
+			}
+			finally
+			{
+				c.SelfishEnd = 0;
+				player.IngMails.Remove(mail);
+			}
+		}
+
+		// The home's character list button opens the select screen on the first segment; a segment's toggle shows its
+		// characters only.
+		[Fact]
+		public void IngCharacterSelectFiltersBySegment()
+		{
+			openHome();
+			Assert.True(tap("menuButton"));
+			Host.Player.Step(30);
+			Assert.True(tap("charListMenu/button"));
+			Assert.True(Host.Player.StepUntil(loaded<IngCharacterSelectManager>, 600));
+			// The list's nodes (not its template) and the characters of a segment.
+			System.Func<IngCharacterSelectNode[]> nodes = () => Object.FindObjectsOfType<IngCharacterSelectNode>().Where(n => n.name != "nodeBase").ToArray();
+			System.Func<int, string[]> segment = s => player.IngCharacters.Select(x => CharacterMaster.GetByPK(x.CharacterId)).Where(m => m.SegmentId == s).Select(m => m.CharacterName).ToArray();
+			Assert.Equal(segment(1).Length, nodes().Length);
+			Assert.True(tap("buttons[1]"));
+			Host.Player.Step(5);
+			Assert.Single(nodes());
+			// The node's tap opens the detail panel of its character.
+			Assert.True(tap(nodes()[0].name + "/button"));
+			Assert.True(Host.Player.StepUntil(() => shows("characterName: " + segment(2).Single()), 60));
+		}
+
+		// The lesson popup opens from a character's detail; its difficulty and lesson start the tap lesson, where the
+		// held finger steers the player to the notes: the notes met count, the finish sends the score and rank, and the
+		// result shows the lesson and the level before and after.
+		[Fact]
+		public void TapLessonJudgesTheHeldFinger()
+		{
+			openDetail(1);
+			Assert.True(tap("lessonButton"));
+			long tickets = player.LessonTickets, levelBefore = player.IngCharacters.First(c => c.CharacterId == 1).IngLevel;
+			var game = playLesson<PrivateLessonGame01Manager>(1, PrivateLessonDifficulty.Easy);
+			Assert.Equal(tickets - 1, player.LessonTickets);
+			var me = Object.FindObjectOfType<PrivateLessonGame01Player>();
+			bool held = false;
+			Host.Player.StepUntil(() =>
+			{
+				var next = Object.FindObjectsOfType<PrivateLessonGame01Note>().Where(n => n.transform.localPosition.x > -240).OrderBy(n => n.transform.localPosition.x).FirstOrDefault();
+				bool up = next != null && next.transform.localPosition.y > me.transform.localPosition.y;
+				if (up != held)
+				{
+					Assert.True(Host.Player.Press("buttonTouch", up));
+					held = up;
+				}
+				return SceneManager.Instance.LoadingScene == Scene.PrivateLessonResult;
+			}, 3000);
+			var play = player.TrainingPlays.Last();
+			Assert.True(play.Finished);
+			Assert.Equal((1L, 1L, (long)PrivateLessonDifficulty.Easy), (play.TrainingId, play.CharacterId, play.Difficulty));
+			Assert.True(play.Score > 0);
+			Assert.True(Host.Player.StepUntil(loaded<PrivateLessonResultManager>, 600));
+			Assert.Contains("lessonName: " + IngPrivateLessonMaster.GetByPK(1).Name, Host.Player.Texts());
+			watchResult(levelBefore, player.IngCharacters.First(c => c.CharacterId == 1).IngLevel);
+			Assert.True(tap("tapToNextButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.CharacterDetail, 600));
+		}
+
+		// The flick lesson from the home's character panel: a right flick counts a pose, a wrong one not; 8 of Hard's 10
+		// rank Excellent, which earns an ornament: the result shows it in a reward popup and the level raised, and its
+		// tap goes back.
 		[Fact]
 		public void FlickLessonScoresThePosesCaught()
 		{
-			var game = (PrivateLessonGame03Manager)loadLesson(3, PrivateLessonDifficulty.Hard);
-			long ornaments = Player.Instance.UserOrnamentList.Length;
-			for (int i = 0; i < 8; i++)
-			{
-				try
-				{
-					game.OnMarkHit();
-				}
-				catch (System.IndexOutOfRangeException)
-				{
-					// The rank badges and the character's reactions are scene content; the point is counted first.
-				}
-			}
-			finishGame(game);
-			Assert.True(Host.Player.StepUntil(() => Player.Instance.UserOrnamentList.Length > ornaments, 300));
+			openHome();
+			Assert.True(tap("charNode0/iconButton"));
+			Assert.True(tap("privateLessonButton"));
+			long before = player.IngCharacters[0].IngLevel;
+			playLesson<PrivateLessonGame03Manager>(3, PrivateLessonDifficulty.Hard);
+			Assert.Contains("textRemainingCount: 10", Host.Player.Texts());
+			long ornaments = global::Player.Instance.UserOrnamentList.Length;
+			flickMarks(2);
 			var play = player.TrainingPlays.Last();
 			Assert.Equal(((long)PrivateLessonGameScoreGauge.Rank.Excellent, 8L), (play.Rank, play.Score));
-			Assert.Equal(player.Ornaments.Last().UserOrnamentId, Player.Instance.UserOrnamentList.Last().userOrnamentId);
+			Assert.True(Host.Player.StepUntil(loaded<PrivateLessonResultManager>, 600));
+			Assert.Contains("ingLevel: " + before, Host.Player.Texts());
+			watchResult(before, player.IngCharacters[0].IngLevel);
+			Assert.Contains("ingLevel: " + player.IngCharacters[0].IngLevel, Host.Player.Texts());
+			Assert.Equal(ornaments + 1, global::Player.Instance.UserOrnamentList.Length);
+			Assert.Equal(player.Ornaments.Last().UserOrnamentId, global::Player.Instance.UserOrnamentList.Last().userOrnamentId);
+			// Back: the home is not recorded (SceneManager keeps no animation scene), so the tap goes to MyPage.
+			Assert.True(tap("tapToNextButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 600));
 		}
 
-		// A mission node's receive button hands its id to the manager: the reward is given once.
+		// A character's detail wears the free ornaments (attach all, by attack: setbundle) in its slots and takes them
+		// off again (detach all, confirmed: takeoffsetbundle), on the server as on the screen.
 		[Fact]
-		public void MissionRewardIsReceivedOnce()
+		public void CharacterDetailAttachesAndDetachesAllOrnaments()
 		{
-			var manager = Game.Load<MissionManager>(Scene.Mission);
-			var mission = player.Missions.First(m => m.MissionId == 1);
-			var unachieved = player.Missions.First(m => m.AchievementNum < m.TargetNum);
+			earnOrnament();
+			openDetail(2);
+			Assert.True(tap("attachAllOrnamentButton"));
+			Assert.True(tap("atk"));
+			Assert.True(Host.Player.StepUntil(() => player.Ornaments.Any(o => o.CharacterId == 2), 120));
+			Assert.True(Host.Player.StepUntil(() => Object.FindObjectsOfType<NetworkModel.OrnamentSlotNode>().Any(n => n.UserOrnamentId == player.Ornaments.First(o => o.CharacterId == 2).UserOrnamentId), 60));
+			Assert.True(tap("detachAllOrnamentButton"));
+			// The confirmation's first button is OK.
+			Assert.True(Host.Player.StepUntil(() => shows("Text: Button Label OK"), 60));
+			Assert.True(tap("Button(Clone)"));
+			Assert.True(Host.Player.StepUntil(() => player.Ornaments.All(o => o.CharacterId != 2), 120));
+			Assert.True(Host.Player.StepUntil(() => Object.FindObjectsOfType<NetworkModel.OrnamentSlotNode>().All(n => n.UserOrnamentId == -1), 60));
+		}
+
+		// The select screen's attach-all puts the free ornaments on the listed characters, its detach-all takes them off.
+		[Fact]
+		public void IngCharacterSelectAttachesAndDetachesAllOrnaments()
+		{
+			earnOrnament();
+			Game.Load<IngCharacterSelectManager>(Scene.IngCharacterSelect);
+			Assert.True(tap("attachAllOrnament"));
+			Assert.True(tap("hp"));
+			Assert.True(Host.Player.StepUntil(() => player.Ornaments.Any(o => o.CharacterId != 0), 120));
+			Assert.True(Host.Player.StepUntil(() => global::Player.Instance.UserOrnamentList.Any(o => o.characterId != 0), 60));
+			Assert.True(tap("detachAllOrnament"));
+			// The confirmation's first button is OK.
+			Assert.True(Host.Player.StepUntil(() => shows("Text: Button Label OK"), 60));
+			Assert.True(tap("Button(Clone)"));
+			Assert.True(Host.Player.StepUntil(() => player.Ornaments.All(o => o.CharacterId == 0), 120));
+			Assert.True(Host.Player.StepUntil(() => global::Player.Instance.UserOrnamentList.All(o => o.characterId == 0), 60));
+		}
+
+		// A start with no ticket left opens the ticket popup instead of the lesson; the lesson a character asks for
+		// needs none, and starting it ends the asking.
+		[Fact]
+		public void LessonsNeedATicketUnlessTheCharacterAsks()
+		{
+			long tickets = player.LessonTickets;
+			player.LessonTickets = 0;
+			try
+			{
+				openDetail(1);
+				Assert.True(tap("lessonButton"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("difficultyButtons[0]"), 120));
+				Assert.True(tap("start/button"));
+				Assert.True(Host.Player.StepUntil(() => shows("numText: 0"), 60));
+				Assert.DoesNotContain("label: Button Label Yes", Host.Player.Texts());
+				var c = player.IngCharacters.First(x => x.CharacterId == 1);
+				c.SelfishEnd = Donuts.Common.Utility.GetUnixTime() + 3600;
+				openDetail(1);
+				Assert.True(tap("lessonButton"));
+				playLesson<PrivateLessonGame01Manager>(1, PrivateLessonDifficulty.Easy);
+				Assert.Equal(0, player.LessonTickets);
+				Assert.True(c.SelfishEnd <= Donuts.Common.Utility.GetUnixTime());
+			}
+			finally
+			{
+				player.LessonTickets = tickets;
+			}
+		}
+
+		// The missions show by category (a tab each); an achieved one's receive button gives its reward once, and
+		// receive-all gives the achieved ones not yet received.
+		[Fact]
+		public void MissionRewardsAreReceivedOnce()
+		{
+			Game.ToMyPage();
+			Assert.True(tap("mission"));
+			Assert.True(Host.Player.StepUntil(loaded<MissionManager>, 600));
+			Host.Player.Step(10);
+			var open = player.Missions.First(m => m.MissionId == 1);
+			Assert.True(shows("missionContents: " + open.Description));
+			Assert.DoesNotContain("missionContents: Reach player level 5", Host.Player.Texts());
 			long money = player.Money;
-			manager.GetMissionReward(new List<long> { mission.UserMissionId, unachieved.UserMissionId });
-			Assert.True(Host.Player.StepUntil(() => mission.Received, 300));
-			Assert.False(unachieved.Received);
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.EndsWith(": 1 mission reward(s) received.")), 60));
-			manager.GetMissionReward(new List<long> { mission.UserMissionId });
+			if (!open.Received)
+			{
+				Assert.True(tap("receiveButton"));
+				Assert.True(Host.Player.StepUntil(() => shows("Text: 1 mission reward(s) received."), 120));
+				Assert.True(tap("CanvasButton"));
+				Assert.Equal(money + open.RewardNum, player.Money);
+			}
+			Assert.True(tap("collectivelyReceiveButton"));
 			Host.Player.Step(30);
-			Assert.Equal(money + mission.RewardNum, player.Money);
+			Assert.Equal(money + open.RewardNum, player.Money);
+			Assert.True(tap("nodeBaseList[0](Clone)/menuButton#2"));
+			Assert.True(Host.Player.StepUntil(() => shows("missionContents: Reach player level 5"), 60));
 		}
 	}
 }

@@ -73,6 +73,8 @@ namespace GameServer
 		public readonly List<MissionState> Missions = new List<MissionState>();
 		public readonly List<TrainingPlayState> TrainingPlays = new List<TrainingPlayState>();
 		public readonly List<IngMailState> IngMails = new List<IngMailState>();
+		// Lesson tickets: ing/training/start spends one.
+		public long LessonTickets = 3;
 		public readonly VersusState Versus = new VersusState();
 
 		public long Coins { get { return FreeCoins + PaidCoins; } }
@@ -144,6 +146,8 @@ namespace GameServer
 		public long IngPoint;
 		public long Tension;
 		public long Slot = 1;
+		// The lesson the character asks for (selfish mode: free of a ticket), unix seconds; none when the end has passed.
+		public long SelfishStart, SelfishEnd;
 	}
 
 	public class OrnamentState
@@ -179,6 +183,8 @@ namespace GameServer
 		public string Subject;
 		public string Body;
 		public long ReceiveTime;
+		// A selfish-mode mail: the lesson's time.
+		public long SelfishStart, SelfishEnd;
 		public bool Unread = true;
 		public bool Guard;
 	}

@@ -9,14 +9,20 @@ namespace GameServer
 {
 	public partial class Handlers
 	{
-		// The private lessons (trainingId 1..5 lead to scenes PrivateLessonGame01..05); IngPointPerRank points a rank.
+		// The private lessons (trainingId 1..5 lead to scenes PrivateLessonGame01..05); IngPointPerRank points a rank,
+		// IngPointPerLevel a level (as m_ing_personal_level counts them; ingPoint is the total).
 		const int TrainingCount = 5;
 		const long IngPointPerRank = 10, IngPointPerLevel = 30, TensionPerLesson = 20, MaxTension = 100;
+		// A character at full tension asks for a lesson (selfish mode) for this long from then, seconds.
+		const long SelfishSeconds = 3 * 3600;
 		// PrivateLessonGameScoreGauge.Rank Great; the ornament (m_ing_ornament) a lesson at that rank or better gives.
 		const long RankGreat = 2, RewardOrnamentId = 1;
 
+		// RewardType.Ornament: the reward popup of an ornament earned.
+		const int RewardOrnament = 13;
+
 		// IngMailListManager.MailType values the lessons send.
-		const int MailTensionMax = 2, MailPersonalLevelUp = 3;
+		const int MailSelfishMode = 1, MailTensionMax = 2, MailPersonalLevelUp = 3;
 
 		long nextOrnamentId = 1, nextMissionId = 1, nextPlayId = 1, nextMailId = 1;
 
@@ -34,13 +40,21 @@ namespace GameServer
 			Table["ing/mail/setbundle"] = ingMailSetBundle;
 			Table["mission/main"] = missionMain;
 			Table["mission/result"] = missionResult;
+			// Login carries the player's ornaments.
+			Func<ApiRequest, JsonObject> login = Table["login"];
+			Table["login"] = r => {
+				JsonObject res = login(r);
+				PlayerState p = authenticate(r, r.Pid);
+				res["userOrnamentList"] = new JsonArray(p.Ornaments.Select(userOrnament).ToArray());
+				return res;
+			};
 			// MyPage's ING button opens the home when mypage carries the raising mode's status (ResMyPage.ingInfo).
 			Func<ApiRequest, JsonObject> myPage = Table["mypage"];
 			Table["mypage"] = r => {
 				JsonObject res = myPage(r);
 				PlayerState p = authenticate(r, r.Pid);
 				JsonObject ing = ingStatus(ingCharacters(p));
-				ing["ticketNum"] = 0;
+				ing["ticketNum"] = p.LessonTickets;
 				ing["isLessonTime"] = false;
 				ing["mailNum"] = p.IngMails.Count(m => m.Unread);
 				res["ingInfo"] = ing;
@@ -53,12 +67,14 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			var chars = ingCharacters(p);
-			return ingBase(new JsonObject {
+			return ingBase(p, new JsonObject {
 				["pcInfo"] = new JsonObject { ["satisfactionRate"] = 0, ["score"] = 0, ["isFull"] = false, ["placeName"] = string.Empty, ["audienceNum"] = 0, ["placeId"] = 0 },
 				["hasPresent"] = p.Presents.Count > 0,
 				["mailList"] = mailList(p),
 				["characterInfoList"] = new JsonArray(chars.Select(ingCharacter).ToArray()),
-				["lessonInfoList"] = new JsonArray(),
+				["lessonInfoList"] = new JsonArray(chars.Where(selfish).Select(c => (JsonNode)new JsonObject {
+					["character"] = ingCharacter(c), ["startTime"] = c.SelfishStart, ["endTime"] = c.SelfishEnd,
+				}).ToArray()),
 				["trainingList"] = trainingList(),
 				["ingStatus"] = ingStatus(chars),
 				["newMailNum"] = p.IngMails.Count(m => m.Unread),
@@ -73,7 +89,7 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			var chars = ingCharacters(p);
-			return ingBase(new JsonObject {
+			return ingBase(p, new JsonObject {
 				["ingStatus"] = ingStatus(chars),
 				["userItem"] = new JsonObject { ["itemId"] = 0, ["itemNum"] = 0 },
 				["characterList"] = new JsonArray(chars.Select(ingCharacter).ToArray()),
@@ -87,7 +103,7 @@ namespace GameServer
 			PlayerState p = authenticate(r, r.Pid);
 			var chars = ingCharacters(p);
 			IngCharacterState c = findIngCharacter(p, r.GetLong("characterId"));
-			return ingBase(new JsonObject {
+			return ingBase(p, new JsonObject {
 				["character"] = ingCharacter(c),
 				["ing"] = ingStatus(chars),
 				["ornamentList"] = new JsonArray(p.Ornaments.Where(o => o.CharacterId == c.CharacterId).Select(userOrnament).ToArray()),
@@ -96,7 +112,8 @@ namespace GameServer
 			});
 		}
 
-		// ing/training/start (ResIngTrainingStart): a play of one lesson by one character.
+		// ing/training/start (ResIngTrainingStart): a play of one lesson by one character, for a lesson ticket (the lesson
+		// a character asks for is free and ends its selfish mode).
 		JsonObject ingTrainingStart(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -105,6 +122,13 @@ namespace GameServer
 			if (trainingId < 1 || trainingId > TrainingCount) {
 				throw new ApiError(ApiError.BadRequest, "No training " + trainingId + ".");
 			}
+			if (selfish(c)) {
+				c.SelfishEnd = now;
+			} else if (p.LessonTickets <= 0) {
+				throw new ApiError(ApiError.BadRequest, "No lesson ticket.");
+			} else {
+				p.LessonTickets--;
+			}
 			var play = new TrainingPlayState { PlayId = nextPlayId++, CharacterId = c.CharacterId, TrainingId = trainingId, Difficulty = r.GetLong("difficulty") };
 			p.TrainingPlays.Add(play);
 			return new JsonObject { ["trainingPlayId"] = play.PlayId };
@@ -112,7 +136,7 @@ namespace GameServer
 
 		// ing/training/result (ResIngTrainingResult): the rank raises the character's points (a level each
 		// IngPointPerLevel) and tension; the status before and after goes back; a Great or better rank gives an
-		// ornament (RewardOrnamentId). A play id the server did not start (the debug path sends -1) counts as a new play.
+		// ornament (RewardOrnamentId), shown in a reward popup. A play id the server did not start (the debug path sends -1) counts as a new play.
 		JsonObject ingTrainingResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -139,16 +163,27 @@ namespace GameServer
 			}
 			if (c.Tension >= MaxTension && before["tension"].GetValue<long>() < MaxTension) {
 				addMail(p, c, MailTensionMax, "Fired up", "I feel I can do anything today!");
+				c.SelfishStart = now;
+				c.SelfishEnd = now + SelfishSeconds;
+				IngMailState ask = addMail(p, c, MailSelfishMode, "A lesson, please", "Could we have a lesson together? It is on me.");
+				ask.SelfishStart = c.SelfishStart;
+				ask.SelfishEnd = c.SelfishEnd;
 			}
 			var ornaments = new JsonArray();
+			var rewards = new JsonArray();
 			if (play.Rank >= RankGreat) {
 				var o = new OrnamentState { UserOrnamentId = nextOrnamentId++, OrnamentId = RewardOrnamentId };
 				p.Ornaments.Add(o);
 				ornaments.Add(userOrnament(o));
+				rewards.Add(new JsonObject {
+					["title"] = "Lesson reward",
+					["description"] = "An ornament for a fine lesson.",
+					["rewardList"] = new JsonArray(new JsonObject { ["rewardType"] = RewardOrnament, ["rewardId"] = o.OrnamentId, ["rewardNum"] = 1, ["isSell"] = false }),
+				});
 			}
 			return new JsonObject {
 				["ingStatusForTrainingResultList"] = new JsonArray(before, ingLessonStatus(c)),
-				["rewardPopupList"] = new JsonArray(),
+				["rewardPopupList"] = rewards,
 				["isIngLevelUp"] = c.IngLevel > levelBefore,
 				["userOrnamentList"] = ornaments,
 			};
@@ -192,7 +227,7 @@ namespace GameServer
 			return new JsonObject {
 				["mailList"] = mailList(p),
 				["mailMax"] = MailMax,
-				["selfishMailList"] = new JsonArray(),
+				["selfishMailList"] = new JsonArray(p.IngMails.Where(m => m.Type == MailSelfishMode).Select(m => (JsonNode)m.MailId).ToArray()),
 				["tensionMailList"] = new JsonArray(p.IngMails.Where(m => m.Type == MailTensionMax).Select(m => (JsonNode)m.MailId).ToArray()),
 				["ingPointMailList"] = new JsonArray(p.IngMails.Where(m => m.Type == MailPersonalLevelUp).Select(m => (JsonNode)m.MailId).ToArray()),
 			};
@@ -229,6 +264,7 @@ namespace GameServer
 			return new JsonObject {
 				["missionList"] = new JsonArray(list.GroupBy(m => m.Category).OrderBy(g => g.Key).Select(g => (JsonNode)new JsonObject {
 					["category"] = g.Key,
+					["description"] = g.Key == 1 ? "Everyday missions" : "Player goals",
 					["bannerPath"] = string.Empty,
 					["userMissionList"] = new JsonArray(g.Select(userMission).ToArray()),
 				}).ToArray()),
@@ -298,13 +334,15 @@ namespace GameServer
 		// The mail kept (the oldest unguarded mail beyond it is dropped).
 		const int MailMax = 50;
 
-		void addMail(PlayerState p, IngCharacterState c, int type, string subject, string body)
+		IngMailState addMail(PlayerState p, IngCharacterState c, int type, string subject, string body)
 		{
-			p.IngMails.Add(new IngMailState { MailId = nextMailId++, CharacterId = c.CharacterId, Type = type, Subject = subject, Body = body, ReceiveTime = now });
+			var mail = new IngMailState { MailId = nextMailId++, CharacterId = c.CharacterId, Type = type, Subject = subject, Body = body, ReceiveTime = now };
+			p.IngMails.Add(mail);
 			IngMailState oldest = p.IngMails.Count > MailMax ? p.IngMails.FirstOrDefault(m => !m.Guard) : null;
 			if (oldest != null) {
 				p.IngMails.Remove(oldest);
 			}
+			return mail;
 		}
 
 		static JsonArray mailList(PlayerState p)
@@ -314,8 +352,8 @@ namespace GameServer
 				["characterId"] = m.CharacterId,
 				["subject"] = m.Subject,
 				["body"] = m.Body,
-				["selfishStartTime"] = 0,
-				["selfishEndTime"] = 0,
+				["selfishStartTime"] = m.SelfishStart,
+				["selfishEndTime"] = m.SelfishEnd,
 				["type"] = m.Type,
 				["unread"] = m.Unread,
 				["guard"] = m.Guard,
@@ -329,30 +367,35 @@ namespace GameServer
 			o.SlotPosition = -1;
 		}
 
-		JsonObject ingBase(JsonObject res)
+		static JsonObject ingBase(PlayerState p, JsonObject res)
 		{
-			res["ticketNum"] = 0;
+			res["ticketNum"] = p.LessonTickets;
 			res["slotReleaseIdList"] = new JsonArray();
 			return res;
 		}
 
-		static JsonNode ingCharacter(IngCharacterState c)
+		JsonNode ingCharacter(IngCharacterState c)
 		{
 			return new JsonObject {
 				["characterId"] = c.CharacterId,
 				["ingLevel"] = c.IngLevel,
 				["tension"] = c.Tension,
 				["ingPoint"] = c.IngPoint,
-				["selfishMode"] = false,
+				["selfishMode"] = selfish(c),
 				["canLesson"] = true,
 				["slot"] = c.Slot,
 				["isLock"] = false,
 			};
 		}
 
+		bool selfish(IngCharacterState c)
+		{
+			return c.SelfishStart <= now && now < c.SelfishEnd;
+		}
+
 		static JsonNode ingLessonStatus(IngCharacterState c)
 		{
-			return new JsonObject { ["ingLevel"] = c.IngLevel, ["ingPoint"] = c.IngPoint % IngPointPerLevel, ["tension"] = c.Tension };
+			return new JsonObject { ["ingLevel"] = c.IngLevel, ["ingPoint"] = c.IngPoint, ["tension"] = c.Tension };
 		}
 
 		static JsonObject ingStatus(List<IngCharacterState> chars)

@@ -68,13 +68,30 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        [System.NonSerialized] readonly List<AnimationState> clipStates = new List<AnimationState>();
+        [System.NonSerialized] bool clipsTaken;
         AnimationClip defaultClip;
+        // The clips the written content holds (blank ones where it is not written): states of their own, the first
+        // the default, once the animation is first used (a copy takes them again).
+        [SerializeField] AnimationClip[] m_Animations;
+
+        List<AnimationState> states
+        {
+            get
+            {
+                if (!clipsTaken && m_Animations != null)
+                {
+                    clipsTaken = true;
+                    foreach (var c in m_Animations) if (c != null && clipStates.All(s => s.name != c.name)) AddClip(c, c.name);
+                }
+                return clipStates;
+            }
+        }
 
         // The default clip; setting it adds a state for it if there is none.
         public AnimationClip clip
         {
-            get => defaultClip;
+            get { _ = states; return defaultClip; }
             set { defaultClip = value; if (value != null && this[value.name] == null) states.Add(new AnimationState(value, value.name)); }
         }
 
@@ -92,7 +109,7 @@ namespace UnityEngine
         // Plays the default clip's state; false when there is no default clip.
         public bool Play()
         {
-            AnimationState state = defaultClip == null ? null : states.FirstOrDefault(s => s.clip == defaultClip);
+            AnimationState state = clip == null ? null : states.FirstOrDefault(s => s.clip == defaultClip);
             return state != null && Play(state.name);
         }
 

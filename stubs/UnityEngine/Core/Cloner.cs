@@ -42,7 +42,7 @@ namespace UnityEngine
 
         static GameObject Shell(GameObject src, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var go = new GameObject(src.name) { layer = src.layer, tag = src.tag, isPlaceholder = src.isPlaceholder };
+            var go = new GameObject(src.name) { layer = src.layer, tag = src.tag, isPlaceholder = src.isPlaceholder, isArea = src.isArea };
             go.SetActiveSilently(parent is null ? false : src.activeSelf);
             map[src] = go;
             map[src.transform] = go.transform;

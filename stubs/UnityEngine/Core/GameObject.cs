@@ -13,6 +13,7 @@ namespace UnityEngine
         // Stands for scene or prefab content that is not written: asked for a component or a child that it lacks, it
         // answers with a blank one (EnginePlayer.Blank*), as the unwritten content would have held one.
         internal bool isPlaceholder;
+        internal bool isArea;       // a blank area holding placeholders: it stands outside the order of written siblings
         internal int sceneHandle;   // meaningful on roots; children belong to their root's scene
         bool active = true;
 

@@ -2,6 +2,7 @@
 // local position/rotation/scale; world values are composed through the parents (plain TRS math, nothing is drawn).
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -126,7 +127,8 @@ namespace UnityEngine
             return children[index];
         }
 
-        public int GetSiblingIndex() => parentTransform is null ? 0 : parentTransform.children.IndexOf(this);
+        // Blank areas (unwritten content) don't count: written siblings (a layout's nodes) keep their order from 0.
+        public int GetSiblingIndex() => parentTransform is null ? 0 : parentTransform.children.TakeWhile(c => c != this).Count(c => !c.gameObject.isArea);
 
         public void SetAsFirstSibling() => MoveSibling(0);
 
