@@ -102,8 +102,10 @@ namespace Tests
 
 		// The lesson's result as a player watches it: the frame's clip ends, each tension slot's clip ends as it shows,
 		// the level-up flash ends once the level raised shows, a reward popup is closed; until the tap prompt shows.
-		static void watchResult(long levelBefore, long levelAfter)
+		// Answers the texts shown with the reward popup.
+		static System.Collections.Generic.List<string> watchResult(long levelBefore, long levelAfter)
 		{
+			var rewards = new System.Collections.Generic.List<string>();
 			Assert.True(Host.Player.StepUntil(loaded<PrivateLessonResultManager>, 600));
 			Assert.True(Host.Player.Send("AllObjectInAnimationCallback", "Finish"));
 			var ended = new System.Collections.Generic.HashSet<string>();
@@ -119,10 +121,13 @@ namespace Tests
 				}
 				if (Object.FindObjectOfType<AchieveRewardPopup>() != null && ended.Add("reward"))
 				{
+					Host.Player.Step(10);
+					rewards.AddRange(Host.Player.Texts());
 					Assert.True(tap("Background"));
 				}
 				return Host.Player.Buttons().Contains("tapToNextButton");
 			}, 900));
+			return rewards;
 		}
 
 		// A free ornament to wear: a flick lesson played well earns one when the player has none.
@@ -271,7 +276,10 @@ namespace Tests
 			Assert.Equal(((long)PrivateLessonGameScoreGauge.Rank.Excellent, 8L), (play.Rank, play.Score));
 			Assert.True(Host.Player.StepUntil(loaded<PrivateLessonResultManager>, 600));
 			Assert.Contains("ingLevel: " + before, Host.Player.Texts());
-			watchResult(before, player.IngCharacters[0].IngLevel);
+			// The rank's image (blank art named after its element).
+			Assert.Equal("rankSprites[" + (int)PrivateLessonGameScoreGauge.Rank.Excellent + "]", Object.FindObjectsOfType<UnityEngine.UI.Image>().Single(i => i.name == "rank").sprite.texture.name);
+			var rewards = watchResult(before, player.IngCharacters[0].IngLevel);
+			Assert.Contains("itemName: " + IngOrnamentMaster.GetByPK(player.Ornaments.Last().OrnamentId).Name, rewards);
 			Assert.Contains("ingLevel: " + player.IngCharacters[0].IngLevel, Host.Player.Texts());
 			Assert.Equal(ornaments + 1, global::Player.Instance.UserOrnamentList.Length);
 			Assert.Equal(player.Ornaments.Last().UserOrnamentId, global::Player.Instance.UserOrnamentList.Last().userOrnamentId);
