@@ -172,12 +172,13 @@ namespace Host
 
 			// Character raising, private lessons, missions
 			// The home's bottom menu nodes and stickies (templates the code copies or adds), its training menu's entries
-			// (shown by the menu button), the lesson popup's node template, the lessons' note, line and window templates,
-			// marks and rank badges (shown in turn), the slot template, the result's phases' parts and tap prompt.
+			// (shown by the menu button), the lesson popup's and character list's node templates, the lessons' note, line
+			// and window templates, marks and rank badges (shown in turn), the slot template, the result's phases' parts
+			// and tap prompt.
 			"IngHomeBottomMenuManager.charNode", "IngHomeBottomMenuManager.mailNode", "IngHomeBottomMenuManager.scheduleNode",
 			"IngHomeBottomMenuManager.dummyNode", "IngHomeBottomMenuNodeBase.detailNodeBase", "IngHomeStickyManager.nodeBase",
 			"IngHomeTrainingMenu.outside", "IngHomeTrainingMenu.charListMenu", "IngHomeTrainingMenu.ornamentButton",
-			"IngHomeTrainingMenu.mailMenu", "PrivateLessonSelect.nodeBase",
+			"IngHomeTrainingMenu.mailMenu", "PrivateLessonSelect.nodeBase", "IngCharacterSelectListManager LayoutGroupListManager.nodeBase",
 			"PrivateLessonGame01NoteManager.gameObjectNote", "PrivateLessonGame01VerticalLineManager.gameObjectVerticalLine",
 			"PrivateLessonGame01VerticalLineManager.gameObjectVerticalLineGoalLine", "PrivateLessonGame01VerticalLineManager.gameObjectStartLine",
 			"PrivateLessonGame03CommandWindowManager.gameObjectWindow", "PrivateLessonGame03CommandWindow.gameObjectDirections",

@@ -300,9 +300,10 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => player.Ornaments.Any(o => o.CharacterId == 2), 120));
 			Assert.True(Host.Player.StepUntil(() => Object.FindObjectsOfType<NetworkModel.OrnamentSlotNode>().Any(n => n.UserOrnamentId == player.Ornaments.First(o => o.CharacterId == 2).UserOrnamentId), 60));
 			Assert.True(tap("detachAllOrnamentButton"));
-			// The confirmation's first button is OK.
+			// The confirmation's OK, by its label.
 			Assert.True(Host.Player.StepUntil(() => shows("Text: Button Label OK"), 60));
-			Assert.True(tap("Button(Clone)"));
+			Host.Player.Step(2);
+			Assert.True(Host.Player.Tap("Button Label OK"));
 			Assert.True(Host.Player.StepUntil(() => player.Ornaments.All(o => o.CharacterId != 2), 120));
 			Assert.True(Host.Player.StepUntil(() => Object.FindObjectsOfType<NetworkModel.OrnamentSlotNode>().All(n => n.UserOrnamentId == -1), 60));
 		}
@@ -318,9 +319,10 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => player.Ornaments.Any(o => o.CharacterId != 0), 120));
 			Assert.True(Host.Player.StepUntil(() => global::Player.Instance.UserOrnamentList.Any(o => o.characterId != 0), 60));
 			Assert.True(tap("detachAllOrnament"));
-			// The confirmation's first button is OK.
+			// The confirmation's OK, by its label.
 			Assert.True(Host.Player.StepUntil(() => shows("Text: Button Label OK"), 60));
-			Assert.True(tap("Button(Clone)"));
+			Host.Player.Step(2);
+			Assert.True(Host.Player.Tap("Button Label OK"));
 			Assert.True(Host.Player.StepUntil(() => player.Ornaments.All(o => o.CharacterId == 0), 120));
 			Assert.True(Host.Player.StepUntil(() => global::Player.Instance.UserOrnamentList.All(o => o.characterId == 0), 60));
 		}
