@@ -135,8 +135,9 @@ namespace GameServer
 		}
 
 		// ing/training/result (ResIngTrainingResult): the rank raises the character's points (a level each
-		// IngPointPerLevel) and tension; the status before and after goes back; a Great or better rank gives an
-		// ornament (RewardOrnamentId), shown in a reward popup. A play id the server did not start (the debug path sends -1) counts as a new play.
+		// IngPointPerLevel) and tension (full tension: the character asks for a lesson, with a mail); the status before
+		// and after goes back; a Great or better rank gives an ornament (RewardOrnamentId), shown in a reward popup. A
+		// play id the server did not start (the debug path sends -1) counts as a new play.
 		JsonObject ingTrainingResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);

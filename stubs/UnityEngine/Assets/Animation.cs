@@ -91,7 +91,7 @@ namespace UnityEngine
         // The default clip; setting it adds a state for it if there is none.
         public AnimationClip clip
         {
-            get { _ = states; return defaultClip; }
+            get { _ = states; return defaultClip; }  // the written clips are taken first
             set { defaultClip = value; if (value != null && this[value.name] == null) states.Add(new AnimationState(value, value.name)); }
         }
 
