@@ -217,17 +217,22 @@ namespace Host
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
-		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
-		public static bool Tap(string objectName)
+		// Taps the active button (or other click handler) on the object of that name (the index-th, from 0, where several
+		// share the name); answers whether one was found.
+		public static bool Tap(string objectName, int index = 0)
 		{
-			var target = ActiveObjects().FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null);
+			var target = ActiveObjects().Where(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null).ElementAtOrDefault(index);
 			if (target == null)
 			{
 				return false;
 			}
 			try
 			{
-				ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+				// As the engine's input does: the press, the release, then the click (a list's card takes its tap on release).
+				var press = new PointerEventData(EventSystem.current);
+				ExecuteEvents.Execute(target, press, ExecuteEvents.pointerDownHandler);
+				ExecuteEvents.Execute(target, press, ExecuteEvents.pointerUpHandler);
+				ExecuteEvents.Execute(target, press, ExecuteEvents.pointerClickHandler);
 			}
 			catch (Exception e)
 			{

@@ -9,7 +9,7 @@ namespace Host
 	//   load SCENE [PARAMETER VALUES...]
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)
-	//   tap NAME       taps the active button on the object of that name
+	//   tap NAME [N]   taps the active button on the object of that name (the Nth, from 0, where several share it)
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen
 	//   buttons        prints the names of the objects that take a tap
@@ -60,7 +60,7 @@ namespace Host
 			switch (words[0])
 			{
 				case "load": Player.LoadScene(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); Player.Step(30); break;
-				case "tap": Console.WriteLine(Player.Tap(words[1]) ? "tapped " + words[1] : "no button " + words[1]); Player.Step(30); break;
+				case "tap": Console.WriteLine(Player.Tap(words[1], words.Length > 2 ? int.Parse(words[2]) : 0) ? "tapped " + words[1] : "no button " + words[1]); Player.Step(30); break;
 				case "step": Player.Step(words.Length > 1 ? int.Parse(words[1]) : 30); break;
 				case "texts": Player.Texts().ForEach(Console.WriteLine); break;
 				case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
@@ -68,7 +68,7 @@ namespace Host
 				case "type": Console.WriteLine(Player.TypeText(words[1], string.Join(" ", words.Skip(2))) ? "typed into " + words[1] : "no input field " + words[1]); Player.Step(30); break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME, send [OBJECT] METHOD, type NAME TEXT, step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME [N], send [OBJECT] METHOD, type NAME TEXT, step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

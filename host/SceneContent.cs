@@ -26,6 +26,9 @@ namespace Host
 			// Story map, battles, user battles, episodes
 
 			// Idols, units, selling, library, items, presents
+			{ "PresentManager.listManagers", 2 },
+			// One a Rarity value (to GoldPlusS).
+			{ "CardFilterPopupManager.rarityFilters", 11 },
 
 			// Lessons
 
@@ -54,6 +57,8 @@ namespace Host
 			// Story map, battles, user battles, episodes
 
 			// Idols, units, selling, library, items, presents
+			// The present box shows no message bar (its tabs have no description for one).
+			{ "PresentManager TabListSceneBase.messageBar", null },
 
 			// Lessons
 
@@ -85,6 +90,13 @@ namespace Host
 			// Story map, battles, user battles, episodes
 
 			// Idols, units, selling, library, items, presents
+			// The normal box and the carried-over one (PresentBoxSceneType), each with its rows and their presents.
+			{ "PresentManager PresentManager.listManagers[0]", "PresentListManager" },
+			{ "PresentManager PresentManager.listManagers[1]", "InterimPresentListManager" },
+			{ "PresentListManager ListNode", "PresentParentNode" },
+			{ "InterimPresentListManager ListNode", "InterimPresentParentNode" },
+			{ "PresentListManager IconListChildNodeBase", "PresentNode" },
+			{ "InterimPresentListManager IconListChildNodeBase", "InterimPresentNode" },
 
 			// Lessons
 
@@ -100,13 +112,24 @@ namespace Host
 
 		};
 
+		// "Class.event" of a blank component: "Class.method" of the part beside it that the written prefab wires it to.
+		static readonly Dictionary<string, string> calls = new Dictionary<string, string>
+		{
+			// A command or popup button's prefab: its Button's click calls the button part's OnClick.
+			{ "Button.onClick", "UnitButton.OnClick" },
+		};
+
 		static readonly Assembly game = typeof(Boot).Assembly;
 		static Type[] components;
 
+		static string plain(Type type)
+		{
+			return type.Name.Contains('`') ? type.Name.Substring(0, type.Name.IndexOf('`')) : type.Name;
+		}
+
 		static string key(FieldInfo field)
 		{
-			string owner = field.DeclaringType.Name;
-			return (owner.Contains('`') ? owner.Substring(0, owner.IndexOf('`')) : owner) + "." + field.Name;
+			return plain(field.DeclaringType) + "." + field.Name;
 		}
 
 		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
@@ -134,9 +157,24 @@ namespace Host
 			return true;
 		}
 
-		// The table's class, else the asked one; for an abstract one, the game's only concrete class of it, or the one
-		// whose generic arguments name a component that the object or one above it holds (a ListNode under a
-		// ShopScrollList: ShopNode).
+		public override void Wire(Component made)
+		{
+			foreach (var line in calls.Where(l => l.Key.StartsWith(made.GetType().Name + ".")))
+			{
+				string[] to = line.Value.Split('.');
+				Type type = game.GetType(to[0], true);
+				var part = made.GetComponents<MonoBehaviour>().FirstOrDefault(type.IsInstanceOfType);
+				var call = made.GetType().GetProperty(line.Key.Split('.')[1]).GetValue(made) as UnityEngine.Events.UnityEvent;
+				if (part != null && call != null)
+				{
+					call.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), part, to[1]));
+				}
+			}
+		}
+
+		// The table's class (for the field, for its element "field[i]", or for a lookup below a component), else the asked
+		// one; for an abstract one, the game's only concrete class of it, or the one whose generic arguments name a
+		// component that the object or one above it holds (a ListNode under a ShopScrollList: ShopNode).
 		public override Type Concrete(Type type, GameObject at, FieldInfo field)
 		{
 			string name;
@@ -146,9 +184,21 @@ namespace Host
 				top = top.parent;
 			}
 			var root = top.GetComponents<MonoBehaviour>().FirstOrDefault();
-			if (field != null && ((root != null && classes.TryGetValue(root.GetType().Name + " " + key(field), out name)) || classes.TryGetValue(key(field), out name)))
+			if (field != null && ((root != null && (classes.TryGetValue(root.GetType().Name + " " + plain(field.DeclaringType) + "." + at.name, out name)
+				|| classes.TryGetValue(root.GetType().Name + " " + key(field), out name))) || classes.TryGetValue(key(field), out name)))
 			{
 				return game.GetType(name, true);
+			}
+			// A lookup: the class that the table names for the asked one below a component of a class ("PresentListManager ListNode").
+			for (Transform t = at.transform; field == null && t != null; t = t.parent)
+			{
+				foreach (var held in t.GetComponents<Component>())
+				{
+					if (classes.TryGetValue(held.GetType().Name + " " + plain(type), out name))
+					{
+						return game.GetType(name, true);
+					}
+				}
 			}
 			if (!type.IsAbstract)
 			{

@@ -12,8 +12,12 @@ namespace UnityEngine.UI
         private const float DecelerationRate = 0.135f;
         private bool m_Dragging;
 
-        public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
+        // Serialized, as the engine's are: a written scroll view holds its content and viewport.
+        [SerializeField] private RectTransform m_Content;
+        [SerializeField] private RectTransform m_Viewport;
+
+        public RectTransform content { get => m_Content; set => m_Content = value; }
+        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public Scrollbar horizontalScrollbar { get; set; }
