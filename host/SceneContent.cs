@@ -26,6 +26,11 @@ namespace Host
 			// Story map, battles, user battles, episodes
 
 			// Idols, units, selling, library, items, presents
+			// UnitEdit: three groups of three cards; a card icon's frames by LiveCardType, its rarities by rarity id.
+			{ "UnitEditCardManager.groups", 3 },
+			{ "UnitEditGroup.cards", 3 },
+			{ "CardIcon.frameSprites", 6 },
+			{ "CardIcon.raritySprites", 11 },
 			{ "PresentManager.listManagers", 2 },
 			// One a Rarity value (to GoldPlusS).
 			{ "CardFilterPopupManager.rarityFilters", 11 },
@@ -57,8 +62,11 @@ namespace Host
 			// Story map, battles, user battles, episodes
 
 			// Idols, units, selling, library, items, presents
-			// The present box shows no message bar (its tabs have no description for one).
+			// UnitEdit's save button is off until something is changed.
+			{ "UnitEditManager.saveButton Selectable.m_Interactable", false },
+			// The present box and UnitEdit show no message bar (their tabs have no description for one).
 			{ "PresentManager TabListSceneBase.messageBar", null },
+			{ "UnitEditManager TabListSceneBase.messageBar", null },
 
 			// Lessons
 
@@ -112,6 +120,41 @@ namespace Host
 
 		};
 
+		// "Class.field" (or "OwnerClass Class.field"): a part that the written scene holds once and that every holder's field
+		// points at: "" a part of its own, or "Class.field" the part that this field of the scene's Class holds.
+		static readonly Dictionary<string, string> shared = new Dictionary<string, string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+			// UnitEdit: each slot opens the one card selector, whose list's cards fill its "after" panel; the selector and
+			// the auto menu fill the one card panel; one toggle shows every status with the Ing effect; a compared status
+			// compares with the one other panel.
+			{ "UnitEditCard.cardSelector", "" },
+			{ "CardIconNode.afterPanel", "UnitEditCardSelector.after" },
+			{ "UnitEditCardSelector.cardManager", "UnitEditManager.cardManager" },
+			{ "CardIconListManager.cardManager", "UnitEditManager.cardManager" },
+			{ "UnitEditAutoMenu.cardManager", "UnitEditManager.cardManager" },
+			{ "UnitEditIngToggleStatus.isIng", "" },
+			{ "CardIconListManager.isIng", "" },
+			{ "UnitEditComparableCardStatus.compareTarget", "" },
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
 		// "Class.event" of a blank component: "Class.method" of the part beside it that the written prefab wires it to.
 		static readonly Dictionary<string, string> calls = new Dictionary<string, string>
 		{
@@ -132,15 +175,32 @@ namespace Host
 			return plain(field.DeclaringType) + "." + field.Name;
 		}
 
+		// "HolderClass.part Class.field" (a field of the blank part that HolderClass's field "part" got), "OwnerClass
+		// Class.field" or "Class.field".
 		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
 		{
+			Transform holder = owner.transform.parent == null ? null : owner.transform.parent.parent;
+			foreach (var part in holder == null ? new MonoBehaviour[0] : holder.GetComponents<MonoBehaviour>())
+			{
+				if (table.TryGetValue(part.GetType().Name + "." + owner.gameObject.name + " " + key(field), out found))
+				{
+					return true;
+				}
+			}
 			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found) || table.TryGetValue(key(field), out found);
 		}
 
-		public override int Count(FieldInfo field, Component owner)
+		// A count the table names holds at any level; the default only within the levels that get elements.
+		public override int Count(FieldInfo field, Component owner, bool deep)
 		{
 			int count;
-			return find(counts, field, owner, out count) ? count : DefaultCount;
+			return find(counts, field, owner, out count) ? count : deep ? DefaultCount : 0;
+		}
+
+		public override string Shared(FieldInfo field, Component owner)
+		{
+			string with;
+			return shared.TryGetValue(owner.GetType().Name + " " + key(field), out with) || shared.TryGetValue(key(field), out with) ? with : null;
 		}
 
 		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)

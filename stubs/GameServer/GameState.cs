@@ -299,8 +299,9 @@ namespace GameServer
 				AddCard(p, cardId, cardStats(cardId));
 			}
 			p.ProfileCardId = p.Cards.Count > 0 ? p.Cards[0].CardId : 0;
+			// The first unit is the main, appeal and defense unit (flags 1, 2, 4).
 			for (int i = 0; i < UnitCount; i++) {
-				var unit = new UnitState { Id = nextUnitId++, Name = "UNIT-" + (i + 1).ToString("00"), Flags = i == 0 ? 1 : 0 };
+				var unit = new UnitState { Id = nextUnitId++, Name = "UNIT-" + (i + 1).ToString("00"), Flags = i == 0 ? 7 : 0 };
 				for (int g = 1; g <= 3; g++) {
 					for (int pos = 1; pos <= 3; pos++) {
 						int index = (g - 1) * 3 + pos - 1;

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
-        private bool m_Interactable = true;
+        [SerializeField] private bool m_Interactable = true;
         private bool m_IsPointerDown;
         private Graphic m_TargetGraphic;
 
