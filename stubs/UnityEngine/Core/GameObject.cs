@@ -112,7 +112,11 @@ namespace UnityEngine
             var all = new List<T>();
             Collect(this, includeInactive, all);
             if (all.Count > 0 || !isPlaceholder) return all.Count > 0 ? all[0] : default(T);
-            // Unwritten content holds what is asked for below it: a blank child with the component.
+            // Unwritten content holds what is asked for below it: a blank child with the component; the one that a
+            // placeholder above made for the same lookup, where there is one (written content holds one).
+            for (Transform up = transform.parentTransform; !(up is null) && up.gameObject.isPlaceholder; up = up.parentTransform)
+                foreach (Transform c in up.children)
+                    if (c.gameObject.name == typeof(T).Name && c.gameObject.activeInHierarchy && c.gameObject.GetComponentOf(typeof(T)) is T made) return made;
             return (T)(object)EnginePlayer.BlankComponent(EnginePlayer.BlankChild(transform, typeof(T).Name).gameObject, typeof(T));
         }
 
