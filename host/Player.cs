@@ -218,13 +218,21 @@ namespace Host
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
 		// Taps the active button (or other click handler) on the object of that name (the index-th, from 0, where several
-		// share the name); answers whether one was found.
+		// share the name), else the screen at an active object of that name; answers whether one was found.
 		public static bool Tap(string objectName, int index = 0)
 		{
 			var target = ActiveObjects().Where(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null).ElementAtOrDefault(index);
 			if (target == null)
 			{
-				return false;
+				// An object that takes no tap (a screen's root, say): the screen is tapped there, as the engine's mouse
+				// press and release, which code that polls the mouse sees in the next frame.
+				if (!ActiveObjects().Any(o => o.name == objectName))
+				{
+					return false;
+				}
+				Input.PressMouse(0, Vector2.zero);
+				Input.ReleaseMouse(0, Vector2.zero);
+				return true;
 			}
 			try
 			{

@@ -31,6 +31,8 @@ namespace Host
 			{ "UnitEditGroup.cards", 3 },
 			{ "CardIcon.frameSprites", 6 },
 			{ "CardIcon.raritySprites", 11 },
+			// The four items of a trait (S, -, L, XL).
+			{ "ItemProduceItemSelectPanel.items", 4 },
 			{ "PresentManager.listManagers", 2 },
 			// One a Rarity value (to GoldPlusS).
 			{ "CardFilterPopupManager.rarityFilters", 11 },

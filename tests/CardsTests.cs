@@ -100,25 +100,38 @@ namespace Tests
 			Tap(name, Index(name, which));
 		}
 
+		// Steps until the popup of that kind shows (its background is up, taking taps from then on).
+		static void Shown<T>() where T : UnityEngine.Component
+		{
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<T>().Any(p => p.transform.Find("Background").gameObject.activeInHierarchy), 600));
+		}
+
 		// Steps until the popup of that kind has gone (hidden and destroyed).
 		static void Closed<T>() where T : UnityEngine.Object
 		{
 			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<T>() == null, 600));
 		}
 
-		// A card in no unit, as the present box gives one: sent as a present and received (present/result).
-		static UserCard GiveCard(long cardId)
+		// What the present box gives (a card, an item), as a present's receipt gives it (present/result).
+		static ResPresentResult Receive(int type, long id, long num)
 		{
-			long presentId = Game.Server.State.AddPresent(Me, 1, cardId, 1, "test").Id;
+			long presentId = Game.Server.State.AddPresent(Me, type, id, num, "test").Id;
 			ResPresentResult res = null;
 			var request = ApiClient.Instance.MakeRequest<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }),
 				new StringParam<long>("latestUserPresentId", 0), new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
 			request.OnSuccess += r => res = r;
 			SceneManager.Instance.StartCoroutine(request.Connect());
 			Assert.True(Host.Player.StepUntil(() => res != null, 600));
+			Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
+			return res;
+		}
+
+		// A card in no unit.
+		static UserCard GiveCard(long cardId)
+		{
+			ResPresentResult res = Receive(1, cardId, 1);
 			Player.Instance.AddCards(res.userCardList);
 			Player.Instance.AddCardPotentials(res.userCardPotential);
-			Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
 			return Player.Instance.UserCardList.Single(c => c.userCardId == res.userCardList[0].userCardId);
 		}
 
@@ -198,6 +211,7 @@ namespace Tests
 			Tap("moveButton", 0);
 			// The player's first dormitory (dormitory/list made it).
 			GameServer.DormitoryState dormitory = Me.Dormitories.Single(d => d.Id == 1);
+			Shown<SimplePopup>();
 			Tap("CanvasButton");
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/100"), 600));
 			Assert.Contains(dormitory.Cards, c => c.UserCardId == card.userCardId);
@@ -217,6 +231,7 @@ namespace Tests
 			Assert.Equal("Rooms A", dormitory.Name);
 			Assert.True(Host.Player.TypeText("name", " "));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.EndsWith("A dormitory needs a name.")), 600));
+			Shown<SimplePopup>();
 			Tap("CanvasButton");
 			Closed<SimplePopup>();
 			Assert.Equal("Rooms A", dormitory.Name);
@@ -225,10 +240,183 @@ namespace Tests
 			// Out again: the group is Idols, Check All, Move, Out.
 			Tap("0");
 			Tap("CommandButton(Clone)", 3);
+			Shown<SimplePopup>();
 			Tap("CanvasButton");
 			Assert.True(Host.Player.StepUntil(() => Player.Instance.UserCardList.Any(c => c.userCardId == card.userCardId), 600));
 			Assert.DoesNotContain(dormitory.Cards, c => c.UserCardId == card.userCardId);
 			Assert.Contains("currentNum: 0/" + dormitory.MaxNum, Host.Player.Texts());
+			Game.ToMyPage();
+		}
+
+		// UnitEdit (MyPage's unit button): the main unit is picked and its cards and status shown; a slot's card is
+		// removed in the card selector and saved (unit/edit), then put back from the selector's list and saved again.
+		[Fact]
+		public void UnitEditRemovesAndAddsACardAndSaves()
+		{
+			Open<UnitEditManager>("unit");
+			GameServer.UnitState unit = Me.Units.First(u => (u.Flags & 1) != 0);
+			long third = unit.Slots[(1, 3)];
+			UserCard card = Player.Instance.UserCardList.Single(c => c.userCardId == third);
+			Assert.Contains("unitId: " + unit.Name, Host.Player.Texts());
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			string total = "hp: " + Player.Instance.UserUnitList.First(u => u.IsMain).GetUserCardList().Where(c => c != null).Sum(c => c.hp);
+			Assert.Contains(total, Host.Player.Texts());
+
+			// The slots' buttons follow the selector list's filter, sort and node buttons: the first group's third slot.
+			Tap("button", 5);
+			Tap("removeButton");
+			Tap("decideButton");
+			Assert.DoesNotContain(total, Host.Player.Texts());
+			Tap("saveButton");
+			Assert.True(Host.Player.StepUntil(() => unit.Slots[(1, 3)] == 0, 600));
+
+			// The selector lists the player's cards; the removed one is picked and decided.
+			Tap("button", 5);
+			Tap("button", o => o.GetComponentInParent<CardIconNode>() != null && o.transform.parent.parent.GetComponentsInChildren<UnityEngine.UI.Text>()
+				.Any(t => t.name == "statusValue" && t.text.EndsWith("\n" + card.Master.Cost)) && o.transform.parent.parent.name != "nodeBase");
+			Tap("decideButton");
+			Assert.Contains(total, Host.Player.Texts());
+			Tap("saveButton");
+			Assert.True(Host.Player.StepUntil(() => unit.Slots[(1, 3)] == third, 600));
+			Game.ToMyPage();
+		}
+
+		// Sell (as ProduceLesson's sell banner loads it): a card in no unit is chosen, its price shown, and sold
+		// (produce/sales/result); a card in a unit can't be chosen.
+		[Fact]
+		public void SellSellsAChosenCard()
+		{
+			Game.Start();
+			OnMyPage();
+			UserCard card = GiveCard(346);
+			long money = Me.Money;
+			Game.Load<SellManager>(Scene.Sell);
+			Host.Player.Step();
+			int held = Player.Instance.UserCardList.Length;
+
+			// The newest card first: chosen, its price (rarity 1: (10 + level 1) * 50 / 10) shown.
+			Tap("0");
+			Assert.Contains("gold: 55", Host.Player.Texts());
+			Assert.Equal("value: 55", Status("ราคารวม:"));
+			// The button group: Unit Edit, Check All, Sell; then the popup's Yes.
+			Tap("CommandButton(Clone)", 2);
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/100"), 600));
+			Assert.DoesNotContain(Me.Cards, c => c.UserCardId == card.userCardId);
+			Assert.Equal(money + 55, Me.Money);
+			Assert.Equal(Me.Money, Player.Instance.UserStatus.money);
+
+			// The starter cards are all in the main unit: tapping one picks it, but it is not chosen.
+			Closed<SimplePopup>();
+			Tap("0");
+			Assert.Equal("value: 0", Status("ไอดอลที่เลือก:"));
+			Game.ToMyPage();
+		}
+
+		// Library (MyPage's library button): the first character in sort order is shown; its decide button (the tap
+		// effect's end calls the button back) opens LibraryCharacter, whose held card opens the detail popup and closes.
+		[Fact]
+		public void LibraryOpensACharacterAndItsCard()
+		{
+			Open<LibraryManager>("buttons[4]");
+			CharacterMaster first = MasterBase<CharacterMaster>.Load().OrderBy(m => m.SortName).First();
+			Assert.Contains("infoName: " + first.CharacterName, Host.Player.Texts());
+			Tap("CommandButton(Clone)");
+			Loaded<LibraryCharacterManager>();
+			Assert.Contains("characterName: " + first.CharacterName, Host.Player.Texts());
+			int all = MasterBase<CardMaster>.Load().Count(c => c.CharacterId == first.CharacterId);
+			int held = Player.Instance.UserCardList.Where(c => c.Master.CharacterId == first.CharacterId).Select(c => c.cardId).Distinct().Count();
+			Assert.Contains("cardNum: " + held + "/" + all, Host.Player.Texts());
+
+			// The picked card (the carousel's first node; the held one comes first).
+			CardMaster card = Player.Instance.UserCardList.First(c => c.Master.CharacterId == first.CharacterId).Master;
+			Tap("Button", 1);
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("cardName: " + card.CardName), 600));
+			// Shown (its background takes taps from then on), then closed.
+			Shown<IdolDetailPopup>();
+			Tap("closeButton");
+			Closed<IdolDetailPopup>();
+			Assert.DoesNotContain("cardName: " + card.CardName, Host.Player.Texts());
+			Game.ToMyPage();
+		}
+
+		// SelectProfileIdol (as PlayerInfo's profile button loads it): a card is picked, then decided with a second tap
+		// (player/card/result); it becomes the profile card and the screen goes back.
+		[Fact]
+		public void SelectProfileIdolSetsTheDecidedCard()
+		{
+			Game.Start();
+			OnMyPage();
+			Game.Load<SelectProfileIdolManager>(Scene.SelectProfileIdol);
+			Host.Player.Step();
+			UserCard card = Player.Instance.UserCardList.OrderByDescending(c => c.userCardId).First(c => c.userCardId != Player.Instance.UserStatus.profileCardId);
+			int node = Player.Instance.UserCardList.OrderByDescending(c => c.userCardId).ToList().IndexOf(card);
+			Tap(node.ToString());
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			Tap(node.ToString());
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600));
+			Assert.Equal(card.userCardId, Player.Instance.UserStatus.profileCardId);
+			Assert.Equal(card.cardId, Me.ProfileCardId);
+		}
+
+		// Item (MyPage's item button) -> ItemProduceCardSelect -> ItemProduceItemSelect -> ItemProduceResult: the produce
+		// tab lists the held trait item; its use button leads to the cards it can raise; a card is picked and decided; the
+		// item is chosen, its number confirmed and used (produce/item/result); the result shows the card's line and
+		// gauge; back leads to the item choice again.
+		[Fact]
+		public void ItemRaisesACardsTrait()
+		{
+			Game.Start();
+			OnMyPage();
+			Player.Instance.AddItems(Receive(2, 22, 5).userItemList);
+			long held = Me.Items.Single(i => i.ItemId == 22).Num;
+			Open<ItemManager>("buttons[6]");
+			Tap("menuButton", o => o.GetComponentInParent<ItemMenuNode>().Data != null && o.GetComponentInParent<ItemMenuNode>().Category == ItemCategory.ProduceItem);
+			ItemMaster item = ItemMaster.GetByPK(22);
+			string name = item.ItemName.ToNonBreakingSpace();
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("itemName: " + name), 300));
+			Assert.Contains("curItemNumber: " + held, Host.Player.Texts());
+			Tap("button", Showing(name));
+			Loaded<ItemProduceCardSelectManager>();
+			// The cards above the lowest rarity with a type and a trait to raise, newest first.
+			var cards = Player.Instance.UserCardList.Where(c => c.Master.RarityId > 1 && c.Master.CardTypeId != 11 && (c.Master.SkillPotential > 0 || c.Master.TypePotential > 0))
+				.OrderByDescending(c => c.userCardId).ToList();
+			Assert.Equal("value: " + cards.Count, Status("ไอดอลเป้าหมาย:"));
+			// A Dancer card for the dance shoe: picked (the first card is picked already), then decided with a second tap.
+			UserCard card = cards.First(c => c.cardId == 2);
+			int node = cards.IndexOf(card);
+			if (node > 0)
+			{
+				Tap(node.ToString());
+			}
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			Tap(node.ToString());
+			Loaded<ItemProduceItemSelectManager>();
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			Assert.Contains("itemNum: " + held, Host.Player.Texts());
+
+			// The first of the trait's four items (the held one): its number (1) chosen, then confirmed.
+			Tap("button", o => o.GetComponentInParent<ItemProduceItems>() != null);
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			string confirm = "Text: " + MessageManager.GetMessage(MessageID.ItemProduceConfirmSelectedItemNum, item.ItemName, 1);
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains(confirm), 600));
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			var result = Loaded<ItemProduceResultManager>();
+			Assert.Equal(held - 1, Me.Items.Single(i => i.ItemId == 22).Num);
+			long raised = Player.Instance.UserCardPotential.First(p => p.potentialGroup == card.Potential.potentialGroup).potentialList.Single(p => p.cardTypeId == 5).potential;
+			Assert.InRange(raised, 1, card.Master.TypePotential - 1);
+			// Raised below the type change: the card's plain produce line; the raised trait's gauge bar is shown.
+			Assert.Contains("comment: " + card.Master.CardMessageMasterList[(int)CardMessageIndex.ItemProduce].Message, Host.Player.Texts());
+			var gauge = (ItemProduceResultPotentialGauge)typeof(ItemProduceResultManager).GetField("gauge", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(result);
+			Assert.True(Host.Player.StepUntil(() => gauge.Target.gameObject.activeInHierarchy, 600));
+
+			// A tap on the screen goes back to the item choice (which shows the card's detail again).
+			Assert.True(Host.Player.Tap("ItemProduceResult"));
+			Loaded<ItemProduceItemSelectManager>();
+			Assert.Contains("itemNum: " + (held - 1), Host.Player.Texts());
 			Game.ToMyPage();
 		}
 
