@@ -33,6 +33,7 @@ namespace Host
 			{ "CardIcon.raritySprites", 11 },
 			// The four items of a trait (S, -, L, XL).
 			{ "ItemProduceItemSelectPanel.items", 4 },
+			// The normal and the carried-over present box.
 			{ "PresentManager.listManagers", 2 },
 			// One a Rarity value (to GoldPlusS).
 			{ "CardFilterPopupManager.rarityFilters", 11 },
@@ -132,8 +133,8 @@ namespace Host
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit: each slot opens the one card selector, whose list's cards fill its "after" panel; the selector and
-			// the auto menu fill the one card panel; one toggle shows every status with the Ing effect; a compared status
-			// compares with the one other panel.
+			// the auto menu fill the one card panel; one toggle shows every status with the Ing effect; the compared
+			// panels' counterpart is one blank panel.
 			{ "UnitEditCard.cardSelector", "" },
 			{ "CardIconNode.afterPanel", "UnitEditCardSelector.after" },
 			{ "UnitEditCardSelector.cardManager", "UnitEditManager.cardManager" },
