@@ -274,7 +274,7 @@ namespace Host
 		public static bool Tap(string objectName)
 		{
 			var buttons = ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).ToList();
-			var target = Named(objectName).FirstOrDefault(o => o.GetComponent<IPointerClickHandler>() != null)
+			var target = Named(objectName, o => o.GetComponent<IPointerClickHandler>() != null).FirstOrDefault()
 				?? buttons.Where(o => o.GetComponentsInChildren<Text>().Any(t => t.text == objectName))
 					.OrderBy(o => o.GetComponentsInChildren<Text>().Length).FirstOrDefault();
 			if (target == null)
@@ -374,9 +374,10 @@ namespace Host
 			return ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).Select(o => o.name).Distinct().ToList();
 		}
 
-		// The active objects of that name; "A/B" names a B below an object named A (as two objects of one name, the
-		// buttons of two panels say, are told apart); "NAME#N" the Nth of them (a group's third command button).
-		static IEnumerable<GameObject> Named(string name)
+		// The active objects of that name (those that `which` takes); "A/B" names a B below an object named A (as two
+		// objects of one name, the buttons of two panels say, are told apart); "NAME#N" the Nth of them (a group's third
+		// command button).
+		static IEnumerable<GameObject> Named(string name, Func<GameObject, bool> which = null)
 		{
 			int nth = 0;
 			int hash = name.LastIndexOf('#');
@@ -385,7 +386,7 @@ namespace Host
 				name = name.Substring(0, hash);
 			}
 			var parts = name.Split('/');
-			var found = ActiveObjects().Where(o => o.name == parts[parts.Length - 1] && below(o.transform.parent, parts, parts.Length - 2));
+			var found = ActiveObjects().Where(o => o.name == parts[parts.Length - 1] && below(o.transform.parent, parts, parts.Length - 2) && (which == null || which(o)));
 			return nth > 0 ? found.Skip(nth - 1).Take(1) : found;
 		}
 

@@ -44,6 +44,17 @@ namespace Host
 			{ "AdvControlButtonManager.sprites", 3 },
 
 			// Idols, units, selling, library, items, presents
+			// UnitEdit: three groups of three cards; a card icon's frames by LiveCardType, its rarities by rarity id.
+			{ "UnitEditCardManager.groups", 3 },
+			{ "UnitEditGroup.cards", 3 },
+			{ "CardIcon.frameSprites", 6 },
+			{ "CardIcon.raritySprites", 11 },
+			// The four items of a trait (S, -, L, XL).
+			{ "ItemProduceItemSelectPanel.items", 4 },
+			// The normal and the carried-over present box.
+			{ "PresentManager.listManagers", 2 },
+			// One a Rarity value (to GoldPlusS).
+			{ "CardFilterPopupManager.rarityFilters", 11 },
 
 			// Lessons
 
@@ -86,6 +97,11 @@ namespace Host
 			// Story map, battles, user battles, episodes
 
 			// Idols, units, selling, library, items, presents
+			// UnitEdit's save button is off until something is changed.
+			{ "UnitEditManager.saveButton Selectable.m_Interactable", false },
+			// The present box and UnitEdit show no message bar (their tabs have no description for one).
+			{ "PresentManager TabListSceneBase.messageBar", null },
+			{ "UnitEditManager TabListSceneBase.messageBar", null },
 
 			// Lessons
 			// The result animation of a group lesson: its last phase (Sparkle) is frame 200.
@@ -222,6 +238,13 @@ namespace Host
 			{ "BattleManager.battlePhaseList", "BattleBeginningPhase BattleVsPhase BattleCountdownPhase BattleComboPhase BattleTurnPhase BattleEndPhase CollectItemPhase" },
 
 			// Idols, units, selling, library, items, presents
+			// The normal box and the carried-over one (PresentBoxSceneType), each with its rows and their presents.
+			{ "PresentManager PresentManager.listManagers[0]", "PresentListManager" },
+			{ "PresentManager PresentManager.listManagers[1]", "InterimPresentListManager" },
+			{ "PresentListManager ListNode", "PresentParentNode" },
+			{ "InterimPresentListManager ListNode", "InterimPresentParentNode" },
+			{ "PresentListManager IconListChildNodeBase", "PresentNode" },
+			{ "InterimPresentListManager IconListChildNodeBase", "InterimPresentNode" },
 
 			// Lessons
 
@@ -245,8 +268,9 @@ namespace Host
 
 		};
 
-		// "RootClass Class.field" or "Class.field": the field of a holder above it that keeps the same part (written
-		// content points both at one object).
+		// "RootClass Class.field" or "Class.field": the part that written content points it at, which something else keeps
+		// too: "field" (the part that field of a holder above keeps), "Class.field" (the part that field of that Class in
+		// the same scene keeps), "" (one part that every holder of the field shares).
 		static readonly Dictionary<string, string> parts = new Dictionary<string, string>
 		{
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
@@ -254,6 +278,17 @@ namespace Host
 			// Story map, battles, user battles, episodes
 
 			// Idols, units, selling, library, items, presents
+			// UnitEdit: each slot opens the one card selector, whose list's cards fill its "after" panel; the selector and
+			// the auto menu fill the one card panel; one toggle shows every status with the Ing effect; the compared
+			// panels' counterpart is one blank panel.
+			{ "UnitEditCard.cardSelector", "" },
+			{ "CardIconNode.afterPanel", "UnitEditCardSelector.after" },
+			{ "UnitEditCardSelector.cardManager", "UnitEditManager.cardManager" },
+			{ "CardIconListManager.cardManager", "UnitEditManager.cardManager" },
+			{ "UnitEditAutoMenu.cardManager", "UnitEditManager.cardManager" },
+			{ "UnitEditIngToggleStatus.isIng", "" },
+			{ "CardIconListManager.isIng", "" },
+			{ "UnitEditComparableCardStatus.compareTarget", "" },
 
 			// Lessons
 			{ "CommonLessonManager.idolPanel", "idolPanel" },
@@ -273,6 +308,10 @@ namespace Host
 			{ "PrivateLessonGameEmotionManager.spineChar", "spineChar" },
 
 			// Event map, friends, player info, options, credits
+			// A friend tab's list is the scene's own list of that tab.
+			{ "FriendManager.listManager", "FriendTopManager.friendListManager" },
+			{ "FriendSearchManager.listManager", "FriendTopManager.searchListManager" },
+			{ "FriendCommentManager.listManager", "FriendTopManager.commentListManager" },
 
 		};
 
@@ -310,16 +349,28 @@ namespace Host
 		static readonly Assembly game = typeof(Boot).Assembly;
 		static Type[] components;
 
-		static string key(FieldInfo field)
+		static string plain(Type type)
 		{
-			string owner = field.DeclaringType.Name;
-			return (owner.Contains('`') ? owner.Substring(0, owner.IndexOf('`')) : owner) + "." + field.Name;
+			return type.Name.Contains('`') ? type.Name.Substring(0, type.Name.IndexOf('`')) : type.Name;
 		}
 
-		// The line for the field: by the class that holds it, by the name of its object, by the scene's (or prefab's) root
-		// class, or for any.
+		static string key(FieldInfo field)
+		{
+			return plain(field.DeclaringType) + "." + field.Name;
+		}
+
+		// The line for the field: "HolderClass.part Class.field" (a field of the blank part that HolderClass's field "part"
+		// got), by the class that holds it, by the name of its object, by the scene's (or prefab's) root class, or for any.
 		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
 		{
+			Transform holder = owner.transform.parent == null ? null : owner.transform.parent.parent;
+			foreach (var part in holder == null ? new MonoBehaviour[0] : holder.GetComponents<MonoBehaviour>())
+			{
+				if (table.TryGetValue(part.GetType().Name + "." + owner.gameObject.name + " " + key(field), out found))
+				{
+					return true;
+				}
+			}
 			var root = rootOf(owner.gameObject);
 			return table.TryGetValue(owner.GetType().Name + " " + key(field), out found) || table.TryGetValue(owner.name + " " + key(field), out found)
 				|| (root != null && table.TryGetValue(root.GetType().Name + " " + key(field), out found)) || table.TryGetValue(key(field), out found);
@@ -385,17 +436,30 @@ namespace Host
 			return find(parts, field, owner, out name) ? name : null;
 		}
 
-		// The table's class, else the asked one; for an abstract one, the game's only concrete class of it, or the one
-		// whose generic arguments name a component that the object or one above it holds (a ListNode under a
-		// ShopScrollList: ShopNode), else for an array's element the index-th of its concrete classes.
+		// The table's class (for the field, for its element "field[i]", or for a lookup below a component), else the asked
+		// one; for an abstract one, the game's only concrete class of it, or the one whose generic arguments name a
+		// component that the object or one above it holds (a ListNode under a ShopScrollList: ShopNode), else for an
+		// array's element the index-th of its concrete classes.
 		public override Type Concrete(Type type, GameObject at, FieldInfo field, int index)
 		{
 			string name;
 			var root = rootOf(at);
-			if (field != null && ((root != null && classes.TryGetValue(root.GetType().Name + " " + key(field), out name)) || classes.TryGetValue(key(field), out name)))
+			if (field != null && ((root != null && (classes.TryGetValue(root.GetType().Name + " " + plain(field.DeclaringType) + "." + at.name, out name)
+				|| classes.TryGetValue(root.GetType().Name + " " + key(field), out name))) || classes.TryGetValue(key(field), out name)))
 			{
 				var names = name.Split(' ');
 				return game.GetType(names[Math.Max(index, 0) % names.Length], true);
+			}
+			// A lookup: the class that the table names for the asked one below a component of a class ("PresentListManager ListNode").
+			for (Transform t = at.transform; field == null && t != null; t = t.parent)
+			{
+				foreach (var held in t.GetComponents<Component>())
+				{
+					if (classes.TryGetValue(held.GetType().Name + " " + plain(type), out name))
+					{
+						return game.GetType(name, true);
+					}
+				}
 			}
 			if (!type.IsAbstract)
 			{

@@ -1,12 +1,13 @@
 using System.Linq;
-using System.Reflection;
 using Donuts.Network;
 using NetworkModel;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
 {
-	// The card and item screens (issue 9): each loaded as its button does, against the server stand-in.
+	// The card and item screens (issue 22), each reached as a player reaches it (a MyPage button, or loaded as the
+	// button that leads to it does) and played from the screen: taps, typed text and the host's sends.
 	public class CardsTests
 	{
 		static GameServer.PlayerState Me
@@ -14,228 +15,441 @@ namespace Tests
 			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
 		}
 
-		// Sends a request through the game's own network layer, as a scene's action does, and steps until it is answered.
-		static T Request<T>(params IParamElement[] parameters) where T : BaseResponse
-		{
-			T result = null;
-			bool done = false;
-			var request = ApiClient.Instance.MakeRequest<T>(parameters);
-			request.OnSuccess += res => { result = res; done = true; };
-			request.OnError += e => done = true;
-			SceneManager.Instance.StartCoroutine(request.Connect());
-			Host.Player.StepUntil(() => done, 600);
-			return result;
-		}
-
-		static void Invoke(object target, string method, params object[] args)
-		{
-			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-		}
-
-		// IdolList for a dormitory (as a dormitory row's button loads it): dormitory/main's name and fill are shown.
-		[Fact]
-		public void IdolListOfADormitoryShowsItsNameAndFill()
+		// The game on MyPage with its load finished (its buttons bound).
+		static void OnMyPage()
 		{
 			Game.Start();
-			var manager = Game.Load<IdolListSceneManager>(Scene.IdolList, new IdolListLoadParameter(1));
-			Assert.NotNull(manager);
+			if (SceneManager.Instance.currentScene != Scene.MyPage)
+			{
+				Game.ToMyPage();
+			}
+			Loaded<MyPageManager>();
+		}
+
+		// Taps a MyPage button and steps until the scene it leads to has loaded.
+		static T Open<T>(string button) where T : SceneBase
+		{
+			OnMyPage();
+			Tap(button);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene != Scene.MyPage, 600), "MyPage's " + button + " led nowhere");
+			return Loaded<T>();
+		}
+
+		// The newest manager of the scene, once its load has finished.
+		static T Loaded<T>(T[] before = null) where T : SceneBase
+		{
+			T manager = null;
+			Assert.True(Host.Player.StepUntil(() => (manager = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(m => before == null || !before.Contains(m))) != null
+				&& manager.DidFinishLoad && SceneManager.Instance.LoadingScene == SceneManager.Instance.currentScene, 600));
+			// The parts that the load made start on the next frame, binding their buttons.
+			Host.Player.Step();
+			return manager;
+		}
+
+		// Which of the active buttons of that name (as the host's tap counts them) the player means: the one for which
+		// `which` holds (the one showing a label, under a part, ...); -1 while there is none.
+		static int Index(string name, System.Func<UnityEngine.GameObject, bool> which)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().Select(t => t.gameObject)
+				.Where(o => o.activeInHierarchy && o.name == name && o.GetComponent<IPointerClickHandler>() != null).ToList().FindIndex(o => which(o));
+		}
+
+		// The button beside the label (both in the part that holds them) that shows the text.
+		static System.Func<UnityEngine.GameObject, bool> Showing(string text)
+		{
+			return o => o.transform.parent.parent.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == text);
+		}
+
+		// The button within the part of that name.
+		static System.Func<UnityEngine.GameObject, bool> In(string part)
+		{
+			return o =>
+			{
+				for (var t = o.transform; t != null; t = t.parent)
+				{
+					if (t.name == part)
+					{
+						return true;
+					}
+				}
+				return false;
+			};
+		}
+
+		// Taps the button of that name (the index-th) once it is there (a popup's, say, once the popup is made) and its
+		// part has started (on the frame after it is made), binding the button.
+		static void Tap(string name, int index = 0)
+		{
+			if (!Host.Player.Buttons().Contains(name))
+			{
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains(name), 600), "no " + name);
+				Host.Player.Step();
+			}
+			Assert.True(Host.Player.Tap(name + "#" + (index + 1)), "no " + name);
+			Host.Player.Step();
+		}
+
+		// Taps the button of that name that the player means, once it is there.
+		static void Tap(string name, System.Func<UnityEngine.GameObject, bool> which)
+		{
+			if (Index(name, which) < 0)
+			{
+				Assert.True(Host.Player.StepUntil(() => Index(name, which) >= 0, 600), "no " + name + " as meant");
+				Host.Player.Step();
+			}
+			Tap(name, Index(name, which));
+		}
+
+		// Steps until the popup of that kind shows (its background is up, taking taps from then on).
+		static void Shown<T>() where T : UnityEngine.Component
+		{
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<T>().Any(p => p.transform.Find("Background").gameObject.activeInHierarchy), 600));
+		}
+
+		// Steps until the popup of that kind has gone (hidden and destroyed).
+		static void Closed<T>() where T : UnityEngine.Object
+		{
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<T>() == null, 600));
+		}
+
+		// What the present box gives (a card, an item), as a present's receipt gives it (present/result).
+		static ResPresentResult Receive(int type, long id, long num)
+		{
+			long presentId = Game.Server.State.AddPresent(Me, type, id, num, "test").Id;
+			ResPresentResult res = null;
+			var request = ApiClient.Instance.MakeRequest<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }),
+				new StringParam<long>("latestUserPresentId", 0), new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
+			request.OnSuccess += r => res = r;
+			SceneManager.Instance.StartCoroutine(request.Connect());
+			Assert.True(Host.Player.StepUntil(() => res != null, 600));
+			Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
+			return res;
+		}
+
+		// A card in no unit.
+		static UserCard GiveCard(long cardId)
+		{
+			ResPresentResult res = Receive(1, cardId, 1);
+			Player.Instance.AddCards(res.userCardList);
+			Player.Instance.AddCardPotentials(res.userCardPotential);
+			return Player.Instance.UserCardList.Single(c => c.userCardId == res.userCardList[0].userCardId);
+		}
+
+		static string Status(string label)
+		{
+			var texts = Host.Player.Texts();
+			return texts[texts.IndexOf("label: " + label) + 1];
+		}
+
+		// The type filter of the card list's filter popup (button 0 of the list) on the one type, or back to all.
+		static void FilterType(LiveCardType? type)
+		{
+			Tap("button", 0);
+			if (type == null)
+			{
+				Tap("reset");
+			}
+			else
+			{
+				// Unchecks every type, then checks the one.
+				Tap("button", In("typeCheckAll"));
+				Tap("button", In("typeFilters[" + (int)type + "]"));
+			}
+			Tap("ok");
+			Closed<CardSortFilterPopup>();
+		}
+
+		// IdolList (MyPage's idol list button): the player's cards, the picked one's details; sorted by CP the dearest
+		// comes first; filtered on a type only the cards of that type are listed.
+		[Fact]
+		public void IdolListSortsAndFiltersTheCards()
+		{
+			Open<IdolListSceneManager>("buttons[2]");
+			var cards = Player.Instance.UserCardList;
+			Assert.Equal(cards.Length + "/" + Player.Instance.UserStatus.maxCardNum, Status("ไอดอลในสังกัด:").Substring("value: ".Length));
+			Assert.Equal(cards.Length, Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+
+			// Sort: the list's sort button (button 1), the CP order, decided.
+			Tap("button", 1);
+			Tap("button", Showing(CardOrder.Cp.GetText()));
+			Tap("ok");
+			Closed<CardSortFilterPopup>();
+			Assert.Contains("label: " + CardOrder.Cp.GetText(), Host.Player.Texts());
+			UserCard dearest = cards.OrderByDescending(c => c.Master.Cost).First();
+			Assert.EndsWith("\n" + dearest.Master.Cost, Host.Player.Texts().First(t => t.StartsWith("statusValue: ")));
+
+			LiveCardType type = dearest.Master.CardTypeMaster.LiveCardType;
+			FilterType(type);
+			Assert.Contains("label: " + MessageManager.GetMessage(MessageID.ButtonLabelFilterOn), Host.Player.Texts());
+			Assert.Equal(cards.Count(c => c.Master.CardTypeMaster.LiveCardType == type), Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+
+			// Back to all cards in the order they came.
+			FilterType(null);
+			Tap("button", 1);
+			Tap("reset");
+			Tap("ok");
+			Closed<CardSortFilterPopup>();
+			Assert.Equal(cards.Length, Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+			Game.ToMyPage();
+		}
+
+		// IdolList: a card in no unit is chosen and moved into a dormitory from the dormitory popup (dormitory/move);
+		// the dormitory's own list (its row's button) shows it, takes a typed new name (dormitory/rename; an empty one is
+		// refused and put back), and moves the card out again.
+		[Fact]
+		public void IdolListMovesACardIntoADormitoryAndBack()
+		{
+			Game.Start();
+			UserCard card = GiveCard(346);
+			Open<IdolListSceneManager>("buttons[2]");
+			int held = Player.Instance.UserCardList.Length;
+
+			// The newest card comes first; the button group: Dormitory, Check All, Dormitory In.
+			Tap("0");
+			Assert.Equal("value: 1/30", Status("ไอดอลที่เลือก:"));
+			Tap("CommandButton(Clone)", 2);
+			Tap("moveButton", 0);
+			// The player's first dormitory (dormitory/list made it).
 			GameServer.DormitoryState dormitory = Me.Dormitories.Single(d => d.Id == 1);
-			Assert.Equal(dormitory.Name, UnityEngine.Object.FindObjectOfType<DormitoryInfoPanel>().Name);
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/100"), 600));
+			Assert.Contains(dormitory.Cards, c => c.UserCardId == card.userCardId);
+			Assert.DoesNotContain(Player.Instance.UserCardList, c => c.userCardId == card.userCardId);
+			Closed<DormitoryListPopup>();
+
+			// The dormitory's row (not in move mode) opens its list.
+			Tap("CommandButton(Clone)", 0);
+			var before = UnityEngine.Object.FindObjectsOfType<IdolListSceneManager>();
+			Tap("moveButton", 0);
+			Loaded(before);
 			Assert.Contains("currentNum: " + dormitory.Cards.Count + "/" + dormitory.MaxNum, Host.Player.Texts());
 
-			// Renaming: the name field's end of edit sends dormitory/rename; an empty name is refused and put back.
 			var panel = UnityEngine.Object.FindObjectOfType<DormitoryInfoPanel>();
-			var field = (UnityEngine.UI.InputField)typeof(DormitoryInfoPanel).GetField("name", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
-			field.text = "Rooms A";
-			field.onEndEdit.Invoke(field.text);
+			Assert.True(Host.Player.TypeText("name", "Rooms A"));
 			Assert.True(Host.Player.StepUntil(() => panel.Name == "Rooms A", 600));
 			Assert.Equal("Rooms A", dormitory.Name);
-			field.text = " ";
-			field.onEndEdit.Invoke(field.text);
-			Assert.True(Host.Player.StepUntil(() => field.text == "Rooms A", 600));
+			Assert.True(Host.Player.TypeText("name", " "));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.EndsWith("A dormitory needs a name.")), 600));
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			Closed<SimplePopup>();
 			Assert.Equal("Rooms A", dormitory.Name);
+			Assert.Equal("Rooms A", UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>().Single(f => f.name == "name").text);
+
+			// Out again: the group is Idols, Check All, Move, Out.
+			Tap("0");
+			Tap("CommandButton(Clone)", 3);
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => Player.Instance.UserCardList.Any(c => c.userCardId == card.userCardId), 600));
+			Assert.DoesNotContain(dormitory.Cards, c => c.UserCardId == card.userCardId);
+			Assert.Contains("currentNum: 0/" + dormitory.MaxNum, Host.Player.Texts());
+			Game.ToMyPage();
 		}
 
-		// UnitEdit: the scene reads the player's units; its save button sends unit/edit with the slots chosen.
+		// UnitEdit (MyPage's unit button): the main unit is picked and its cards and status shown; a slot's card is
+		// removed in the card selector and saved (unit/edit), then put back from the selector's list and saved again.
 		[Fact]
-		public void UnitEditSaveStoresTheSlotsAndMovesTheMainFlag()
+		public void UnitEditRemovesAndAddsACardAndSaves()
 		{
-			Game.Start();
-			Game.Load<UnitEditManager>(Scene.UnitEdit);
-			GameServer.UnitState second = Me.Units[1];
-			long card = Me.Cards[0].UserCardId;
-			var res = Request<ResUnitEditResult>(new StringParam<long>("userUnitId", second.Id), new StringParam<string>("unitName", "TEST UNIT"),
-				new StringParam<long>("unitFlg", (long)UnitFlag.Main), new ListParam<long>("position", new long[] { 0, card, 0, 0, 0, 0, 0, 0, 0, 0 }));
-			Assert.NotNull(res);
-			Assert.Equal(second.Id, res.mainUnitId);
-			Assert.Equal("TEST UNIT", second.Name);
-			Assert.Equal(card, second.Slots[(1, 1)]);
-			Assert.Equal(0, Me.Units[0].Flags & (int)UnitFlag.Main);
-			// No screen took the answer, so the client still holds the units as they were: the server's go back to them
-			// (later tests fight with the server's main unit and show the client's).
-			foreach (UserUnit unit in Player.Instance.UserUnitList.Where(u => u.userUnitId == second.Id || u.IsMain))
-			{
-				Request<ResUnitEditResult>(new StringParam<long>("userUnitId", unit.userUnitId), new StringParam<string>("unitName", unit.unitName), new StringParam<long>("unitFlg", unit.unitFlg),
-					new ListParam<long>("position", new long[] { 0 }.Concat(unit.GetUserCardList().Select(c => c == null ? 0 : c.userCardId))));
-			}
+			Open<UnitEditManager>("unit");
+			GameServer.UnitState unit = Me.Units.First(u => (u.Flags & 1) != 0);
+			long third = unit.Slots[(1, 3)];
+			UserCard card = Player.Instance.UserCardList.Single(c => c.userCardId == third);
+			Assert.Contains("unitId: " + unit.Name, Host.Player.Texts());
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			string total = "hp: " + Player.Instance.UserUnitList.First(u => u.IsMain).GetUserCardList().Where(c => c != null).Sum(c => c.hp);
+			Assert.Contains(total, Host.Player.Texts());
+
+			// The slots' buttons follow the selector list's filter, sort and node buttons: the first group's third slot.
+			Tap("button", 5);
+			Tap("removeButton");
+			Tap("decideButton");
+			Assert.DoesNotContain(total, Host.Player.Texts());
+			Tap("saveButton");
+			Assert.True(Host.Player.StepUntil(() => unit.Slots[(1, 3)] == 0, 600));
+
+			// The selector lists the player's cards; the removed one is picked and decided.
+			Tap("button", 5);
+			Tap("button", o => o.GetComponentInParent<CardIconNode>() != null && o.transform.parent.parent.GetComponentsInChildren<UnityEngine.UI.Text>()
+				.Any(t => t.name == "statusValue" && t.text.EndsWith("\n" + card.Master.Cost)) && o.transform.parent.parent.name != "nodeBase");
+			Tap("decideButton");
+			Assert.Contains(total, Host.Player.Texts());
+			Tap("saveButton");
+			Assert.True(Host.Player.StepUntil(() => unit.Slots[(1, 3)] == third, 600));
+			Game.ToMyPage();
 		}
 
-		// Sell: the sell button's connection (CommonConnection.SellCards) sells the chosen cards for their price.
+		// Sell (as ProduceLesson's sell banner loads it): a card in no unit is chosen, its price shown, and sold
+		// (produce/sales/result); a card in a unit can't be chosen.
 		[Fact]
-		public void SellRemovesTheCardsAndPaysTheirPrice()
+		public void SellSellsAChosenCard()
 		{
 			Game.Start();
+			OnMyPage();
+			UserCard card = GiveCard(346);
+			long money = Me.Money;
 			Game.Load<SellManager>(Scene.Sell);
-			GameServer.PlayerState me = Me;
-			GameServer.CardState card = Game.Server.State.AddCard(me, 346, (500, 400));
-			long money = me.Money;
-			ResSellResult answer = null;
-			CommonConnection.Instance.SellCards(res => answer = res, card.UserCardId);
-			Host.Player.StepUntil(() => answer != null, 600);
-			Assert.NotNull(answer);
-			Assert.DoesNotContain(me.Cards, c => c.UserCardId == card.UserCardId);
-			// Rarity 1 sells for (10 + level 1) * 50 / 10, as the client shows it.
-			Assert.Equal(money + 55, me.Money);
-			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
+			Host.Player.Step();
+			int held = Player.Instance.UserCardList.Length;
+
+			// The newest card first: chosen, its price (rarity 1: (10 + level 1) * 50 / 10) shown.
+			Tap("0");
+			Assert.Contains("gold: 55", Host.Player.Texts());
+			Assert.Equal("value: 55", Status("ราคารวม:"));
+			// The button group: Unit Edit, Check All, Sell; then the popup's Yes.
+			Tap("CommandButton(Clone)", 2);
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/100"), 600));
+			Assert.DoesNotContain(Me.Cards, c => c.UserCardId == card.userCardId);
+			Assert.Equal(money + 55, Me.Money);
+			Assert.Equal(Me.Money, Player.Instance.UserStatus.money);
+
+			// The starter cards are all in the main unit: tapping one picks it, but it is not chosen.
+			Closed<SimplePopup>();
+			Tap("0");
+			Assert.Equal("value: 0", Status("ไอดอลที่เลือก:"));
+			Game.ToMyPage();
 		}
 
-		// A card in a unit is not sold.
+		// Library (MyPage's library button): the first character in sort order is shown; its decide button (the tap
+		// effect's end calls the button back) opens LibraryCharacter, whose held card opens the detail popup and closes.
 		[Fact]
-		public void SellRefusesACardInAUnit()
+		public void LibraryOpensACharacterAndItsCard()
 		{
-			Game.Start();
-			long inUnit = Me.Units.SelectMany(u => u.Slots.Values).First(id => id != 0);
-			Assert.Null(Request<ResSellResult>(new ListParam<long>("userCardId", new[] { inUnit })));
-			Assert.Contains(Me.Cards, c => c.UserCardId == inUnit);
+			Open<LibraryManager>("buttons[4]");
+			CharacterMaster first = MasterBase<CharacterMaster>.Load().OrderBy(m => m.SortName).First();
+			Assert.Contains("infoName: " + first.CharacterName, Host.Player.Texts());
+			Tap("CommandButton(Clone)");
+			Loaded<LibraryCharacterManager>();
+			Assert.Contains("characterName: " + first.CharacterName, Host.Player.Texts());
+			int all = MasterBase<CardMaster>.Load().Count(c => c.CharacterId == first.CharacterId);
+			int held = Player.Instance.UserCardList.Where(c => c.Master.CharacterId == first.CharacterId).Select(c => c.cardId).Distinct().Count();
+			Assert.Contains("cardNum: " + held + "/" + all, Host.Player.Texts());
+
+			// The picked card (the carousel's first node; the held one comes first).
+			CardMaster card = Player.Instance.UserCardList.First(c => c.Master.CharacterId == first.CharacterId).Master;
+			Tap("Button", 1);
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("cardName: " + card.CardName), 600));
+			// Shown (its background takes taps from then on), then closed.
+			Shown<IdolDetailPopup>();
+			Tap("closeButton");
+			Closed<IdolDetailPopup>();
+			Assert.DoesNotContain("cardName: " + card.CardName, Host.Player.Texts());
+			Game.ToMyPage();
 		}
 
-		// Library: library/main marks the characters the player holds a card of; the first in sort order is shown, and
-		// its decide button (at the end of its tap animation) opens that character's page.
-		[Fact]
-		public void LibraryShowsTheHeldCharacterAndOpensIt()
-		{
-			Game.Start();
-			var manager = Game.Load<LibraryManager>(Scene.Library);
-			string first = MasterBase<CharacterMaster>.Load().OrderBy(m => m.SortName).First().CharacterName;
-			Assert.Contains("infoName: " + first, Host.Player.Texts());
-			Assert.True(manager.DecideButton.IsEnabled);
-			manager.DecideButton.PlayAnimationCallback();
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LibraryCharacter, 600));
-			Assert.Contains("characterName: " + first, Host.Player.Texts());
-		}
-
-		// LibraryCharacter (as Library's decide button loads it): the profile and how many of its cards are held.
-		[Fact]
-		public void LibraryCharacterShowsProfileAndHeldCards()
-		{
-			Game.Start();
-			CharacterMaster chara = MasterBase<CharacterMaster>.Load().First(m => m.CharacterId == 1);
-			Game.Load<LibraryCharacterManager>(Scene.LibraryCharacter, new LibraryCharacterLoadParameter(chara));
-			var texts = Host.Player.Texts();
-			Assert.Contains(texts, t => t.EndsWith(": " + chara.CharacterName));
-			int all = MasterBase<CardMaster>.Load().Count(c => c.CharacterId == 1);
-			Assert.Contains(texts, t => t.EndsWith(": 1/" + all));
-		}
-
-		// SelectProfileIdol: deciding a card sends player/card/result and the profile card becomes that card.
+		// SelectProfileIdol (as PlayerInfo's profile button loads it): a card is picked, then decided with a second tap
+		// (player/card/result); it becomes the profile card and the screen goes back.
 		[Fact]
 		public void SelectProfileIdolSetsTheDecidedCard()
 		{
 			Game.Start();
-			var manager = Game.Load<SelectProfileIdolManager>(Scene.SelectProfileIdol);
-			UserCard card = Player.Instance.UserCardList.Last();
-			Invoke(manager, "onDecided", new CardListData(card, new CardListSelectConfig { CanSelectUseUnit = true, CanSelectEventUnit = true, CanSelectUseProfile = true }));
-			Host.Player.StepUntil(() => Player.Instance.UserStatus.profileCardId == card.userCardId, 600);
+			OnMyPage();
+			Game.Load<SelectProfileIdolManager>(Scene.SelectProfileIdol);
+			Host.Player.Step();
+			UserCard card = Player.Instance.UserCardList.OrderByDescending(c => c.userCardId).First(c => c.userCardId != Player.Instance.UserStatus.profileCardId);
+			int node = Player.Instance.UserCardList.OrderByDescending(c => c.userCardId).ToList().IndexOf(card);
+			Tap(node.ToString());
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			Tap(node.ToString());
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600));
 			Assert.Equal(card.userCardId, Player.Instance.UserStatus.profileCardId);
 			Assert.Equal(card.cardId, Me.ProfileCardId);
 		}
 
-		// IdolList's move (dormitory/move, as moveConnection sends it): a card leaves the player's list for a dormitory
-		// and comes back; a card in a unit stays.
+		// Item (MyPage's item button) -> ItemProduceCardSelect -> ItemProduceItemSelect -> ItemProduceResult: the produce
+		// tab lists the held trait item; its use button leads to the cards it can raise; a card is picked and decided; the
+		// item is chosen, its number confirmed and used (produce/item/result); the result shows the card's line and
+		// gauge; back leads to the item choice again.
 		[Fact]
-		public void DormitoryMoveKeepsRoomAndUnits()
+		public void ItemRaisesACardsTrait()
 		{
 			Game.Start();
-			GameServer.CardState card = Game.Server.State.AddCard(Me, 3, (700, 600));
-			var res = Request<ResDormitoryMove>(new StringParam<long>("from", 0), new StringParam<long>("to", 1), new ListParam<long>("userCardId", new[] { card.UserCardId }));
-			Assert.NotNull(res);
-			Assert.Contains(card, Me.Dormitories.Single(d => d.Id == 1).Cards);
-			Assert.Equal(Me.Cards.Count, res.userStatus.cardNum);
-			res = Request<ResDormitoryMove>(new StringParam<long>("from", 1), new StringParam<long>("to", 0), new ListParam<long>("userCardId", new[] { card.UserCardId }));
-			Assert.Equal(card.UserCardId, res.userCardList.Single().userCardId);
-			long inUnit = Me.Units.SelectMany(u => u.Slots.Values).First(id => id != 0);
-			Assert.Null(Request<ResDormitoryMove>(new StringParam<long>("from", 0), new StringParam<long>("to", 1), new ListParam<long>("userCardId", new[] { inUnit })));
-		}
-
-		// Item: one tab a category, each listing the items the player holds (a received present here).
-		[Fact]
-		public void ItemListsHeldItemsByCategory()
-		{
-			Game.Start();
-			long presentId = Game.Server.State.AddPresent(Me, 2, 1, 2, "test").Id;
-			var received = Request<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }), new StringParam<long>("latestUserPresentId", 0),
-				new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
-			Player.Instance.AddItems(received.userItemList);
-			var manager = Game.Load<ItemManager>(Scene.Item);
-			var list = (ItemListManager)typeof(ItemManager).GetField("itemListManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
-			Assert.Equal(System.Enum.GetValues(typeof(ItemCategory)).Length, list.TabCount);
-			var tabs = (System.Collections.Generic.List<System.Collections.Generic.List<ItemListData>>)typeof(TabListManagerBase<ItemListData, ItemScrollList>)
-				.GetField("dataList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
-			Assert.Contains(tabs[0], d => d.Master.ItemId == 1);
-		}
-
-		// ItemProduceCardSelect (as ProduceLesson's banner loads it): only cards above the lowest rarity, with a type and
-		// a trait to raise, are listed.
-		[Fact]
-		public void ItemProduceCardSelectListsProducibleCards()
-		{
-			Game.Start();
-			var manager = Game.Load<ItemProduceCardSelectManager>(Scene.ItemProduceCardSelect);
-			var cards = (System.Collections.Generic.List<UserCard>)typeof(ItemProduceCardSelectManager).GetField("cards", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
-			Assert.NotEmpty(cards);
-			Assert.All(cards, c => Assert.True(c.Master.RarityId > 1 && c.Master.CardTypeId != 11));
-			Assert.Equal(Player.Instance.UserCardList.Count(c => c.Master.RarityId > 1 && c.Master.CardTypeId != 11 && c.Master.SkillPotential > 0), cards.Count);
-		}
-
-		// ItemProduceItemSelect (as a decided card opens it): the card's panel is shown from its potentials.
-		[Fact]
-		public void ItemProduceItemSelectShowsTheCard()
-		{
-			Game.Start();
-			UserCard card = Player.Instance.UserCardList.First(c => c.Master.RarityId > 1 && c.Master.SkillPotential > 0);
-			Game.Load<ItemProduceItemSelectManager>(Scene.ItemProduceItemSelect, new ItemProduceItemSelectLoadParameter(card));
-			Assert.NotNull(card.Potential);
+			OnMyPage();
+			Player.Instance.AddItems(Receive(2, 22, 5).userItemList);
+			long held = Me.Items.Single(i => i.ItemId == 22).Num;
+			Open<ItemManager>("buttons[6]");
+			Tap("menuButton", o => o.GetComponentInParent<ItemMenuNode>().Data != null && o.GetComponentInParent<ItemMenuNode>().Category == ItemCategory.ProduceItem);
+			ItemMaster item = ItemMaster.GetByPK(22);
+			string name = item.ItemName.ToNonBreakingSpace();
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("itemName: " + name), 300));
+			Assert.Contains("curItemNumber: " + held, Host.Player.Texts());
+			Tap("button", Showing(name));
+			Loaded<ItemProduceCardSelectManager>();
+			// The cards above the lowest rarity with a type and a trait to raise, newest first.
+			var cards = Player.Instance.UserCardList.Where(c => c.Master.RarityId > 1 && c.Master.CardTypeId != 11 && (c.Master.SkillPotential > 0 || c.Master.TypePotential > 0))
+				.OrderByDescending(c => c.userCardId).ToList();
+			Assert.Equal("value: " + cards.Count, Status("ไอดอลเป้าหมาย:"));
+			// A Dancer card for the dance shoe: picked (the first card is picked already), then decided with a second tap.
+			UserCard card = cards.First(c => c.cardId == 2);
+			int node = cards.IndexOf(card);
+			if (node > 0)
+			{
+				Tap(node.ToString());
+			}
 			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
-			Assert.Contains("level: " + card.level + "/" + card.LevelMax, Host.Player.Texts());
+			Tap(node.ToString());
+			Loaded<ItemProduceItemSelectManager>();
+			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
+			Assert.Contains("itemNum: " + held, Host.Player.Texts());
+
+			// The first of the trait's four items (the held one): its number (1) chosen, then confirmed.
+			Tap("button", o => o.GetComponentInParent<ItemProduceItems>() != null);
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			string confirm = "Text: " + MessageManager.GetMessage(MessageID.ItemProduceConfirmSelectedItemNum, item.ItemName, 1);
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains(confirm), 600));
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			var result = Loaded<ItemProduceResultManager>();
+			Assert.Equal(held - 1, Me.Items.Single(i => i.ItemId == 22).Num);
+			long raised = Player.Instance.UserCardPotential.First(p => p.potentialGroup == card.Potential.potentialGroup).potentialList.Single(p => p.cardTypeId == 5).potential;
+			Assert.InRange(raised, 1, card.Master.TypePotential - 1);
+			// Raised below the type change: the card's plain produce line; the raised trait's gauge bar is shown.
+			Assert.Contains("comment: " + card.Master.CardMessageMasterList[(int)CardMessageIndex.ItemProduce].Message, Host.Player.Texts());
+			var gauge = (ItemProduceResultPotentialGauge)typeof(ItemProduceResultManager).GetField("gauge", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(result);
+			Assert.True(Host.Player.StepUntil(() => gauge.Target.gameObject.activeInHierarchy, 600));
+
+			// A tap on the screen goes back to the item choice (which shows the card's detail again).
+			Assert.True(Host.Player.Tap("ItemProduceResult"));
+			Loaded<ItemProduceItemSelectManager>();
+			Assert.Contains("itemNum: " + (held - 1), Host.Player.Texts());
+			Game.ToMyPage();
 		}
 
-		// ItemProduceResult: the item's confirm sends produce/item/result; the answer raises the trait (up to its skill
-		// potential, here reached: the skill is got) and the result screen says the card's skill line.
+		// Present (MyPage's present button): the box lists the presents; one is picked and received, then the rest at
+		// once; each goes to the player and the box empties.
 		[Fact]
-		public void ItemProduceRaisesTheTraitAndShowsTheResult()
+		public void PresentReceivesOneThenAll()
 		{
 			Game.Start();
-			CardMaster master = CardMaster.GetByPK(2);
-			Game.Server.State.AddItem(Me, 22, 5);
-			var res = Request<ResItemProduceResult>(new StringParam<long>("potentialGroup", master.PotentialGroup), new StringParam<long>("itemId", 22),
-				new StringParam<long>("cardTypeId", master.CardTypeId), new StringParam<long>("useNum", 5));
-			Assert.NotNull(res);
-			Assert.Equal(master.SkillPotential, res.userCardPotential.potentialList[0].potential);
-			Assert.Equal(master.SkillPotential, res.beforePotential + res.addPotential);
-			Assert.Equal(0, Me.Items.Single(i => i.ItemId == 22).Num);
-			Game.Load<ItemProduceResultManager>(Scene.ItemProduceResult, new ItemProduceResultLoadParameter(res, master));
-			Assert.True(res.getSkill);
-			Assert.Contains("comment: " + master.CardMessageMasterList[(int)CardMessageIndex.SkillGet].Message, Host.Player.Texts());
-		}
+			long money = Me.Money;
+			Game.Server.State.AddPresent(Me, 3, 0, 100, "test one");
+			Game.Server.State.AddPresent(Me, 2, 22, 2, "test two");
+			Open<PresentManager>("present");
+			int count = Me.Presents.Count;
+			Assert.Contains("presentNumText: " + count + "/999", Host.Player.Texts());
 
-		// Present: present/main is read and the player's status takes its values.
-		[Fact]
-		public void PresentReadsTheBox()
-		{
-			Game.Start();
-			Me.FriendPoint += 7;
-			Game.Load<PresentManager>(Scene.Present);
-			Assert.Equal(Me.FriendPoint, Player.Instance.UserStatus.friendPoint);
+			// The newest present first: the two items.
+			Tap("button", In("0"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("messageText: test two"), 300), string.Join("|", Host.Player.Texts()) + Index("button", In("0")) + string.Join(",", Host.Player.Buttons()));
+			Tap("receive");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("presentNumText: " + (count - 1) + "/999"), 600));
+			Assert.Contains(Me.Items, i => i.ItemId == 22 && i.Num >= 2);
+			Assert.Equal(Me.Items.Single(i => i.ItemId == 22).Num, Player.Instance.GetItemNum(22));
+			Tap("okButton");
+
+			Tap("checkAll");
+			Tap("receive");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("presentNumText: 0/999"), 600));
+			Assert.Empty(Me.Presents);
+			Assert.True(Me.Money >= money + 100);
+			Assert.Equal(Me.Money, Player.Instance.UserStatus.money);
+			Tap("okButton");
+			Game.ToMyPage();
 		}
 	}
 }
