@@ -56,9 +56,14 @@ namespace Host
 			typeof(SoundManager),
 		};
 
-		// The boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
+		// Each scene renders through its main camera (one world unit a screen pixel); the boot scene holds Boot (with its
+		// logo and the message data) and the "DontDestroyObjects" object.
 		static void OnSceneBuilt(UnityEngine.SceneManagement.Scene scene, GameObject root)
 		{
+			if (root != null)
+			{
+				new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
+			}
 			if (scene.name != "Boot" || root == null)
 			{
 				return;
@@ -187,6 +192,25 @@ namespace Host
 				UnityEngine.Debug.LogException(e);
 			}
 			return true;
+		}
+
+		// Touches a live's left or right lane (that half of the screen, below its middle) for a frame once the music's
+		// play time reaches `at` seconds (now if null), as a player taps when the note comes; answers the play time of
+		// the frame that saw the touch (NaN: the music did not reach `at`).
+		public static float TapLane(bool left, float? at = null)
+		{
+			var sound = SoundManager.Instance;
+			// The frame that sees the touch reads the play time as it is then (to half a frame).
+			if (at.HasValue && !StepUntil(() => sound.IsPlaying && sound.Time + EnginePlayer.FrameStep * 0.5f >= at.Value, 3000))
+			{
+				return float.NaN;
+			}
+			Input.BeginTouch(0, new Vector2(Screen.width * (left ? 0.25f : 0.75f), Screen.height * 0.25f));
+			Step();
+			float seen = sound.Time;
+			Input.EndTouch(0);
+			Step(2);
+			return seen;
 		}
 
 		// Loads a scene as a button that leads to it does: with no load parameter, or with the parameter class the button

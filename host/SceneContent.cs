@@ -7,8 +7,9 @@ using UnityEngine;
 namespace Host
 {
 	// Scene content that is not written and that the types don't say (plan.md): how many blank elements an empty
-	// serialized array or list holds, plain values the code divides by, counts to or looks up, and the class a blank
-	// node holds where the code casts it. A line a field ("Class.field"); never layout, positions, art or texts.
+	// serialized array or list holds, plain values the code divides by, counts to or looks up, the class a blank
+	// node holds where the code casts it, and the templates held inactive. A line a field ("Class.field"); never
+	// layout, positions, art or texts.
 	public class SceneContent : BlankContent
 	{
 		// Blank elements of an empty array or list: enough for the enums and digits (0 to 9) that index most of them.
@@ -32,6 +33,10 @@ namespace Host
 			// Shops, coin purchase, prize shop, gacha
 
 			// Lives and live battles
+			// A guest's group leaders: one a group.
+			{ "GuestListNode.icons", 3 },
+			// The result's judgement counts, Perfect to Miss.
+			{ "LiveStageResultScore.evaluationNumbers", 5 },
 
 			// PvP and PerforMatch
 
@@ -100,6 +105,31 @@ namespace Host
 
 		};
 
+		// Blank objects that written content holds inactive: templates that the code copies ("Class.field").
+		static readonly HashSet<string> inactive = new HashSet<string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+			// The note pool hands out inactive copies of the note template.
+			"LiveStageManager.noteBase",
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
 		static readonly Assembly game = typeof(Boot).Assembly;
 		static Type[] components;
 
@@ -118,6 +148,11 @@ namespace Host
 		{
 			int count;
 			return find(counts, field, owner, out count) ? count : DefaultCount;
+		}
+
+		public override bool Inactive(FieldInfo field, Component owner)
+		{
+			return inactive.Contains(owner.GetType().Name + " " + key(field)) || inactive.Contains(key(field));
 		}
 
 		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)

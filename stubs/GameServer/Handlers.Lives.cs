@@ -80,7 +80,7 @@ namespace GameServer
 			for (int group = 1; group <= 3; group++) {
 				var cards = new JsonArray();
 				for (int pos = 1; pos <= 3; pos++) {
-					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots[(group, pos)]);
+					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots.GetValueOrDefault((group, pos)));
 					if (card != null) {
 						cards.Add(new JsonObject { ["cardId"] = card.CardId, ["cardTypeId"] = 0, ["hp"] = card.Hp, ["atk"] = card.Atk, ["leaderSkillId"] = 0, ["memberSkillId"] = 0 });
 						hp += card.Hp;
@@ -110,7 +110,7 @@ namespace GameServer
 			p.Lives.Add(session);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/rouletteselect"));
 			res["sessionId"] = session.PlayId;
-			res["selectedChart"] = new JsonObject { ["chartId"] = chartId, ["userAchieveList"] = new JsonArray(), ["multiPanicClearStatus"] = new JsonArray() };
+			res["selectedChart"] = new JsonObject { ["chartId"] = chartId, ["userAchieveList"] = achieves(p, chartId), ["multiPanicClearStatus"] = new JsonArray() };
 			return res;
 		}
 
@@ -142,10 +142,9 @@ namespace GameServer
 			normalizeStamina(p);
 			var charts = new JsonArray();
 			foreach (long chartId in liveCharts().Keys) {
-				long best = p.Lives.Where(l => l.Finished && l.ChartId == chartId).Select(l => l.Score).DefaultIfEmpty(0).Max();
 				charts.Add(new JsonObject {
 					["chartId"] = chartId,
-					["userAchieveList"] = new JsonArray(new JsonObject { ["highValue"] = best, ["highRank"] = 0 }),
+					["userAchieveList"] = achieves(p, chartId),
 					["isPlayablePanicTune"] = false,
 					["jacketCover"] = 0,
 					["multiPanicClearStatus"] = new JsonArray(),
@@ -158,16 +157,25 @@ namespace GameServer
 			};
 		}
 
-		// live/guest (ResLiveStageGuest): the other players and guest users, with the leaders of their first unit.
+		// The player's achievements on a chart, one an achievement type: best score, best combo, lives played.
+		JsonArray achieves(PlayerState p, long chartId)
+		{
+			var plays = p.Lives.Where(l => l.Finished && l.ChartId == chartId).ToList();
+			long[] values = { plays.Select(l => l.Score).DefaultIfEmpty(0).Max(), plays.Select(l => l.MaxCombo).DefaultIfEmpty(0).Max(), plays.Count };
+			return new JsonArray(values.Select((v, type) => (JsonNode)new JsonObject { ["achieveType"] = type, ["highValue"] = v, ["highRank"] = 0 }).ToArray());
+		}
+
+		// live/guest (ResLiveStageGuest): the other players, guest users and computer players, with the leaders of their
+		// first unit.
 		JsonObject liveGuest(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			var guests = new JsonArray();
-			foreach (PlayerState g in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Take(10)) {
+			foreach (PlayerState g in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Concat(rivals()).Take(10)) {
 				UnitState unit = g.Units.FirstOrDefault();
 				var leaders = new JsonArray();
 				for (int group = 1; unit != null && group <= 3; group++) {
-					long userCardId = unit.Slots[(group, 1)];
+					long userCardId = unit.Slots.GetValueOrDefault((group, 1));
 					leaders.Add(g.Cards.Where(c => c.UserCardId == userCardId).Select(c => c.CardId).FirstOrDefault());
 				}
 				guests.Add(new JsonObject {
