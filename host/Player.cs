@@ -134,43 +134,38 @@ namespace Host
 			Type rootType;
 			EngineScenes.SceneTable.TryGetValue(SceneManager.Instance.LoadingScene.ToString(), out rootType);
 			var root = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().LastOrDefault(s => s.GetType() == rootType);
-			var target = root == null ? null : root.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			if (target == null)
-			{
-				return false;
-			}
-			try
-			{
-				target.Invoke(root, null);
-			}
-			catch (TargetInvocationException e)
-			{
-				UnityEngine.Debug.LogException(e.InnerException);
-			}
-			return true;
+			return root != null && invoke(root, method);
 		}
 
 		// Calls a method of a component on the active object of that name, as an event wired to it in the scene (a
 		// clip's event on a part, say) would; answers whether one has it.
 		public static bool Send(string objectName, string method)
 		{
-			foreach (var part in ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()))
+			return ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()).Any(part => invoke(part, method));
+		}
+
+		// Calls "METHOD" or "METHOD(VALUE,...)" (as an event that passes a value: a number, a boolean, an enum value's
+		// name, a text) on target; answers whether it has a method of that name taking as many values.
+		static bool invoke(object target, string call)
+		{
+			int open = call.IndexOf('(');
+			string name = open < 0 ? call : call.Substring(0, open);
+			string[] values = open < 0 ? new string[0] : call.Substring(open + 1).TrimEnd(')').Split(',', StringSplitOptions.RemoveEmptyEntries);
+			var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == values.Length);
+			if (method == null)
 			{
-				var target = part.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-				if (target != null)
-				{
-					try
-					{
-						target.Invoke(part, null);
-					}
-					catch (TargetInvocationException e)
-					{
-						UnityEngine.Debug.LogException(e.InnerException);
-					}
-					return true;
-				}
+				return false;
 			}
-			return false;
+			try
+			{
+				method.Invoke(target, method.GetParameters().Select((p, i) => convert(values[i].Trim(), p.ParameterType)).ToArray());
+			}
+			catch (TargetInvocationException e)
+			{
+				UnityEngine.Debug.LogException(e.InnerException);
+			}
+			return true;
 		}
 
 		// Types text into the input field on the active object of that name as a player does, then ends the edit as
@@ -194,10 +189,10 @@ namespace Host
 			return true;
 		}
 
-		// Touches a live's left or right lane (that half of the screen, below its middle) for a frame once the music's
-		// play time reaches `at` seconds (now if null), as a player taps when the note comes; answers the play time of
-		// the frame that saw the touch (NaN: the music did not reach `at`).
-		public static float TapLane(bool left, float? at = null)
+		// Touches the left or right half of the screen (below its middle) for a frame once the music's play time reaches
+		// `at` seconds (now if null), as a player taps a live's lane when the note comes; the engine reports the touch as
+		// the mouse's button too. Answers the play time of the frame that saw it (NaN: the music did not reach `at`).
+		public static float Touch(bool left, float? at = null)
 		{
 			var sound = SoundManager.Instance;
 			// The frame that sees the touch reads the play time as it is then (to half a frame).
@@ -205,10 +200,13 @@ namespace Host
 			{
 				return float.NaN;
 			}
-			Input.BeginTouch(0, new Vector2(Screen.width * (left ? 0.25f : 0.75f), Screen.height * 0.25f));
+			var position = new Vector2(Screen.width * (left ? 0.25f : 0.75f), Screen.height * 0.25f);
+			Input.BeginTouch(0, position);
+			Input.PressMouse(0, position);
 			Step();
 			float seen = sound.Time;
 			Input.EndTouch(0);
+			Input.ReleaseMouse(0, position);
 			Step(2);
 			return seen;
 		}
@@ -241,10 +239,14 @@ namespace Host
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
-		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
+		// Taps the active button (or other click handler) on the object of that name, or the first one inside it; answers
+		// whether one was found.
 		public static bool Tap(string objectName)
 		{
-			var target = ActiveObjects().FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null);
+			// The object's own button, else the first one inside it (a part that holds its button below it).
+			var named = ActiveObjects().Where(o => o.name == objectName).ToList();
+			var target = named.FirstOrDefault(o => o.GetComponent<IPointerClickHandler>() != null)
+				?? named.SelectMany(o => o.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<IPointerClickHandler>() != null);
 			if (target == null)
 			{
 				return false;

@@ -17,8 +17,9 @@ namespace Host
 	//                  calls a method of the scene's manager (or of a part on the object of that name) as an event
 	//                  wired to it in the scene, a clip's event say, would
 	//   type NAME TEXT types the text into the input field on the object of that name and ends the edit
-	//   lane left|right [SECONDS]
-	//                  taps a live's left or right lane when the music's play time reaches SECONDS (now if none)
+	//   touch left|right [SECONDS]
+	//                  touches the left or right half of the screen (a live's lane) when the music's play time
+	//                  reaches SECONDS (now if none)
 	//   scene          prints the current scene
 	//   quit
 	public static class Program
@@ -68,13 +69,13 @@ namespace Host
 				case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
 				case "send": Console.WriteLine((words.Length > 2 ? Player.Send(words[1], words[2]) : Player.Send(words[1])) ? "sent " + words[words.Length - 1] : "no method " + words[words.Length - 1]); Player.Step(30); break;
 				case "type": Console.WriteLine(Player.TypeText(words[1], string.Join(" ", words.Skip(2))) ? "typed into " + words[1] : "no input field " + words[1]); Player.Step(30); break;
-				case "lane":
-					float seen = Player.TapLane(words[1] == "left", words.Length > 2 ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : (float?)null);
-					Console.WriteLine(float.IsNaN(seen) ? "the music did not reach " + words[2] + " s" : "tapped the " + words[1] + " lane at " + seen.ToString("0.000") + " s");
+				case "touch":
+					float seen = Player.Touch(words[1] == "left", words.Length > 2 ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : (float?)null);
+					Console.WriteLine(float.IsNaN(seen) ? "the music did not reach " + words[2] + " s" : "touched " + words[1] + " at " + seen.ToString("0.000") + " s");
 					break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME, send [OBJECT] METHOD, type NAME TEXT, lane left|right [SECONDS], step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap NAME, send [OBJECT] METHOD, type NAME TEXT, touch left|right [SECONDS], step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

@@ -34,9 +34,15 @@ namespace Host
 
 			// Lives and live battles
 			// A guest's group leaders: one a group.
+			// Song select's difficulty tabs: one a Difficulty (none to panic).
+			{ "SongSelectManager.difficultyButtons", 5 },
 			{ "GuestListNode.icons", 3 },
 			// The result's judgement counts, Perfect to Miss.
 			{ "LiveStageResultScore.evaluationNumbers", 5 },
+			// The live battle's difficulty buttons: easy to panic.
+			{ "LiveBattleTopManager.difficultyButtons", 4 },
+			// A battle side's characters: one a card of a team.
+			{ "LiveBattlePlayer.characters", 3 },
 
 			// PvP and PerforMatch
 

@@ -51,8 +51,8 @@ namespace GameServer
 		}
 
 		// betalivebattle/preparation (ResLiveBattlePreparation): a battle at the chosen difficulty between the player's
-		// first unit and a guest user's (else the player's own) on the first battle chart of the master; hp and attack
-		// are the cards' sums.
+		// first unit and another player's, a guest user's or a computer player's, on the first battle chart of the master;
+		// hp and attack are the cards' sums.
 		JsonObject liveBattlePreparation(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -64,7 +64,7 @@ namespace GameServer
 			}
 			var session = new LivePlayState { PlayId = state.NewPlayId() };
 			p.Lives.Add(session);
-			PlayerState enemy = state.GuestUsers.FirstOrDefault() ?? p;
+			PlayerState enemy = state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Concat(rivals()).First();
 			return new JsonObject {
 				["player"] = battleUser(p),
 				["enemy"] = battleUser(enemy),
@@ -80,14 +80,13 @@ namespace GameServer
 			for (int group = 1; group <= 3; group++) {
 				var cards = new JsonArray();
 				for (int pos = 1; pos <= 3; pos++) {
-					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots.GetValueOrDefault((group, pos)));
-					if (card != null) {
-						cards.Add(new JsonObject { ["cardId"] = card.CardId, ["cardTypeId"] = 0, ["hp"] = card.Hp, ["atk"] = card.Atk, ["leaderSkillId"] = 0, ["memberSkillId"] = 0 });
-						hp += card.Hp;
-						atk += card.Atk;
-					}
+					// An empty place stands as card 0.
+					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots.GetValueOrDefault((group, pos))) ?? new CardState();
+					cards.Add(new JsonObject { ["cardId"] = card.CardId, ["cardTypeId"] = 0, ["hp"] = card.Hp, ["atk"] = card.Atk, ["leaderSkillId"] = 0, ["memberSkillId"] = 0 });
+					hp += card.Hp;
+					atk += card.Atk;
 				}
-				if (cards.Count > 0) {
+				if (cards.Any(c => (long)c["cardId"] != 0)) {
 					teams.Add(new JsonObject { ["cardList"] = cards });
 				}
 			}

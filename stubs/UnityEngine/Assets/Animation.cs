@@ -71,6 +71,18 @@ namespace UnityEngine
         readonly List<AnimationState> states = new List<AnimationState>();
         AnimationClip defaultClip;
 
+        // The clips the component holds, as the engine serializes them: each is a state of its own name.
+        [SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
+
+        List<AnimationState> all
+        {
+            get
+            {
+                foreach (var c in m_Animations) if (c != null && !states.Any(s => s.clip == c)) states.Add(new AnimationState(c, c.name));
+                return states;
+            }
+        }
+
         // The default clip; setting it adds a state for it if there is none.
         public AnimationClip clip
         {
@@ -78,7 +90,7 @@ namespace UnityEngine
             set { defaultClip = value; if (value != null && this[value.name] == null) states.Add(new AnimationState(value, value.name)); }
         }
 
-        public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
+        public AnimationState this[string name] => all.FirstOrDefault(s => s.name == name);
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -87,12 +99,12 @@ namespace UnityEngine
             if (defaultClip == null) defaultClip = clip;
         }
 
-        public bool isPlaying => states.Any(s => s.enabled);
+        public bool isPlaying => all.Any(s => s.enabled);
 
         // Plays the default clip's state; false when there is no default clip.
         public bool Play()
         {
-            AnimationState state = defaultClip == null ? null : states.FirstOrDefault(s => s.clip == defaultClip);
+            AnimationState state = defaultClip == null ? null : all.FirstOrDefault(s => s.clip == defaultClip);
             return state != null && Play(state.name);
         }
 
@@ -105,7 +117,7 @@ namespace UnityEngine
                 Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
                 return false;
             }
-            foreach (var s in states) if (s != target && s.enabled) { s.enabled = false; s.time = 0f; }
+            foreach (var s in all) if (s != target && s.enabled) { s.enabled = false; s.time = 0f; }
             target.enabled = true;
             return true;
         }
@@ -113,9 +125,9 @@ namespace UnityEngine
         // Stops every state and rewinds it.
         public void Stop()
         {
-            foreach (var s in states) { s.enabled = false; s.time = 0f; }
+            foreach (var s in all) { s.enabled = false; s.time = 0f; }
         }
 
-        public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
+        public IEnumerator GetEnumerator() => all.ToList().GetEnumerator();
     }
 }
