@@ -36,6 +36,8 @@ namespace Host
 			// A guest's group leaders: one a group.
 			// Song select's difficulty tabs: one a Difficulty (none to panic).
 			{ "SongSelectManager.difficultyButtons", 5 },
+			// The multi-panic song select's place buttons: one a place of the master (three seeded).
+			{ "SongSelectManager.placeButtons", 3 },
 			{ "GuestListNode.icons", 3 },
 			// The result's judgement counts, Perfect to Miss.
 			{ "LiveStageResultScore.evaluationNumbers", 5 },

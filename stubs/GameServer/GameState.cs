@@ -204,7 +204,8 @@ namespace GameServer
 		public long MaxCombo;
 		// A live battle's outcome (1: win, 2: lose, 3: draw).
 		public long Result;
-		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last).
+		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last; a battle's: Perfect,
+		// Bad, Miss, auto Perfect).
 		public List<long> Judges = new List<long>();
 	}
 

@@ -1,7 +1,7 @@
 // Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
 // (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
-// appeal) and its result (live/result: the score kept, rewards given), the live event list (exlive/select) and the
-// next-number live event's top (nnlive/top).
+// appeal) and its result (live/result: the score kept, rewards given), the lives held (exlive/select), the
+// next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,11 +13,20 @@ namespace GameServer
 	{
 		partial void addLives()
 		{
-			Table["live/main"] = liveMain;
+			Table["live/main"] = r => liveMain(r, c => c != MultiPanicCategory && c != CardLimitedCategory);
 			Table["live/guest"] = liveGuest;
 			Table["live/unit"] = liveUnit;
 			Table["live/start"] = liveStart;
 			Table["live/result"] = liveResult;
+			// The multi-panic and card-limited lives: their own charts, then as a live.
+			Table["exlive/panic/main"] = r => liveMain(r, c => c == MultiPanicCategory);
+			Table["exlive/limit/main"] = r => liveMain(r, c => c == CardLimitedCategory);
+			foreach (string live in new[] { "exlive/panic/", "exlive/limit/" }) {
+				Table[live + "guest"] = liveGuest;
+				Table[live + "unit"] = liveUnit;
+				Table[live + "start"] = liveStart;
+				Table[live + "result"] = liveResult;
+			}
 			Table["exlive/select"] = liveSelect;
 			Table["nnlive/top"] = nextNumberLiveTop;
 			Table["nnlive/rouletteselect"] = nextNumberRouletteSelect;
@@ -25,7 +34,7 @@ namespace GameServer
 			Table["betalivebattle/result"] = liveBattleResult;
 		}
 
-		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome; a win gives 100 money and 10
+		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome and judgements; a win gives 100 money and 10
 		// experience, a draw or a loss 5 experience.
 		JsonObject liveBattleResult(ApiRequest r)
 		{
@@ -37,6 +46,9 @@ namespace GameServer
 			battle.Finished = true;
 			battle.Result = r.GetLong("result");
 			battle.MaxCombo = r.GetLong("maxCombo");
+			// Each judgement's count, summed over the note kinds the client counts them by ("0,2,1,...").
+			battle.Judges = new[] { "perfectCount", "badCount", "missCount", "autoPerfectCount" }
+				.Select(k => r.Get(k, string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Sum(long.Parse)).ToList();
 			long money = battle.Result == 1 ? 100 : 0, exp = battle.Result == 1 ? 10 : 5;
 			p.Money += money;
 			bool levelUp = gainLiveExp(p, exp);
@@ -127,26 +139,39 @@ namespace GameServer
 			return res;
 		}
 
-		// exlive/select (ResLiveSelect): no live event is running on this server.
+		// The lives this server holds, a banner each on the live select: the scene its banner loads (and its values).
+		static readonly string[] liveEvents = { "SongSelect,1", "MultiPanicLiveTop", "CardLimitedLiveTop", "NextNumberLiveTop", "LiveBattleTop" };
+
+		// exlive/select (ResLiveSelect): the lives held, all open.
 		JsonObject liveSelect(ApiRequest r)
 		{
 			authenticate(r, r.Pid);
-			return new JsonObject { ["liveEventList"] = new JsonArray() };
+			var list = new JsonArray();
+			foreach (string scene in liveEvents) {
+				list.Add(new JsonObject { ["bannerPath"] = "live_banner_" + scene.Split(',')[0] + ".png", ["sceneName"] = scene, ["isOpen"] = true });
+			}
+			return new JsonObject { ["liveEventList"] = list };
 		}
 
-		// live/main (ResLiveStageMain): every chart of the master, with the player's best score on it; no event.
-		JsonObject liveMain(ApiRequest r)
+		// Chart categories (the game's ChartCategory) of the lives that answer their own charts.
+		const long MultiPanicCategory = 8, CardLimitedCategory = 9;
+
+		// live/main (ResLiveStageMain) and the multi-panic and card-limited lives' (exlive/*/main): the master's charts
+		// of the categories shown, with the player's achievements on them and, a place each, no multi-panic clear; no
+		// event.
+		JsonObject liveMain(ApiRequest r, Func<long, bool> shown)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			normalizeStamina(p);
 			var charts = new JsonArray();
-			foreach (long chartId in liveCharts().Keys) {
+			long places = server.Master == null ? 0 : server.Master.Rows("SELECT id FROM m_exlive_panic_rule").Count();
+			foreach (var chart in liveCharts().Where(c => shown(c.Value.Category))) {
 				charts.Add(new JsonObject {
-					["chartId"] = chartId,
-					["userAchieveList"] = achieves(p, chartId),
+					["chartId"] = chart.Key,
+					["userAchieveList"] = achieves(p, chart.Key),
 					["isPlayablePanicTune"] = false,
 					["jacketCover"] = 0,
-					["multiPanicClearStatus"] = new JsonArray(),
+					["multiPanicClearStatus"] = new JsonArray(Enumerable.Range(0, (int)places + 1).Select(_ => (JsonNode)false).ToArray()),
 				});
 			}
 			return new JsonObject {
@@ -156,10 +181,13 @@ namespace GameServer
 			};
 		}
 
-		// The player's achievements on a chart, one an achievement type: best score, best combo, lives played.
+		// The player's achievements on a chart's song at its difficulty (as the live rewards are kept), one an
+		// achievement type: best score, best combo, lives played.
 		JsonArray achieves(PlayerState p, long chartId)
 		{
-			var plays = p.Lives.Where(l => l.Finished && l.ChartId == chartId).ToList();
+			var charts = liveCharts();
+			Func<long, (long, long)> song = id => charts.TryGetValue(id, out var c) ? (c.MusicId, c.Difficulty) : (0, 0);
+			var plays = p.Lives.Where(l => l.Finished && song(l.ChartId) == song(chartId)).ToList();
 			long[] values = { plays.Select(l => l.Score).DefaultIfEmpty(0).Max(), plays.Select(l => l.MaxCombo).DefaultIfEmpty(0).Max(), plays.Count };
 			return new JsonArray(values.Select((v, type) => (JsonNode)new JsonObject { ["achieveType"] = type, ["highValue"] = v, ["highRank"] = 0 }).ToArray());
 		}
@@ -199,7 +227,7 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			long chartId = r.GetLong("chartId");
-			(long MusicId, long Difficulty, long Cost) chart;
+			(long MusicId, long Difficulty, long Cost, long Category) chart;
 			if (!liveCharts().TryGetValue(chartId, out chart)) {
 				throw new ApiError(ApiError.BadRequest, "No chart " + chartId + ".");
 			}
@@ -288,13 +316,13 @@ namespace GameServer
 			return p.Level > level;
 		}
 
-		// chart id -> (music, difficulty, stamina a play costs), from the master.
-		Dictionary<long, (long MusicId, long Difficulty, long Cost)> liveCharts()
+		// chart id -> (music, difficulty, stamina a play costs, category), from the master.
+		Dictionary<long, (long MusicId, long Difficulty, long Cost, long Category)> liveCharts()
 		{
-			var charts = new Dictionary<long, (long, long, long)>();
+			var charts = new Dictionary<long, (long, long, long, long)>();
 			if (server.Master != null) {
-				foreach (object[] row in server.Master.Rows("SELECT chart_id, music_id, difficulty, resource_num FROM m_live_chart_new ORDER BY chart_id")) {
-					charts[Convert.ToInt64(row[0])] = (Convert.ToInt64(row[1]), Convert.ToInt64(row[2]), Convert.ToInt64(row[3]));
+				foreach (object[] row in server.Master.Rows("SELECT chart_id, music_id, difficulty, resource_num, category FROM m_live_chart_new ORDER BY chart_id")) {
+					charts[Convert.ToInt64(row[0])] = (Convert.ToInt64(row[1]), Convert.ToInt64(row[2]), Convert.ToInt64(row[3]), Convert.ToInt64(row[4]));
 				}
 			}
 			return charts;
