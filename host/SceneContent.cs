@@ -8,8 +8,8 @@ namespace Host
 {
 	// Scene content that is not written and that the types don't say (plan.md): how many blank elements an empty
 	// serialized array or list holds, plain values the code divides by, counts to or looks up, the class a blank
-	// node holds where the code casts it, and the templates held inactive. A line a field ("Class.field"); never
-	// layout, positions, art or texts.
+	// node holds where the code casts it, the templates held inactive and the parts a reference points at. A line a
+	// field ("Class.field"); never layout, positions, art or texts.
 	public class SceneContent : BlankContent
 	{
 		// Blank elements of an empty array or list: enough for the enums and digits (0 to 9) that index most of them.
@@ -73,6 +73,8 @@ namespace Host
 			// Shops, coin purchase, prize shop, gacha
 
 			// Lives and live battles
+			// The battle's combo effect plays every this many combos (below 50, from 50): it divides by them.
+			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
 
 			// PvP and PerforMatch
 
@@ -138,6 +140,37 @@ namespace Host
 
 		};
 
+		// "RootClass object.field": a part's reference that written content points at another part, named by the root's
+		// field that holds it (the part's object is named after its field).
+		static readonly Dictionary<string, string> links = new Dictionary<string, string>
+		{
+			// Title, tutorial, account, login bonus, MyPage, SNS, download
+
+			// Story map, battles, user battles, episodes
+
+			// Idols, units, selling, library, items, presents
+
+			// Lessons
+
+			// Shops, coin purchase, prize shop, gacha
+
+			// Lives and live battles
+			// The notes' container that the note template plays its animations from.
+			{ "LiveStageManager noteBase.container", "notesContainer" },
+			// The battle's two sides, each the other's enemy, judged by the note manager.
+			{ "LiveBattleManager noteManager.player", "player" },
+			{ "LiveBattleManager noteManager.enemy", "enemy" },
+			{ "LiveBattleManager player.enemy", "enemy" },
+			{ "LiveBattleManager enemy.enemy", "player" },
+
+			// PvP and PerforMatch
+
+			// Character raising, private lessons, missions
+
+			// Event map, friends, player info, options, credits
+
+		};
+
 		static readonly Assembly game = typeof(Boot).Assembly;
 		static Type[] components;
 
@@ -161,6 +194,18 @@ namespace Host
 		public override bool Inactive(FieldInfo field, Component owner)
 		{
 			return inactive.Contains(owner.GetType().Name + " " + key(field)) || inactive.Contains(key(field));
+		}
+
+		public override string Link(Component part, FieldInfo field)
+		{
+			Transform top = part.transform;
+			while (top.parent != null)
+			{
+				top = top.parent;
+			}
+			var root = top.GetComponents<MonoBehaviour>().FirstOrDefault();
+			string linked;
+			return root != null && links.TryGetValue(root.GetType().Name + " " + part.name + "." + field.Name, out linked) ? linked : null;
 		}
 
 		public override bool TryValue(FieldInfo field, Component owner, int index, out object value)
