@@ -131,6 +131,11 @@ namespace Host
 			// Lives and live battles
 			// The note pool hands out inactive copies of the note template.
 			"LiveStageManager.noteBase",
+			// Shown when the code says: the ready prompt once both sides are in, a side's damage when the notes end.
+			"LiveBattlePreparationManager.readyPanel",
+			"LiveBattlePlayer.damageAnimation",
+			// The battle's notes, each shown when it comes.
+			"LiveBattleNoteManager.notes",
 
 			// PvP and PerforMatch
 
