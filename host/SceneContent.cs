@@ -136,6 +136,8 @@ namespace Host
 			"LiveBattlePlayer.damageAnimation",
 			// The battle's notes, each shown when it comes.
 			"LiveBattleNoteManager.notes",
+			// The point-rate popup's choice that each rate copies.
+			"CpConsumeSelect.toggleBase",
 
 			// PvP and PerforMatch
 

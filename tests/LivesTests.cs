@@ -81,7 +81,14 @@ namespace Tests
 		{
 			ToLiveSelectBanner(0);
 			Until<SongSelectManager>();
-			// The tab of the difficulty shown already takes no tap; another's brings that difficulty's charts.
+			ChooseDifficulty(difficulty);
+			return ChooseChartAndGuest();
+		}
+
+		// Song select's difficulty tab: the tab of the difficulty shown already takes no tap; another's brings that
+		// difficulty's charts.
+		static void ChooseDifficulty(int difficulty)
+		{
 			string name = "difficultyButtons[" + difficulty + "]";
 			if (UnityEngine.Object.FindObjectsOfType<DifficultyButton>().First(b => b.name == name).GetComponentInChildren<UnityEngine.UI.Button>().interactable)
 			{
@@ -89,7 +96,6 @@ namespace Tests
 				Tap(name);
 				Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<ChartNode>().Any(n => !before.Contains(n) && n.IsPickuped), 300));
 			}
-			return ChooseChartAndGuest();
 		}
 
 		// The unit screen's start: answers the live once its music plays.
@@ -105,6 +111,14 @@ namespace Tests
 		static bool Shown(string name)
 		{
 			return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name && t.gameObject.activeInHierarchy);
+		}
+
+		// The result's tap once its prompt blinks (a part has finished showing): the screen's button, which the scene wires
+		// to OnTapNext.
+		static void TapToNext()
+		{
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<AdditiveBlinkerBase>().Any(b => b.gameObject.activeInHierarchy), 300));
+			Assert.True(Host.Player.Send("OnTapNext"));
 		}
 
 		static void Touch(bool left, float at)
@@ -178,9 +192,7 @@ namespace Tests
 			Assert.Equal(Me.Exp, global::Player.Instance.UserStatus.exp);
 			for (int i = 0; i < 3; i++)
 			{
-				// The tap prompt blinks when a part has finished showing.
-				Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<AdditiveBlinkerBase>().Any(b => b.gameObject.activeInHierarchy), 300));
-				Assert.True(Host.Player.Send("OnTapNext"));
+				TapToNext();
 			}
 			Assert.True(Host.Player.StepUntil(() => Shown("Cancel"), 300));
 			Tap("Cancel");
@@ -227,6 +239,44 @@ namespace Tests
 			Assert.Equal(9, play.ChartId);
 			Until<LiveStageResultManager>();
 			Assert.True(play.Finished);
+		}
+
+		// The next-number event: its start opens song select on the event's charts; a Macaroon chart (hard tab) asks the
+		// rate of event CP to play at, then the panic-tune roulette draws a tune (a touch stops it) and guest select
+		// follows; the live is played in the session the roulette opened, its result shows the event's part, and its
+		// taps go back to the event's top.
+		[Fact]
+		public void NextNumberLiveGoesThroughTheRouletteToItsLive()
+		{
+			ToLiveSelectBanner(3);
+			Until<NextNumberLiveTopManager>();
+			long cp = Me.NextNumberCp;
+			Tap("startButton");
+			Until<SongSelectManager>();
+			ChooseDifficulty(3);
+			Assert.True(Host.Player.Send("nodeBase(Clone)", "OnTap"));
+			Assert.True(Host.Player.StepUntil(() => Shown("okButton"), 300));
+			Assert.Contains("Text: 3Next Number Rate Suffix CP", Host.Player.Texts());
+			Tap("okButton");
+			Until<NextNumberLivePanicTuneManager>();
+			Tap("startButton");
+			Assert.True(Host.Player.StepUntil(() => !Shown("startButton"), 300));
+			GameServer.LivePlayState session = Me.Lives.Last();
+			Assert.Equal(10, session.ChartId);
+			Assert.Equal(cp - 1, Me.NextNumberCp);
+			Host.Player.Touch(true);
+			Until<GuestSelectManager>();
+			Tap("0");
+			Until<LiveStageUnitSelectManager>();
+			StartLive();
+			Assert.Same(session, Me.Lives.Last());
+			Until<LiveStageResultManager>();
+			Assert.True(session.Finished);
+			Assert.Contains("damageRate: 1", Host.Player.Texts());
+			while (SceneManager.Instance.LoadingScene != Scene.NextNumberLiveTop)
+			{
+				TapToNext();
+			}
 		}
 
 		// The live battle top's unit button opens the unit editor.

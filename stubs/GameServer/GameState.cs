@@ -25,6 +25,8 @@ namespace GameServer
 		public long EventPoint;
 		public readonly List<int> EventBoxTaken = new List<int>();
 		public long EventBoxLoop;
+		// The next-number live event (Handlers.Lives.cs): its CP and the live points that pay for its new song.
+		public long NextNumberCp = 5, LivePoint;
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;

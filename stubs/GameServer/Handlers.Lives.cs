@@ -29,7 +29,10 @@ namespace GameServer
 			}
 			Table["exlive/select"] = liveSelect;
 			Table["nnlive/top"] = nextNumberLiveTop;
+			Table["nnlive/roulette"] = nextNumberRoulette;
 			Table["nnlive/rouletteselect"] = nextNumberRouletteSelect;
+			Table["nnlive/start"] = liveStart;
+			Table["nnlive/result"] = liveResult;
 			Table["betalivebattle/preparation"] = liveBattlePreparation;
 			Table["betalivebattle/result"] = liveBattleResult;
 		}
@@ -108,34 +111,97 @@ namespace GameServer
 			};
 		}
 
-		// nnlive/rouletteselect (ResNextNumberRouletteSelect): opens a live session on the chosen event chart (no panic
-		// tune drawn), which the event live's start names.
+		// The next-number live event's charts (the game's ChartCategory): Macaroon (a panic tune drawn by the roulette,
+		// paid in event CP) and the new song (paid in live points).
+		const long MacaroonCategory = 6, NewSongCategory = 7;
+		const long NextNumberCpMax = 5, NextNumberCpRecoverySecond = 1800;
+		static readonly Random rouletteRandom = new Random();
+
+		// The event as its answers carry it: held from a day ago for a week (eventStatus 1), its CP recovery, the rates a
+		// live may be played at (CP, live points) and the name of its live points.
+		JsonObject nextNumberInfo()
+		{
+			JsonObject info = ModelCatalog.Fill(typeof(NetworkModel.EventInfoForNextNumberLive));
+			info["eventStatus"] = 1;
+			info["startTime"] = now - 86400;
+			info["endTime"] = now + 6 * 86400;
+			info["message"] = "Next number live is on.";
+			info["eventItemName"] = "Live Point";
+			info["eventCpRecoverySecond"] = NextNumberCpRecoverySecond;
+			info["eventCpConsumeRateList"] = new JsonArray(1, 2, 3);
+			info["livePointConsumeRateList"] = new JsonArray(1, 2);
+			return info;
+		}
+
+		// The player's standing in the event: its CP, live points and damage rate.
+		JsonObject nextNumberStatus(PlayerState p)
+		{
+			JsonObject status = ModelCatalog.Fill(typeof(NetworkModel.UserEventStatusForNextNumberLive));
+			status["eventCp"] = new JsonObject { ["currentNum"] = p.NextNumberCp, ["maxNum"] = NextNumberCpMax, ["recoveryTime"] = now };
+			status["numLivePoint"] = p.LivePoint;
+			status["damageRate"] = 1.0;
+			return status;
+		}
+
+		// nnlive/roulette (ResNextNumberRoulette): the panic tunes the roulette draws from (the master's).
+		JsonObject nextNumberRoulette(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			return new JsonObject { ["effectList"] = new JsonArray(panicTunes().Select(t => (JsonNode)t.Id).ToArray()), ["eventInfo"] = nextNumberInfo(), ["userEventStatus"] = nextNumberStatus(p) };
+		}
+
+		// The panic tunes of the master: id, name.
+		List<(long Id, string Name)> panicTunes()
+		{
+			return server.Master == null ? new List<(long, string)>()
+				: server.Master.Rows("SELECT panic_id, name FROM m_nnlive_panic WHERE delete_flg = 0 ORDER BY panic_id").Select(row => (Convert.ToInt64(row[0]), Convert.ToString(row[1]))).ToList();
+		}
+
+		// nnlive/rouletteselect (ResNextNumberRouletteSelect): spends the event chart's cost times the chosen rate (event
+		// CP for a Macaroon chart, live points for the new song) and opens a live session on it, which the event live's
+		// start names; a Macaroon chart's roulette draws a panic tune, the new song is the chart chosen.
 		JsonObject nextNumberRouletteSelect(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			long chartId = r.GetLong("chartId");
-			if (!liveCharts().ContainsKey(chartId)) {
-				throw new ApiError(ApiError.BadRequest, "No chart " + chartId + ".");
+			(long MusicId, long Difficulty, long Cost, long Category) chart;
+			if (!liveCharts().TryGetValue(chartId, out chart) || (chart.Category != MacaroonCategory && chart.Category != NewSongCategory)) {
+				throw new ApiError(ApiError.BadRequest, "No event chart " + chartId + ".");
+			}
+			long cost = chart.Cost * Math.Max(1, r.GetLong("cpConsumeRate"));
+			bool newSong = chart.Category == NewSongCategory;
+			if ((newSong ? p.LivePoint : p.NextNumberCp) < cost) {
+				throw new ApiError(ApiError.BadRequest, newSong ? "Not enough live points." : "Not enough event CP.");
+			}
+			if (newSong) {
+				p.LivePoint -= cost;
+			} else {
+				p.NextNumberCp -= cost;
 			}
 			var session = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId };
 			p.Lives.Add(session);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/rouletteselect"));
 			res["sessionId"] = session.PlayId;
-			res["selectedChart"] = new JsonObject { ["chartId"] = chartId, ["userAchieveList"] = achieves(p, chartId), ["multiPanicClearStatus"] = new JsonArray() };
+			res["eventCp"] = nextNumberStatus(p)["eventCp"].DeepClone();
+			var tunes = panicTunes();
+			if (newSong || tunes.Count == 0) {
+				res["selectedEffect"] = new JsonObject { ["name"] = string.Empty, ["effectId"] = 0, ["param"] = 0 };
+				res["selectedChart"] = newSong ? new JsonObject { ["chartId"] = chartId, ["userAchieveList"] = achieves(p, chartId), ["multiPanicClearStatus"] = new JsonArray() } : null;
+			} else {
+				var tune = tunes[rouletteRandom.Next(tunes.Count)];
+				res["selectedEffect"] = new JsonObject { ["name"] = tune.Name, ["effectId"] = tune.Id, ["param"] = 0 };
+				res["selectedChart"] = null;
+			}
 			return res;
 		}
 
-		// nnlive/top (ResNextNumberLiveTop): the next-number live event, held from a day ago for a week (eventStatus 1:
-		// held, 0: ended); the player's event status starts empty.
+		// nnlive/top (ResNextNumberLiveTop): the event and the player's standing in it.
 		JsonObject nextNumberLiveTop(ApiRequest r)
 		{
-			authenticate(r, r.Pid);
+			PlayerState p = authenticate(r, r.Pid);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/top"));
-			var info = (JsonObject)res["eventInfo"];
-			info["eventStatus"] = 1;
-			info["startTime"] = now - 86400;
-			info["endTime"] = now + 6 * 86400;
-			info["message"] = "Next number live is on.";
+			res["eventInfo"] = nextNumberInfo();
+			res["userEventStatus"] = nextNumberStatus(p);
 			return res;
 		}
 
@@ -157,8 +223,8 @@ namespace GameServer
 		const long MultiPanicCategory = 8, CardLimitedCategory = 9;
 
 		// live/main (ResLiveStageMain) and the multi-panic and card-limited lives' (exlive/*/main): the master's charts
-		// of the categories shown, with the player's achievements on them and, a place each, no multi-panic clear; no
-		// event.
+		// of the categories shown, with the player's achievements on them and, a place each, no multi-panic clear; with
+		// the next-number event where its charts are shown.
 		JsonObject liveMain(ApiRequest r, Func<long, bool> shown)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -174,11 +240,17 @@ namespace GameServer
 					["multiPanicClearStatus"] = new JsonArray(Enumerable.Range(0, (int)places + 1).Select(_ => (JsonNode)false).ToArray()),
 				});
 			}
-			return new JsonObject {
+			var res = new JsonObject {
 				["message"] = string.Empty,
 				["chartList"] = charts,
 				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
 			};
+			// The next-number event's charts come with the event.
+			if (liveCharts().Values.Any(c => shown(c.Category) && (c.Category == MacaroonCategory || c.Category == NewSongCategory))) {
+				res["eventInfo"] = nextNumberInfo();
+				res["userEventStatus"] = nextNumberStatus(p);
+			}
+			return res;
 		}
 
 		// The player's achievements on a chart's song at its difficulty (as the live rewards are kept), one an
@@ -216,8 +288,14 @@ namespace GameServer
 		// live/unit (ResLiveStageUnit): no event, no panic tune.
 		JsonObject liveUnit(ApiRequest r)
 		{
-			authenticate(r, r.Pid);
-			return new JsonObject { ["message"] = string.Empty };
+			PlayerState p = authenticate(r, r.Pid);
+			var res = new JsonObject { ["message"] = string.Empty };
+			(long MusicId, long Difficulty, long Cost, long Category) chart;
+			if (liveCharts().TryGetValue(r.GetLong("chartId"), out chart) && (chart.Category == MacaroonCategory || chart.Category == NewSongCategory)) {
+				res["eventInfo"] = nextNumberInfo();
+				res["userEventStatus"] = nextNumberStatus(p);
+			}
+			return res;
 		}
 
 		// live/start (ResLiveStageStart): spends the chart's stamina and starts a play with the chosen unit: its nine
@@ -236,15 +314,26 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No unit " + r.GetLong("unitId") + ".");
 			}
 			normalizeStamina(p);
-			if (p.Stamina < chart.Cost) {
-				throw new ApiError(ApiError.BadRequest, "Not enough CP.");
+			LivePlayState play;
+			if (r.Has("sessionId")) {
+				// An event live: paid for when its session was opened (nnlive/rouletteselect).
+				play = p.Lives.FirstOrDefault(l => l.PlayId == r.GetLong("sessionId") && l.ChartId == chartId && !l.Finished);
+				if (play == null) {
+					throw new ApiError(ApiError.BadRequest, "No event session " + r.GetLong("sessionId") + ".");
+				}
+			} else {
+				if (p.Stamina < chart.Cost) {
+					throw new ApiError(ApiError.BadRequest, "Not enough CP.");
+				}
+				if (p.Stamina >= p.MaxStamina) {
+					p.StaminaTime = now;
+				}
+				p.Stamina -= chart.Cost;
+				play = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId };
+				p.Lives.Add(play);
 			}
-			if (p.Stamina >= p.MaxStamina) {
-				p.StaminaTime = now;
-			}
-			p.Stamina -= chart.Cost;
-			var play = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId, UnitId = unit.Id, GuestUserId = r.GetLong("guestUserId") };
-			p.Lives.Add(play);
+			play.UnitId = unit.Id;
+			play.GuestUserId = r.GetLong("guestUserId");
 			var members = new JsonArray();
 			var groups = new JsonArray();
 			long tension = 0;
@@ -286,7 +375,7 @@ namespace GameServer
 			p.Money += money;
 			bool levelUp = gainLiveExp(p, exp);
 			p.FriendPoint += friendPoint;
-			return new JsonObject {
+			var res = new JsonObject {
 				["cardRewardList"] = new JsonArray(),
 				["getFriendPoint"] = friendPoint,
 				["getExp"] = exp,
@@ -302,6 +391,19 @@ namespace GameServer
 				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(),
 				["rewardPopupList"] = new JsonArray(),
 			};
+			// An event live's result carries its event's part (plain values): the next-number event's standing, the
+			// multi-panic or the card-limited live's.
+			string part = r.ApiName == "nnlive/result" ? "userEventStatus" : r.ApiName == "exlive/panic/result" ? "multiPanicInfo"
+				: r.ApiName == "exlive/limit/result" ? "cardLimitedInfo" : null;
+			if (part != null) {
+				res[part] = ModelCatalog.Fill(ModelCatalog.Find(r.ApiName))[part]?.DeepClone();
+			}
+			// A next-number event live earns a live point (the new song's pay).
+			if (part == "userEventStatus") {
+				p.LivePoint++;
+				res[part]["damageRate"] = 1.0;
+			}
+			return res;
 		}
 
 		// Experience gained: the level rises to the highest whose accumulated experience is reached (user level
