@@ -9,13 +9,13 @@ namespace Host
 	//   load SCENE [PARAMETER VALUES...]
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)
-	//   tap NAME       taps the active button on the object of that name
+	//   tap NAME       taps the active button on the object of that name (or the first one inside it)
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen
 	//   buttons        prints the names of the objects that take a tap
 	//   send [OBJECT] METHOD
 	//                  calls a method of the scene's manager (or of a part on the object of that name) as an event
-	//                  wired to it in the scene, a clip's event say, would
+	//                  wired to it in the scene, a clip's event say, would; METHOD(VALUE,...) passes values
 	//   type NAME TEXT types the text into the input field on the object of that name and ends the edit
 	//   touch left|right [SECONDS]
 	//                  touches the left or right half of the screen (a live's lane) when the music's play time

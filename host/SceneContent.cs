@@ -138,6 +138,8 @@ namespace Host
 			"LiveBattleNoteManager.notes",
 			// The point-rate popup's choice that each rate copies.
 			"CpConsumeSelect.toggleBase",
+			// The multi-panic top's place button that each place copies.
+			"MultiPanicLiveTopManager.buttonBase",
 
 			// PvP and PerforMatch
 

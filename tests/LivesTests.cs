@@ -218,20 +218,20 @@ namespace Tests
 		}
 
 		// The multi-panic live: a place button opens song select on the multi-panic charts; a chart opens once its song
-		// has been played at that difficulty (here: Moonlight Rhythm, hard), and its live is sent with the place.
+		// has been played at that difficulty (here: First Step, hard), and its live is played through its own paths.
 		[Fact]
 		public void MultiPanicLiveTopPlaceOpensItsCharts()
 		{
 			var state = Game.Server.State;
 			lock (state)
 			{
-				Me.Lives.Add(new GameServer.LivePlayState { PlayId = state.NewPlayId(), ChartId = 6, Finished = true, Score = 100 });
+				Me.Lives.Add(new GameServer.LivePlayState { PlayId = state.NewPlayId(), ChartId = 3, Finished = true, Score = 100 });
 			}
 			ToLiveSelectBanner(1);
 			Until<MultiPanicLiveTopManager>();
 			Tap("buttonBase(Clone)");
 			Until<SongSelectManager>();
-			Assert.Contains("title: Moonlight Rhythm", Host.Player.Texts());
+			Assert.Contains("title: First Step", Host.Player.Texts());
 			Assert.DoesNotContain(Host.Player.Texts(), t => t.StartsWith("lockedLevel: "));
 			ChooseChartAndGuest();
 			StartLive();
