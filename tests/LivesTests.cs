@@ -279,6 +279,36 @@ namespace Tests
 			}
 		}
 
+		// A chart costing more stamina than the player has left opens the recovery items instead of guest select.
+		[Fact]
+		public void ALiveWithoutStaminaOffersTheRecoveryItems()
+		{
+			Download();
+			var state = Game.Server.State;
+			long stamina;
+			lock (state)
+			{
+				stamina = Me.Stamina;
+				Me.Stamina = 0;
+				Me.StaminaTime = Game.Server.Now();
+			}
+			try
+			{
+				ToLiveSelectBanner(0);
+				Until<SongSelectManager>();
+				Assert.True(Host.Player.Send("nodeBase(Clone)", "OnTap"));
+				Until<ItemUseListPopup>();
+				Assert.Equal(Scene.SongSelect, SceneManager.Instance.LoadingScene);
+			}
+			finally
+			{
+				lock (state)
+				{
+					Me.Stamina = stamina;
+				}
+			}
+		}
+
 		// The live battle top's unit button opens the unit editor.
 		[Fact]
 		public void LiveBattleTopOpensTheUnitEditor()
