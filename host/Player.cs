@@ -64,10 +64,14 @@ namespace Host
 			{ "GachaResult", new[] { typeof(EventBoxGachaResultManager) } },
 		};
 
-		// The parts a scene holds beside its root; the boot scene holds Boot (with its logo and the message data) and
-		// the "DontDestroyObjects" object.
+		// Each scene renders through its main camera (one world unit a screen pixel) and holds the parts beside its root;
+		// the boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
 		static void OnSceneBuilt(UnityEngine.SceneManagement.Scene scene, GameObject root)
 		{
+			if (root != null)
+			{
+				new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
+			}
 			Type[] beside;
 			if (root != null && besideRoot.TryGetValue(scene.name, out beside))
 			{
@@ -180,43 +184,38 @@ namespace Host
 			Type rootType;
 			EngineScenes.SceneTable.TryGetValue(SceneManager.Instance.LoadingScene.ToString(), out rootType);
 			var root = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().LastOrDefault(s => s.GetType() == rootType);
-			var target = root == null ? null : root.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			if (target == null)
-			{
-				return false;
-			}
-			try
-			{
-				target.Invoke(root, null);
-			}
-			catch (TargetInvocationException e)
-			{
-				UnityEngine.Debug.LogException(e.InnerException);
-			}
-			return true;
+			return root != null && invoke(root, method);
 		}
 
 		// Calls a method of a component on the active object of that name, as an event wired to it in the scene (a
 		// clip's event on a part, say) would; answers whether one has it.
 		public static bool Send(string objectName, string method)
 		{
-			foreach (var part in Named(objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()))
+			return Named(objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()).Any(part => invoke(part, method));
+		}
+
+		// Calls "METHOD" or "METHOD(VALUE,...)" (as an event that passes a value: a number, a boolean, an enum value's
+		// name, a text) on target; answers whether it has a method of that name taking as many values.
+		static bool invoke(object target, string call)
+		{
+			int open = call.IndexOf('(');
+			string name = open < 0 ? call : call.Substring(0, open);
+			string[] values = open < 0 ? new string[0] : call.Substring(open + 1).TrimEnd(')').Split(',', StringSplitOptions.RemoveEmptyEntries);
+			var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == values.Length);
+			if (method == null)
 			{
-				var target = part.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-				if (target != null)
-				{
-					try
-					{
-						target.Invoke(part, null);
-					}
-					catch (TargetInvocationException e)
-					{
-						UnityEngine.Debug.LogException(e.InnerException);
-					}
-					return true;
-				}
+				return false;
 			}
-			return false;
+			try
+			{
+				method.Invoke(target, method.GetParameters().Select((p, i) => convert(values[i].Trim(), p.ParameterType)).ToArray());
+			}
+			catch (TargetInvocationException e)
+			{
+				UnityEngine.Debug.LogException(e.InnerException);
+			}
+			return true;
 		}
 
 		// Types text into the input field on the active object of that name as a player does, then ends the edit as
@@ -238,6 +237,28 @@ namespace Host
 				UnityEngine.Debug.LogException(e);
 			}
 			return true;
+		}
+
+		// Touches the left or right half of the screen (below its middle) for a frame once the music's play time reaches
+		// `at` seconds (now if null), as a player taps a live's lane when the note comes; the engine reports the touch as
+		// the mouse's button too. Answers the play time of the frame that saw it (NaN: the music did not reach `at`).
+		public static float Touch(bool left, float? at = null)
+		{
+			var sound = SoundManager.Instance;
+			// The frame that sees the touch reads the play time as it is then (to half a frame).
+			if (at.HasValue && !StepUntil(() => sound.IsPlaying && sound.Time + EnginePlayer.FrameStep * 0.5f >= at.Value, 3000))
+			{
+				return float.NaN;
+			}
+			var position = new Vector2(Screen.width * (left ? 0.25f : 0.75f), Screen.height * 0.25f);
+			Input.BeginTouch(0, position);
+			Input.PressMouse(0, position);
+			Step();
+			float seen = sound.Time;
+			Input.EndTouch(0);
+			Input.ReleaseMouse(0, position);
+			Step(2);
+			return seen;
 		}
 
 		// Loads a scene as a button that leads to it does: with no load parameter, or with the parameter class the button
@@ -268,13 +289,16 @@ namespace Host
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
-		// Taps the active button (or other click handler) on the object of that name, else the one whose label (a text
-		// in it, the nearest) reads so, as copies of one button stand under one name; an object that takes no tap is
+		// Taps the active button (or other click handler) on the object of that name or the first one inside it, else the
+		// one whose label (a text in it, the nearest) reads so, as copies of one button stand under one name; an object that takes no tap is
 		// tapped as the screen, which the engine's Input sees. Answers whether one was found.
 		public static bool Tap(string objectName)
 		{
 			var buttons = ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).ToList();
+			// The object's own button, else the first one inside it (a part that holds its button below it), else the one
+			// labelled so.
 			var target = Named(objectName, o => o.GetComponent<IPointerClickHandler>() != null).FirstOrDefault()
+				?? Named(objectName).SelectMany(o => o.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<IPointerClickHandler>() != null)
 				?? buttons.Where(o => o.GetComponentsInChildren<Text>().Any(t => t.text == objectName))
 					.OrderBy(o => o.GetComponentsInChildren<Text>().Length).FirstOrDefault();
 			if (target == null)

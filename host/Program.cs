@@ -9,7 +9,7 @@ namespace Host
 	//   load SCENE [PARAMETER VALUES...]
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)
-	//   tap NAME       taps the active button on the object of that name ("A/B": a B below an object named A;
+	//   tap NAME       taps the active button on the object of that name (or the first one inside it; "A/B": a B below an object named A;
 	//                  "NAME#N": the Nth of them), else the one labelled so; an object that takes no tap is tapped
 	//                  as the screen
 	//   tap            taps the screen away from any button (a skip, "tap to go on")
@@ -18,7 +18,7 @@ namespace Host
 	//   buttons        prints the names of the objects that take a tap
 	//   send [OBJECT] METHOD
 	//                  calls a method of the scene's manager (or of a part on the object of that name) as an event
-	//                  wired to it in the scene, a clip's event say, would
+	//                  wired to it in the scene, a clip's event say, would; METHOD(VALUE,...) passes values
 	//   type NAME TEXT types the text into the input field on the object of that name and ends the edit
 	//   web close      presses the close button of the web view that the device shows (news, help)
 	//   press NAME, release NAME
@@ -27,6 +27,9 @@ namespace Host
 	//                  drags a finger across the object of that name by DX, DY in a frame and lifts it (a flick)
 	//   objects [PREFIX]
 	//                  prints the active objects whose names start so, as "parent/name" (what images show)
+	//   touch left|right [SECONDS]
+	//                  touches the left or right half of the screen (a live's lane) when the music's play time
+	//                  reaches SECONDS (now if none)
 	//   scene          prints the current scene
 	//   quit
 	public static class Program
@@ -79,11 +82,15 @@ namespace Host
 				case "buttons": Console.WriteLine(string.Join(" ", Player.Buttons())); break;
 				case "send": Console.WriteLine((words.Length > 2 ? Player.Send(words[1], words[2]) : Player.Send(words[1])) ? "sent " + words[words.Length - 1] : "no method " + words[words.Length - 1]); Player.Step(30); break;
 				case "type": Console.WriteLine(Player.TypeText(words[1], string.Join(" ", words.Skip(2))) ? "typed into " + words[1] : "no input field " + words[1]); Player.Step(30); break;
+				case "touch":
+					float seen = Player.Touch(words[1] == "left", words.Length > 2 ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : (float?)null);
+					Console.WriteLine(float.IsNaN(seen) ? "the music did not reach " + words[2] + " s" : "touched " + words[1] + " at " + seen.ToString("0.000") + " s");
+					break;
 				case "web": Console.WriteLine(Player.CloseWebView() ? "closed the web view" : "no web view"); Player.Step(30); break;
 				case "objects": Player.Objects(words.Length > 1 ? words[1] : string.Empty).ForEach(Console.WriteLine); break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, press NAME, release NAME, drag NAME DX DY, objects [PREFIX], web close, step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, press NAME, release NAME, drag NAME DX DY, objects [PREFIX], touch left|right [SECONDS], web close, step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

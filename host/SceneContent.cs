@@ -7,8 +7,10 @@ using UnityEngine;
 namespace Host
 {
 	// Scene content that is not written and that the types don't say (plan.md): how many blank elements an empty
-	// serialized array or list holds, plain values the code divides by, counts to or looks up, and the class a blank
-	// node holds where the code casts it. A line a field ("Class.field"); never layout, positions, art or texts.
+	// serialized array or list holds, plain values the code divides by, counts to or looks up, the class a blank
+	// node holds where the code casts it, the parts held hidden, the parts a reference points at, where a part sits,
+	// and the button clicks that written content wires. A line a field ("Class.field"); never layout, positions, art
+	// or texts.
 	public class SceneContent : BlankContent
 	{
 		// Blank elements of an empty array or list: enough for the enums and digits (0 to 9) that index most of them.
@@ -64,6 +66,18 @@ namespace Host
 			{ "ScoutCaravanManager.shows", 2 },
 
 			// Lives and live battles
+			// Song select's difficulty tabs: one a Difficulty (none to panic).
+			{ "SongSelectManager.difficultyButtons", 5 },
+			// The multi-panic song select's place buttons: one a place of the master (three seeded).
+			{ "SongSelectManager.placeButtons", 3 },
+			// A guest's group leaders: one a group.
+			{ "GuestListNode.icons", 3 },
+			// The result's judgement counts, Perfect to Miss.
+			{ "LiveStageResultScore.evaluationNumbers", 5 },
+			// The live battle's difficulty buttons: easy to panic.
+			{ "LiveBattleTopManager.difficultyButtons", 4 },
+			// A battle side's characters: one a card of a team.
+			{ "LiveBattlePlayer.characters", 3 },
 
 			// PvP and PerforMatch
 
@@ -114,6 +128,8 @@ namespace Host
 			// Shops, coin purchase, prize shop, gacha
 
 			// Lives and live battles
+			// The battle's combo effect plays every this many combos (below 50, from 50): it divides by them.
+			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
 
 			// PvP and PerforMatch
 
@@ -183,6 +199,17 @@ namespace Host
 			"SeventhAuditionAnimation.onceAnimes", "SeventhAuditionAnimation.lights", "SeventhAuditionAnimation.cards",
 
 			// Lives and live battles
+			// The note pool hands out inactive copies of the note template.
+			"LiveStageManager.noteBase",
+			// Shown when the code says: the ready prompt once both sides are in, a side's damage when the notes end.
+			"LiveBattlePreparationManager.readyPanel",
+			"LiveBattlePlayer.damageAnimation",
+			// The battle's notes, each shown when it comes.
+			"LiveBattleNoteManager.notes",
+			// The point-rate popup's choice that each rate copies.
+			"CpConsumeSelect.toggleBase",
+			// The multi-panic top's place button that each place copies.
+			"MultiPanicLiveTopManager.buttonBase",
 
 			// PvP and PerforMatch
 
@@ -298,6 +325,13 @@ namespace Host
 			// Shops, coin purchase, prize shop, gacha
 
 			// Lives and live battles
+			// The notes' container that the note template plays its animations from.
+			{ "noteBase Note.container", "LiveStageManager.notesContainer" },
+			// The battle's two sides, each the other's enemy, judged by the note manager.
+			{ "LiveBattleNoteManager.player", "LiveBattleManager.player" },
+			{ "LiveBattleNoteManager.enemy", "LiveBattleManager.enemy" },
+			{ "player LiveBattlePlayer.enemy", "LiveBattleManager.enemy" },
+			{ "enemy LiveBattlePlayer.enemy", "LiveBattleManager.player" },
 
 			// PvP and PerforMatch
 

@@ -25,6 +25,8 @@ namespace GameServer
 		public long EventPoint;
 		public readonly List<int> EventBoxTaken = new List<int>();
 		public long EventBoxLoop;
+		// The next-number live event (Handlers.Lives.cs): its CP and the live points that pay for its new song.
+		public long NextNumberCp = 5, LivePoint;
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
@@ -213,7 +215,8 @@ namespace GameServer
 		public long MaxCombo;
 		// A live battle's outcome (1: win, 2: lose, 3: draw).
 		public long Result;
-		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last).
+		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last; a battle's: Perfect,
+		// Bad, Miss, auto Perfect).
 		public List<long> Judges = new List<long>();
 	}
 

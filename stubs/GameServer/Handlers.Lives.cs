@@ -1,7 +1,7 @@
 // Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
 // (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
-// appeal) and its result (live/result: the score kept, rewards given), the live event list (exlive/select) and the
-// next-number live event's top (nnlive/top).
+// appeal) and its result (live/result: the score kept, rewards given), the lives held (exlive/select), the
+// next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,19 +13,31 @@ namespace GameServer
 	{
 		partial void addLives()
 		{
-			Table["live/main"] = liveMain;
+			Table["live/main"] = r => liveMain(r, c => c != MultiPanicCategory && c != CardLimitedCategory);
 			Table["live/guest"] = liveGuest;
 			Table["live/unit"] = liveUnit;
 			Table["live/start"] = liveStart;
 			Table["live/result"] = liveResult;
+			// The multi-panic and card-limited lives: their own charts, then as a live.
+			Table["exlive/panic/main"] = r => liveMain(r, c => c == MultiPanicCategory);
+			Table["exlive/limit/main"] = r => liveMain(r, c => c == CardLimitedCategory);
+			foreach (string live in new[] { "exlive/panic/", "exlive/limit/" }) {
+				Table[live + "guest"] = liveGuest;
+				Table[live + "unit"] = liveUnit;
+				Table[live + "start"] = liveStart;
+				Table[live + "result"] = liveResult;
+			}
 			Table["exlive/select"] = liveSelect;
 			Table["nnlive/top"] = nextNumberLiveTop;
+			Table["nnlive/roulette"] = nextNumberRoulette;
 			Table["nnlive/rouletteselect"] = nextNumberRouletteSelect;
+			Table["nnlive/start"] = liveStart;
+			Table["nnlive/result"] = liveResult;
 			Table["betalivebattle/preparation"] = liveBattlePreparation;
 			Table["betalivebattle/result"] = liveBattleResult;
 		}
 
-		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome; a win gives 100 money and 10
+		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome and judgements; a win gives 100 money and 10
 		// experience, a draw or a loss 5 experience.
 		JsonObject liveBattleResult(ApiRequest r)
 		{
@@ -37,6 +49,9 @@ namespace GameServer
 			battle.Finished = true;
 			battle.Result = r.GetLong("result");
 			battle.MaxCombo = r.GetLong("maxCombo");
+			// Each judgement's count, summed over the note kinds the client counts them by ("0,2,1,...").
+			battle.Judges = new[] { "perfectCount", "badCount", "missCount", "autoPerfectCount" }
+				.Select(k => r.Get(k, string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Sum(long.Parse)).ToList();
 			long money = battle.Result == 1 ? 100 : 0, exp = battle.Result == 1 ? 10 : 5;
 			p.Money += money;
 			bool levelUp = gainLiveExp(p, exp);
@@ -51,8 +66,8 @@ namespace GameServer
 		}
 
 		// betalivebattle/preparation (ResLiveBattlePreparation): a battle at the chosen difficulty between the player's
-		// first unit and a guest user's (else the player's own) on the first battle chart of the master; hp and attack
-		// are the cards' sums.
+		// first unit and another player's, a guest user's or a computer player's, on the first battle chart of the master;
+		// hp and attack are the cards' sums.
 		JsonObject liveBattlePreparation(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -64,7 +79,7 @@ namespace GameServer
 			}
 			var session = new LivePlayState { PlayId = state.NewPlayId() };
 			p.Lives.Add(session);
-			PlayerState enemy = state.GuestUsers.FirstOrDefault() ?? p;
+			PlayerState enemy = state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Concat(rivals()).First();
 			return new JsonObject {
 				["player"] = battleUser(p),
 				["enemy"] = battleUser(enemy),
@@ -80,14 +95,13 @@ namespace GameServer
 			for (int group = 1; group <= 3; group++) {
 				var cards = new JsonArray();
 				for (int pos = 1; pos <= 3; pos++) {
-					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots[(group, pos)]);
-					if (card != null) {
-						cards.Add(new JsonObject { ["cardId"] = card.CardId, ["cardTypeId"] = 0, ["hp"] = card.Hp, ["atk"] = card.Atk, ["leaderSkillId"] = 0, ["memberSkillId"] = 0 });
-						hp += card.Hp;
-						atk += card.Atk;
-					}
+					// An empty place stands as card 0.
+					CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == unit.Slots.GetValueOrDefault((group, pos))) ?? new CardState();
+					cards.Add(new JsonObject { ["cardId"] = card.CardId, ["cardTypeId"] = 0, ["hp"] = card.Hp, ["atk"] = card.Atk, ["leaderSkillId"] = 0, ["memberSkillId"] = 0 });
+					hp += card.Hp;
+					atk += card.Atk;
 				}
-				if (cards.Count > 0) {
+				if (cards.Any(c => (long)c["cardId"] != 0)) {
 					teams.Add(new JsonObject { ["cardList"] = cards });
 				}
 			}
@@ -97,77 +111,170 @@ namespace GameServer
 			};
 		}
 
-		// nnlive/rouletteselect (ResNextNumberRouletteSelect): opens a live session on the chosen event chart (no panic
-		// tune drawn), which the event live's start names.
+		// The next-number live event's charts (the game's ChartCategory): Macaroon (a panic tune drawn by the roulette,
+		// paid in event CP) and the new song (paid in live points).
+		const long MacaroonCategory = 6, NewSongCategory = 7;
+		const long NextNumberCpMax = 5, NextNumberCpRecoverySecond = 1800;
+		static readonly Random rouletteRandom = new Random();
+
+		// The event as its answers carry it: held from a day ago for a week (eventStatus 1), its CP recovery, the rates a
+		// live may be played at (CP, live points) and the name of its live points.
+		JsonObject nextNumberInfo()
+		{
+			JsonObject info = ModelCatalog.Fill(typeof(NetworkModel.EventInfoForNextNumberLive));
+			info["eventStatus"] = 1;
+			info["startTime"] = now - 86400;
+			info["endTime"] = now + 6 * 86400;
+			info["message"] = "Next number live is on.";
+			info["eventItemName"] = "Live Point";
+			info["eventCpRecoverySecond"] = NextNumberCpRecoverySecond;
+			info["eventCpConsumeRateList"] = new JsonArray(1, 2, 3);
+			info["livePointConsumeRateList"] = new JsonArray(1, 2);
+			return info;
+		}
+
+		// The player's standing in the event: its CP, live points and damage rate.
+		JsonObject nextNumberStatus(PlayerState p)
+		{
+			JsonObject status = ModelCatalog.Fill(typeof(NetworkModel.UserEventStatusForNextNumberLive));
+			status["eventCp"] = new JsonObject { ["currentNum"] = p.NextNumberCp, ["maxNum"] = NextNumberCpMax, ["recoveryTime"] = now };
+			status["numLivePoint"] = p.LivePoint;
+			status["damageRate"] = 1.0;
+			return status;
+		}
+
+		// nnlive/roulette (ResNextNumberRoulette): the panic tunes the roulette draws from (the master's).
+		JsonObject nextNumberRoulette(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			return new JsonObject { ["effectList"] = new JsonArray(panicTunes().Select(t => (JsonNode)t.Id).ToArray()), ["eventInfo"] = nextNumberInfo(), ["userEventStatus"] = nextNumberStatus(p) };
+		}
+
+		// The panic tunes of the master: id, name.
+		List<(long Id, string Name)> panicTunes()
+		{
+			return server.Master == null ? new List<(long, string)>()
+				: server.Master.Rows("SELECT panic_id, name FROM m_nnlive_panic WHERE delete_flg = 0 ORDER BY panic_id").Select(row => (Convert.ToInt64(row[0]), Convert.ToString(row[1]))).ToList();
+		}
+
+		// nnlive/rouletteselect (ResNextNumberRouletteSelect): spends the event chart's cost times the chosen rate (event
+		// CP for a Macaroon chart, live points for the new song) and opens a live session on it, which the event live's
+		// start names; a Macaroon chart's roulette draws a panic tune, the new song is the chart chosen.
 		JsonObject nextNumberRouletteSelect(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			long chartId = r.GetLong("chartId");
-			if (!liveCharts().ContainsKey(chartId)) {
-				throw new ApiError(ApiError.BadRequest, "No chart " + chartId + ".");
+			(long MusicId, long Difficulty, long Cost, long Category) chart;
+			if (!liveCharts().TryGetValue(chartId, out chart) || (chart.Category != MacaroonCategory && chart.Category != NewSongCategory)) {
+				throw new ApiError(ApiError.BadRequest, "No event chart " + chartId + ".");
+			}
+			long cost = chart.Cost * Math.Max(1, r.GetLong("cpConsumeRate"));
+			bool newSong = chart.Category == NewSongCategory;
+			if ((newSong ? p.LivePoint : p.NextNumberCp) < cost) {
+				throw new ApiError(ApiError.BadRequest, newSong ? "Not enough live points." : "Not enough event CP.");
+			}
+			if (newSong) {
+				p.LivePoint -= cost;
+			} else {
+				p.NextNumberCp -= cost;
 			}
 			var session = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId };
 			p.Lives.Add(session);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/rouletteselect"));
 			res["sessionId"] = session.PlayId;
-			res["selectedChart"] = new JsonObject { ["chartId"] = chartId, ["userAchieveList"] = new JsonArray(), ["multiPanicClearStatus"] = new JsonArray() };
+			res["eventCp"] = nextNumberStatus(p)["eventCp"].DeepClone();
+			var tunes = panicTunes();
+			if (newSong || tunes.Count == 0) {
+				res["selectedEffect"] = new JsonObject { ["name"] = string.Empty, ["effectId"] = 0, ["param"] = 0 };
+				res["selectedChart"] = newSong ? new JsonObject { ["chartId"] = chartId, ["userAchieveList"] = achieves(p, chartId), ["multiPanicClearStatus"] = new JsonArray() } : null;
+			} else {
+				var tune = tunes[rouletteRandom.Next(tunes.Count)];
+				res["selectedEffect"] = new JsonObject { ["name"] = tune.Name, ["effectId"] = tune.Id, ["param"] = 0 };
+				res["selectedChart"] = null;
+			}
 			return res;
 		}
 
-		// nnlive/top (ResNextNumberLiveTop): the next-number live event, held from a day ago for a week (eventStatus 1:
-		// held, 0: ended); the player's event status starts empty.
+		// nnlive/top (ResNextNumberLiveTop): the event and the player's standing in it.
 		JsonObject nextNumberLiveTop(ApiRequest r)
 		{
-			authenticate(r, r.Pid);
+			PlayerState p = authenticate(r, r.Pid);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/top"));
-			var info = (JsonObject)res["eventInfo"];
-			info["eventStatus"] = 1;
-			info["startTime"] = now - 86400;
-			info["endTime"] = now + 6 * 86400;
-			info["message"] = "Next number live is on.";
+			res["eventInfo"] = nextNumberInfo();
+			res["userEventStatus"] = nextNumberStatus(p);
 			return res;
 		}
 
-		// exlive/select (ResLiveSelect): no live event is running on this server.
+		// The lives this server holds, a banner each on the live select: the scene its banner loads (and its values).
+		static readonly string[] liveEvents = { "SongSelect,1", "MultiPanicLiveTop", "CardLimitedLiveTop", "NextNumberLiveTop", "LiveBattleTop" };
+
+		// exlive/select (ResLiveSelect): the lives held, all open.
 		JsonObject liveSelect(ApiRequest r)
 		{
 			authenticate(r, r.Pid);
-			return new JsonObject { ["liveEventList"] = new JsonArray() };
+			var list = new JsonArray();
+			foreach (string scene in liveEvents) {
+				list.Add(new JsonObject { ["bannerPath"] = "live_banner_" + scene.Split(',')[0] + ".png", ["sceneName"] = scene, ["isOpen"] = true });
+			}
+			return new JsonObject { ["liveEventList"] = list };
 		}
 
-		// live/main (ResLiveStageMain): every chart of the master, with the player's best score on it; no event.
-		JsonObject liveMain(ApiRequest r)
+		// Chart categories (the game's ChartCategory) of the lives that answer their own charts.
+		const long MultiPanicCategory = 8, CardLimitedCategory = 9;
+
+		// live/main (ResLiveStageMain) and the multi-panic and card-limited lives' (exlive/*/main): the master's charts
+		// of the categories shown, with the player's achievements on them and, a place each, no multi-panic clear; with
+		// the next-number event where its charts are shown.
+		JsonObject liveMain(ApiRequest r, Func<long, bool> shown)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			normalizeStamina(p);
 			var charts = new JsonArray();
-			foreach (long chartId in liveCharts().Keys) {
-				long best = p.Lives.Where(l => l.Finished && l.ChartId == chartId).Select(l => l.Score).DefaultIfEmpty(0).Max();
+			long places = server.Master == null ? 0 : server.Master.Rows("SELECT id FROM m_exlive_panic_rule").Count();
+			foreach (var chart in liveCharts().Where(c => shown(c.Value.Category))) {
 				charts.Add(new JsonObject {
-					["chartId"] = chartId,
-					["userAchieveList"] = new JsonArray(new JsonObject { ["highValue"] = best, ["highRank"] = 0 }),
+					["chartId"] = chart.Key,
+					["userAchieveList"] = achieves(p, chart.Key),
 					["isPlayablePanicTune"] = false,
 					["jacketCover"] = 0,
-					["multiPanicClearStatus"] = new JsonArray(),
+					["multiPanicClearStatus"] = new JsonArray(Enumerable.Range(0, (int)places + 1).Select(_ => (JsonNode)false).ToArray()),
 				});
 			}
-			return new JsonObject {
+			var res = new JsonObject {
 				["message"] = string.Empty,
 				["chartList"] = charts,
 				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
 			};
+			// The next-number event's charts come with the event.
+			if (liveCharts().Values.Any(c => shown(c.Category) && (c.Category == MacaroonCategory || c.Category == NewSongCategory))) {
+				res["eventInfo"] = nextNumberInfo();
+				res["userEventStatus"] = nextNumberStatus(p);
+			}
+			return res;
 		}
 
-		// live/guest (ResLiveStageGuest): the other players and guest users, with the leaders of their first unit.
+		// The player's achievements on a chart's song at its difficulty (as the live rewards are kept), one an
+		// achievement type: best score, best combo, lives played.
+		JsonArray achieves(PlayerState p, long chartId)
+		{
+			var charts = liveCharts();
+			Func<long, (long, long)> song = id => charts.TryGetValue(id, out var c) ? (c.MusicId, c.Difficulty) : (0, 0);
+			var plays = p.Lives.Where(l => l.Finished && song(l.ChartId) == song(chartId)).ToList();
+			long[] values = { plays.Select(l => l.Score).DefaultIfEmpty(0).Max(), plays.Select(l => l.MaxCombo).DefaultIfEmpty(0).Max(), plays.Count };
+			return new JsonArray(values.Select((v, type) => (JsonNode)new JsonObject { ["achieveType"] = type, ["highValue"] = v, ["highRank"] = 0 }).ToArray());
+		}
+
+		// live/guest (ResLiveStageGuest): the other players, guest users and computer players, with the leaders of their
+		// first unit.
 		JsonObject liveGuest(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			var guests = new JsonArray();
-			foreach (PlayerState g in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Take(10)) {
+			foreach (PlayerState g in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Concat(rivals()).Take(10)) {
 				UnitState unit = g.Units.FirstOrDefault();
 				var leaders = new JsonArray();
 				for (int group = 1; unit != null && group <= 3; group++) {
-					long userCardId = unit.Slots[(group, 1)];
+					long userCardId = unit.Slots.GetValueOrDefault((group, 1));
 					leaders.Add(g.Cards.Where(c => c.UserCardId == userCardId).Select(c => c.CardId).FirstOrDefault());
 				}
 				guests.Add(new JsonObject {
@@ -181,8 +288,14 @@ namespace GameServer
 		// live/unit (ResLiveStageUnit): no event, no panic tune.
 		JsonObject liveUnit(ApiRequest r)
 		{
-			authenticate(r, r.Pid);
-			return new JsonObject { ["message"] = string.Empty };
+			PlayerState p = authenticate(r, r.Pid);
+			var res = new JsonObject { ["message"] = string.Empty };
+			(long MusicId, long Difficulty, long Cost, long Category) chart;
+			if (liveCharts().TryGetValue(r.GetLong("chartId"), out chart) && (chart.Category == MacaroonCategory || chart.Category == NewSongCategory)) {
+				res["eventInfo"] = nextNumberInfo();
+				res["userEventStatus"] = nextNumberStatus(p);
+			}
+			return res;
 		}
 
 		// live/start (ResLiveStageStart): spends the chart's stamina and starts a play with the chosen unit: its nine
@@ -192,7 +305,7 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			long chartId = r.GetLong("chartId");
-			(long MusicId, long Difficulty, long Cost) chart;
+			(long MusicId, long Difficulty, long Cost, long Category) chart;
 			if (!liveCharts().TryGetValue(chartId, out chart)) {
 				throw new ApiError(ApiError.BadRequest, "No chart " + chartId + ".");
 			}
@@ -201,15 +314,26 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No unit " + r.GetLong("unitId") + ".");
 			}
 			normalizeStamina(p);
-			if (p.Stamina < chart.Cost) {
-				throw new ApiError(ApiError.BadRequest, "Not enough CP.");
+			LivePlayState play;
+			if (r.Has("sessionId")) {
+				// An event live: paid for when its session was opened (nnlive/rouletteselect).
+				play = p.Lives.FirstOrDefault(l => l.PlayId == r.GetLong("sessionId") && l.ChartId == chartId && !l.Finished);
+				if (play == null) {
+					throw new ApiError(ApiError.BadRequest, "No event session " + r.GetLong("sessionId") + ".");
+				}
+			} else {
+				if (p.Stamina < chart.Cost) {
+					throw new ApiError(ApiError.BadRequest, "Not enough CP.");
+				}
+				if (p.Stamina >= p.MaxStamina) {
+					p.StaminaTime = now;
+				}
+				p.Stamina -= chart.Cost;
+				play = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId };
+				p.Lives.Add(play);
 			}
-			if (p.Stamina >= p.MaxStamina) {
-				p.StaminaTime = now;
-			}
-			p.Stamina -= chart.Cost;
-			var play = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId, UnitId = unit.Id, GuestUserId = r.GetLong("guestUserId") };
-			p.Lives.Add(play);
+			play.UnitId = unit.Id;
+			play.GuestUserId = r.GetLong("guestUserId");
 			var members = new JsonArray();
 			var groups = new JsonArray();
 			long tension = 0;
@@ -251,7 +375,7 @@ namespace GameServer
 			p.Money += money;
 			bool levelUp = gainLiveExp(p, exp);
 			p.FriendPoint += friendPoint;
-			return new JsonObject {
+			var res = new JsonObject {
 				["cardRewardList"] = new JsonArray(),
 				["getFriendPoint"] = friendPoint,
 				["getExp"] = exp,
@@ -267,6 +391,19 @@ namespace GameServer
 				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(),
 				["rewardPopupList"] = new JsonArray(),
 			};
+			// An event live's result carries its event's part (plain values): the next-number event's standing, the
+			// multi-panic or the card-limited live's.
+			string part = r.ApiName == "nnlive/result" ? "userEventStatus" : r.ApiName == "exlive/panic/result" ? "multiPanicInfo"
+				: r.ApiName == "exlive/limit/result" ? "cardLimitedInfo" : null;
+			if (part != null) {
+				res[part] = ModelCatalog.Fill(ModelCatalog.Find(r.ApiName))[part]?.DeepClone();
+			}
+			// A next-number event live earns a live point (the new song's pay).
+			if (part == "userEventStatus") {
+				p.LivePoint++;
+				res[part]["damageRate"] = 1.0;
+			}
+			return res;
 		}
 
 		// Experience gained: the level rises to the highest whose accumulated experience is reached (user level
@@ -281,13 +418,13 @@ namespace GameServer
 			return p.Level > level;
 		}
 
-		// chart id -> (music, difficulty, stamina a play costs), from the master.
-		Dictionary<long, (long MusicId, long Difficulty, long Cost)> liveCharts()
+		// chart id -> (music, difficulty, stamina a play costs, category), from the master.
+		Dictionary<long, (long MusicId, long Difficulty, long Cost, long Category)> liveCharts()
 		{
-			var charts = new Dictionary<long, (long, long, long)>();
+			var charts = new Dictionary<long, (long, long, long, long)>();
 			if (server.Master != null) {
-				foreach (object[] row in server.Master.Rows("SELECT chart_id, music_id, difficulty, resource_num FROM m_live_chart_new ORDER BY chart_id")) {
-					charts[Convert.ToInt64(row[0])] = (Convert.ToInt64(row[1]), Convert.ToInt64(row[2]), Convert.ToInt64(row[3]));
+				foreach (object[] row in server.Master.Rows("SELECT chart_id, music_id, difficulty, resource_num, category FROM m_live_chart_new ORDER BY chart_id")) {
+					charts[Convert.ToInt64(row[0])] = (Convert.ToInt64(row[1]), Convert.ToInt64(row[2]), Convert.ToInt64(row[3]), Convert.ToInt64(row[4]));
 				}
 			}
 			return charts;
