@@ -149,7 +149,7 @@ namespace Host
 		// clip's event on a part, say) would; answers whether one has it.
 		public static bool Send(string objectName, string method)
 		{
-			foreach (var part in ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<MonoBehaviour>()))
+			foreach (var part in ActiveObjects().Where(o => Named(o, objectName)).SelectMany(o => o.GetComponents<MonoBehaviour>()))
 			{
 				var target = part.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 				if (target != null)
@@ -172,7 +172,7 @@ namespace Host
 		// leaving the field does; answers whether there is one.
 		public static bool TypeText(string objectName, string text)
 		{
-			var field = ActiveObjects().Where(o => o.name == objectName).SelectMany(o => o.GetComponents<InputField>()).FirstOrDefault();
+			var field = ActiveObjects().Where(o => Named(o, objectName)).SelectMany(o => o.GetComponents<InputField>()).FirstOrDefault();
 			if (field == null)
 			{
 				return false;
@@ -217,10 +217,18 @@ namespace Host
 
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
-		// Taps the active button (or other click handler) on the object of that name; answers whether one was found.
+		// Taps the active button (or other click handler) on the object of that name; an object that takes no click (a
+		// "tap to go on" sign) is a tap on the screen there, which the game reads from Input. Answers whether one was found.
 		public static bool Tap(string objectName)
 		{
-			var target = ActiveObjects().FirstOrDefault(o => o.name == objectName && o.GetComponent<IPointerClickHandler>() != null);
+			var named = ActiveObjects().Where(o => Named(o, objectName)).ToList();
+			var target = named.FirstOrDefault(o => o.GetComponent<IPointerClickHandler>() != null);
+			if (target == null && named.Count > 0)
+			{
+				Input.PressMouse(0, Vector2.zero);
+				Input.ReleaseMouse(0, Vector2.zero);
+				return true;
+			}
 			if (target == null)
 			{
 				return false;
@@ -251,6 +259,31 @@ namespace Host
 		public static List<string> Buttons()
 		{
 			return ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).Select(o => o.name).Distinct().ToList();
+		}
+
+		// Whether the object has that name; "A/B/NAME" also names objects above it, in order (not only its parents),
+		// where several objects share a name (a card's "button" in a group: "unitGroups[1]/UnitCards[0]/button").
+		static bool Named(GameObject o, string path)
+		{
+			string[] names = path.Split('/');
+			if (o.name != names[names.Length - 1])
+			{
+				return false;
+			}
+			Transform up = o.transform.parent;
+			for (int i = names.Length - 2; i >= 0; i--)
+			{
+				while (up != null && up.name != names[i])
+				{
+					up = up.parent;
+				}
+				if (up == null)
+				{
+					return false;
+				}
+				up = up.parent;
+			}
+			return true;
 		}
 
 		static IEnumerable<GameObject> ActiveObjects()

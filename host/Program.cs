@@ -9,7 +9,8 @@ namespace Host
 	//   load SCENE [PARAMETER VALUES...]
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)
-	//   tap NAME       taps the active button on the object of that name
+	//   tap NAME       taps the active button on the object of that name ("A/B/NAME": below objects A and B, where
+	//                  several share the name); on an object that takes no click, taps the screen there
 	//   step [N]       steps N frames (default 30)
 	//   texts          prints the texts on screen
 	//   buttons        prints the names of the objects that take a tap

@@ -1,15 +1,21 @@
+using System;
 using System.Linq;
-using System.Reflection;
 using Donuts.Network;
 using NetworkModel;
 using Xunit;
 
 namespace Tests
 {
-	// The versus events: the live rival event (PvpTop, PvpUnitSelect, PvpPreLive, PvpResult) and the team battle
-	// event (PerforMatch*), each scene loaded as its button loads it, against the server stand-in.
-	public class VersusTests
+	// The versus events played from their screens, against the server stand-in: the live rival event (PvpTop, its song
+	// select, PvpUnitSelect, PvpPreLive, the live, PvpResult) and the team battle event (PerforMatch*). Each test ends
+	// back on MyPage.
+	public class VersusTests : IDisposable
 	{
+		public void Dispose()
+		{
+			Game.ToMyPage();
+		}
+
 		static GameServer.PlayerState me
 		{
 			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
@@ -30,25 +36,118 @@ namespace Tests
 			}
 		}
 
-		static bool requested(string path)
+		static void tap(string name)
 		{
-			return count(path) > 0;
+			Assert.True(Host.Player.Tap(name), "no " + name);
+			Host.Player.Step(30);
 		}
 
-		// Taps the button that a scene part holds (a field path from the manager), as the player's tap does.
-		static void tap(object owner, params string[] fields)
+		static void send(string name, string method)
 		{
-			object o = owner;
-			foreach (string f in fields) {
-				o = o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+			Assert.True(Host.Player.Send(name, method), "no " + name + " " + method);
+			Host.Player.Step(30);
+		}
+
+		// Steps until the scene is on screen with its load finished.
+		static void reach(Scene scene)
+		{
+			Type root = UnityEngine.SceneManagement.SceneManager.SceneTable[scene.ToString()];
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == scene
+				&& UnityEngine.Object.FindObjectsOfType<SceneBase>().Any(s => s.DidFinishLoad && s.GetType() == root), 900), "not on " + scene);
+		}
+
+		// The popup's first button (yes/OK), as its button part's tap calls it.
+		static void yes()
+		{
+			send("CanvasButton", "OnClick");
+		}
+
+		static string rival
+		{
+			get { return "Rival " + me.Versus.SessionId; }
+		}
+
+		// PvpTop as MyPage's event icon opens it; its start button, then a difficulty (easy) draws a chart and the
+		// song select leads on to the unit choice.
+		static void toUnitSelect()
+		{
+			Host.Player.LoadScene("PvpTop");
+			reach(Scene.PvpTop);
+			tap("startButton");
+			tap("difficultyButtons[0]");
+			reach(Scene.PvpUnitSelect);
+		}
+
+		[Fact]
+		public void PvpTopDrawsAChartForTheDifficultyTapped()
+		{
+			toUnitSelect();
+			Assert.Equal(MessageID.Holollium, Player.Instance.EventCP.Name);
+			Assert.Equal(me.Versus.EventStar, Player.Instance.EventCP.currentNum);
+			Assert.Equal((long)Difficulty.easy, me.Versus.Difficulty);
+			var music = MasterBase<LiveMusicMaster>.Load().First(m => m.MusicId == me.Versus.MusicId);
+			Assert.Contains("songName: " + music.MusicName, Host.Player.Texts());
+		}
+
+		// With no star left the difficulty asks for no chart and offers the stars' shop.
+		[Fact]
+		public void PvpTopWithoutStarsDrawsNoChart()
+		{
+			long stars = me.Versus.EventStar;
+			me.Versus.EventStar = 0;
+			try {
+				Host.Player.LoadScene("PvpTop");
+				reach(Scene.PvpTop);
+				int draws = count("livepvp/unit");
+				tap("startButton");
+				tap("difficultyButtons[0]");
+				Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PvpHololliumShortageWarning)));
+				Assert.Equal(draws, count("livepvp/unit"));
+			} finally {
+				me.Versus.EventStar = stars;
 			}
-			((UnityEngine.UI.Button)o).onClick.Invoke();
+		}
+
+		static void toPreLive()
+		{
+			toUnitSelect();
+			tap("decideButton");
+			reach(Scene.PvpPreLive);
+		}
+
+		[Fact]
+		public void PvpUnitSelectDecidesTheUnitAndMeetsARival()
+		{
+			toPreLive();
+			Assert.Equal(Player.Instance.GetSession<UserUnit>(SessionKey.LiveStageUnit).userUnitId, me.Versus.UnitId);
+			Assert.Equal(me.Versus.SessionId, Player.Instance.GetSession<long>(SessionKey.PvpSessionId));
+			Assert.Contains("userName: " + rival, Host.Player.Texts());
+		}
+
+		// The ready button spends a star and the waiting ends in the live, loaded for the match.
+		static LiveStageLoadParameter toLive()
+		{
+			toPreLive();
+			long stars = me.Versus.EventStar;
+			tap("readyPanel/button");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveStage, 600));
+			Assert.Equal(stars - 1, me.Versus.EventStar);
+			return (LiveStageLoadParameter)SceneManager.Instance.LoadParameter;
+		}
+
+		[Fact]
+		public void PvpPreLiveReadySpendsAStarAndLoadsTheLive()
+		{
+			var live = toLive();
+			Assert.Equal(LiveType.Pvp, live.Type);
+			Assert.Equal(me.Versus.SessionId, live.Data.playId);
+			Assert.Equal(9, live.Data.unitMemberList.Length);
+			Assert.Equal(me.Versus.EventStar, Player.Instance.EventCP.currentNum);
 		}
 
 		// Sends a request as the game's scenes do and steps until it is answered; fails on an error answer.
 		static T connect<T>(params IParamElement[] elements) where T : BaseResponse
 		{
-			Game.Start();
 			T res = null;
 			Error error = null;
 			var req = ApiClient.Instance.MakeRequest<T>(elements);
@@ -61,176 +160,162 @@ namespace Tests
 			return res;
 		}
 
-		// What PvpTop and its song select keep for the next scenes once a difficulty is tapped (the event status and
-		// the chart drawn by livepvp/unit); answers the chart draw.
-		static ResPvpLiveChartUnit drawChart()
-		{
-			var main = connect<ResPvpLiveMain>();
-			Player.Instance.SetSession(SessionKey.PvpUserEventStatus, main.pvpEventInfo.userPvPEventStatus);
-			// The draw goes round the difficulty's charts; only the first song's chart data ships (M01.json).
-			ResPvpLiveChartUnit unit;
-			do {
-				unit = connect<ResPvpLiveChartUnit>(new StringParam<long>("difficulty", 1));
-			} while (unit.pvpEventChartList.First(c => c.isSelected).chartList.Master.MusicId != 1);
-			Player.Instance.SetSession(SessionKey.LiveStageChart, unit.pvpEventChartList.First(c => c.isSelected).chartList);
-			return unit;
-		}
-
-		// The team battle entry as the player makes it: the entry screen's start button opens the team choice, whose
-		// team button joins and goes back (once per player).
-		static void joinTeam(long team)
-		{
-			if (me.Versus.Team != 0) {
-				return;
-			}
-			Game.Load<PerforMatchEntryManager>(Scene.PerforMatchEntry);
-			var select = Game.Load<PerforMatchTeamSelectManager>(Scene.PerforMatchTeamSelect);
-			int mains = count("teambattle/main");
-			typeof(PerforMatchTeamSelectManager).GetMethod("connectTeamSelect", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(select, new object[] { team });
-			// Back on the entry screen once it has asked for the event again (and taken the answer).
-			Host.Player.StepUntil(() => count("teambattle/main") > mains, 600);
-			Host.Player.Step(30);
-		}
-
+		// The live's end loads PvpResult with its members, score keeper and the result's parameters. The live does not
+		// play in the host yet (it stops in its load, and its error leads back to MyPage), so the match is made by the
+		// requests the screens before send (chart, rival, start) and PvpResult is loaded as the live's end does, with a
+		// score above the rival's. The tap prompt (its event) goes on to the event part and then to the live's result.
 		[Fact]
-		public void PvpTopShowsTheEventStars()
+		public void PvpResultSendsTheScoreAndShowsTheMatchWon()
 		{
-			Game.Load<PvpTopManager>(Scene.PvpTop);
-			var cp = Player.Instance.EventCP;
-			Assert.Equal(MessageID.Holollium, cp.Name);
-			Assert.Equal(me.Versus.EventStar, cp.currentNum);
-			Assert.Equal(me.Versus.MaxEventStar, cp.maxNum);
-		}
-
-		// The unit choice shows the chart drawn; it stops at the chart's type sprites (scene content).
-		[Fact]
-		public void PvpUnitSelectShowsTheChartDrawn()
-		{
-			var draw = drawChart();
-			Game.Load<PvpUnitSelectManager>(Scene.PvpUnitSelect, new PvpUnitSelectLoadParameter(draw.timeLimit));
-			var chart = draw.pvpEventChartList.First(c => c.isSelected).chartList;
-			Assert.Contains("songName: " + chart.MusicMaster.MusicName, Host.Player.Texts());
-		}
-
-		// A match against a computer rival for the first active unit, as the unit choice's decide button asks for it.
-		static ResPvpLivePreparation meetRival()
-		{
-			drawChart();
-			var unit = Player.Instance.UserUnitList.First(u => u.ActiveList.Any());
-			var chart = Player.Instance.GetSession<Chart>(SessionKey.LiveStageChart);
-			var res = connect<ResPvpLivePreparation>(new StringParam<long>("musicId", chart.Master.MusicId), new StringParam<long>("difficulty", chart.Master.Difficulty),
+			Game.Start();
+			connect<ResPvpLiveChartUnit>(new StringParam<long>("difficulty", (long)Difficulty.easy));
+			var unit = Player.Instance.GetMainUnit();
+			var match = connect<ResPvpLivePreparation>(new StringParam<long>("musicId", me.Versus.MusicId), new StringParam<long>("difficulty", me.Versus.Difficulty),
 				new StringParam<long>("unitId", unit.userUnitId), new StringParam<long>("commentId", 0));
+			var start = connect<ResPvpLiveStart>(new StringParam<long>("SessionId", match.SessionId), new StringParam<long>("useNumEventStar", 1));
 			Player.Instance.SetSession(SessionKey.LiveStageUnit, unit);
-			Player.Instance.SetSession(SessionKey.PvpRival, res.rivalPvpEventStatus);
-			return res;
-		}
-
-		// The pre-live screen keeps the match; its ready button starts the live, spending a star.
-		[Fact]
-		public void PvpPreLiveKeepsTheMatchAndReadyStartsTheLive()
-		{
-			var res = meetRival();
-			var m = Game.Load<PvpPreLiveManager>(Scene.PvpPreLive, new PvpPrepareLoadParameter(res));
-			Assert.Equal(me.Versus.SessionId, Player.Instance.GetSession<long>(SessionKey.PvpSessionId));
-			long stars = me.Versus.EventStar;
-			tap(m, "readyPanel", "button");
-			Assert.True(Host.Player.StepUntil(() => me.Versus.EventStar < stars, 600));
-			Assert.Equal(stars - 1, me.Versus.EventStar);
-			Host.Player.Step(5);
-			Assert.Equal(me.Versus.EventStar, Player.Instance.EventCP.currentNum);
-		}
-
-		// The result screen sends the live's score for the match: a score above the rival's wins and raises the rating.
-		[Fact]
-		public void PvpResultSendsTheScoreAndTheMatchIsWon()
-		{
-			var res = meetRival();
-			var start = connect<ResPvpLiveStart>(new StringParam<long>("SessionId", res.SessionId), new StringParam<long>("useNumEventStar", 1));
-			long rating = me.Versus.Rating, score = (res.rivalPvpEventStatus.rating) * 100 + 1;
-			var param = new PvpResultLoadParameter(start.unitMemberList, null, () => {
+			Player.Instance.SetSession(SessionKey.PvpRival, match.rivalPvpEventStatus);
+			long rating = me.Versus.Rating, score = (rating + 50) * 100 + 1;
+			string name = rival;
+			SceneManager.Instance.LoadScene(Scene.PvpResult, new PvpResultLoadParameter(start.unitMemberList, null, () => {
 				var d = new DefaultParam();
-				d.AddParam(new StringParam<long>("SessionId", res.SessionId));
+				d.AddParam(new StringParam<long>("SessionId", match.SessionId));
 				d.AddParam(new StringParam<long>("score", score));
 				return d;
-			});
-			var m = Game.Load<PvpResultManager>(Scene.PvpResult, param);
-			var data = typeof(PvpResultManager).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic);
-			Assert.True(Host.Player.StepUntil(() => data.GetValue(m) != null, 600));
-			Assert.Equal(MatchResult.Win, ((PvpResultManager.Data)data.GetValue(m)).MatchResult);
+			}));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userName: " + name), 900));
 			Assert.Equal(rating + 20, me.Versus.Rating);
 			Assert.Equal(1, me.Versus.Results.Last());
+			Host.Player.Send("OnTapNext");
+			Host.Player.Step(30);
+			Assert.Contains("name: " + Player.Instance.UserStatus.userName, Host.Player.Texts());
+			Host.Player.Send("OnTapNext");
+			Assert.Equal(Scene.LiveStageResult, SceneManager.Instance.LoadingScene);
 		}
 
-		[Fact]
-		public void PerforMatchEntryReadsTheEventStanding()
+		// The team battle needs an event unit of nine cards of nine idols: a new player holds three, so the player
+		// is given one card of each other idol (as a draw would) and logs in again from the title.
+		static void nineIdols()
 		{
-			Game.Load<PerforMatchEntryManager>(Scene.PerforMatchEntry);
-			var common = Player.Instance.GetSession<ResTeamBattleMain>(SessionKey.PerforMatchCommonData);
-			Assert.Equal(me.Versus.Team == 0 ? 3 : 4, common.eventStatus);
-			Assert.Equal(me.Versus.Team, common.teamBattleUserStatus.team);
+			if (Player.Instance.UserCardList.Select(c => c.Master.FacialImageId).Distinct().Count() >= 9) {
+				return;
+			}
+			foreach (var card in MasterBase<CardMaster>.Load().GroupBy(c => c.FacialImageId).Select(g => g.First())) {
+				if (me.Cards.All(c => MasterBase<CardMaster>.Load().First(m => m.CardId == c.CardId).FacialImageId != card.FacialImageId)) {
+					Game.Server.State.AddCard(me, card.CardId, (card.DefaultHp, card.DefaultAttack));
+				}
+			}
+			Host.Player.LoadScene("Title");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Title, 600));
+			Host.Player.Send("OnFadeComplete");
+			tap("startButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 900));
+		}
+
+		// The entry screen's start button opens the team choice; a team's button asks to join it and yes joins.
+		static void joinTeam(int button)
+		{
+			Host.Player.LoadScene("PerforMatchEntry");
+			reach(Scene.PerforMatchEntry);
+			tap("startButton");
+			reach(Scene.PerforMatchTeamSelect);
+			tap("typeButtons[" + button + "]/button");
+			Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchTeamSelectConfirm)));
+			yes();
+			reach(Scene.PerforMatchEntry);
+		}
+
+		// To the event's top: in a team, with the event unit decided (the first time the start button leads to the unit
+		// screen, whose auto edit fills the unit and decide sends it).
+		static void toTop()
+		{
+			nineIdols();
+			if (me.Versus.Team == 0) {
+				joinTeam(1);
+			} else {
+				Host.Player.LoadScene("PerforMatchEntry");
+				reach(Scene.PerforMatchEntry);
+			}
+			tap("startButton");
+			if (Player.Instance.UserEventUnitList[0].GetLeader() == null) {
+				reach(Scene.PerforMatchUnit);
+				tap("autoEditBtn");
+				tap("decideBtn");
+			}
+			reach(Scene.PerforMatchTop);
 		}
 
 		[Fact]
-		public void PerforMatchTeamSelectJoinsATeamAndGoesBack()
+		public void PerforMatchEntryJoinsTheTeamChosen()
 		{
 			// Out of the team again on the server, so that the choice is made here whichever test ran first.
 			me.Versus.Team = 0;
-			joinTeam(5);
+			joinTeam(2);
 			Assert.Equal(5, me.Versus.Team);
-			Assert.Equal(Scene.PerforMatchEntry, SceneManager.Instance.LoadingScene);
+			Assert.Equal(5, Player.Instance.GetSession<ResTeamBattleMain>(SessionKey.PerforMatchCommonData).teamBattleUserStatus.team);
 		}
 
+		// The top's unit button opens the event unit; auto edit fills the nine slots with one card an idol and decide
+		// sends them (teambattle/unit/edit), then goes back to the top.
 		[Fact]
-		public void PerforMatchTopReadsTheTeamAndEnergy()
+		public void PerforMatchUnitDecidesTheAutoEditedUnit()
 		{
-			joinTeam(4);
-			Game.Load<PerforMatchTopManager>(Scene.PerforMatchTop);
-			var common = Player.Instance.GetSession<ResTeamBattleMain>(SessionKey.PerforMatchCommonData);
-			Assert.Equal(4, common.eventStatus);
-			Assert.Equal(me.Versus.EventCp, common.teamBattleUserStatus.eventCp.numPoint);
+			toTop();
+			int edits = count("teambattle/unit/edit");
+			tap("unitButton");
+			reach(Scene.PerforMatchUnit);
+			tap("autoEditBtn");
+			tap("decideBtn");
+			reach(Scene.PerforMatchTop);
+			Assert.Equal(edits + 1, count("teambattle/unit/edit"));
+			var ids = me.Versus.EventUnit.Values.ToList();
+			Assert.Equal(9, ids.Count(id => id != 0));
+			Assert.Equal(9, ids.Select(id => me.Cards.First(c => c.UserCardId == id).CardId)
+				.Select(id => MasterBase<CardMaster>.Load().First(m => m.CardId == id).FacialImageId).Distinct().Count());
+			Assert.Equal(ids.OrderBy(id => id), Player.Instance.UserEventUnitList[0].ActiveList.Select(c => c.userCardId).OrderBy(id => id));
 		}
 
+		// The top shows the energy gauge (a lit image a point) and the status panel; the menu opens the other panels.
 		[Fact]
-		public void PerforMatchBattleSpendsEnergyAndKeepsThePlayStatus()
+		public void PerforMatchTopShowsTheEnergyAndItsMenu()
 		{
-			joinTeam(4);
-			long rival = connect<ResTeamBattleGetAttackList>().teamBattleAttackList.First().userId;
-			Game.Load<PerforMatchTopManager>(Scene.PerforMatchTop);
+			toTop();
+			Assert.Equal(me.Versus.EventCp, Player.Instance.EventCP.currentNum);
+			Assert.Equal(me.Versus.EventCp, UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>().Count(i => i.name.StartsWith("gauges[") && i.enabled));
+			Assert.Contains("rewardText: G × 1000", Host.Player.Texts());
+			tap("menuButton");
+			tap("panelButtons[3]");
+			Host.Player.Step(30);
+			var rank = UnityEngine.Object.FindObjectOfType<PerforMatchRankPanel>();
+			Assert.True(rank.isShow && rank.gameObject.activeInHierarchy);
+		}
+
+		// With no energy left the next button warns and stays on the top.
+		[Fact]
+		public void PerforMatchTopWithoutEnergyStays()
+		{
 			long cp = me.Versus.EventCp;
-			Game.Load<PerforMatchBattleManager>(Scene.PerforMatchBattle, new PerforMatchPreBattleLoadParameters(rival));
-			Assert.Equal(cp - 1, me.Versus.EventCp);
-			Assert.Equal(me.Versus.Battle.Id, PerforMatchPlayStatus.Instance.BattlePreparation.battleId);
-			Assert.True(SaveManager.HasKey(SaveKey.perforMatchStatus));
-			dropSavedBattle();
+			me.Versus.EventCp = 0;
+			try {
+				toTop();
+				tap("nextButton");
+				Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchEnergyShortage)));
+				Assert.Equal(Scene.PerforMatchTop, SceneManager.Instance.LoadingScene);
+			} finally {
+				me.Versus.EventCp = cp;
+			}
 		}
 
-		[Fact]
-		public void PerforMatchAttackSelectAsksForTheRivals()
+		// The top's next button lists the rivals (teambattle/attack/list); the first one's node (its tap event) asks to
+		// fight and OK begins the battle (teambattle/preparation: an energy point spent).
+		static void toBattle()
 		{
-			joinTeam(4);
-			Game.Load<PerforMatchAttackSelectManager>(Scene.PerforMatchAttackSelect);
-			Assert.True(requested("teambattle/attack/list"));
-		}
-
-		// The event unit screen loads with its parameter; it stops at once at the team's type icon (scene content).
-		[Fact]
-		public void PerforMatchUnitLoadsWithItsParameter()
-		{
-			joinTeam(4);
-			Game.Load<PerforMatchTopManager>(Scene.PerforMatchTop);
-			Game.Load<PerforMatchUnitManager>(Scene.PerforMatchUnit, new PerforMatchUnitLoadParameters(false));
-			Assert.Equal(Scene.PerforMatchUnit, SceneManager.Instance.LoadingScene);
-			Assert.NotNull(UnityEngine.Object.FindObjectOfType<PerforMatchUnitManager>());
-		}
-
-		// A battle begun from the attack list: rival, battle id and the play status kept.
-		static ResTeamBattlePreparation beginBattle()
-		{
-			joinTeam(4);
-			long rival = connect<ResTeamBattleGetAttackList>().teamBattleAttackList.First().userId;
-			Game.Load<PerforMatchTopManager>(Scene.PerforMatchTop);
-			Game.Load<PerforMatchBattleManager>(Scene.PerforMatchBattle, new PerforMatchPreBattleLoadParameters(rival));
-			return PerforMatchPlayStatus.Instance.BattlePreparation;
+			toTop();
+			tap("nextButton");
+			reach(Scene.PerforMatchAttackSelect);
+			send("0", "OnTap");
+			yes();
+			reach(Scene.PerforMatchBattle);
 		}
 
 		// A battle left unfinished is saved for Title to offer resuming it; the other tests' Title should not see it.
@@ -240,46 +325,101 @@ namespace Tests
 			SaveManager.Save();
 		}
 
-		// One round as the battle's start button sends it (0, then three user cards) and keeps its answer.
-		static long[] fight(long battleId, long[] userCardIds)
-		{
-			var ids = new long[] { 0 }.Concat(userCardIds).ToArray();
-			var res = connect<ResTeamBattleFight>(new StringParam<long>("battleId", battleId), new ListParam<long>("selectOrderList", ids));
-			PerforMatchPlayStatus.Instance.UpdateFightData(res);
-			return ids;
-		}
-
-		// The animation scene takes the cards chosen, in order, for the player's side.
 		[Fact]
-		public void PerforMatchBattleAnimationTakesTheCardsChosen()
+		public void PerforMatchAttackSelectBeginsABattleWithTheRivalTapped()
 		{
-			var prep = beginBattle();
-			var cards = Player.Instance.UserCardList.Take(3).Select(c => c.userCardId).ToArray();
-			var ids = fight(prep.battleId, cards);
-			var m = Game.Load<PerforMatchBattleAnimationManager>(Scene.PerforMatchBattleAnimation, new PerforMatchBattleAnimationLoadParameter(ids));
-			Assert.Equal(1, me.Versus.Battle.Round);
-			Assert.Equal(cards.Select(id => Player.Instance.UserCardList.First(c => c.userCardId == id).cardId), m.BattlePlayer.CardList.Select(c => (long)c.Master.CardId));
+			toTop();
+			long cp = me.Versus.EventCp;
+			tap("nextButton");
+			reach(Scene.PerforMatchAttackSelect);
+			var rivals = Host.Player.Texts().Where(t => t.StartsWith("userName: CPU ")).ToList();
+			Assert.Equal(2, rivals.Count);
+			send("0", "OnTap");
+			var first = me.Versus.Battle;
+			string team = CardTypeMaster.GetByPK(rivalTeam(rivals[0])).TypeName;
+			Assert.Contains("Text: " + MessageManager.GetMessage(MessageID.PerforMatchEnemySelectConfirm, team, rivals[0].Substring("userName: ".Length)), Host.Player.Texts());
+			yes();
+			reach(Scene.PerforMatchBattle);
+			Assert.NotSame(first, me.Versus.Battle);
+			Assert.Equal(cp - 1, me.Versus.EventCp);
+			Assert.Equal("userName: " + me.Versus.Battle.RivalName, rivals[0]);
+			Assert.Contains("userName: " + me.Versus.Battle.RivalName, Host.Player.Texts());
+			Assert.Equal(me.Versus.Battle.Id, PerforMatchPlayStatus.Instance.BattlePreparation.battleId);
 			dropSavedBattle();
 		}
 
-		// A finished battle's result: the saved play status is dropped and the player's money is the server's.
-		[Fact]
-		public void PerforMatchBattleResultReceivesTheResultOnce()
+		// A computer rival's team, from its name ("CPU 4").
+		static long rivalTeam(string text)
 		{
-			var prep = beginBattle();
-			var p = me;
-			while (p.Cards.Count < 9) {
-				Game.Server.State.AddCard(p, p.Cards[0].CardId, (p.Cards[0].Hp, p.Cards[0].Atk));
+			return long.Parse(text.Substring(text.LastIndexOf(' ') + 1));
+		}
+
+		// The round's result part: once shown (its show event), a tap on the screen plays the turns; both sides' HP
+		// left after the last turn are shown.
+		static void playTurns()
+		{
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<PerforMatchBattleEndPhase>().Any(p => p.gameObject.activeInHierarchy), 900));
+			send("phaseList[2]", "OnShow");
+			tap("tapToSkip");
+			var last = PerforMatchPlayStatus.Instance.FightData.turnList.Last();
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("remainingHp: " + last.userHp) && Host.Player.Texts().Contains("remainingHp: " + last.enemyHp), 600));
+		}
+
+		// A round: the three cards of a group are tapped in order and the start button fights with them; its animation
+		// plays (the cut-ins on their frames, the result part's show and end by their events) and a tap goes on.
+		static long[] playRound(int group)
+		{
+			var cards = new long[3];
+			for (int i = 0; i < 3; i++) {
+				tap("playerUnitPanel/unitGroups[" + group + "]/UnitCards[" + i + "]/button");
+				cards[i] = Player.Instance.UserEventUnitList[0].GetCardFromPosition(group + 1, i + 1).userCardId;
 			}
-			var battle = p.Versus.Battle;
-			for (int round = 0; !battle.Finished; round++) {
-				fight(prep.battleId, p.Cards.Skip(round * 3).Take(3).Select(c => c.UserCardId).ToArray());
+			tap("startBtn");
+			reach(Scene.PerforMatchBattleAnimation);
+			playTurns();
+			send("phaseList[2]", "OnFinishAllAnimation");
+			tap("tapToNext");
+			return cards;
+		}
+
+		[Fact]
+		public void PerforMatchBattleFightsWithTheCardsTappedAndShowsTheRound()
+		{
+			toBattle();
+			var battle = me.Versus.Battle;
+			tap("playerUnitPanel/unitGroups[0]/UnitCards[0]/button");
+			tap("playerUnitPanel/unitGroups[0]/UnitCards[1]/button");
+			tap("playerUnitPanel/unitGroups[0]/UnitCards[2]/button");
+			tap("startBtn");
+			reach(Scene.PerforMatchBattleAnimation);
+			var unit = Player.Instance.UserEventUnitList[0];
+			Assert.Equal(Enumerable.Range(1, 3).Select(p => unit.GetCardFromPosition(1, p).userCardId), battle.PlayerCards);
+			// The cut-ins show the cards fighting, the player's first.
+			string name = MasterBase<CardMaster>.Load().First(m => m.CardId == me.Cards.First(c => c.UserCardId == battle.PlayerCards[0]).CardId).CardName;
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("playerCardName: " + name), 300));
+			playTurns();
+			send("phaseList[2]", "OnFinishAllAnimation");
+			tap("tapToNext");
+			reach(battle.Finished ? Scene.PerforMatchBattleResult : Scene.PerforMatchBattle);
+			dropSavedBattle();
+		}
+
+		// Rounds until the battle is decided, then the result (teambattle/result, once): points and money come back,
+		// the saved battle is dropped, and the tap prompt leads back to the top.
+		[Fact]
+		public void PerforMatchBattleResultTakesTheFinishedBattle()
+		{
+			toBattle();
+			var battle = me.Versus.Battle;
+			for (int group = 0; !battle.Finished; group++) {
+				playRound(group);
 			}
-			Game.Load<PerforMatchBattleResultManager>(Scene.PerforMatchBattleResult);
-			Assert.True(Host.Player.StepUntil(() => battle.ResultReceived, 600));
-			Host.Player.Step(5);
+			reach(Scene.PerforMatchBattleResult);
+			Assert.True(battle.ResultReceived);
 			Assert.False(SaveManager.HasKey(SaveKey.perforMatchStatus));
-			Assert.Equal(p.Money, Player.Instance.UserStatus.money);
+			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
+			Host.Player.Send("OnTapNext");
+			reach(Scene.PerforMatchTop);
 		}
 	}
 }

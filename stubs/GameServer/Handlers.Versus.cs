@@ -80,7 +80,8 @@ namespace GameServer
 			};
 		}
 
-		// livepvp/unit (ResPvpLiveChartUnit): the charts of the difficulty asked for, one of them drawn.
+		// livepvp/unit (ResPvpLiveChartUnit): the charts of the difficulty asked for (with the player's best score on
+		// each), one of them drawn.
 		JsonObject pvpUnit(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -100,7 +101,9 @@ namespace GameServer
 				["timeLimit"] = PvpTimeLimit,
 				["pvpEventChartList"] = new JsonArray(charts.Select(c => (JsonNode)new JsonObject {
 					["isSelected"] = c.ChartId == v.ChartId,
-					["chartList"] = new JsonObject { ["chartId"] = c.ChartId, ["userAchieveList"] = new JsonArray(), ["isPlayablePanicTune"] = false, ["jacketName"] = "jacket_" + c.MusicId + ".png", ["jacketCover"] = 0 },
+					["chartList"] = new JsonObject { ["chartId"] = c.ChartId, ["userAchieveList"] = new JsonArray(new JsonObject {
+						["highValue"] = p.Lives.Where(l => l.Finished && l.ChartId == c.ChartId).Select(l => l.Score).DefaultIfEmpty(0).Max(), ["highRank"] = 0 }),
+						["isPlayablePanicTune"] = false, ["jacketName"] = "jacket_" + c.MusicId + ".png", ["jacketCover"] = 0 },
 				}).ToArray()),
 				["eventCp"] = starStatus(v),
 			};
@@ -156,15 +159,20 @@ namespace GameServer
 			}
 			v.EventStar -= stars;
 			v.UsedStars = stars;
+			// The unit's nine members group by group, each group's appeal (its cards' attack) and the unit's tension
+			// (its cards' HP), as a live's start gives them.
 			UnitState unit = p.Units.First(u => u.Id == v.UnitId);
-			var members = unit.Slots.Where(s => s.Value != 0).Select(s => p.Cards.First(c => c.UserCardId == s.Value)).ToList();
+			var members = unit.Slots.Select(s => (s.Key, Card: p.Cards.FirstOrDefault(c => c.UserCardId == s.Value))).ToList();
+			var groups = members.GroupBy(m => m.Key.Group, m => m.Card == null ? 0 : m.Card.Atk).Select(g => Math.Max(1, g.Sum()));
 			return new JsonObject {
 				["playId"] = v.SessionId,
 				["musicId"] = v.MusicId,
 				["difficulty"] = v.Difficulty,
-				["unitTotalTension"] = 0,
-				["groupList"] = new JsonArray(),
-				["unitMemberList"] = new JsonArray(members.Select((c, i) => (JsonNode)new JsonObject { ["memberNumber"] = i, ["userCardId"] = c.UserCardId, ["cardId"] = c.CardId }).ToArray()),
+				["unitTotalTension"] = Math.Max(1, members.Sum(m => m.Card == null ? 0 : m.Card.Hp)),
+				["groupList"] = new JsonArray(groups.Select(a => (JsonNode)new JsonObject { ["normalTimeValue"] = a, ["sistersTimeValue"] = a * 3 / 2 }).ToArray()),
+				["unitMemberList"] = new JsonArray(members.Select(m => (JsonNode)new JsonObject {
+					["memberNumber"] = m.Key.Position - 1, ["userCardId"] = m.Card == null ? 0 : m.Card.UserCardId, ["cardId"] = m.Card == null ? 0 : m.Card.CardId,
+				}).ToArray()),
 				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
 				["timeLimit"] = PvpTimeLimit,
 				["nextConnectionFrame"] = 0,
@@ -260,9 +268,10 @@ namespace GameServer
 			return o;
 		}
 
-		static JsonArray results(List<long> list)
+		// The count of each result kind (1 win, 2 lose, 3 draw), one entry a kind.
+		static JsonArray results(IEnumerable<long> list)
 		{
-			return new JsonArray(list.Skip(Math.Max(0, list.Count - 5)).Select(x => (JsonNode)new JsonObject { ["matchResultType"] = x, ["matchResultNum"] = x == ResultWin ? 1 : 0 }).ToArray());
+			return new JsonArray(new long[] { ResultWin, ResultLose, 3 }.Select(x => (JsonNode)new JsonObject { ["matchResultType"] = x, ["matchResultNum"] = list.Count(y => y == x) }).ToArray());
 		}
 
 		// The next event point reward: money at each 1000 points.
@@ -288,7 +297,7 @@ namespace GameServer
 				["endTime"] = now + 6 * 86400,
 				["eventCpRecoverySecond"] = EventCpRecoverySecond,
 				["message"] = string.Empty,
-				["teamBattleUserStatus"] = teamUserStatus(v),
+				["teamBattleUserStatus"] = teamUserStatus(p),
 				["isGachaReady"] = v.TeamEventPoint >= GachaNeedPoint,
 			};
 			if (v.Team != 0) {
@@ -303,7 +312,8 @@ namespace GameServer
 			return o;
 		}
 
-		// teambattle/team/list (ResTeamBattleTeamList): the teams, ranked by their members' points.
+		// teambattle/team/list (ResTeamBattleTeamList): the teams, ranked by their members' points; each takes the
+		// player's entry (isEntry) while the player is in none.
 		JsonObject teamBattleTeamList(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -311,7 +321,7 @@ namespace GameServer
 			var order = points.OrderByDescending(x => x.Value).Select(x => x.Key).ToList();
 			return new JsonObject {
 				["teamBattleEntryTeamList"] = new JsonArray(versusTeams.Select(t => (JsonNode)new JsonObject {
-					["team"] = t, ["rank"] = order.IndexOf(t) + 1, ["limitedStatus"] = 0, ["isEntry"] = p.Versus.Team == t,
+					["team"] = t, ["rank"] = order.IndexOf(t) + 1, ["limitedStatus"] = 0, ["isEntry"] = p.Versus.Team == 0,
 				}).ToArray()),
 			};
 		}
@@ -331,12 +341,12 @@ namespace GameServer
 			return new JsonObject();
 		}
 
-		// teambattle/unit/edit (ResTeamBattleUnitEdit): the event unit, position[] holding nine user card ids (group by
-		// group, 0: empty).
+		// teambattle/unit/edit (ResTeamBattleUnitEdit): the event unit, position[] holding 0 and then nine user card ids
+		// (group by group, 0: empty).
 		JsonObject teamBattleUnitEdit(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
-			List<long> ids = r.GetLongList("position");
+			List<long> ids = r.GetLongList("position").Skip(1).ToList();
 			VersusState v = p.Versus;
 			if (ids.Any(id => id != 0 && p.Cards.All(c => c.UserCardId != id))) {
 				throw new ApiError(ApiError.BadRequest, "Not the player's card.");
@@ -368,7 +378,7 @@ namespace GameServer
 				list.Add(new JsonObject {
 					["userId"] = rival.Id, ["userName"] = rival.Name, ["level"] = rival.Level, ["leaderFaceId"] = cards.Count == 0 ? 0 : server.Master.CharacterOf(cards[0].CardId),
 					["team"] = rival.Team, ["teamRanking"] = 0, ["unitAtk"] = cards.Sum(c => c.Atk), ["unitHp"] = cards.Sum(c => c.Hp),
-					["matchResultInfo"] = new JsonArray(),
+					["matchResultInfo"] = results(p.Versus.TeamResults.Where(x => x.Rival == rival.Id).Select(x => x.Result)),
 				});
 			}
 			return new JsonObject { ["teamBattleAttackList"] = list };
@@ -484,7 +494,7 @@ namespace GameServer
 			b.ResultReceived = true;
 			bool win = b.WinRounds > b.LoseRounds;
 			v.TeamStraightWins = win ? v.TeamStraightWins + 1 : 0;
-			v.TeamResults.Add(win ? ResultWin : ResultLose);
+			v.TeamResults.Add((b.RivalId, win ? ResultWin : ResultLose));
 			long points = (win ? 100 : 30) + b.WinRounds * 20;
 			v.TeamEventPoint += points;
 			long exp = win ? 50 : 20, money = win ? 500 : 200;
@@ -531,8 +541,9 @@ namespace GameServer
 			return new JsonObject { ["numPoint"] = v.EventCp, ["maxPoint"] = v.MaxEventCp, ["recoveryTime"] = v.EventCpTime };
 		}
 
-		JsonObject teamUserStatus(VersusState v)
+		JsonObject teamUserStatus(PlayerState p)
 		{
+			VersusState v = p.Versus;
 			return new JsonObject {
 				["team"] = v.Team,
 				["numEventPoint"] = v.TeamEventPoint,
@@ -543,12 +554,21 @@ namespace GameServer
 				["itemStatusEndTime"] = 0,
 				["eventCp"] = eventCp(v),
 				["nextReward"] = nextReward(v.TeamEventPoint),
-				["matchResultInfo"] = results(v.TeamResults),
+				["matchResultInfo"] = results(v.TeamResults.Select(x => x.Result)),
 				["straightWins"] = v.TeamStraightWins,
-				["userItemList"] = new JsonArray(),
+				["userItemList"] = teamItems(p),
 				["gachaNeedPoint"] = GachaNeedPoint,
 				["consumableEventPoint"] = v.TeamEventPoint,
 			};
+		}
+
+		// The team battle's event items (m_item: event category 5, effect types 3 to 5) with the player's count of each.
+		JsonArray teamItems(PlayerState p)
+		{
+			return new JsonArray(masterRows("SELECT item_id FROM m_item WHERE delete_flg = 0 AND item_category = 5 AND effect_type IN (3, 4, 5) ORDER BY item_id")
+				.Select(x => Convert.ToInt64(x[0])).Select(id => (JsonNode)new JsonObject {
+					["itemId"] = id, ["itemNum"] = p.Items.Where(i => i.ItemId == id).Sum(i => i.Num),
+				}).ToArray());
 		}
 
 		// Each team's points: its members' event points.

@@ -32,7 +32,7 @@ namespace GameServer
 		public long EventCpTime;
 		public long TeamEventPoint;
 		public long TeamStraightWins;
-		public readonly List<long> TeamResults = new List<long>();
+		public readonly List<(long Rival, long Result)> TeamResults = new List<(long, long)>();
 		public string EventUnitName;
 		public readonly SortedDictionary<(int Group, int Position), long> EventUnit = new SortedDictionary<(int, int), long>();
 		public TeamBattleState Battle;
