@@ -53,13 +53,19 @@ namespace Tests
 		{
 			Type root = UnityEngine.SceneManagement.SceneManager.SceneTable[scene.ToString()];
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == scene
-				&& UnityEngine.Object.FindObjectsOfType<SceneBase>().Any(s => s.DidFinishLoad && s.GetType() == root), 900), "not on " + scene);
+				&& UnityEngine.Object.FindObjectsOfType<SceneBase>().Any(s => s.DidFinishLoad && s.GetType() == root), 900),
+				"not on " + scene + " but " + SceneManager.Instance.LoadingScene + ": " + string.Join(" | ", Host.Player.Texts()));
 		}
 
-		// The popup's first button (yes/OK), as its button part's tap calls it.
-		static void yes()
+		// A button (0: yes/OK) of the popup that shows the message, as its button part's tap calls it (the prefab wires
+		// Button -> UnitButton.OnClick; the host's `send CanvasButton OnClick`). Error popups of other screens may stand
+		// beside it.
+		static void popupButton(MessageID message, int index)
 		{
-			send("CanvasButton", "OnClick");
+			string text = MessageManager.GetMessage(message).Split('{')[0];
+			UnityEngine.Object.FindObjectsOfType<SimplePopup>().Last(p => p.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text.Contains(text)))
+				.GetComponentsInChildren<CanvasButton>().ElementAt(index).OnClick();
+			Host.Player.Step(30);
 		}
 
 		static string rival
@@ -103,6 +109,9 @@ namespace Tests
 				tap("difficultyButtons[0]");
 				Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PvpHololliumShortageWarning)));
 				Assert.Equal(draws, count("livepvp/unit"));
+				// Its second button (cancel) closes it.
+				popupButton(MessageID.PvpHololliumShortageWarning, 1);
+				Assert.DoesNotContain(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PvpHololliumShortageWarning)));
 			} finally {
 				me.Versus.EventStar = stars;
 			}
@@ -221,7 +230,7 @@ namespace Tests
 			reach(Scene.PerforMatchTeamSelect);
 			tap("typeButtons[" + button + "]/button");
 			Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchTeamSelectConfirm)));
-			yes();
+			popupButton(MessageID.PerforMatchTeamSelectConfirm, 0);
 			reach(Scene.PerforMatchEntry);
 		}
 
@@ -301,6 +310,8 @@ namespace Tests
 				tap("nextButton");
 				Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchEnergyShortage)));
 				Assert.Equal(Scene.PerforMatchTop, SceneManager.Instance.LoadingScene);
+				popupButton(MessageID.PerforMatchEnergyShortage, 0);
+				Assert.DoesNotContain(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchEnergyShortage)));
 			} finally {
 				me.Versus.EventCp = cp;
 			}
@@ -314,7 +325,7 @@ namespace Tests
 			tap("nextButton");
 			reach(Scene.PerforMatchAttackSelect);
 			send("0", "OnTap");
-			yes();
+			popupButton(MessageID.PerforMatchEnemySelectConfirm, 0);
 			reach(Scene.PerforMatchBattle);
 		}
 
@@ -338,7 +349,7 @@ namespace Tests
 			var first = me.Versus.Battle;
 			string team = CardTypeMaster.GetByPK(rivalTeam(rivals[0])).TypeName;
 			Assert.Contains("Text: " + MessageManager.GetMessage(MessageID.PerforMatchEnemySelectConfirm, team, rivals[0].Substring("userName: ".Length)), Host.Player.Texts());
-			yes();
+			popupButton(MessageID.PerforMatchEnemySelectConfirm, 0);
 			reach(Scene.PerforMatchBattle);
 			Assert.NotSame(first, me.Versus.Battle);
 			Assert.Equal(cp - 1, me.Versus.EventCp);
