@@ -7,8 +7,10 @@ using UnityEngine;
 namespace Host
 {
 	// Scene content that is not written and that the types don't say (plan.md): how many blank elements an empty
-	// serialized array or list holds, plain values the code divides by, counts to or looks up, and the class a blank
-	// node holds where the code casts it. A line a field ("Class.field"); never layout, positions, art or texts.
+	// serialized array or list holds, plain values the code divides by, counts to or looks up, the class a blank
+	// node holds where the code casts it, parts that stand beside their holder (the code shows them while it hides the
+	// holder) and references to another part of the scene. A line a field ("Class.field"); never layout, positions, art
+	// or texts.
 	public class SceneContent : BlankContent
 	{
 		// Blank elements of an empty array or list: enough for the enums and digits (0 to 9) that index most of them.
