@@ -290,8 +290,8 @@ namespace Host
 		public static string CurrentScene => SceneManager.Instance.currentScene.ToString();
 
 		// Taps the active button (or other click handler) on the object of that name or the first one inside it, else the
-		// one whose label (a text in it, the nearest) reads so, as copies of one button stand under one name; an object that takes no tap is
-		// tapped as the screen, which the engine's Input sees. Answers whether one was found.
+		// one whose label (a text in it, the nearest) reads so, as copies of one button stand under one name; an object
+		// that takes no tap is tapped as the screen, which the engine's Input sees. Answers whether one was found.
 		public static bool Tap(string objectName)
 		{
 			var buttons = ActiveObjects().Where(o => o.GetComponent<IPointerClickHandler>() != null).ToList();

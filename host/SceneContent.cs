@@ -80,6 +80,24 @@ namespace Host
 			{ "LiveBattlePlayer.characters", 3 },
 
 			// PvP and PerforMatch
+			// The event unit: three groups of three cards.
+			{ "PerforMatchUnitInfo.groups", 3 },
+			{ "PerforMatchUnitGroup.Cards", 3 },
+			// The team battle top's menu: a panel and its button a PanelType but the rule (a popup).
+			{ "PerforMatchTopMenu.panels", 4 },
+			{ "PerforMatchTopMenu.panelButtons", 4 },
+			// A line a team (three) on the ranking panel.
+			{ "PerforMatchRankPanel.rankInfos", 3 },
+			{ "PerforMatchRankPanel.points", 3 },
+			// The attack choice shows the first group's three cards.
+			{ "PerforMatchAttackSelectManager.unitIcons", 3 },
+			// The battle's units: three groups of three cards a side.
+			{ "PerforMatchBattleUnitPanel.unitGroups", 3 },
+			{ "PerforMatchBattleGroup.UnitCards", 3 },
+			// A round's animation: its title (one a round), the cut-ins of its three card pairs, the result.
+			{ "PerforMatchBattleAnimationManager.phaseList", 3 },
+			{ "PerforMatchBattleBeginningPhase.ssTitles", 3 },
+			{ "PerforMatchBattleCutInPhase.ssCutins", 3 },
 
 			// Character raising, private lessons, missions
 			// A button and a mark a lesson difficulty (PrivateLessonDifficulty, 1 to 3).
@@ -132,6 +150,9 @@ namespace Host
 			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
 
 			// PvP and PerforMatch
+			// The rival's side of the pre-live and result screens.
+			{ "enemyPanel PvpPrePanel.type", 1 },
+			{ "enemyPanel PvpResultPanel.type", PvpResultPanel.Type.Enemy },
 
 			// Character raising, private lessons, missions
 			// Only a character's node has a detail panel (IngHomeCharacterDetailNode): the others hold none.
@@ -246,8 +267,9 @@ namespace Host
 			return classes.TryGetValue(key(field) + ".targetGraphic", out name) ? typeof(GameObject).Assembly.GetType(name, true) : null;
 		}
 
-		// "RootClass Class.field" (the scene's or prefab's root) or "Class.field": the class that its blank holds (for
-		// an array, one a name in the elements' order).
+		// "RootClass Class.field" (the scene's or prefab's root), "object Class.field" (the blank's name: an element's
+		// holds the index) or "Class.field": the class that its blank holds (for an array, one a name in the elements'
+		// order).
 		static readonly Dictionary<string, string> classes = new Dictionary<string, string>
 		{
 			{ "ItemManager TabListMenu.nodeBaseList", "ItemMenuNode" },
@@ -284,6 +306,14 @@ namespace Host
 			// Lives and live battles
 
 			// PvP and PerforMatch
+			// The team battle top's menu panels, a PanelType each.
+			{ "panels[0] PerforMatchTopMenu.panels", "PerforMatchStatusPanel" },
+			{ "panels[1] PerforMatchTopMenu.panels", "PerforMatchItemPanel" },
+			{ "panels[2] PerforMatchTopMenu.panels", "PerforMatchLogPanel" },
+			{ "panels[3] PerforMatchTopMenu.panels", "PerforMatchRankPanel" },
+			{ "phaseList[0] PerforMatchBattleAnimationManager.phaseList", "PerforMatchBattleBeginningPhase" },
+			{ "phaseList[1] PerforMatchBattleAnimationManager.phaseList", "PerforMatchBattleCutInPhase" },
+			{ "phaseList[2] PerforMatchBattleAnimationManager.phaseList", "PerforMatchBattleEndPhase" },
 
 			// Character raising, private lessons, missions
 
@@ -334,6 +364,12 @@ namespace Host
 			{ "enemy LiveBattlePlayer.enemy", "LiveBattleManager.player" },
 
 			// PvP and PerforMatch
+			// The battle's two unit panels, each the other's counterpart; the spy scope shows the rival's; the unit info's
+			// decide button is the unit screen's.
+			{ "playerUnitPanel PerforMatchBattleUnitPanel.anotherPanel", "PerforMatchBattleManager.rivalUnitPanel" },
+			{ "rivalUnitPanel PerforMatchBattleUnitPanel.anotherPanel", "PerforMatchBattleManager.playerUnitPanel" },
+			{ "PerforMatchBattleSpyConey.rivalPanel", "PerforMatchBattleManager.rivalUnitPanel" },
+			{ "PerforMatchUnitInfo.decideBtn", "PerforMatchUnitManager.decideBtn" },
 
 			// Character raising, private lessons, missions
 			// The home's training menu is the one the bottom menu updates; a lesson's character is the one the emotions
@@ -366,14 +402,16 @@ namespace Host
 			// Lives and live battles
 
 			// PvP and PerforMatch
+			// The top's menu panels, shown while the menu hides.
+			"PerforMatchTopMenu.panels",
 
 			// Character raising, private lessons, missions
-			// The home's mail menu (the phone) opens from the training menu's mail entry, which the menu then hides.
-			"IngHomeMailMenu.mailSelectMenu",
 
 			// Event map, friends, player info, options, credits
 
 		};
+
+
 
 		public override bool AtTop(FieldInfo field, Component owner)
 		{
@@ -479,7 +517,8 @@ namespace Host
 			string name;
 			var root = rootOf(at);
 			if (field != null && ((root != null && (classes.TryGetValue(root.GetType().Name + " " + plain(field.DeclaringType) + "." + at.name, out name)
-				|| classes.TryGetValue(root.GetType().Name + " " + key(field), out name))) || classes.TryGetValue(key(field), out name)))
+				|| classes.TryGetValue(root.GetType().Name + " " + key(field), out name))) || classes.TryGetValue(at.name + " " + key(field), out name)
+				|| classes.TryGetValue(key(field), out name)))
 			{
 				var names = name.Split(' ');
 				return game.GetType(names[Math.Max(index, 0) % names.Length], true);
