@@ -108,6 +108,10 @@ namespace Host
 			{ "IngCharacterSelectFilter.labels", 4 },
 
 			// Event map, friends, player info, options, credits
+			{ "FriendRelationButton.settings", 4 },
+			// The friend tab's lists: one a RelationType (slot 0 stands for none).
+			{ "FriendManager.toggles", 4 },
+			{ "FriendManager.toggleLabels", 4 },
 			{ "OptionItemSimpleButtons.buttons", 2 },
 			{ "FriendTopManager TabListMenu.nodeBaseList", 1 },
 			{ "FriendMenuNode.settings", 3 },
@@ -161,8 +165,24 @@ namespace Host
 			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
 
 			// Event map, friends, player info, options, credits
+			// A friend's relation button: what a tap does, one a RelationType.
+			{ "FriendRelationButton FriendRelationSetting.Callback", new Calls("CreateRequest", "RemoveFriend", "CancelRequest", "SelectPermitOrReject") },
+			// The friend screen shows no message bar (its circle tabs have no description for one).
+			{ "FriendTopManager TabListSceneBase.messageBar", null },
 
 		};
+
+		// A values line for an event field: the methods of the part holding it that written content wires it to (for an
+		// array's elements, one a name in their order).
+		class Calls
+		{
+			public readonly string[] Methods;
+
+			public Calls(params string[] methods)
+			{
+				Methods = methods;
+			}
+		}
 
 		// "Class.field" -> the field of the same class whose object holds its blank part(s) in written content.
 		static readonly Dictionary<string, string> holders = new Dictionary<string, string>
@@ -493,6 +513,16 @@ namespace Host
 			if (!find(values, field, owner, out value))
 			{
 				return false;
+			}
+			// An event that written content wires to a method of the part that holds it.
+			var calls = value as Calls;
+			if (calls != null)
+			{
+				var wired = new UnityEngine.Events.UnityEvent();
+				var method = owner.GetType().GetMethod(calls.Methods[Math.Max(index, 0) % calls.Methods.Length], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				wired.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), owner, method));
+				value = wired;
+				return true;
 			}
 			// A text for a character field: one character an element.
 			if (value is string text && field.FieldType == typeof(char))

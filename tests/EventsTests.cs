@@ -124,21 +124,36 @@ namespace Tests
 			Assert.StartsWith("STAFF", text("creditText"));
 		}
 
+		// The friend screen (as the menu's friend button opens it) loads on the friend tab, its lists asked (friend/list);
+		// on the search tab the typed user code finds that player, whose relation button sends a friend request.
 		[Fact]
-		public void FriendTabConnectsForTheLists()
+		public void FriendSearchFindsThePlayerTypedAndAsksThem()
 		{
-			var scene = Game.Load<FriendTopManager>(Scene.Friend, new FriendTopLoadParameter(FriendTopManager.Type.Friend));
-			Assert.Equal(Scene.Friend, SceneManager.Instance.LoadingScene);
-			// The friend tab's content (FriendMenuNode's ContentManager), connected as the tab's activation connects it:
-			// the lists by RelationType (0 unused), this player having no friends or requests.
-			var tab = UnityEngine.Object.FindObjectsOfType<FriendManager>().First();
-			bool connected = false;
-			tab.Connect(() => connected = true);
-			Assert.True(Host.Player.StepUntil(() => connected, 300));
-			var lists = (System.Collections.Generic.List<System.Collections.Generic.List<FriendListData>>)typeof(FriendManager)
-				.GetField("listData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tab);
-			Assert.Equal(4, lists.Count);
-			Assert.All(lists, l => Assert.Empty(l));
+			Game.Start();
+			var other = Game.Server.State.CreatePlayer(Donuts.Common.Utility.GetUnixTime(), new long[0], id => (0, 0));
+			other.SetupComplete = true;
+			try
+			{
+				var scene = Game.Load<FriendTopManager>(Scene.Friend, new FriendTopLoadParameter(FriendTopManager.Type.Friend));
+				Assert.True(scene.DidFinishLoad);
+				Assert.True(Host.Player.Tap("menuButton#" + (1 + (int)FriendTopManager.Type.Search)));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("searchButton")));
+				Assert.True(Host.Player.TypeText("inputField", other.UserCode));
+				Assert.True(Host.Player.Tap("searchButton"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userNameText: " + other.Name)));
+				// The found player's row starts (binding its buttons) on the next frame.
+				Host.Player.Step();
+				Assert.True(Host.Player.Tap("relationButton/button"));
+				// Its confirmation's Yes sends the request.
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("CanvasButton")));
+				Host.Player.Step();
+				Assert.True(Host.Player.Tap("Button Label Yes"));
+				Assert.True(Host.Player.StepUntil(() => Game.Server.State.Friends.Relation(me.Id, other.Id).Type == (int)RelationType.Requesting, 300));
+			}
+			finally
+			{
+				Game.Server.State.RemovePlayer(other);
+			}
 		}
 
 		[Fact]
