@@ -206,6 +206,24 @@ namespace Host
 
 		public override void Wire(Component part)
 		{
+			// A copy of a part holds its own calls (copies of events are not wired to the copy): its event fields, and
+			// those of its elements, that the values wire.
+			foreach (var f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				var elements = f.GetValue(part) as System.Collections.IList;
+				var elementType = elements == null || !f.FieldType.IsArray ? null : f.FieldType.GetElementType();
+				for (int i = 0; elementType != null && !elementType.IsValueType && i < elements.Count; i++)
+				{
+					foreach (var ef in elementType.GetFields().Where(e => e.FieldType == typeof(UnityEngine.Events.UnityEvent)))
+					{
+						object wired;
+						if (elements[i] != null && TryValue(ef, part, i, out wired) && wired is UnityEngine.Events.UnityEvent)
+						{
+							ef.SetValue(elements[i], wired);
+						}
+					}
+				}
+			}
 			for (Type t = part.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
 				string method;

@@ -105,9 +105,7 @@ namespace UnityEngine
                 case Object o: return map.TryGetValue(o, out Object mapped) ? mapped : o;
                 case string _: return v;
                 case ValueType _: return v;
-                // A call to a method of an object in the copied tree (a persistent call, as written content wires an
-                // event) calls the copy's; other listeners, added at run time, are not copied, as in Unity.
-                case Delegate d: return d.Target is Object t && map.TryGetValue(t, out Object to) ? Delegate.CreateDelegate(d.GetType(), to, d.Method) : Keep;
+                case Delegate _: return Keep;
                 case Array a:
                 {
                     Type et = a.GetType().GetElementType();
@@ -124,12 +122,12 @@ namespace UnityEngine
             Type type = v.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                bool calls = typeof(Delegate).IsAssignableFrom(type.GetGenericArguments()[0]);
+                if (typeof(Delegate).IsAssignableFrom(type.GetGenericArguments()[0])) return Keep;
                 var copy = (IList)Activator.CreateInstance(type);
                 foreach (object e in (IList)v)
                 {
                     object c = CopyValue(e, map, depth);
-                    if (!calls || !ReferenceEquals(c, Keep)) copy.Add(ReferenceEquals(c, Keep) ? null : c);
+                    copy.Add(ReferenceEquals(c, Keep) ? null : c);
                 }
                 return copy;
             }
