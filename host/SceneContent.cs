@@ -416,6 +416,9 @@ namespace Host
 			{ "PrivateLessonGameEmotionManager.spineChar", "spineChar" },
 
 			// Event map, friends, player info, options, credits
+			// The event's character icons and team dots gather in one container each, outside the templates.
+			{ "JackCharacterIconBase.teamParent", "" },
+			{ "JackTeamDotBase.dotManager", "" },
 			// A friend tab's list is the scene's own list of that tab.
 			{ "FriendManager.listManager", "FriendTopManager.friendListManager" },
 			{ "FriendSearchManager.listManager", "FriendTopManager.searchListManager" },

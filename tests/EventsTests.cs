@@ -185,15 +185,25 @@ namespace Tests
 			}
 		}
 
+		// JackTop's start button (the event open, not entered) plays the event's opening story once, whose last page's tap
+		// opens the character choice: a panel a team of the master.
 		[Fact]
-		public void JackCharacterSelectBuildsTheTeamsOfTheMaster()
+		public void JackTopStartPlaysTheOpeningAndOpensTheCharacterChoice()
 		{
 			Game.Start();
-			Game.Load<JackCharacterSelectManager>(Scene.JackCharacterSelect, new JackCharacterSelectLoadParameter(2));
-			Assert.Equal(Scene.JackCharacterSelect, SceneManager.Instance.LoadingScene);
-			// The first team of the master gets its panel (a copy of the scene's teamBase), which then needs the scene's
-			// team art.
-			Assert.Contains(UnityEngine.Object.FindObjectsOfType<JackTeamPanelBase>(), p => p.name.EndsWith("(Clone)") && p.gameObject.activeSelf);
+			// Not entered yet (other tests enter the event through its requests).
+			me.JackTeamId = 0;
+			SaveManager.DeleteKey(SaveKey.JackEventFisrtShow);
+			Game.Load<JackTopManager>(Scene.JackTop);
+			Assert.True(Host.Player.Tap("startButton"));
+			// The story player, its script read, stands by on its (only) page for the tap.
+			var mode = typeof(AdvPlayer).GetField("mode", BindingFlags.Instance | BindingFlags.NonPublic);
+			var pages = typeof(AdvPlayer).GetField("enumerator", BindingFlags.Instance | BindingFlags.NonPublic);
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<AdvPlayer>() is AdvPlayer adv && pages.GetValue(adv) != null && (int)mode.GetValue(adv) == 2, 600));
+			Assert.True(Host.Player.Tap("screenButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackCharacterSelect, 600));
+			int teams = MasterBase<JackTeamMaster>.FindAll(t => t.TeamId != 0).Count();
+			Assert.Equal(teams, UnityEngine.Object.FindObjectsOfType<JackTeamPanelBase>().Count(p => p.name.EndsWith("(Clone)")));
 		}
 
 		[Fact]
