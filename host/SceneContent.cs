@@ -165,6 +165,9 @@ namespace Host
 			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
 
 			// Event map, friends, player info, options, credits
+			// A friend list is a friend tab's only where that tab holds it (FriendManager.listManager): a list of its own
+			// (the search's, the profile's) updates its rows in place.
+			{ "FriendListManager.manager", null },
 			// A friend's relation button: what a tap does, one a RelationType.
 			{ "FriendRelationButton FriendRelationSetting.Callback", new Calls("CreateRequest", "RemoveFriend", "CancelRequest", "SelectPermitOrReject") },
 			// The friend screen shows no message bar (its circle tabs have no description for one).
@@ -356,6 +359,8 @@ namespace Host
 			// Character raising, private lessons, missions
 
 			// Event map, friends, player info, options, credits
+			// A friend list outside the friend tab (the search's, the profile's) sits in no FriendManager.
+			{ "FriendScrollList FriendManager", "" },
 			// One panel an OptionCategory, in its order.
 			{ "OptionManager.groups", "OptionGamePanel OptionSoundPanel OptionLiveStagePanel OptionNotificationPanel" },
 			// A friend tab's content a FriendTopManager.Type.
@@ -574,14 +579,15 @@ namespace Host
 				var names = name.Split(' ');
 				return game.GetType(names[Math.Max(index, 0) % names.Length], true);
 			}
-			// A lookup: the class that the table names for the asked one below a component of a class ("PresentListManager ListNode").
+			// A lookup: the class that the table names for the asked one below a component of a class ("PresentListManager
+			// ListNode"; "" where written content holds none there).
 			for (Transform t = at.transform; field == null && t != null; t = t.parent)
 			{
 				foreach (var held in t.GetComponents<Component>())
 				{
 					if (classes.TryGetValue(held.GetType().Name + " " + plain(type), out name))
 					{
-						return game.GetType(name, true);
+						return name.Length == 0 ? null : game.GetType(name, true);
 					}
 				}
 			}

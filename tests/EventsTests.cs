@@ -166,27 +166,8 @@ namespace Tests
 			Assert.Equal((int)JackSceneBase.FirstShowType.EventEnd, SaveManager.GetInt(SaveKey.JackEventFisrtShow));
 		}
 
-		[Fact]
-		public void JackTopAsksForTheEvent()
-		{
-			string asked = null;
-			Game.Start();
-			Game.Server.Log = line => { if (line.Contains("/jack/top")) asked = line; };
-			try
-			{
-				var scene = Game.Load<JackTopManager>(Scene.JackTop);
-				Assert.NotNull(scene);
-				Assert.Contains("-> 200", asked);
-				Assert.True(Game.Server.State.Jack.Begun);
-			}
-			finally
-			{
-				Game.Server.Log = null;
-			}
-		}
-
-		// JackTop's start button (the event open, not entered) plays the event's opening story once, whose last page's tap
-		// opens the character choice: a panel a team of the master.
+		// JackTop (jack/top: the event open, not entered): its start button plays the event's opening story once, whose
+		// last page's tap opens the character choice: a panel a team of the master.
 		[Fact]
 		public void JackTopStartPlaysTheOpeningAndOpensTheCharacterChoice()
 		{
@@ -195,6 +176,7 @@ namespace Tests
 			me.JackTeamId = 0;
 			SaveManager.DeleteKey(SaveKey.JackEventFisrtShow);
 			Game.Load<JackTopManager>(Scene.JackTop);
+			Assert.True(Game.Server.State.Jack.Begun);
 			Assert.True(Host.Player.Tap("startButton"));
 			// The story player, its script read, stands by on its (only) page for the tap.
 			var mode = typeof(AdvPlayer).GetField("mode", BindingFlags.Instance | BindingFlags.NonPublic);
