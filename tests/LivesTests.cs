@@ -55,6 +55,18 @@ namespace Tests
 			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
 		}
 
+		// A live takes its chart's stamina, which the classes before may have spent (a user battle takes the main unit's
+		// cost): the player has rested, as the stamina's recovery over time fills it.
+		static void Rest()
+		{
+			var state = Game.Server.State;
+			lock (state)
+			{
+				Me.Stamina = Me.MaxStamina;
+				Me.StaminaTime = Game.Server.Now();
+			}
+		}
+
 		// From MyPage to the live select, then the banner (a live the server holds).
 		static void ToLiveSelectBanner(int banner)
 		{
@@ -79,6 +91,7 @@ namespace Tests
 		// The lives' banner, a chart by its difficulty tab, the first guest: the unit screen; answers the guest's name.
 		static string ToUnitSelect(int difficulty)
 		{
+			Rest();
 			ToLiveSelectBanner(0);
 			Until<SongSelectManager>();
 			ChooseDifficulty(difficulty);
@@ -143,21 +156,25 @@ namespace Tests
 			Assert.Equal(Scene.IngCharacterSelect, SceneManager.Instance.LoadingScene);
 		}
 
-		// A live chosen on song select (easy tab), with a guest and the first unit: live/start gets them; the notes come
-		// on the music's time and touches are judged by how far they are from the note (on time: Perfect; 0.12 s late:
-		// Good; 0.075 s early: Great; none: Miss) and scored from the group's appeal; at the music's end the result is
-		// sent.
+		// A live chosen on song select (easy tab), with a guest and the unit picked up (the one chosen for the last live, a
+		// versus live's too, else the first with cards): live/start gets them; the notes come on the music's time and
+		// touches are judged by how far they are from the note (on time: Perfect; 0.12 s late: Good; 0.075 s early: Great;
+		// none: Miss) and scored from the group's appeal; at the music's end the result is sent.
 		[Fact]
 		public void ALiveChosenOnSongSelectIsJudgedAndSent()
 		{
+			Download();
+			var last = global::Player.Instance.GetSession<UserUnit>(SessionKey.LiveStageUnit);
+			var units = global::Player.Instance.UserUnitList.Where(u => u.ActiveList.Any()).ToList();
+			UserUnit unit = units.FirstOrDefault(u => last != null && u.userUnitId == last.userUnitId) ?? units[0];
 			string guest = ToUnitSelect(1);
 			Assert.Contains("songTitle: First Step", Host.Player.Texts());
-			Assert.Contains("unitName: " + Me.Units[0].Name, Host.Player.Texts());
+			Assert.Contains("unitName: " + Me.Units.Single(u => u.Id == unit.userUnitId).Name, Host.Player.Texts());
 			var live = StartLive();
 			GameServer.LivePlayState play = Me.Lives.Last();
 			Assert.Equal(1, play.ChartId);
 			Assert.Equal(guest, Game.Server.State.Players.Concat(Game.Server.State.GuestUsers).Concat(Game.Server.State.Rivals).First(p => p.Id == play.GuestUserId).Name);
-			Assert.Equal(Me.Units[0].Id, play.UnitId);
+			Assert.Equal(unit.userUnitId, play.UnitId);
 			// Chart M01, easy: notes at 2.0 (left), 2.5 (right), 3.0 (left), 3.5 (right), 4.0 (left), 4.5 s (right).
 			Touch(true, 2.0f);
 			Touch(false, 2.5f);
@@ -204,6 +221,7 @@ namespace Tests
 		[Fact]
 		public void CardLimitedLiveTopStartsItsLive()
 		{
+			Rest();
 			ToLiveSelectBanner(2);
 			Until<CardLimitedLiveTopManager>();
 			Tap("startButton");
@@ -227,6 +245,7 @@ namespace Tests
 			{
 				Me.Lives.Add(new GameServer.LivePlayState { PlayId = state.NewPlayId(), ChartId = 3, Finished = true, Score = 100 });
 			}
+			Rest();
 			ToLiveSelectBanner(1);
 			Until<MultiPanicLiveTopManager>();
 			Tap("buttonBase(Clone)");
