@@ -221,6 +221,9 @@ namespace Tests
 		public void JackBattleResultCountsThePoints()
 		{
 			enter();
+			// Rested: a battle takes its stamina (earlier tests may have spent it).
+			me.Stamina = me.MaxStamina;
+			me.StaminaTime = Donuts.Common.Utility.GetUnixTime();
 			long before = me.JackEventPoint;
 			long site = attackableSite();
 			send<ResJackBattleUserPreparation>(new StringParam<long>("siteId", site));

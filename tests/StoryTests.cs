@@ -250,14 +250,20 @@ namespace Tests
 			me.Stamina = Player.Instance.GetMainUnit().GetTotalCost() - 1;
 			me.StaminaTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			int fought = me.BattleLog.Count;
-			// As an item's battle button (CollectItemInfo) loads it.
-			Game.Load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
-			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
-			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<ItemUseListPopup>() != null, 300));
-			Host.Player.Step(30);
-			Assert.Equal(fought, me.BattleLog.Count);
-			Assert.Equal(Scene.UserBattleEnemySelect, SceneManager.Instance.currentScene);
-			me.Stamina = me.MaxStamina;
+			try
+			{
+				// As an item's battle button (CollectItemInfo) loads it.
+				Game.Load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
+				Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
+				Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<ItemUseListPopup>() != null, 300));
+				Host.Player.Step(30);
+				Assert.Equal(fought, me.BattleLog.Count);
+				Assert.Equal(Scene.UserBattleEnemySelect, SceneManager.Instance.currentScene);
+			}
+			finally
+			{
+				me.Stamina = me.MaxStamina;
+			}
 			Game.ToMyPage();
 		}
 
