@@ -135,6 +135,48 @@ namespace Tests
 			return Player.Instance.UserCardList.Single(c => c.userCardId == res.userCardList[0].userCardId);
 		}
 
+		// The card list's nodes that show a card, in the list's order. The list makes only so many nodes (Nodes()): they
+		// show the first cards of its order.
+		static CardNode[] Listed()
+		{
+			return UnityEngine.Object.FindObjectsOfType<CardNode>().Where(n => n.gameObject.activeInHierarchy && n.Data != null).OrderBy(n => n.DataId).ToArray();
+		}
+
+		// How many nodes the card list makes (named by their place, under the list).
+		static int Nodes()
+		{
+			var list = UnityEngine.Object.FindObjectOfType<CardScrollList>().transform;
+			return Enumerable.Range(0, list.childCount).Count(i => int.TryParse(list.GetChild(i).name, out _));
+		}
+
+		// The card that the node of UnitEdit's card selector that holds the button shows (the node keeps it to itself).
+		static UserCard SelectorCard(UnityEngine.GameObject button)
+		{
+			var nodes = UnityEngine.Object.FindObjectsOfType<CardIconNode>();
+			for (var t = button.transform; t != null; t = t.parent)
+			{
+				var node = nodes.FirstOrDefault(n => n.transform == t);
+				if (node != null)
+				{
+					return (UserCard)typeof(CardIconNode).GetField("data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(node);
+				}
+			}
+			return null;
+		}
+
+		// Whether a unit of the player holds the card.
+		static bool InUnit(UserCard card)
+		{
+			return Player.Instance.UserUnitList.Any(u => u.GetUserCardList().Any(c => c != null && c.userCardId == card.userCardId));
+		}
+
+		// The name of the card list's node that shows the card, once it shows.
+		static string NodeOf(System.Func<UserCard, bool> which)
+		{
+			Assert.True(Host.Player.StepUntil(() => Listed().Any(n => which(n.Data.Card)), 600), "no node shows the card");
+			return Listed().First(n => which(n.Data.Card)).name;
+		}
+
 		static string Status(string label)
 		{
 			var texts = Host.Player.Texts();
@@ -166,8 +208,9 @@ namespace Tests
 		{
 			Open<IdolListSceneManager>("buttons[2]");
 			var cards = Player.Instance.UserCardList;
+			int nodes = Nodes();
 			Assert.Equal(cards.Length + "/" + Player.Instance.UserStatus.maxCardNum, Status("ไอดอลในสังกัด:").Substring("value: ".Length));
-			Assert.Equal(cards.Length, Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+			Assert.Equal(System.Math.Min(cards.Length, nodes), Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
 
 			// Sort: the list's sort button (button 1), the CP order, decided.
 			Tap("button", 1);
@@ -181,7 +224,8 @@ namespace Tests
 			LiveCardType type = dearest.Master.CardTypeMaster.LiveCardType;
 			FilterType(type);
 			Assert.Contains("label: " + MessageManager.GetMessage(MessageID.ButtonLabelFilterOn), Host.Player.Texts());
-			Assert.Equal(cards.Count(c => c.Master.CardTypeMaster.LiveCardType == type), Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+			Assert.Equal(System.Math.Min(cards.Count(c => c.Master.CardTypeMaster.LiveCardType == type), nodes), Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+			Assert.All(Listed(), n => Assert.Equal(type, n.Data.Card.Master.CardTypeMaster.LiveCardType));
 
 			// Back to all cards in the order they came.
 			FilterType(null);
@@ -189,7 +233,8 @@ namespace Tests
 			Tap("reset");
 			Tap("ok");
 			Closed<CardSortFilterPopup>();
-			Assert.Equal(cards.Length, Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+			Assert.Equal(System.Math.Min(cards.Length, nodes), Host.Player.Texts().Count(t => t.StartsWith("statusLabel: ")));
+			Assert.Equal(cards.OrderByDescending(c => c.userCardId).Take(nodes).Select(c => c.userCardId), Listed().Select(n => n.Data.Card.userCardId));
 			Game.ToMyPage();
 		}
 
@@ -205,7 +250,7 @@ namespace Tests
 			int held = Player.Instance.UserCardList.Length;
 
 			// The newest card comes first; the button group: Dormitory, Check All, Dormitory In.
-			Tap("0");
+			Tap(NodeOf(c => c.userCardId == card.userCardId));
 			Assert.Equal("value: 1/30", Status("ไอดอลที่เลือก:"));
 			Tap("CommandButton(Clone)", 2);
 			Tap("moveButton", 0);
@@ -213,7 +258,7 @@ namespace Tests
 			GameServer.DormitoryState dormitory = Me.Dormitories.Single(d => d.Id == 1);
 			Shown<SimplePopup>();
 			Tap("CanvasButton");
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/100"), 600));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/" + Player.Instance.UserStatus.maxCardNum), 600));
 			Assert.Contains(dormitory.Cards, c => c.UserCardId == card.userCardId);
 			Assert.DoesNotContain(Player.Instance.UserCardList, c => c.userCardId == card.userCardId);
 			Closed<DormitoryListPopup>();
@@ -259,21 +304,33 @@ namespace Tests
 			UserCard card = Player.Instance.UserCardList.Single(c => c.userCardId == third);
 			Assert.Contains("unitId: " + unit.Name, Host.Player.Texts());
 			Assert.Contains("cardName: " + card.Master.CardName, Host.Player.Texts());
-			string total = "hp: " + Player.Instance.UserUnitList.First(u => u.IsMain).GetUserCardList().Where(c => c != null).Sum(c => c.hp);
+			// The status counts the cards' HP with their characters' effect when the screen's toggle says so.
+			bool ing = SaveManager.GetBool(SaveKey.UnitEditIsIng);
+			string total = "hp: " + Player.Instance.UserUnitList.First(u => u.IsMain).GetUserCardList().Where(c => c != null).Sum(c => c.GetHP(ing));
 			Assert.Contains(total, Host.Player.Texts());
 
-			// The slots' buttons follow the selector list's filter, sort and node buttons: the first group's third slot.
-			Tap("button", 5);
+			// The first group's third slot.
+			System.Func<UnityEngine.GameObject, bool> slot = o => In("groups[0]")(o) && In("cards[2]")(o);
+			Tap("button", slot);
 			Tap("removeButton");
 			Tap("decideButton");
 			Assert.DoesNotContain(total, Host.Player.Texts());
 			Tap("saveButton");
 			Assert.True(Host.Player.StepUntil(() => unit.Slots[(1, 3)] == 0, 600));
 
-			// The selector lists the player's cards; the removed one is picked and decided.
-			Tap("button", 5);
-			Tap("button", o => o.GetComponentInParent<CardIconNode>() != null && o.transform.parent.parent.GetComponentsInChildren<UnityEngine.UI.Text>()
-				.Any(t => t.name == "statusValue" && t.text.EndsWith("\n" + card.Master.Cost)) && o.transform.parent.parent.name != "nodeBase");
+			// The selector lists the player's cards, a row more as it scrolls down (the rows in view); it is scrolled until
+			// the removed card shows, which is picked and decided.
+			Tap("button", slot);
+			System.Func<UnityEngine.GameObject, bool> removed = o => SelectorCard(o)?.userCardId == third;
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<CardIconNode>().Any(n => SelectorCard(n.gameObject) != null), 600));
+			for (int i = 0; i < Player.Instance.UserCardList.Length && Index("button", removed) < 0; i++)
+			{
+				Assert.True(Host.Player.Drag("listManager/scrollRect", 0, 100));
+				Host.Player.Step();
+			}
+			// A node made as the list moves on (in the frame's late update) starts on the next frame, binding its button.
+			Host.Player.Step();
+			Tap("button", removed);
 			Tap("decideButton");
 			Assert.Contains(total, Host.Player.Texts());
 			Tap("saveButton");
@@ -295,22 +352,31 @@ namespace Tests
 			int held = Player.Instance.UserCardList.Length;
 
 			// The newest card first: chosen, its price (rarity 1: (10 + level 1) * 50 / 10) shown.
-			Tap("0");
+			Tap(NodeOf(c => c.userCardId == card.userCardId));
 			Assert.Contains("gold: 55", Host.Player.Texts());
 			Assert.Equal("value: 55", Status("ราคารวม:"));
 			// The button group: Unit Edit, Check All, Sell; then the popup's Yes.
 			Tap("CommandButton(Clone)", 2);
 			Shown<SimplePopup>();
 			Tap("CanvasButton");
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/100"), 600));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("value: " + (held - 1) + "/" + Player.Instance.UserStatus.maxCardNum), 600));
 			Assert.DoesNotContain(Me.Cards, c => c.UserCardId == card.userCardId);
 			Assert.Equal(money + 55, Me.Money);
 			Assert.Equal(Me.Money, Player.Instance.UserStatus.money);
 
-			// The starter cards are all in the main unit: tapping one picks it, but it is not chosen.
+			// The oldest cards first (the sort popup's old-to-new order; the list's sort button is button 1): the starter
+			// cards, in a unit. Tapping one picks it, but it is not chosen. Then the sort is put back.
 			Closed<SimplePopup>();
-			Tap("0");
+			Tap("button", 1);
+			Tap("button", Showing(MessageManager.GetMessage(MessageID.SortOrderOld)));
+			Tap("ok");
+			Closed<CardSortFilterPopup>();
+			Tap(NodeOf(InUnit));
 			Assert.Equal("value: 0", Status("ไอดอลที่เลือก:"));
+			Tap("button", 1);
+			Tap("reset");
+			Tap("ok");
+			Closed<CardSortFilterPopup>();
 			Game.ToMyPage();
 		}
 
