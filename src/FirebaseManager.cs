@@ -48,6 +48,17 @@ public class FirebaseManager : SingletonMonoBehaviour<FirebaseManager>
 	}
 
 	/// <summary>
+	/// Runs the action in Update, on the main thread: what a Firebase task's continuation does with the screen.
+	/// </summary>
+	public void RunOnMainThread(Action action)
+	{
+		lock (mainThreadActions)
+		{
+			mainThreadActions.Enqueue(action);
+		}
+	}
+
+	/// <summary>
 	/// The connection ends on every outcome; the callback runs only after a successful sign-in.
 	/// </summary>
 	void onSignedIn(Task<FirebaseUser> task, string name, Action callback)

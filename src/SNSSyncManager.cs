@@ -67,8 +67,7 @@ public class SNSSyncManager : SceneBase
             SignInFirebase(
                 token: res.customToken,
                 Callback: ()=> {
-                    // Runs on the sign-in task's continuation, not necessarily the Unity main
-                    // thread.
+                    // Runs on the main thread, handed back from the sign-in task's continuation.
                     Initialize();
                     startTask();
                 }
@@ -245,9 +244,8 @@ public class SNSSyncManager : SceneBase
         if (user != null)
         {
             StartConnection();
-            // ContinueWith may run off the main thread, so UI calls inside rely on the popup and
-            // blocker tolerating that.
-            user.UnlinkAsync(provider).ContinueWith(task => {
+            // ContinueWith runs off the main thread; what it does with the screen is handed back to it.
+            user.UnlinkAsync(provider).ContinueWith(task => FirebaseManager.Instance.RunOnMainThread(() => {
                 if (task.IsFaulted || task.IsCanceled)
                 {
                     Debug.LogError("UnlinkAsync encountered an error: " + task.Exception);
@@ -261,7 +259,7 @@ public class SNSSyncManager : SceneBase
                     newUser.DisplayName, newUser.UserId);
                 SuccessfulUnSync(provider);
                 FinishConnection();
-            });
+            }));
         }
         else
         {
@@ -290,7 +288,7 @@ public class SNSSyncManager : SceneBase
     {
         FirebaseAuth auth = FirebaseAuth.DefaultInstance;
 
-        auth.SignInWithCustomTokenAsync(token).ContinueWith(task => {
+        auth.SignInWithCustomTokenAsync(token).ContinueWith(task => FirebaseManager.Instance.RunOnMainThread(() => {
             if (task.IsCanceled)
             {
                 Debug.LogError("SignInWithCustomAsync was canceled.");
@@ -312,7 +310,7 @@ public class SNSSyncManager : SceneBase
             // fails.
             if (Callback != null) { Callback(); }
             FinishConnection();
-        });
+        }));
 
     }
 
@@ -375,7 +373,7 @@ public class SNSSyncManager : SceneBase
         if (auth.CurrentUser != null)
         {
             StartConnection();
-            auth.CurrentUser.LinkWithCredentialAsync(credential).ContinueWith(task => {
+            auth.CurrentUser.LinkWithCredentialAsync(credential).ContinueWith(task => FirebaseManager.Instance.RunOnMainThread(() => {
                 if (task.IsCanceled)
                 {
 
@@ -408,7 +406,7 @@ public class SNSSyncManager : SceneBase
                     newUser.DisplayName, newUser.UserId);
                 SuccessfulSync(FacebookId);
                 FinishConnection();
-            });
+            }));
         }
         else
         {

@@ -72,6 +72,9 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
 
 	void Start()
 	{
+		// A scene loaded becomes the active one: what it makes while it loads (a scenario player, a popup) belongs to it,
+		// not to the scene on screen that LoadComplete unloads.
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => UnityEngine.SceneManagement.SceneManager.SetActiveScene(scene);
 		IsReady = true;
 	}
 

@@ -554,8 +554,8 @@ public class TitleManager : SceneBase
     {
         SingletonMonoBehaviour<FirebaseManager>.Instance.StartConnection();
         string token = String.Empty;
-        // Passing true forces a token refresh. The continuation may run off the Unity main thread.
-        SingletonMonoBehaviour<FirebaseManager>.Instance.GetCurrentUser().TokenAsync(true).ContinueWith(task => {
+        // Passing true forces a token refresh. The continuation hands its work back to the main thread.
+        SingletonMonoBehaviour<FirebaseManager>.Instance.GetCurrentUser().TokenAsync(true).ContinueWith(task => SingletonMonoBehaviour<FirebaseManager>.Instance.RunOnMainThread(() => {
             if (task.IsCanceled)
             {
                 Debug.LogError("GetToken was successed.");
@@ -600,7 +600,7 @@ public class TitleManager : SceneBase
                 setUUID();
             };
             StartCoroutine(req.Connect());
-        });
+        }));
     }
 
     public void ConnectSNS()
@@ -619,7 +619,7 @@ public class TitleManager : SceneBase
         string token = String.Empty;
         // Same token fetch as CheckUserID; the UUID was already cleared above, and the transfer
         // pair then follows the ConnectInherit pattern.
-        SingletonMonoBehaviour<FirebaseManager>.Instance.GetCurrentUser().TokenAsync(true).ContinueWith(task => {
+        SingletonMonoBehaviour<FirebaseManager>.Instance.GetCurrentUser().TokenAsync(true).ContinueWith(task => SingletonMonoBehaviour<FirebaseManager>.Instance.RunOnMainThread(() => {
             if (task.IsCanceled)
             {
                 Debug.LogError("GetToken was successed.");
@@ -660,7 +660,7 @@ public class TitleManager : SceneBase
                 setUUID();
             };
             StartCoroutine(req.Connect());
-        });
+        }));
     }
     #endregion //SNS_Method
 }

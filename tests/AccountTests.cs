@@ -76,7 +76,8 @@ namespace Tests
 			return popup.gameObject.activeInHierarchy && background != null && background.gameObject.activeInHierarchy;
 		}
 
-		// Taps the scenario on screen through (a page a tap) until the condition holds.
+		// Taps the scenario on screen through (a page a tap, when the game takes input: not while the scenario loads)
+		// until the condition holds.
 		static bool tapThroughScenario(Func<bool> until)
 		{
 			return Host.Player.StepUntil(() =>
@@ -85,7 +86,10 @@ namespace Tests
 				{
 					return true;
 				}
-				Host.Player.Tap("screenButton");
+				if (!InputBlocker.Instance.gameObject.activeSelf)
+				{
+					Host.Player.Tap("screenButton");
+				}
 				return false;
 			}, 1200);
 		}
@@ -166,6 +170,7 @@ namespace Tests
 		{
 			Game.Start();
 			var me = Game.Server.State.Players.Single();
+			var before = Game.Server.State.Players.ToList();
 			Game.Server.State.NewPlayerTutorial = true;
 			GameServer.PlayerState fresh = null;
 			try
@@ -225,17 +230,18 @@ namespace Tests
 			}
 			finally
 			{
+				// Back to the device's own account from whatever step the test stopped at (a load under way ends first;
+				// what is left on screen goes with the title's load): the title's transfer takes the account back, and
+				// only then is the new player removed.
 				Game.Server.State.NewPlayerTutorial = false;
-				if (fresh != null)
-				{
-					Game.Server.State.RemovePlayer(fresh);
-				}
-				// Back to the device's own account: the tutorial is left where it stands (a player can't leave it, so
-				// its scenario's input block is lifted), the title's transfer takes the account back.
-				InputBlocker.Instance.ForceRelease();
+				Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == SceneManager.Instance.currentScene, 900);
 				openTitleMenu();
 				transfer(me.UserCode, me.Password);
-				Host.Player.StepUntil(() => ApiClient.Instance.UserId == me.Id && SceneManager.Instance.currentScene == Scene.MyPage, 900);
+				Assert.True(Host.Player.StepUntil(() => ApiClient.Instance.UserId == me.Id && SceneManager.Instance.currentScene == Scene.MyPage, 900));
+				foreach (var made in Game.Server.State.Players.Except(before).ToList())
+				{
+					Game.Server.State.RemovePlayer(made);
+				}
 			}
 			Assert.False(TutorialManager.Instance.InTutorial);
 		}
@@ -296,13 +302,18 @@ namespace Tests
 			Assert.True(tap("present"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Present));
 
+			// The character on the page is the profile card's; a tap brings one of its tap lines (MessageType.Tap).
 			myPage();
-			Assert.True(tap("Character1"));
-			Assert.Contains("message: Hm? What is it?", Host.Player.Texts());
+			var me = Game.Server.State.Players.Single();
+			long character = Game.Server.Master.CharacterOf(me.ProfileCardId);
+			var lines = Game.Server.Master.Voices(character).Where(v => v.Type == (long)MyPageChara.MessageType.Tap).Select(v => "message: " + v.Message);
+			Assert.True(tap("Character" + character));
+			Assert.Contains(Host.Player.Texts(), lines.Contains);
 
 			Assert.True(tap("menu"));
 			Assert.True(tap("buttons[3]"));
-			Assert.True(Host.Player.StepUntil(() => shows("Dormitory 1"), 300));
+			// The player's dormitories as the server holds them (dormitory/list makes the first; a player may rename it).
+			Assert.True(Host.Player.StepUntil(() => me.Dormitories.Count > 0 && shows(me.Dormitories[0].Name), 300));
 
 			myPage();
 			Assert.True(tap("menu"));

@@ -48,6 +48,17 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
 
+        // Raised once a scene has loaded (its root's Awake done, its Start not yet run).
+        public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        // Objects made from now on belong to the scene; answers false for a scene not loaded.
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scenes.Exists(s => s.handle == scene.handle)) return false;
+            active = scene;
+            return true;
+        }
+
         // The load happens at the start of the next frame (EnginePlayer.Step), as in Unity.
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
@@ -99,6 +110,7 @@ namespace UnityEngine.SceneManagement
                 }
                 if (mode == LoadSceneMode.Additive) active = previous;
                 op.SetDone();
+                sceneLoaded?.Invoke(scene, mode);
             }
         }
 
