@@ -60,13 +60,13 @@ namespace Tests
 		}
 
 		// A SimplePopup's buttons: the first (Yes, Decide, OK) and its copy (No, Cancel); their prefab wires the
-		// button's click to CanvasButton.OnClick, which this sends as that wiring would, once the popup before it has
-		// closed and this one has slid in.
+		// button's click to CanvasButton.OnClick, which this sends as that wiring would (to the popup's own button, not
+		// another part's of that name), once the popup before it has closed and this one has slid in.
 		static void answer(bool first)
 		{
 			bool sent = false;
 			Assert.True(free() && Host.Player.StepUntil(() => sent || (UnityEngine.Object.FindObjectsOfType<SimplePopup>().Count(shown) == 1
-				&& (sent = Host.Player.Send(first ? "CanvasButton" : "CanvasButton(Clone)", "OnClick"))), 600));
+				&& (sent = Host.Player.Send(first ? "SimplePopup/CanvasButton" : "SimplePopup/CanvasButton(Clone)", "OnClick"))), 600));
 		}
 
 		// A popup on screen: one that has closed keeps no background.
