@@ -138,7 +138,8 @@ namespace Host
 		}
 
 		// From the boot scene to Title, then as a player does: the title's fade ends, the start button is tapped, the
-		// game signs up (or logs in) against the server and loads MyPage. Answers whether MyPage was reached.
+		// game signs up (or logs in) against the server, a new player plays the tutorial, and MyPage loads (after the
+		// day's login bonus). Answers whether MyPage was reached.
 		public static bool PlayToMyPage()
 		{
 			StepUntil(() => UnityEngine.Object.FindObjectOfType<Boot>() != null, 10);
@@ -146,11 +147,23 @@ namespace Host
 			StepUntil(() => SceneManager.Instance.currentScene == Scene.Title);
 			Send("OnFadeComplete");
 			Tap("startButton");
-			StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LoginBonus || SceneManager.Instance.currentScene == Scene.MyPage, 600);
+			StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LoginBonus || at(Scene.MyPage)
+				|| (at(Scene.Download) && TutorialManager.Instance.InTutorial), 600);
+			if (at(Scene.Download))
+			{
+				// A new player meets the tutorial first; the MyPage that ends it brings the day's login bonus.
+				if (!PlayTutorial(TutorialName))
+				{
+					return false;
+				}
+				StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LoginBonus
+					|| UnityEngine.Object.FindObjectsOfType<MyPageManager>().Any(m => m.DidFinishLoad), 600);
+			}
 			if (SceneManager.Instance.LoadingScene == Scene.LoginBonus)
 			{
 				// The day's login bonus comes first: its reward popup is closed, then the screen is tapped on.
-				StepUntil(() => UnityEngine.Object.FindObjectOfType<AchieveRewardPopup>() != null);
+				StepUntil(() => UnityEngine.Object.FindObjectsOfType<LoginBonusManager>().Any(m => m.DidFinishLoad)
+					&& UnityEngine.Object.FindObjectOfType<AchieveRewardPopup>() != null);
 				Step(30);
 				Tap("Background");
 				Step(30);
@@ -166,6 +179,165 @@ namespace Host
 				CloseWebView();
 			}
 			return true;
+		}
+
+		// The name that the start types in for a new player.
+		public const string TutorialName = "Producer";
+
+		// A new player's tutorial as a player plays it, from the download screen's pick (where a new player's
+		// first start meets it) to MyPage: each step's scenario tapped through, the favourite character, the title
+		// again, the name typed, the type (the second), the map's area and story, the unit edit's auto edit, the boss
+		// battle, a live on the first chart with the first guest (no touch), the gacha's banner (answering the
+		// draw's popups), then MyPage's button. Answers whether the tutorial's end asked for MyPage (which may
+		// bring the day's login bonus first).
+		public static bool PlayTutorial(string name)
+		{
+			var download = UnityEngine.Object.FindObjectOfType<DownloadManager>();
+			Func<bool>[] steps = {
+				// The pick (its scenario first), then its scenario and the title again (at once if the download has
+				// finished, else when it has: OK, finish).
+				() => TapThroughScenario(() => download.transform.localPosition.y == 0) && Send("Decide") && Answer(true),
+				() => TapThroughScenario(() => at(Scene.Title) || shows(MessageID.DownloadComplete)),
+				() => at(Scene.Title) || (Answer(true) && StepUntil(() => Buttons().Contains("finishButton"), 300)
+					&& Tap("finishButton") && reaches(Scene.Title)),
+				// The start; a device whose downloaded files are missing is asked to repair them first (OK).
+				() => Send("OnFadeComplete") && Tap("startButton")
+					&& StepUntil(() => at(Scene.Tutorial) || shows(MessageID.RepairResources), 900),
+				() => (!shows(MessageID.RepairResources) || Answer(true)) && reaches(Scene.Tutorial),
+				// The prologue, the name, the type scenario, the type, the map.
+				() => TapThroughScenario(() => shows(MessageID.TutorialSetName)) && PopupsSettled()
+					&& TypeText("inputField", name) && Send("decisionButton", "OnClick") && Answer(true),
+				() => TapThroughScenario(() => Buttons().Contains("typeUnits[2]")) && Tap("typeUnits[2]")
+					&& StepUntil(() => shows(MessageID.ButtonLabelDecide), 300),
+				() => PopupsSettled() && Send("decisionButton", "OnClick") && Answer(true)
+					&& TapThroughScenario(() => at(Scene.Map)),
+				() => PlayScenario() && Tap("mapPanel/cityBase(Clone)/button") && PlayScenario() && Tap("nodes[0]/button"),
+				() => reaches(Scene.PreBossBattle) && PlayScenario() && Tap("unitEditButton"),
+				() => reaches(Scene.UnitEdit) && PlayScenario() && Tap("autoEditButton") && Tap("balanceButton")
+					&& PlayScenario() && Tap("saveBackButton"),
+				() => reaches(Scene.PreBossBattle) && PlayScenario() && Tap("battleButton"),
+				// The battle plays to its end (no skip in the tutorial), which a tap closes.
+				() => reaches(Scene.Battle) && StepUntil(() => Objects("ssBattleEnd").Any()) && tapScreen(),
+				() => reaches(Scene.BattleResult) && PlayScenario() && Tap("CommandButton(Clone)"),
+				// The chart node's tap (its prefab wires its button to OnTap), the first guest, the unit's start.
+				() => reaches(Scene.SongSelect) && PlayScenario() && Send("nodeBase(Clone)", "OnTap"),
+				() => reaches(Scene.GuestSelect) && PlayScenario() && Tap("0"),
+				() => reaches(Scene.LiveStageUnitSelect) && PlayScenario() && Tap("start") && PlayScenario(),
+				// The result's parts: each a scenario, then the tap (the screen's button, wired to OnTapNext) once its
+				// prompt blinks.
+				() => reaches(Scene.LiveStageResult) && StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Gacha
+					|| (scenarioOn() ? tapScenario() : blinking() && Send("OnTapNext") && false)),
+				// The draw's last card hovers until its end (its clip's event: finish).
+				() => reaches(Scene.Gacha) && PlayScenario() && Tap("banner") && Answer(true)
+					&& StepUntil(() => UnityEngine.Object.FindObjectsOfType<Hoverer>().Any(h => h.OnFinish != null)) && Send("finish"),
+				// The cards show (input blocked till then), then their popups (a rare card's share: OK), then MyPage's
+				// button: the tutorial's last scenario, its end.
+				() => reaches(Scene.GachaResult) && PlayScenario() && StepUntil(() => popupShown() ? Answer(true) && false
+					: !InputBlocker.Instance.gameObject.activeSelf),
+				() => Tap("mypageButton") && PlayScenario() && StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 900),
+			};
+			return steps.All(step => step());
+		}
+
+		static bool at(Scene scene)
+		{
+			return SceneManager.Instance.currentScene == scene;
+		}
+
+		static bool blinking()
+		{
+			return UnityEngine.Object.FindObjectsOfType<AdditiveBlinkerBase>().Any(b => b.gameObject.activeInHierarchy);
+		}
+
+		static bool popupShown()
+		{
+			return UnityEngine.Object.FindObjectsOfType<SimplePopup>().Any(shown);
+		}
+
+		static bool shows(MessageID text)
+		{
+			return Texts().Any(t => t.EndsWith(": " + MessageManager.GetMessage(text)));
+		}
+
+		static bool reaches(Scene scene)
+		{
+			return StepUntil(() => SceneManager.Instance.currentScene == scene && SceneManager.Instance.LoadingScene == scene, 900);
+		}
+
+		static bool tapScreen()
+		{
+			TapScreen();
+			return true;
+		}
+
+		// A scenario that plays: its player has not reached its end (one that its caller keeps stays on screen,
+		// finished).
+		static bool scenarioOn()
+		{
+			return UnityEngine.Object.FindObjectsOfType<AdvPlayer>().Any(p => !(bool)advFinished.GetValue(p));
+		}
+
+		static readonly FieldInfo advFinished = typeof(AdvPlayer).GetField("isFinished", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// A tap on the scenario's page once the game takes input (not while the scenario loads).
+		static bool tapScenario()
+		{
+			if (!InputBlocker.Instance.gameObject.activeSelf)
+			{
+				Tap("screenButton");
+			}
+			return false;
+		}
+
+		// Taps the scenario on screen a page at a time until `until` holds.
+		public static bool TapThroughScenario(Func<bool> until)
+		{
+			return StepUntil(() => until() || tapScenario(), 1200);
+		}
+
+		// The scenario that a step plays, once it shows, tapped through to its end.
+		public static bool PlayScenario()
+		{
+			return StepUntil(scenarioOn, 300) && TapThroughScenario(() => !scenarioOn());
+		}
+
+		// Whether the popups on screen have slid in or out (the game blocks their buttons until then).
+		public static bool PopupsSettled()
+		{
+			return StepUntil(() => !UnityEngine.Object.FindObjectsOfType<iTween>().Any(t => inPopup(t.transform)), 600);
+		}
+
+		static bool inPopup(Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				foreach (var part in t.GetComponents<MonoBehaviour>())
+				{
+					for (Type type = part.GetType(); type != null; type = type.BaseType)
+					{
+						if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(BasePopUp<>))
+						{
+							return true;
+						}
+					}
+				}
+			}
+			return false;
+		}
+
+		// Answers the one popup on screen, once it has slid in, with its first button (Yes, OK) or its second.
+		public static bool Answer(bool first)
+		{
+			bool sent = false;
+			return StepUntil(() => sent || (UnityEngine.Object.FindObjectsOfType<SimplePopup>().Count(shown) == 1 && PopupsSettled()
+				&& (sent = Send(first ? "SimplePopup/CanvasButton" : "SimplePopup/CanvasButton(Clone)", "OnClick"))), 600);
+		}
+
+		// A popup on screen: one that has closed keeps no background.
+		static bool shown(SimplePopup popup)
+		{
+			var background = popup.transform.Find("Background");
+			return popup.gameObject.activeInHierarchy && background != null && background.gameObject.activeInHierarchy;
 		}
 
 		// Presses the close button of the web view that the device shows (news, help); answers whether one was open.

@@ -5,7 +5,7 @@ using System.Linq;
 namespace Host
 {
 	// The start: runs the game-server stand-in on this machine, points the game at it, boots the game to Title, logs
-	// in and goes on to MyPage as a player would, then takes typed commands (one a line) so that each screen can be reached and used:
+	// in (a new player plays the tutorial first) and goes on to MyPage as a player would, then takes typed commands (one a line) so that each screen can be reached and used:
 	//   load SCENE [PARAMETER VALUES...]
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)

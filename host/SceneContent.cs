@@ -131,10 +131,13 @@ namespace Host
 			{ "DownloadCharaPanel Data.CharacterId", 1 },
 
 			// Story map, battles, user battles, episodes
+			// A battle number's first digit, whose end calls back once every digit has been shown (a frame each), plays on.
+			{ "BattleSpriteString.spriteList[0] SsAnimation.EndFrame", 10 },
 
 			// Idols, units, selling, library, items, presents
-			// UnitEdit's save button is off until something is changed.
+			// UnitEdit's save buttons are off until something is changed.
 			{ "UnitEditManager.saveButton Selectable.m_Interactable", false },
+			{ "UnitEditManager.saveBackButton Selectable.m_Interactable", false },
 			// The present box and UnitEdit show no message bar (their tabs have no description for one).
 			{ "PresentManager TabListSceneBase.messageBar", null },
 			{ "UnitEditManager TabListSceneBase.messageBar", null },
@@ -159,6 +162,8 @@ namespace Host
 			{ "enemyPanel PvpResultPanel.type", PvpResultPanel.Type.Enemy },
 
 			// Character raising, private lessons, missions
+			// The character select's grid: a row holds every character (the list makes the nodes of the rows in view).
+			{ "IngCharacterSelectListManager.grid GridLayoutGroup.m_ConstraintCount", 9 },
 			// Only a character's node has a detail panel (IngHomeCharacterDetailNode): the others hold none.
 			{ "IngHomeMailNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
 			{ "IngHomeScheduleNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
@@ -246,6 +251,8 @@ namespace Host
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 
 			// Story map, battles, user battles, episodes
+			// The battle's phases: each shown by the manager in its turn.
+			"BattleManager.battlePhaseList",
 
 			// Idols, units, selling, library, items, presents
 
@@ -370,12 +377,23 @@ namespace Host
 
 		// "RootClass Class.field" or "Class.field": the part that written content points it at, which something else keeps
 		// too: "field" (the part that field of a holder above keeps), "Class.field" (the part that field of that Class in
-		// the same scene keeps), "" (one part that every holder of the field shares).
+		// the same scene keeps), "" (one part that every holder of the field shares), ":other" (the one that field "other" shares).
 		static readonly Dictionary<string, string> parts = new Dictionary<string, string>
 		{
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// The unit edit's tutorial fills the screen's card panel and lifts the screen's save-and-back button above its
+			// layer.
+			{ "UnitEditTutorial.cardManager", "UnitEditManager.cardManager" },
+			{ "UnitEditTutorial.saveAndBackButton", "UnitEditManager.saveBackButton" },
 
 			// Story map, battles, user battles, episodes
+			// The battle's phases show one player and one enemy, each the other's opponent.
+			{ "BattlePhase.battlePlayer", "" },
+			{ "BattlePhase.battleEnemy", "" },
+			{ "battlePlayer Battler.opponent", ":battleEnemy" },
+			{ "battleEnemy Battler.opponent", ":battlePlayer" },
+			// The turns wait for the team change that the battlers play.
+			{ "BattleTurnPhase.ssChangeTeam", "Battler.ssChangeTeam" },
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit: each slot opens the one card selector, whose list's cards fill its "after" panel; the selector and

@@ -126,6 +126,12 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
 
 	void back(ISceneLoadParameter parameter)
 	{
+		// A scene that is left may ask to go back more than once (a save's own step and the caller's); the first stands.
+		if (loading != null)
+		{
+			UnityEngine.Debug.Log("SceneManager: already leaving for " + loading.scene);
+			return;
+		}
 		if (stack.Count == 0 && (loading ?? current).scene == Scene.MyPage)
 		{
 			UnityEngine.Debug.Log("SceneManager: no scene to go back to from MyPage");

@@ -33,65 +33,7 @@ namespace Tests
 		// A player taps once the popups on screen have slid in or out (the game blocks input until then).
 		static bool tap(string name)
 		{
-			return free() && Host.Player.Tap(name);
-		}
-
-		static bool free()
-		{
-			return Host.Player.StepUntil(() => !UnityEngine.Object.FindObjectsOfType<iTween>().Any(t => inPopup(t.transform)), 600);
-		}
-
-		static bool inPopup(UnityEngine.Transform t)
-		{
-			for (; t != null; t = t.parent)
-			{
-				foreach (var part in t.GetComponents<UnityEngine.MonoBehaviour>())
-				{
-					for (Type type = part.GetType(); type != null; type = type.BaseType)
-					{
-						if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(BasePopUp<>))
-						{
-							return true;
-						}
-					}
-				}
-			}
-			return false;
-		}
-
-		// A SimplePopup's buttons: the first (Yes, Decide, OK) and its copy (No, Cancel); their prefab wires the
-		// button's click to CanvasButton.OnClick, which this sends as that wiring would (to the popup's own button, not
-		// another part's of that name), once the popup before it has closed and this one has slid in.
-		static void answer(bool first)
-		{
-			bool sent = false;
-			Assert.True(free() && Host.Player.StepUntil(() => sent || (UnityEngine.Object.FindObjectsOfType<SimplePopup>().Count(shown) == 1
-				&& (sent = Host.Player.Send(first ? "SimplePopup/CanvasButton" : "SimplePopup/CanvasButton(Clone)", "OnClick"))), 600));
-		}
-
-		// A popup on screen: one that has closed keeps no background.
-		static bool shown(SimplePopup popup)
-		{
-			var background = popup.transform.Find("Background");
-			return popup.gameObject.activeInHierarchy && background != null && background.gameObject.activeInHierarchy;
-		}
-
-		// Taps the scenario on screen through (a page a tap, when the game takes input: not while the scenario loads)
-		// until the condition holds.
-		static bool tapThroughScenario(Func<bool> until)
-		{
-			return Host.Player.StepUntil(() =>
-			{
-				if (until())
-				{
-					return true;
-				}
-				if (!InputBlocker.Instance.gameObject.activeSelf)
-				{
-					Host.Player.Tap("screenButton");
-				}
-				return false;
-			}, 1200);
+			return Host.Player.PopupsSettled() && Host.Player.Tap(name);
 		}
 
 		// Title as a player finds it: loaded, its fade ended (the clip's event), the menu open.
@@ -109,9 +51,9 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelIdPassword), 300));
 			Assert.True(tap(MessageManager.GetMessage(MessageID.ButtonLabelIdPassword)));
 			Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelDecide), 300));
-			Assert.True(free() && Host.Player.TypeText("InputFieldEvent[0]", code));
+			Assert.True(Host.Player.PopupsSettled() && Host.Player.TypeText("InputFieldEvent[0]", code));
 			Assert.True(Host.Player.TypeText("InputFieldEvent[1]", password));
-			answer(true);
+			Assert.True(Host.Player.Answer(true));
 		}
 
 		// The start button; a device whose downloaded files are missing is asked to repair them first (OK).
@@ -121,7 +63,7 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => until() || shows(MessageManager.GetMessage(MessageID.RepairResources)), 900));
 			if (!until())
 			{
-				answer(true);
+				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.StepUntil(until, 900));
 			}
 		}
@@ -153,7 +95,7 @@ namespace Tests
 			transfer(player.UserCode, "wrong password");
 			Assert.True(Host.Player.StepUntil(() => shows("The ID or the password is wrong."), 300));
 			Assert.Equal(oldKey, player.Uuid);
-			answer(true);
+			Assert.True(Host.Player.Answer(true));
 			Assert.True(requestSucceeds());
 
 			Assert.True(tap("menuButton"));
@@ -162,78 +104,47 @@ namespace Tests
 			Assert.True(requestSucceeds());
 		}
 
-		// A new player (the server puts new players in the tutorial) signs up from the title menu's "new game" and is
-		// taken through the tutorial: the favourite character picked on the download screen, the prologue, the name
-		// typed, the type chosen, then the tutorial's map. The device then goes back to its own account.
+		// A new player signs up from the title menu's "new game" and is taken through the tutorial, played as the start
+		// plays it for a new data folder (Host.Player.PlayTutorial): the favourite character picked on the download
+		// screen, the prologue, the name typed, the type, the map's story 0 and its boss battle after the unit edit, a
+		// live, a free draw of the tutorial's gacha, then tutorial/end and MyPage. The device then goes back to its own
+		// account, which is not sent through the tutorial again.
 		[Fact]
-		public void TutorialTakesANewPlayerFromThePickToTheMap()
+		public void TutorialTakesANewPlayerThroughToMyPage()
 		{
 			Game.Start();
-			var me = Game.Server.State.Players.Single();
+			var me = Game.Server.State.Players.First(p => p.Id == ApiClient.Instance.UserId);
 			var before = Game.Server.State.Players.ToList();
-			Game.Server.State.NewPlayerTutorial = true;
-			GameServer.PlayerState fresh = null;
+			// The end of the start's own tutorial is reported once, to the next download screen (which would take this
+			// player to MyPage at once); it is taken, as the app's restart would drop it.
+			_ = TutorialManager.Instance.JustFinished;
 			try
 			{
 				openTitleMenu();
 				Assert.True(tap("newButton"));
 				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.StartNewGame), 300));
-				answer(true);
+				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.LastConfirm), 300));
-				answer(true);
+				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Download, 900));
-				fresh = Game.Server.State.Players.Single(p => p != me);
+				var fresh = Game.Server.State.Players.Single(p => !before.Contains(p));
 				Assert.True(TutorialManager.Instance.InTutorial);
 
-				// The pick's scenario (the screen comes back when it ends), the screen's decide (wired in the scene), Yes.
-				var download = UnityEngine.Object.FindObjectsOfType<DownloadManager>().Last();
-				Assert.True(tapThroughScenario(() => download.transform.localPosition.y == 0));
-				Assert.True(free() && Host.Player.Send("Decide"));
-				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
-				answer(true);
-				Assert.True(Host.Player.StepUntil(() => fresh.Cards.Count == 4, 300));
-				Assert.Equal(1, Game.Server.Master.CharacterOf(fresh.Cards.Last().CardId));
-				// Its scenario, then the title again (at once if the download has finished, else when it has: OK, finish):
-				// the next login brings the next step.
-				string complete = MessageManager.GetMessage(MessageID.DownloadComplete);
-				Assert.True(tapThroughScenario(() => SceneManager.Instance.currentScene == Scene.Title || shows(complete)));
-				if (SceneManager.Instance.currentScene != Scene.Title)
-				{
-					answer(true);
-					Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("finishButton"), 300));
-					Assert.True(tap("finishButton"));
-					Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Title, 600));
-				}
-				Assert.True(Host.Player.Send("OnFadeComplete"));
-				tapStart(() => SceneManager.Instance.currentScene == Scene.Tutorial);
-
-				// The prologue, then the name.
-				Assert.True(tapThroughScenario(() => showsLabel(MessageID.TutorialSetName)));
-				Assert.True(free() && Host.Player.TypeText("inputField", "Taro"));
-				Assert.True(Host.Player.Send("decisionButton", "OnClick"));
-				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
-				answer(true);
-				Assert.True(Host.Player.StepUntil(() => fresh.Name == "Taro", 300));
-
-				// The type scenario, then the type (the second) and its confirmation.
-				Assert.True(tapThroughScenario(() => Host.Player.Buttons().Contains("typeUnits[2]")));
-				Assert.True(tap("typeUnits[2]"));
-				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelDecide), 300));
-				Assert.True(free() && Host.Player.Send("decisionButton", "OnClick"));
-				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
-				answer(true);
-				Assert.True(tapThroughScenario(() => SceneManager.Instance.currentScene == Scene.Map));
+				Assert.True(Host.Player.PlayTutorial("Taro"));
+				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LoginBonus || UnityEngine.Object.FindObjectsOfType<MyPageManager>().Any(m => m.DidFinishLoad), 600));
+				Assert.Equal(1, Game.Server.Master.CharacterOf(fresh.Cards[3].CardId));
+				Assert.Equal("Taro", fresh.Name);
 				Assert.Equal(2, fresh.TypeId);
-				Assert.Equal(3, fresh.TutorialStep);
-				Assert.True(TutorialManager.Instance.InTutorial);
-				Assert.Equal(TutorialKind.SelectType, TutorialManager.Instance.Kind);
+				Assert.Single(fresh.Lives);
+				Assert.Equal(4 + 10, fresh.Cards.Count);
+				Assert.False(fresh.InTutorial);
+				Assert.False(TutorialManager.Instance.InTutorial);
 			}
 			finally
 			{
 				// Back to the device's own account from whatever step the test stopped at (a load under way ends first;
 				// what is left on screen goes with the title's load): the title's transfer takes the account back, and
 				// only then is the new player removed.
-				Game.Server.State.NewPlayerTutorial = false;
 				Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == SceneManager.Instance.currentScene, 900);
 				openTitleMenu();
 				transfer(me.UserCode, me.Password);
@@ -242,6 +153,8 @@ namespace Tests
 				{
 					Game.Server.State.RemovePlayer(made);
 				}
+				// The unit of the new player's live stays in the app's session (the next live's pick) until a restart.
+				global::Player.Instance.DeleteSession(SessionKey.LiveStageUnit);
 			}
 			Assert.False(TutorialManager.Instance.InTutorial);
 		}
@@ -340,12 +253,12 @@ namespace Tests
 			{
 				Assert.True(tap("FacebookBtn"));
 				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelNo), 300));
-				answer(false);
+				Assert.True(Host.Player.Answer(false));
 				Assert.True(Host.Player.StepUntil(() => !showsLabel(MessageID.ButtonLabelNo), 300));
 
 				Assert.True(tap("FacebookBtn"));
 				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
-				answer(true);
+				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.StepUntil(() => !showsLabel(MessageID.ButtonLabelYes), 300));
 				Assert.Contains("facebookText: ยังไม่ได้เชื่อมต่อไอดี", Host.Player.Texts());
 				Assert.DoesNotContain(user.ProviderData, p => p.ProviderId == "facebook.com");
@@ -353,7 +266,7 @@ namespace Tests
 				Facebook.Unity.FB.TestAccessToken = new Facebook.Unity.AccessToken("fb-token", "fb-user", DateTime.Now.AddDays(1), new[] { "public_profile" });
 				Assert.True(tap("FacebookBtn"));
 				Assert.True(Host.Player.StepUntil(() => showsLabel(MessageID.ButtonLabelYes), 300));
-				answer(true);
+				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.StepUntil(() => shows("ซิงค์ข้อมูลเรียบร้อย"), 600));
 				Assert.Contains(user.ProviderData, p => p.ProviderId == "facebook.com");
 				Assert.DoesNotContain("facebookText: ยังไม่ได้เชื่อมต่อไอดี", Host.Player.Texts());

@@ -217,10 +217,10 @@ namespace Tests
 			Assert.Equal(segment(1).Length, nodes().Length);
 			Assert.True(tap("buttons[1]"));
 			Host.Player.Step(5);
-			Assert.Single(nodes());
-			// The node's tap opens the detail panel of its character.
+			Assert.Equal(segment(2).Length, nodes().Length);
+			// A node's tap opens the detail panel of its character.
 			Assert.True(tap(nodes()[0].name + "/button"));
-			Assert.True(Host.Player.StepUntil(() => shows("characterName: " + segment(2).Single()), 60));
+			Assert.True(Host.Player.StepUntil(() => segment(2).Any(name => shows("characterName: " + name)), 60));
 		}
 
 		// The lesson popup opens from a character's detail; its difficulty and lesson start the tap lesson, where the

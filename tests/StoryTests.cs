@@ -43,6 +43,15 @@ namespace Tests
 			playNewAreaClip();
 		}
 
+		// A tap skips the battle to its end phase (the win or loss shown), which the next tap closes.
+		static void tapToTheEnd()
+		{
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Battle && SceneManager.Instance.LoadingScene == Scene.Battle, 300));
+			Host.Player.TapScreen();
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("ssBattleEnd").Any(), 300));
+			Host.Player.TapScreen();
+		}
+
 		static bool reaches(Scene scene)
 		{
 			return Host.Player.StepUntil(() => SceneManager.Instance.currentScene == scene && SceneManager.Instance.LoadingScene == scene, 600);
@@ -176,14 +185,11 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => (battle = UnityEngine.Object.FindObjectsOfType<BattleManager>().Skip(before).LastOrDefault()) != null && battle.DidFinishLoad, 300));
 			Assert.Equal(me.MaxStamina - GameServer.Handlers.StoryBattleCost, me.Stamina);
 			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
-			// The opening and the versus clips run to their ends; the countdown's clip already played at its blank's
-			// start, so it plays again as its event would.
-			Assert.True(Host.Player.StepUntil(() => field<BattlePhase>(battle, "currentPhase") is BattleCountdownPhase, 600));
-			Assert.True(Host.Player.Send("battlePhaseList[2]/ssCountdown", "Replay"));
-			Assert.True(Host.Player.StepUntil(() => field<BattlePhase>(battle, "currentPhase") is BattleTurnPhase, 300));
+			// The opening, versus and countdown clips run to their ends; a tap in the turns skips to the end.
+			Assert.True(Host.Player.StepUntil(() => field<BattlePhase>(battle, "currentPhase") is BattleTurnPhase, 600));
 			var result = battle.Battle.result;
 			Assert.Equal(BattleResultManager.WinOrLose.Win, (BattleResultManager.WinOrLose)result.winOrLose);
-			Host.Player.TapScreen();
+			tapToTheEnd();
 			Assert.True(reaches(Scene.BattleResult));
 			Assert.True(shows("rewardExp: +" + result.reward.rewardExp));
 			Assert.True(shows("rewardMoney: +" + result.reward.rewardMoney.ToString("N0")));
@@ -232,7 +238,7 @@ namespace Tests
 			Assert.Equal(rival.Id, me.BattleLog[0].EnemyId);
 			Assert.Equal(me.MaxStamina - cost, me.Stamina);
 			Assert.True(me.BattleLog[0].Won);
-			Host.Player.TapScreen();
+			tapToTheEnd();
 			Assert.True(reaches(Scene.BattleResult));
 			Assert.True(shows("itemDescription: Sea Shell ×1"));
 			Assert.True(shows("label: " + MessageManager.GetMessage(MessageID.ButtonLabelContinueBattle)));

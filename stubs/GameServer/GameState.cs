@@ -259,9 +259,6 @@ namespace GameServer
 		};
 		// While set, every API call but inspection answers ErrorCode.Maintenance.
 		public bool Maintenance;
-		// Whether a new player starts in the tutorial (env GAME_SERVER_TUTORIAL=1). Off: its later steps go through the
-		// map, battle, live and gacha screens, which don't play through in the host yet (README, Jobs).
-		public bool NewPlayerTutorial;
 		// The pages of update information MyPage's menu shows (ResMyPage.updateInfoPage).
 		public int UpdateInfoPages = 1;
 		// Answered by the inspection API: true sends the client to InspectionUrl.
@@ -316,8 +313,8 @@ namespace GameServer
 				MaxStamina = StartStamina,
 				Stamina = StartStamina,
 				StaminaTime = now,
-				InTutorial = NewPlayerTutorial,
-				TutorialStep = NewPlayerTutorial ? 40 : 0,   // TutorialKind.SelectCharacter, the first step
+				InTutorial = true,
+				TutorialStep = 40,   // TutorialKind.SelectCharacter, the first step
 			};
 			p.UserCode = (100000000 + p.Id).ToString(System.Globalization.CultureInfo.InvariantCulture);
 			p.Name = "Player" + p.UserCode;

@@ -25,6 +25,42 @@ namespace GameServer
 			return new JsonObject { ["tutorialFlg"] = p.InTutorial, ["tutorialId"] = p.TutorialStep };
 		}
 
+		// The tutorial's later steps (TutorialKind), each moved on by the request that the step's screen sends when the
+		// player has done it: the path, the step it moves from and the next. The answer then carries the next step.
+		static readonly (string Path, long From, long To)[] TutorialMoves = {
+			("story/select", TutorialSelectType, 4), ("story/preparation", 4, 16), ("unit/edit", 16, 17), ("story/result", 17, 18),
+			("live/main", 18, 31), ("live/guest", 31, 32), ("live/unit", 32, 33), ("live/start", 33, 34), ("live/result", 34, 35),
+			("gacha/main", 35, 20), ("gacha/result", 20, 21),
+		};
+
+		// Wraps the paths of TutorialMoves (after every group has added its paths).
+		void addTutorialMoves()
+		{
+			foreach (var move in TutorialMoves) {
+				Func<ApiRequest, JsonObject> handler = Table[move.Path];
+				// The step moves before the answer is made (the next step's screen may differ), back if the request fails.
+				Table[move.Path] = r => {
+					PlayerState p = state.Find(r.Pid);
+					bool moves = p != null && p.InTutorial && p.TutorialStep == move.From;
+					if (moves) {
+						p.TutorialStep = move.To;
+					}
+					try {
+						JsonObject answer = handler(r);
+						if (moves) {
+							answer["tutorial"] = tutorial(p);
+						}
+						return answer;
+					} catch (ApiError) {
+						if (moves) {
+							p.TutorialStep = move.From;
+						}
+						throw;
+					}
+				};
+			}
+		}
+
 		static void moveTutorial(PlayerState p, long from, long to)
 		{
 			if (p.InTutorial && p.TutorialStep == from) {
@@ -32,14 +68,14 @@ namespace GameServer
 			}
 		}
 
-		// tutorial/chara (ResTutorialCharacterSelect): a card of the chosen character (its first in the master) joins the
+		// tutorial/chara (ResTutorialCharacterSelect): a card of the chosen character (its first of the lowest rarity) joins the
 		// player. The answer leaves the step to the next login (the client plays the step's scenario after it).
 		JsonObject tutorialChara(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			long characterId = r.GetLong("characterId");
 			var ids = server.Master == null ? new List<object[]>()
-				: server.Master.Rows("SELECT card_id FROM m_card WHERE character_id = $id AND delete_flg = 0 ORDER BY card_id LIMIT 1", ("$id", characterId));
+				: server.Master.Rows("SELECT card_id FROM m_card WHERE character_id = $id AND delete_flg = 0 ORDER BY rarity_id, card_id LIMIT 1", ("$id", characterId));
 			if (ids.Count == 0) {
 				throw new ApiError(ApiError.BadRequest, "No card of character " + characterId + ".");
 			}

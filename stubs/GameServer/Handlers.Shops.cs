@@ -361,7 +361,7 @@ namespace GameServer
 					["gachaName"] = d.Name,
 					["paymentType"] = d.Payment,
 					// The price of one card of it (the client shows usePoint * continueNum as the draw's price).
-					["usePoint"] = d.Price / d.Count,
+					["usePoint"] = tutorialDraw(p, g) ? 0 : d.Price / d.Count,
 					["ticketItemId"] = d.TicketItemId,
 					["continueNum"] = d.Count,
 					["buttonText"] = d.Name,
@@ -380,6 +380,12 @@ namespace GameServer
 				};
 			}
 			return o;
+		}
+
+		// In the tutorial the one gacha that it lets the player draw (category 1) is free.
+		static bool tutorialDraw(PlayerState p, GachaOffer g)
+		{
+			return p.InTutorial && g.Category == 1;
 		}
 
 		// What the player holds of a draw option's payment.
@@ -411,7 +417,8 @@ namespace GameServer
 			if (r.GetLong("paymentType") != option.Payment || r.GetLong("continueNum") != option.Count) {
 				throw new ApiError(ApiError.BadRequest, "The draw does not match gacha " + optionId + ".");
 			}
-			if (balance(p, option) < option.Price) {
+			bool tutorial = tutorialDraw(p, g);
+			if (!tutorial && balance(p, option) < option.Price) {
 				throw new ApiError(ApiError.BadRequest, "Not enough to pay for this draw.");
 			}
 			if (p.Cards.Count + option.Count > p.MaxCardNum && !g.EventBox) {
@@ -421,7 +428,9 @@ namespace GameServer
 			if (pool.Count == 0) {
 				throw new ApiError(ApiError.ServerError, "No cards to draw.");
 			}
-			pay(p, option);
+			if (!tutorial) {
+				pay(p, option);
+			}
 			var got = new JsonArray();
 			var newCards = new List<CardState>();
 			var items = new JsonArray();

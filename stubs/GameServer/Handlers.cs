@@ -40,6 +40,7 @@ namespace GameServer
 			addVersus();
 			addCharacters();
 			addEvents();
+			addTutorialMoves();
 		}
 
 		partial void addAccount();

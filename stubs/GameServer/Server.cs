@@ -96,8 +96,7 @@ namespace GameServer
 					}
 					continue;
 				}
-				var state = new GameState { NewPlayerTutorial = Environment.GetEnvironmentVariable("GAME_SERVER_TUTORIAL") == "1" };
-				return new Server(listener, p, state, master, resources);
+				return new Server(listener, p, new GameState(), master, resources);
 			}
 		}
 

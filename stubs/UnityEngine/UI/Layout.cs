@@ -24,7 +24,7 @@ namespace UnityEngine.UI
         public enum Axis { Horizontal = 0, Vertical = 1 }
         public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
 
-        private int m_ConstraintCount = 2;
+        [SerializeField] private int m_ConstraintCount = 2;
 
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; } = Vector2.zero;
