@@ -144,66 +144,34 @@ namespace Tests
 			return (LiveStageLoadParameter)SceneManager.Instance.LoadParameter;
 		}
 
+		// The ready button spends a star and the waiting ends in the live, loaded for the match (nine members). The live
+		// plays out (no touch: every note missed) and its end sends the score: livepvp/result decides it against the
+		// rival's (lost: rating -20), PvpResult shows both sides, and its tap prompt (its event) shows the event part,
+		// then the live's result.
 		[Fact]
-		public void PvpPreLiveReadySpendsAStarAndLoadsTheLive()
+		public void PvpReadyPlaysTheLiveAndItsEndShowsTheMatch()
 		{
 			var live = toLive();
 			Assert.Equal(LiveType.Pvp, live.Type);
 			Assert.Equal(me.Versus.SessionId, live.Data.playId);
 			Assert.Equal(9, live.Data.unitMemberList.Length);
 			Assert.Equal(me.Versus.EventStar, Player.Instance.EventCP.currentNum);
-		}
-
-		// Sends a request as the game's scenes do and steps until it is answered; fails on an error answer.
-		static T connect<T>(params IParamElement[] elements) where T : BaseResponse
-		{
-			T res = null;
-			Error error = null;
-			var req = ApiClient.Instance.MakeRequest<T>(elements);
-			req.OnError -= req.DefaultError;
-			req.OnSuccess += r => res = r;
-			req.OnError += e => error = e;
-			SceneManager.Instance.StartCoroutine(req.Connect());
-			Host.Player.StepUntil(() => res != null || error != null, 600);
-			Assert.True(error == null, error == null ? null : error.errorMessage);
-			return res;
-		}
-
-		// The live's end loads PvpResult with its members, score keeper and the result's parameters. The live does not
-		// play in the host yet (it stops in its load, and its error leads back to MyPage), so the match is made by the
-		// requests the screens before send (chart, rival, start) and PvpResult is loaded as the live's end does, with a
-		// score above the rival's. The tap prompt (its event) goes on to the event part and then to the live's result.
-		[Fact]
-		public void PvpResultSendsTheScoreAndShowsTheMatchWon()
-		{
-			Game.Start();
-			connect<ResPvpLiveChartUnit>(new StringParam<long>("difficulty", (long)Difficulty.easy));
-			var unit = Player.Instance.GetMainUnit();
-			var match = connect<ResPvpLivePreparation>(new StringParam<long>("musicId", me.Versus.MusicId), new StringParam<long>("difficulty", me.Versus.Difficulty),
-				new StringParam<long>("unitId", unit.userUnitId), new StringParam<long>("commentId", 0));
-			var start = connect<ResPvpLiveStart>(new StringParam<long>("SessionId", match.SessionId), new StringParam<long>("useNumEventStar", 1));
-			Player.Instance.SetSession(SessionKey.LiveStageUnit, unit);
-			Player.Instance.SetSession(SessionKey.PvpRival, match.rivalPvpEventStatus);
-			long rating = me.Versus.Rating, score = (rating + 50) * 100 + 1;
+			long rating = me.Versus.Rating;
+			int matches = me.Versus.Results.Count;
 			string name = rival;
-			SceneManager.Instance.LoadScene(Scene.PvpResult, new PvpResultLoadParameter(start.unitMemberList, null, () => {
-				var d = new DefaultParam();
-				d.AddParam(new StringParam<long>("SessionId", match.SessionId));
-				d.AddParam(new StringParam<long>("score", score));
-				return d;
-			}));
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userName: " + name), 900));
-			Assert.Equal(rating + 20, me.Versus.Rating);
-			Assert.Equal(1, me.Versus.Results.Last());
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.PvpResult
+				&& Host.Player.Texts().Contains("userName: " + name), 3000));
+			Assert.Equal(matches + 1, me.Versus.Results.Count);
+			Assert.Equal(Math.Max(0, rating - 20), me.Versus.Rating);
 			Host.Player.Send("OnTapNext");
 			Host.Player.Step(30);
 			Assert.Contains("name: " + Player.Instance.UserStatus.userName, Host.Player.Texts());
 			Host.Player.Send("OnTapNext");
-			Assert.Equal(Scene.LiveStageResult, SceneManager.Instance.LoadingScene);
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LiveStageResult, 600));
 		}
 
-		// The team battle needs an event unit of nine cards of nine idols: a new player holds three, so the player
-		// is given one card of each other idol (as a draw would) and logs in again from the title.
+		// The team battle needs an event unit of nine cards of nine idols: the tutorial leaves a player a few, so the
+		// player is given one card of each idol it lacks (as a draw would) and logs in again from the title.
 		static void nineIdols()
 		{
 			if (Player.Instance.UserCardList.Select(c => c.Master.FacialImageId).Distinct().Count() >= 9) {
