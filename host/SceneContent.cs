@@ -170,6 +170,10 @@ namespace Host
 			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
 
 			// Event map, friends, player info, options, credits
+			// The site popup's graphs: one a team, at the team's id.
+			{ "JackGraphManager.teams[1] JackGraph.teamId", 1 },
+			{ "JackGraphManager.teams[2] JackGraph.teamId", 2 },
+			{ "JackGraphManager.teams[3] JackGraph.teamId", 3 },
 			// A friend list is a friend tab's only where that tab holds it (FriendManager.listManager): a list of its own
 			// (the search's, the profile's) updates its rows in place.
 			{ "FriendListManager.manager", null },
@@ -439,6 +443,8 @@ namespace Host
 			{ "PrivateLessonGameEmotionManager.spineChar", "spineChar" },
 
 			// Event map, friends, player info, options, credits
+			// The battle preparation's battle button is the one that the rival's panel hides and shows.
+			{ "JackBattlePreparationManager.battleButton", "JackEnemyPanel.battleButton" },
 			// The event's character icons and team dots gather in one container each, outside the templates.
 			{ "JackCharacterIconBase.teamParent", "" },
 			{ "JackTeamDotBase.dotManager", "" },

@@ -38,34 +38,50 @@ namespace Tests
 			get { return Game.Server.State.Find(ApiClient.Instance.UserId); }
 		}
 
-		// Entry as JackCharacterIconBase's decide button sends it: the character of team 1.
-		static void enter()
+		// JackTop's start plays the event's opening story the first time (its page taken by a tap) and opens the
+		// character choice; the first icon's decide popup (OK) enters its team (jack/characterselect) and goes back to
+		// JackTop.
+		static void chooseCharacter()
+		{
+			Game.Load<JackTopManager>(Scene.JackTop);
+			Assert.True(Host.Player.Tap("startButton"));
+			// The story player, its script read, stands by on its (only) page for the tap.
+			var mode = typeof(AdvPlayer).GetField("mode", BindingFlags.Instance | BindingFlags.NonPublic);
+			var pages = typeof(AdvPlayer).GetField("enumerator", BindingFlags.Instance | BindingFlags.NonPublic);
+			if (Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<AdvPlayer>() is AdvPlayer adv && pages.GetValue(adv) != null && (int)mode.GetValue(adv) == 2, 300))
+			{
+				Assert.True(Host.Player.Tap("screenButton"));
+			}
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackCharacterSelect, 600));
+			Assert.True(Host.Player.Tap("characterNodeBase(Clone)"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("OK"), 300));
+			Assert.True(Host.Player.Tap("OK"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackTop && me.JackTeamId != 0, 600));
+		}
+
+		// The map from JackTop's start button (the event entered, through the screen when it is not yet).
+		static JackMapManager toMap()
 		{
 			Game.Start();
 			if (me.JackTeamId == 0)
 			{
-				send<ResJackCharacterSelect>(new StringParam<long>("selectCharacterId", 1));
+				chooseCharacter();
 			}
-		}
-
-		// A site the player's team may attack, by the game's own rule (SiteInfo.CanAttack over the master's lines,
-		// linked as JackMapManager links them).
-		static long attackableSite()
-		{
-			var map = send<ResJackMap>();
-			foreach (var line in JackLineMaster.Load())
+			else
 			{
-				var a = map.siteInfoList.First(i => i.siteId == line.SiteId1);
-				var b = map.siteInfoList.First(i => i.siteId == line.SiteId2);
-				a.LinkedSiteInfoList.Add(b);
-				b.LinkedSiteInfoList.Add(a);
+				Game.Load<JackTopManager>(Scene.JackTop);
 			}
-			return map.siteInfoList.First(s => s.Master.Type == (int)JackMapSite.Type.Normal && s.CanAttack(map.teamId)).siteId;
+			var before = UnityEngine.Object.FindObjectsOfType<JackMapManager>();
+			Assert.True(Host.Player.Tap("startButton"));
+			JackMapManager map = null;
+			Assert.True(Host.Player.StepUntil(() => (map = UnityEngine.Object.FindObjectsOfType<JackMapManager>().LastOrDefault(m => !before.Contains(m))) != null && map.DidFinishLoad, 600));
+			return map;
 		}
 
-		static string text(string objectName)
+		// The text of the object of that name on screen (the nth of that name).
+		static string text(string objectName, int nth = 0)
 		{
-			var line = Host.Player.Texts().FirstOrDefault(t => t.StartsWith(objectName + ": ", StringComparison.Ordinal));
+			var line = Host.Player.Texts().Where(t => t.StartsWith(objectName + ": ", StringComparison.Ordinal)).Skip(nth).FirstOrDefault();
 			return line == null ? null : line.Substring(objectName.Length + 2);
 		}
 
@@ -166,74 +182,71 @@ namespace Tests
 			Assert.Equal((int)JackSceneBase.FirstShowType.EventEnd, SaveManager.GetInt(SaveKey.JackEventFisrtShow));
 		}
 
-		// JackTop (jack/top: the event open, not entered): its start button plays the event's opening story once, whose
-		// last page's tap opens the character choice: a panel a team of the master.
+		// JackTop (jack/top: the event open, not entered): its start button plays the event's opening story once and
+		// opens the character choice, a panel a team of the master; a character's decide popup enters its team and
+		// goes back to JackTop, whose start now opens the map: the round and the boost.
 		[Fact]
-		public void JackTopStartPlaysTheOpeningAndOpensTheCharacterChoice()
+		public void JackTopEntersTheTeamOfTheCharacterChosenAndOpensTheMap()
 		{
 			Game.Start();
-			// Not entered yet (other tests enter the event through its requests).
 			me.JackTeamId = 0;
 			SaveManager.DeleteKey(SaveKey.JackEventFisrtShow);
 			Game.Load<JackTopManager>(Scene.JackTop);
 			Assert.True(Game.Server.State.Jack.Begun);
-			Assert.True(Host.Player.Tap("startButton"));
-			// The story player, its script read, stands by on its (only) page for the tap.
-			var mode = typeof(AdvPlayer).GetField("mode", BindingFlags.Instance | BindingFlags.NonPublic);
-			var pages = typeof(AdvPlayer).GetField("enumerator", BindingFlags.Instance | BindingFlags.NonPublic);
-			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<AdvPlayer>() is AdvPlayer adv && pages.GetValue(adv) != null && (int)mode.GetValue(adv) == 2, 600));
-			Assert.True(Host.Player.Tap("screenButton"));
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackCharacterSelect, 600));
-			int teams = MasterBase<JackTeamMaster>.FindAll(t => t.TeamId != 0).Count();
-			Assert.Equal(teams, UnityEngine.Object.FindObjectsOfType<JackTeamPanelBase>().Count(p => p.name.EndsWith("(Clone)")));
-		}
-
-		[Fact]
-		public void JackMapShowsTheRoundAndTheBoost()
-		{
-			enter();
-			Game.Load<JackMapManager>(Scene.JackMap);
+			chooseCharacter();
+			Assert.Equal(MasterBase<JackCharacterMaster>.Load().First(c => c.TeamId == 1 && c.Lineup == 1).TeamId, me.JackTeamId);
+			toMap();
 			Assert.Equal("1/3", text("roundId"));
 			Assert.Equal(MessageID.MediaJack, Player.Instance.EventCP.Name);
 			Assert.Equal(me.JackBoost, Player.Instance.EventCP.currentNum);
 		}
 
+		// A site of the map that the team may attack (by the game's own rule, SiteInfo.CanAttack) opens its popup, whose
+		// battle button prepares the battle (kept for resume); the rival change spends money for another rival; the
+		// battle button's boost choice (use one: points doubled) fights the battle, which plays to its end; the result
+		// counts the points and its taps go back to the map.
 		[Fact]
-		public void JackBattlePreparationKeepsTheBattleForResume()
+		public void JackSiteBattleFromThePopupToTheResult()
 		{
-			enter();
-			SaveManager.DeleteKey(SaveKey.JackBattleStatus);
-			// As JackMapPopupManager's battle button on a site the team may attack.
-			var res = send<ResJackBattleUserPreparation>(new StringParam<long>("siteId", attackableSite()));
-			Game.Load<JackBattlePreparationManager>(Scene.JackBattlePreparation, new JackBattleLoadParameter(res));
-			Assert.Equal(Scene.JackBattlePreparation, SceneManager.Instance.LoadingScene);
-			Assert.True(Player.Instance.GetSession(SessionKey.DisableMypageButton, false));
-			var kept = Donuts.Datas.Json.Parse<JackBattleLoadParameter>(SaveManager.GetString(SaveKey.JackBattleStatus, string.Empty));
-			Assert.True(kept.IsUser);
-			Assert.Equal(me.JackTeamId, kept.Data.teamId);
-			// Left as the battle's start leaves them (goBattle), so that Title offers no resume and MyPage's buttons work.
-			SaveManager.DeleteKey(SaveKey.JackBattleStatus);
-			SaveManager.Save();
-			Player.Instance.DeleteSession(SessionKey.DisableMypageButton);
-		}
-
-		[Fact]
-		public void JackBattleResultCountsThePoints()
-		{
-			enter();
+			var map = toMap();
 			// Rested: a battle takes its stamina (earlier tests may have spent it).
 			me.Stamina = me.MaxStamina;
 			me.StaminaTime = Donuts.Common.Utility.GetUnixTime();
-			long before = me.JackEventPoint;
-			long site = attackableSite();
-			send<ResJackBattleUserPreparation>(new StringParam<long>("siteId", site));
-			// As JackBattlePreparationManager's battle connection, then Battle's end hands the answer on.
-			var res = send<ResJackBattleUserResult>(new StringParam<bool>("useBoost", false));
-			Assert.Equal(before + res.getEventPoint, res.numEventPoint);
-			Assert.Equal(me.JackEventPoint, res.numEventPoint);
-			Assert.Equal(res.battle.result.winOrLose == 1, Game.Server.State.Jack.Sites[site].Now == me.JackTeamId);
-			Game.Load<JackBattleResultManager>(Scene.JackBattleResult, new BattleLoadParameter(res, BattleManager.Type.Jack));
-			Assert.Equal(Scene.JackBattleResult, SceneManager.Instance.LoadingScene);
+			var sites = UnityEngine.Object.FindObjectsOfType<JackMapSite>().ToList();
+			int site = sites.FindIndex(s => s.SiteType == JackMapSite.Type.Normal && s.Site.CanAttack(me.JackTeamId));
+			Assert.True(Host.Player.Tap("siteBase(Clone)/button#" + (site + 1)));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("battleButton"), 300));
+			Assert.True(Host.Player.Tap("battleButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackBattlePreparation, 600));
+			var kept = Donuts.Datas.Json.Parse<JackBattleLoadParameter>(SaveManager.GetString(SaveKey.JackBattleStatus, string.Empty));
+			Assert.True(kept.IsUser);
+			Assert.Equal(sites[site].Site.siteId, me.JackSiteId);
+
+			string rival = text("userName", 1);
+			long money = me.Money;
+			Assert.True(Host.Player.Tap("enemyChangeButton"));
+			Assert.True(Host.Player.Tap("okButton"));
+			Assert.True(Host.Player.StepUntil(() => text("userName", 1) == rival + "-1", 300));
+			Assert.True(me.Money < money);
+
+			long points = me.JackEventPoint, boost = me.JackBoost;
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Tap("battleButton") && Host.Player.Buttons().Contains("consumeBattleButton"), 300));
+			Assert.True(Host.Player.Tap("consumeBattleButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Battle, 600));
+			// The battle plays to its end phase (the win or loss shown), which a tap closes.
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("ssBattleEnd").Any(), 3000));
+			Host.Player.TapScreen();
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackBattleResult, 600));
+			var res = (ResJackBattleUserResult)((BattleLoadParameter)SceneManager.Instance.LoadParameter).response;
+			Assert.Equal(boost - 1, me.JackBoost);
+			Assert.Equal(points + res.getEventPoint, me.JackEventPoint);
+			var jack = Game.Server.State.Jack;
+			Assert.Equal((res.battle.result.winOrLose == 1 ? jack.PointWin : jack.PointLose) * 2, res.getEventPoint);
+			Assert.Equal(res.battle.result.winOrLose == 1, Game.Server.State.Jack.Sites[res.siteId].Now == me.JackTeamId);
+			Assert.Equal(res.straightWins.ToString(), text("straightWins"));
+			Assert.True(Host.Player.Tap("tapToNextButton"));
+			Assert.True(Host.Player.Tap("tapToNextButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackMap, 600));
 		}
 	}
 }

@@ -639,9 +639,12 @@ namespace GameServer
 			}
 			int strength = boss ? 1 + (int)Math.Clamp(r.GetLong("bossPartyId", 1), 1, bossDifficulties.Length) : JackRivalStrength;
 			JsonObject enemy = jackEnemyUnit(siteId, boss ? 0 : e.Sites[siteId].Now, strength, boss ? 0 : p.JackChanges);
-			UnitState main = p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.FirstOrDefault();
-			var members = main == null ? new List<CardState>() : p.Cards.Where(c => main.Slots.Values.Contains(c.UserCardId)).ToList();
-			bool win = members.Sum(c => c.Hp + c.Atk) >= (long)enemy["hp"] + (long)enemy["atk"];
+			// Fought out as the story's battles are: the main unit against the rival's one card.
+			var mine = mainUnitCards(p);
+			long enemyCard = (long)enemy["cardId"];
+			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(),
+				(long)enemy["hp"], new List<long> { (long)enemy["atk"] });
+			bool win = fought.Won;
 			long gained = (win ? e.PointWin : e.PointLose) * (useBoost ? 2 : 1);
 			p.JackEventPoint += gained;
 			if (win) {
@@ -659,19 +662,20 @@ namespace GameServer
 				p.JackStraightWins = 0;
 			}
 			p.JackSiteId = 0;
-			// The battle's course is not simulated here: its shape is the model's, the outcome and status are real.
-			JsonObject battle = ModelCatalog.Fill(typeof(NetworkModel.Battle));
-			battle["result"]["winOrLose"] = win ? 1 : 2;
-			battle["result"]["userStatus"] = new JsonObject {
+			JsonObject result = (JsonObject)ModelCatalog.Fill(typeof(NetworkModel.Battle))["result"].DeepClone();
+			result["winOrLose"] = win ? 1 : 2;
+			result["userStatus"] = new JsonObject {
 				["level"] = p.Level, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
 				["maxFriendNum"] = p.MaxFriendNum, ["exp"] = p.Exp, ["money"] = p.Money, ["winNum"] = p.JackWins, ["loseNum"] = p.JackLosses,
 			};
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var enemyUnit = battleUnit(new[] { (1, 1, enemyCard) }, (long)enemy["hp"], cardType(enemyCard));
 			return new JsonObject {
 				["siteId"] = siteId,
 				["straightWins"] = p.JackStraightWins,
 				["numEventPoint"] = p.JackEventPoint,
 				["getEventPoint"] = gained,
-				["battle"] = battle,
+				["battle"] = battle((string)enemy["name"], playerUnit, enemyUnit, fought.Turns, result),
 				["teamId"] = p.JackTeamId,
 				["boost"] = jackBoost(p),
 			};
