@@ -170,9 +170,9 @@ namespace Host
 			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
 
 			// Event map, friends, player info, options, credits
-			// A friend list is a friend tab's only where that tab holds it (FriendManager.listManager): a list of its own
-			// (the search's, the profile's) updates its rows in place.
-			{ "FriendListManager.manager", null },
+			// A friend list outside the friend tab (the search's, the profile node's) updates its rows in place.
+			{ "searchListManager FriendListManager.manager", null },
+			{ "PlayerInfoManager FriendListManager.manager", null },
 			// A friend's relation button: what a tap does, one a RelationType.
 			{ "FriendRelationButton FriendRelationSetting.Callback", new Calls("CreateRequest", "RemoveFriend", "CancelRequest", "SelectPermitOrReject") },
 			// The friend screen shows no message bar (its circle tabs have no description for one).
@@ -446,6 +446,10 @@ namespace Host
 			{ "FriendManager.listManager", "FriendTopManager.friendListManager" },
 			{ "FriendSearchManager.listManager", "FriendTopManager.searchListManager" },
 			{ "FriendCommentManager.listManager", "FriendTopManager.commentListManager" },
+			// A tab's content is the scene's, which every tab node (copies of one) names; the friend tab's list reloads
+			// through the friend tab's content.
+			{ "Setting.ContentManager", "" },
+			{ "friendListManager FriendListManager.manager", ":ContentManager" },
 
 		};
 

@@ -124,35 +124,156 @@ namespace Tests
 			Assert.StartsWith("STAFF", text("creditText"));
 		}
 
-		// The friend screen (as the menu's friend button opens it) loads on the friend tab, its lists asked (friend/list);
-		// on the search tab the typed user code finds that player, whose relation button sends a friend request.
+		// Other players in the server's state (a test's friends), with their friend state removed again by gone().
+		static GameServer.PlayerState other(string name)
+		{
+			var p = Game.Server.State.CreatePlayer(Donuts.Common.Utility.GetUnixTime(), new long[0], id => (0, 0));
+			p.SetupComplete = true;
+			p.Name = name;
+			return p;
+		}
+
+		static void gone(params GameServer.PlayerState[] players)
+		{
+			var book = Game.Server.State.Friends;
+			foreach (var p in players)
+			{
+				book.Pairs.RemoveAll(x => x.A == p.Id || x.B == p.Id);
+				book.Requests.RemoveAll(q => q.From == p.Id || q.To == p.Id);
+				book.Greetings.RemoveAll(g => g.From == p.Id || g.To == p.Id);
+				Game.Server.State.RemovePlayer(p);
+			}
+		}
+
+		// MyPage's side menu, its friend button: the friend screen on the friend tab, its lists asked (friend/list).
+		static void openFriend()
+		{
+			Assert.True(Host.Player.Tap("menu"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("buttons[1]")));
+			Assert.True(Host.Player.Tap("buttons[1]"));
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<FriendTopManager>().Any(m => m.DidFinishLoad), 600));
+			// The rows start (binding their buttons) on the next frame.
+			Host.Player.Step();
+		}
+
+		// A tab's menu button (the first is the tabs' template node).
+		static string tab(FriendTopManager.Type type)
+		{
+			return "menuButton#" + (2 + (int)type);
+		}
+
+		// On the search tab the typed user code finds that player, whose relation button sends a friend request.
 		[Fact]
 		public void FriendSearchFindsThePlayerTypedAndAsksThem()
 		{
 			Game.Start();
-			var other = Game.Server.State.CreatePlayer(Donuts.Common.Utility.GetUnixTime(), new long[0], id => (0, 0));
-			other.SetupComplete = true;
+			var found = other("Found");
 			try
 			{
-				var scene = Game.Load<FriendTopManager>(Scene.Friend, new FriendTopLoadParameter(FriendTopManager.Type.Friend));
-				Assert.True(scene.DidFinishLoad);
-				Assert.True(Host.Player.Tap("menuButton#" + (1 + (int)FriendTopManager.Type.Search)));
+				openFriend();
+				Assert.True(Host.Player.Tap(tab(FriendTopManager.Type.Search)));
 				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("searchButton")));
-				Assert.True(Host.Player.TypeText("inputField", other.UserCode));
+				Assert.True(Host.Player.TypeText("inputField", found.UserCode));
 				Assert.True(Host.Player.Tap("searchButton"));
-				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userNameText: " + other.Name)));
-				// The found player's row starts (binding its buttons) on the next frame.
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userNameText: Found")));
 				Host.Player.Step();
 				Assert.True(Host.Player.Tap("relationButton/button"));
 				// Its confirmation's Yes sends the request.
-				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("CanvasButton")));
-				Host.Player.Step();
-				Assert.True(Host.Player.Tap("Button Label Yes"));
-				Assert.True(Host.Player.StepUntil(() => Game.Server.State.Friends.Relation(me.Id, other.Id).Type == (int)RelationType.Requesting, 300));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => Game.Server.State.Friends.Relation(me.Id, found.Id).Type == (int)RelationType.Requesting, 300));
+				Assert.True(Host.Player.Answer(true));
 			}
 			finally
 			{
-				Game.Server.State.RemovePlayer(other);
+				gone(found);
+			}
+		}
+
+		// The friend tab's toggles list friends, requests sent and received; a sent one is cancelled, a received one
+		// accepted (the list asked again: the friend listed), another refused.
+		[Fact]
+		public void FriendRequestsAreListedCancelledAcceptedAndRefused()
+		{
+			Game.Start();
+			var sent = other("Asked");
+			var first = other("First");
+			var second = other("Second");
+			var book = Game.Server.State.Friends;
+			book.Request(me.Id, sent.Id);
+			book.Request(first.Id, me.Id);
+			book.Request(second.Id, me.Id);
+			try
+			{
+				openFriend();
+				Assert.True(Host.Player.Tap("toggles[" + (int)RelationType.Requesting + "]"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userNameText: Asked")));
+				Host.Player.Step();
+				Assert.True(Host.Player.Tap("friendListManager/0/relationButton/button"));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => !book.Requests.Any(q => q.From == me.Id), 300));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.Tap("toggles[" + (int)RelationType.Receiving + "]"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userNameText: First") && Host.Player.Texts().Contains("userNameText: Second")));
+				// Permit, then the last confirmation.
+				Assert.True(Host.Player.Tap("friendListManager/0/relationButton/button"));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => book.FriendsOf(me.Id).Contains(first.Id), 300));
+				Assert.True(Host.Player.Answer(true));
+				// The lists asked again: one friend counted, the request gone.
+				Assert.True(Host.Player.StepUntil(() => !Host.Player.Texts().Contains("userNameText: First") && Host.Player.Texts().Contains("friendCounts[0]: 1")));
+				// Reject, then the last confirmation.
+				Host.Player.Step();
+				Assert.True(Host.Player.Tap("friendListManager/0/relationButton/button"));
+				Assert.True(Host.Player.Answer(false));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => !book.Requests.Any(q => q.To == me.Id), 300));
+				Assert.DoesNotContain(second.Id, book.FriendsOf(me.Id));
+				Assert.True(Host.Player.Answer(true));
+			}
+			finally
+			{
+				gone(sent, first, second);
+			}
+		}
+
+		// A friend's row: its relation button releases the friend (two confirmations), its comment button sends a greeting
+		// typed in the popup; the comment tab lists the greetings left for the player, whose delete button drops one.
+		[Fact]
+		public void FriendIsGreetedAndReleasedAndGreetingsAreDeleted()
+		{
+			Game.Start();
+			var friend = other("Pal");
+			var book = Game.Server.State.Friends;
+			book.Pairs.Add((me.Id, friend.Id));
+			book.Greetings.Add(new GameServer.GreetingState { Id = book.NextId++, From = friend.Id, To = me.Id, Comment = "Hi there", Time = Donuts.Common.Utility.GetUnixTime() });
+			try
+			{
+				openFriend();
+				Assert.Contains("userNameText: Pal", Host.Player.Texts());
+				Assert.True(Host.Player.Tap("friendListManager/0/commentButton"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("CanvasButton")));
+				Assert.True(Host.Player.TypeText("InputFieldEvent", "Good show"));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => book.Greetings.Any(g => g.From == me.Id && g.To == friend.Id && g.Comment == "Good show"), 300));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.Tap("friendListManager/0/relationButton/button"));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => !book.FriendsOf(me.Id).Contains(friend.Id), 300));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => !Host.Player.Texts().Contains("userNameText: Pal")));
+				Assert.True(Host.Player.Tap(tab(FriendTopManager.Type.Comment)));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("commentText: Hi there")));
+				Host.Player.Step();
+				Assert.True(Host.Player.Tap("commentDeleteButton"));
+				Assert.True(Host.Player.Answer(true));
+				Assert.True(Host.Player.StepUntil(() => !book.Greetings.Any(g => g.To == me.Id), 300));
+				Assert.True(Host.Player.StepUntil(() => !Host.Player.Texts().Contains("commentText: Hi there")));
+			}
+			finally
+			{
+				gone(friend);
 			}
 		}
 

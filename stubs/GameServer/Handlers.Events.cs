@@ -304,7 +304,8 @@ namespace GameServer
 		JsonObject greeting(ApiRequest r)
 		{
 			PlayerState me = authenticate(r, r.Pid);
-			string comment = r.Get("comment", string.Empty).Trim();
+			// Typed text travels escaped once more (StringParam's escape).
+			string comment = Uri.UnescapeDataString(r.Get("comment", string.Empty)).Trim();
 			if (state.Find(r.GetLong("userId")) == null || comment.Length == 0) {
 				throw new ApiError(ApiError.BadRequest, "No one to greet, or nothing said.");
 			}
