@@ -122,6 +122,11 @@ namespace Tests
 			var scene = Game.Load<CreditManager>(Scene.Credit);
 			Assert.True(scene.DidFinishLoad);
 			Assert.StartsWith("STAFF", text("creditText"));
+			// Once the text's intro has played, the pictures (downloaded) fade in turn on the two images.
+			var images = (UnityEngine.UI.RawImage[])typeof(CreditManager).GetField("images", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
+			Assert.True(Host.Player.StepUntil(() => images[0].texture != null && images[1].texture != null, 1200));
+			Assert.StartsWith("ss_", images[0].texture.name);
+			Assert.StartsWith("ss_", images[1].texture.name);
 		}
 
 		// Other players in the server's state (a test's friends), with their friend state removed again by gone().
