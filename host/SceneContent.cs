@@ -174,9 +174,9 @@ namespace Host
 			{ "JackGraphManager.teams[1] JackGraph.teamId", 1 },
 			{ "JackGraphManager.teams[2] JackGraph.teamId", 2 },
 			{ "JackGraphManager.teams[3] JackGraph.teamId", 3 },
-			// A friend list is a friend tab's only where that tab holds it (FriendManager.listManager): a list of its own
-			// (the search's, the profile's) updates its rows in place.
-			{ "FriendListManager.manager", null },
+			// A friend list outside the friend tab (the search's, the profile node's) updates its rows in place.
+			{ "searchListManager FriendListManager.manager", null },
+			{ "PlayerInfoManager FriendListManager.manager", null },
 			// A friend's relation button: what a tap does, one a RelationType.
 			{ "FriendRelationButton FriendRelationSetting.Callback", new Calls("CreateRequest", "RemoveFriend", "CancelRequest", "SelectPermitOrReject") },
 			// The friend screen shows no message bar (its circle tabs have no description for one).
@@ -452,6 +452,10 @@ namespace Host
 			{ "FriendManager.listManager", "FriendTopManager.friendListManager" },
 			{ "FriendSearchManager.listManager", "FriendTopManager.searchListManager" },
 			{ "FriendCommentManager.listManager", "FriendTopManager.commentListManager" },
+			// A tab's content is the scene's, which every tab node (copies of one) names; the friend tab's list reloads
+			// through the friend tab's content.
+			{ "Setting.ContentManager", "" },
+			{ "friendListManager FriendListManager.manager", ":ContentManager" },
 
 		};
 
