@@ -341,8 +341,8 @@ namespace Tests
 			var sites = UnityEngine.Object.FindObjectsOfType<JackMapSite>().ToList();
 			int site = sites.FindIndex(s => s.SiteType == JackMapSite.Type.Normal && s.Site.CanAttack(me.JackTeamId));
 			Assert.True(Host.Player.Tap("siteBase(Clone)/button#" + (site + 1)));
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("battleButton"), 300));
-			Assert.True(Host.Player.Tap("battleButton"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("battleButton").Any(o => o.StartsWith("battleButton area")), 300));
+			Assert.True(Host.Player.Tap("JackMapPopupManager/battleButton"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackBattlePreparation, 600));
 			var kept = Donuts.Datas.Json.Parse<JackBattleLoadParameter>(SaveManager.GetString(SaveKey.JackBattleStatus, string.Empty));
 			Assert.True(kept.IsUser);
@@ -356,7 +356,7 @@ namespace Tests
 			Assert.True(me.Money < money);
 
 			long points = me.JackEventPoint, boost = me.JackBoost;
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Tap("battleButton") && Host.Player.Buttons().Contains("consumeBattleButton"), 300));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Tap("enemyPanel/battleButton") && Host.Player.Buttons().Contains("consumeBattleButton"), 300));
 			Assert.True(Host.Player.Tap("consumeBattleButton"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Battle, 600));
 			// The battle plays to its end phase (the win or loss shown), which a tap closes.
