@@ -85,13 +85,17 @@ namespace Tests
 			return line == null ? null : line.Substring(objectName.Length + 2);
 		}
 
-		// The game panel's name is changed through its popups (typed, then confirmed), the text speed is tapped, and
-		// save sends them; the server keeps the name and the next login hands it back.
+		// MyPage's side menu opens the settings on the game panel: the name is changed through its popups (typed, then
+		// confirmed) and the text speed tapped; the notification tab's panel switches the greeting notice; save sends
+		// them (option/result): the server keeps the name and the notice (the device keeps the text speed; its saved
+		// settings leave the server's notices out) and the next login hands the name back.
 		[Fact]
 		public void OptionSavesTheSettingsAndReadsThemBack()
 		{
-			var manager = Game.Load<OptionSceneManager>(Scene.Option);
-			Assert.True(manager.DidFinishLoad);
+			Game.ToMyPage();
+			Assert.True(Host.Player.Tap("menu"));
+			Assert.True(Host.Player.Tap("buttons[12]"));
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<OptionSceneManager>().Any(m => m.DidFinishLoad), 600));
 			Assert.True(Host.Player.Tap("userName/button"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("label: Button Label Decide")));
 			Assert.True(Host.Player.TypeText("InputFieldEvent", "Renamed"));
@@ -101,8 +105,14 @@ namespace Tests
 			Assert.True(Host.Player.Tap("CanvasButton"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("text: Renamed")));
 			Assert.True(Host.Player.Tap("textSpeed/buttons[" + (int)Option.TextSpeed.Slow + "]"));
+			// The tabs are the menu's copies of its node (OptionCategory order): the fourth, the notifications.
+			bool greeting = Player.Instance.Option.Notification.Greeting;
+			Assert.True(Host.Player.Tap("nodeBaseList[0](Clone)/menuButton#" + ((int)OptionCategory.Notification + 1)));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("messageText: Option Notification Message Bar"), 60));
+			Assert.True(Host.Player.Tap(greeting ? "greeting/buttonOff" : "greeting/buttonOn"));
 			Assert.True(Host.Player.Tap("saveButton"));
 			Assert.True(Host.Player.StepUntil(() => me.Name == "Renamed", 300));
+			Assert.Equal(!greeting, me.Greeting);
 			Assert.True(Host.Player.StepUntil(() => Player.Instance.UserStatus.userName == "Renamed"));
 			Assert.Equal((int)Option.TextSpeed.Slow, Option.Load().Game.TextSpeed);
 			Assert.Equal((int)Option.TextSpeed.Slow, Player.Instance.Option.Game.TextSpeed);
@@ -110,24 +120,33 @@ namespace Tests
 			Assert.Equal("Renamed", send<ResLogin>().userStatus.userName);
 		}
 
+		// MyPage's side menu opens the own profile: its carousel shows the profile (the name as the server has it,
+		// changed on another device), the records and the unit; a side node's tap brings it to the middle. The home image
+		// button opens the picker, whose picked-up picture's tap (its button calls OnTap) takes it as the home image; the
+		// idol button leads to SelectProfileIdol.
 		[Fact]
-		public void PlayerInfoShowsTheOwnProfileAndLeadsToTheIdolChoice()
+		public void PlayerInfoShowsTheOwnProfileAndItsChoices()
 		{
-			Game.Start();
-			// The name as changed elsewhere (another device): the profile brings it in.
+			Game.ToMyPage();
 			me.Name = "ServerName";
-			var scene = Game.Load<PlayerInfoManager>(Scene.PlayerInfo);
+			Assert.True(Host.Player.Tap("menu"));
+			Assert.True(Host.Player.Tap("buttons[0]"));
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<PlayerInfoManager>().Any(m => m.DidFinishLoad), 600));
 			Assert.Equal("ServerName", Player.Instance.UserStatus.userName);
-			// The home image button opens the picker; a tap on the picked-up picture (its button calls OnTap) keeps its id.
+			Assert.Equal("ServerName", text("userNameText"));
+			Assert.Equal(me.UserCode, text("playerIdText"));
+			// The first node is in the middle (no arrow to its left); the second's tap brings it there.
+			Assert.DoesNotContain("arrowLeft area/arrowLeft", Host.Player.Objects("arrowLeft"));
+			Assert.True(Host.Player.Tap("nodes[1]/Button"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("arrowLeft").Contains("arrowLeft area/arrowLeft"), 60));
+
 			SaveManager.SetInt(SaveKey.BackgroundID, -1);
 			Assert.True(Host.Player.Tap("changeHomeImageButton"));
 			var picker = UnityEngine.Object.FindObjectOfType<SelectBackgroundManager>();
 			Assert.True(picker.gameObject.activeInHierarchy);
-			var picture = UnityEngine.Object.FindObjectsOfType<SelectBackgroundNode>().Single(n => n.IsPickuped);
-			picture.OnTap();
+			Assert.True(Host.Player.Send("nodeBase(Clone)", "OnTap"));
 			Assert.Equal(Player.Instance.Backgrounds[0].id, SaveManager.GetInt(SaveKey.BackgroundID));
 			Assert.False(picker.gameObject.activeSelf);
-			// The own profile's buttons are bound: the idol button leads to SelectProfileIdol.
 			Assert.True(Host.Player.Tap("changeProfileIdolButton"));
 			Assert.Equal(Scene.SelectProfileIdol, SceneManager.Instance.LoadingScene);
 		}
