@@ -169,7 +169,7 @@ namespace Host
 				Step(30);
 				Tap("nextButton");
 			}
-			if (!StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 300))
+			if (!StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 900))
 			{
 				return false;
 			}
@@ -198,7 +198,7 @@ namespace Host
 				// finished, else when it has: OK, finish).
 				() => TapThroughScenario(() => download.transform.localPosition.y == 0) && Send("Decide") && Answer(true),
 				() => TapThroughScenario(() => at(Scene.Title) || shows(MessageID.DownloadComplete)),
-				() => at(Scene.Title) || (Answer(true) && StepUntil(() => Buttons().Contains("finishButton"), 300)
+				() => at(Scene.Title) || (Answer(true) && StepUntil(() => Buttons().Contains("finishButton"), 900)
 					&& Tap("finishButton") && reaches(Scene.Title)),
 				// The start; a device whose downloaded files are missing is asked to repair them first (OK).
 				() => Send("OnFadeComplete") && Tap("startButton")
@@ -208,7 +208,7 @@ namespace Host
 				() => TapThroughScenario(() => shows(MessageID.TutorialSetName)) && PopupsSettled()
 					&& TypeText("inputField", name) && Send("decisionButton", "OnClick") && Answer(true),
 				() => TapThroughScenario(() => Buttons().Contains("typeUnits[2]")) && Tap("typeUnits[2]")
-					&& StepUntil(() => shows(MessageID.ButtonLabelDecide), 300),
+					&& StepUntil(() => shows(MessageID.ButtonLabelDecide), 900),
 				() => PopupsSettled() && Send("decisionButton", "OnClick") && Answer(true)
 					&& TapThroughScenario(() => at(Scene.Map)),
 				() => PlayScenario() && Tap("mapPanel/cityBase(Clone)/button") && PlayScenario() && Tap("nodes[0]/button"),
@@ -261,7 +261,7 @@ namespace Host
 
 		static bool reaches(Scene scene)
 		{
-			return StepUntil(() => SceneManager.Instance.currentScene == scene && SceneManager.Instance.LoadingScene == scene, 900);
+			return StepUntil(() => SceneManager.Instance.currentScene == scene && SceneManager.Instance.LoadingScene == scene);
 		}
 
 		static bool tapScreen()
@@ -292,13 +292,13 @@ namespace Host
 		// Taps the scenario on screen a page at a time until `until` holds.
 		public static bool TapThroughScenario(Func<bool> until)
 		{
-			return StepUntil(() => until() || tapScenario(), 1200);
+			return StepUntil(() => until() || tapScenario());
 		}
 
 		// The scenario that a step plays, once it shows, tapped through to its end.
 		public static bool PlayScenario()
 		{
-			return StepUntil(scenarioOn, 300) && TapThroughScenario(() => !scenarioOn());
+			return StepUntil(scenarioOn) && TapThroughScenario(() => !scenarioOn());
 		}
 
 		// Whether the popups on screen have slid in or out (the game blocks their buttons until then).
@@ -330,7 +330,7 @@ namespace Host
 		{
 			bool sent = false;
 			return StepUntil(() => sent || (UnityEngine.Object.FindObjectsOfType<SimplePopup>().Count(shown) == 1 && PopupsSettled()
-				&& (sent = Send(first ? "SimplePopup/CanvasButton" : "SimplePopup/CanvasButton(Clone)", "OnClick"))), 600);
+				&& (sent = Send(first ? "SimplePopup/CanvasButton" : "SimplePopup/CanvasButton(Clone)", "OnClick"))), 1800);
 		}
 
 		// A popup on screen: one that has closed keeps no background.

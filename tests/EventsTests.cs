@@ -188,6 +188,7 @@ namespace Tests
 		// MyPage's side menu, its friend button: the friend screen on the friend tab, its lists asked (friend/list).
 		static void openFriend()
 		{
+			Game.ToMyPage();
 			Assert.True(Host.Player.Tap("menu"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("buttons[1]")));
 			Assert.True(Host.Player.Tap("buttons[1]"));
@@ -323,7 +324,8 @@ namespace Tests
 			Game.Start();
 			SaveManager.DeleteKey(SaveKey.JackEventFisrtShow);
 			Game.Load<JackTopManager>(Scene.JackTop, new JackTopLoadParameter(true));
-			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 300));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage && SceneManager.Instance.LoadingScene == Scene.MyPage
+				&& UnityEngine.Object.FindObjectsOfType<MyPageManager>().Any(m => m.DidFinishLoad), 600));
 			Assert.Equal((int)JackSceneBase.FirstShowType.EventEnd, SaveManager.GetInt(SaveKey.JackEventFisrtShow));
 		}
 
