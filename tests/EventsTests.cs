@@ -362,7 +362,8 @@ namespace Tests
 			var sites = UnityEngine.Object.FindObjectsOfType<JackMapSite>().ToList();
 			int site = sites.FindIndex(s => s.SiteType == JackMapSite.Type.Normal && s.Site.CanAttack(me.JackTeamId));
 			Assert.True(Host.Player.Tap("siteBase(Clone)/button#" + (site + 1)));
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("battleButton").Any(o => o.StartsWith("battleButton area")), 300));
+			// The popup, once its site is set (its title) and it has slid in.
+			Assert.True(Host.Player.StepUntil(() => text("Title") == sites[site].Site.Master.Name, 600) && Host.Player.PopupsSettled());
 			Assert.True(Host.Player.Tap("JackMapPopupManager/battleButton"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackBattlePreparation, 600));
 			var kept = Donuts.Datas.Json.Parse<JackBattleLoadParameter>(SaveManager.GetString(SaveKey.JackBattleStatus, string.Empty));
@@ -377,7 +378,10 @@ namespace Tests
 			Assert.True(me.Money < money);
 
 			long points = me.JackEventPoint, boost = me.JackBoost;
-			Assert.True(Host.Player.StepUntil(() => Host.Player.Tap("enemyPanel/battleButton") && Host.Player.Buttons().Contains("consumeBattleButton"), 300));
+			// The battle button, shown again once the new rival's panel has come in.
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("battleButton").Contains("battleButton area/battleButton"), 300));
+			Assert.True(Host.Player.Tap("enemyPanel/battleButton"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("consumeBattleButton"), 300));
 			Assert.True(Host.Player.Tap("consumeBattleButton"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Battle, 600));
 			// The battle plays to its end phase (the win or loss shown), which a tap closes.
