@@ -355,10 +355,12 @@ namespace Tests
 		[Fact]
 		public void JackSiteBattleFromThePopupToTheResult()
 		{
-			var map = toMap();
-			// Rested: a battle takes its stamina (earlier tests may have spent it).
+			// Rested: a battle takes its stamina (earlier tests may have spent it); MyPage brings the rested status in.
+			Game.Start();
 			me.Stamina = me.MaxStamina;
 			me.StaminaTime = Donuts.Common.Utility.GetUnixTime();
+			Game.ToMyPage();
+			toMap();
 			var sites = UnityEngine.Object.FindObjectsOfType<JackMapSite>().ToList();
 			int site = sites.FindIndex(s => s.SiteType == JackMapSite.Type.Normal && s.Site.CanAttack(me.JackTeamId));
 			Assert.True(Host.Player.Tap("siteBase(Clone)/button#" + (site + 1)));
