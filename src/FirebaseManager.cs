@@ -63,28 +63,25 @@ public class FirebaseManager : SingletonMonoBehaviour<FirebaseManager>
 	/// </summary>
 	void onSignedIn(Task<FirebaseUser> task, string name, Action callback)
 	{
-		lock (mainThreadActions)
+		RunOnMainThread(() =>
 		{
-			mainThreadActions.Enqueue(() =>
+			FinishConnection();
+			if (task.IsCanceled)
 			{
-				FinishConnection();
-				if (task.IsCanceled)
-				{
-					Debug.LogError(name + " was canceled.");
-					return;
-				}
-				if (task.IsFaulted)
-				{
-					Debug.LogError(name + " encountered an error: " + task.Exception);
-					return;
-				}
-				Debug.LogFormat("User signed in successfully: {0} ({1})", task.Result.DisplayName, task.Result.UserId);
-				if (callback != null)
-				{
-					callback();
-				}
-			});
-		}
+				Debug.LogError(name + " was canceled.");
+				return;
+			}
+			if (task.IsFaulted)
+			{
+				Debug.LogError(name + " encountered an error: " + task.Exception);
+				return;
+			}
+			Debug.LogFormat("User signed in successfully: {0} ({1})", task.Result.DisplayName, task.Result.UserId);
+			if (callback != null)
+			{
+				callback();
+			}
+		});
 	}
 
 	void Update()

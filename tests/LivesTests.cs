@@ -111,6 +111,17 @@ namespace Tests
 			}
 		}
 
+		// The chart picked on song select, with the first guest, is played (chart chartId) to its result.
+		static void PlaysTheChart(long chartId)
+		{
+			ChooseChartAndGuest();
+			StartLive();
+			GameServer.LivePlayState play = Me.Lives.Last();
+			Assert.Equal(chartId, play.ChartId);
+			Until<LiveStageResultManager>();
+			Assert.True(play.Finished);
+		}
+
 		// The unit screen's start: answers the live once its music plays.
 		static LiveStageManager StartLive()
 		{
@@ -227,12 +238,7 @@ namespace Tests
 			Tap("startButton");
 			Until<SongSelectManager>();
 			Assert.Contains("title: First Step", Host.Player.Texts());
-			ChooseChartAndGuest();
-			StartLive();
-			GameServer.LivePlayState play = Me.Lives.Last();
-			Assert.Equal(8, play.ChartId);
-			Until<LiveStageResultManager>();
-			Assert.True(play.Finished);
+			PlaysTheChart(8);
 		}
 
 		// The multi-panic live: a place button opens song select on the multi-panic charts; a chart opens once its song
@@ -252,12 +258,7 @@ namespace Tests
 			Until<SongSelectManager>();
 			Assert.Contains("title: First Step", Host.Player.Texts());
 			Assert.DoesNotContain(Host.Player.Texts(), t => t.StartsWith("lockedLevel: "));
-			ChooseChartAndGuest();
-			StartLive();
-			GameServer.LivePlayState play = Me.Lives.Last();
-			Assert.Equal(9, play.ChartId);
-			Until<LiveStageResultManager>();
-			Assert.True(play.Finished);
+			PlaysTheChart(9);
 		}
 
 		// The next-number event: its start opens song select on the event's charts; a Macaroon chart (hard tab) asks the

@@ -321,14 +321,20 @@ namespace Tests
 			Game.ToMyPage();
 		}
 
-		// The story player's menu: the log shows the pages played, skip asks and ends it, auto plays on by itself.
-		[Fact]
-		public void StoryPlayerLogAutoAndSkip()
+		// The map's first area, its first story: its scenario before the boss starts.
+		static void openFirstStory()
 		{
 			toMap(1);
 			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button"));
 			Assert.True(Host.Player.StepUntil(() => shows("areaName: Harbor Town"), 300));
 			Assert.True(Host.Player.Tap("nodes[0]/button"));
+		}
+
+		// The story player's menu: the log shows the pages played, skip asks and ends it, auto plays on by itself.
+		[Fact]
+		public void StoryPlayerLogAutoAndSkip()
+		{
+			openFirstStory();
 			Assert.True(waitsOnLastPage("Our first stage is down by the water."));
 			Assert.True(Host.Player.Tap("menuButton"));
 			Assert.True(Host.Player.Tap("buttonControl/buttons[3]"));
@@ -343,10 +349,7 @@ namespace Tests
 			Assert.True(reaches(Scene.PreBossBattle));
 			Game.ToMyPage();
 			// Auto: the pages go on by themselves to the end.
-			toMap(1);
-			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button"));
-			Assert.True(Host.Player.StepUntil(() => shows("areaName: Harbor Town"), 300));
-			Assert.True(Host.Player.Tap("nodes[0]/button"));
+			openFirstStory();
 			Assert.True(tapOnceShown("menuButton"));
 			Assert.True(Host.Player.Tap("buttonControl/buttons[2]"));
 			Assert.True(reaches(Scene.PreBossBattle));

@@ -68,6 +68,12 @@ namespace Tests
 			Host.Player.Step(30);
 		}
 
+		// Whether a text on screen ends with the message.
+		static bool shows(MessageID message)
+		{
+			return Host.Player.Texts().Any(t => t.EndsWith(MessageManager.GetMessage(message)));
+		}
+
 		static string rival
 		{
 			get { return "Rival " + me.Versus.SessionId; }
@@ -107,11 +113,11 @@ namespace Tests
 				int draws = count("livepvp/unit");
 				tap("startButton");
 				tap("difficultyButtons[0]");
-				Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PvpHololliumShortageWarning)));
+				Assert.True(shows(MessageID.PvpHololliumShortageWarning));
 				Assert.Equal(draws, count("livepvp/unit"));
 				// Its second button (cancel) closes it.
 				popupButton(MessageID.PvpHololliumShortageWarning, 1);
-				Assert.DoesNotContain(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PvpHololliumShortageWarning)));
+				Assert.False(shows(MessageID.PvpHololliumShortageWarning));
 			} finally {
 				me.Versus.EventStar = stars;
 			}
@@ -197,7 +203,7 @@ namespace Tests
 			tap("startButton");
 			reach(Scene.PerforMatchTeamSelect);
 			tap("typeButtons[" + button + "]/button");
-			Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchTeamSelectConfirm)));
+			Assert.True(shows(MessageID.PerforMatchTeamSelectConfirm));
 			popupButton(MessageID.PerforMatchTeamSelectConfirm, 0);
 			reach(Scene.PerforMatchEntry);
 		}
@@ -276,10 +282,10 @@ namespace Tests
 			try {
 				toTop();
 				tap("nextButton");
-				Assert.Contains(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchEnergyShortage)));
+				Assert.True(shows(MessageID.PerforMatchEnergyShortage));
 				Assert.Equal(Scene.PerforMatchTop, SceneManager.Instance.LoadingScene);
 				popupButton(MessageID.PerforMatchEnergyShortage, 0);
-				Assert.DoesNotContain(Host.Player.Texts(), t => t.EndsWith(MessageManager.GetMessage(MessageID.PerforMatchEnergyShortage)));
+				Assert.False(shows(MessageID.PerforMatchEnergyShortage));
 			} finally {
 				me.Versus.EventCp = cp;
 			}

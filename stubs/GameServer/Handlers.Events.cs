@@ -663,7 +663,7 @@ namespace GameServer
 				p.JackStraightWins = 0;
 			}
 			p.JackSiteId = 0;
-			JsonObject result = (JsonObject)ModelCatalog.Fill(typeof(NetworkModel.Battle))["result"].DeepClone();
+			JsonObject result = ModelCatalog.Fill(typeof(NetworkModel.Result));
 			result["winOrLose"] = win ? 1 : 2;
 			result["userStatus"] = new JsonObject {
 				["level"] = p.Level, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
