@@ -437,6 +437,8 @@ namespace Tests
 			OnMyPage();
 			Player.Instance.AddItems(Receive(2, 22, 5).userItemList);
 			long held = Me.Items.Single(i => i.ItemId == 22).Num;
+			// The Dancer card to raise, the newest: the list's first nodes show it, whatever cards the player drew before.
+			GiveCard(2);
 			Open<ItemManager>("buttons[6]");
 			Tap("menuButton", o => o.GetComponentInParent<ItemMenuNode>().Data != null && o.GetComponentInParent<ItemMenuNode>().Category == ItemCategory.ProduceItem);
 			ItemMaster item = ItemMaster.GetByPK(22);
