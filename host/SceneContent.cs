@@ -41,6 +41,8 @@ namespace Host
 			{ "EpisodeSearchPopup.toggles", 5 },
 			{ "EpisodeSearchPopup.toggleLabels", 5 },
 			{ "EpisodeSearchPopup.toggleContents", 5 },
+			// The episode list's filters: one an EpisodeToggle.Type (Closed, New, All).
+			{ "EpisodeToggle.buttons", 3 },
 			// The story player's skip, fast-forward, auto and log buttons, and a menu sprite a MenuButtonState.
 			{ "AdvControlButtonManager.buttons", 4 },
 			{ "AdvControlButtonManager.sprites", 3 },
@@ -257,6 +259,8 @@ namespace Host
 			// Story map, battles, user battles, episodes
 			// The battle's phases: each shown by the manager in its turn.
 			"BattleManager.battlePhaseList",
+			// The breadcrumb that the episode list's trail copies.
+			"BreadCrumbsManager.crumbBase",
 
 			// Idols, units, selling, library, items, presents
 
@@ -398,6 +402,8 @@ namespace Host
 			{ "battleEnemy Battler.opponent", ":battlePlayer" },
 			// The turns wait for the team change that the battlers play.
 			{ "BattleTurnPhase.ssChangeTeam", "Battler.ssChangeTeam" },
+			// The episode list's breadcrumbs are the scene's trail.
+			{ "EpisodeListManager.breadCrumbsManager", "EpisodeManager.breadCrumbsManager" },
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit: each slot opens the one card selector, whose list's cards fill its "after" panel; the selector and

@@ -25,7 +25,7 @@ namespace Host
 			{ "UserBattleCollectItemSelect", "UserBattleCollectItemManager" },
 			{ "UserBattleEnemySelect", "UserBattleEnemySelectManager" },
 			{ "EpisodeTop", "EpisodeTopManager" },
-			{ "Episode", null },
+			{ "Episode", "EpisodeManager" },
 			{ "IdolList", "IdolListSceneManager" },
 			{ "UnitEdit", "UnitEditManager" },
 			{ "Sell", "SellManager" },

@@ -57,6 +57,8 @@ namespace GameServer
 		public readonly List<LivePlayState> Lives = new List<LivePlayState>();
 		// Story progress: the story the scout map offers next (0: the first one of the master).
 		public long NextStoryId;
+		// Episodes: the scenarios read in the episode list (scenario/result), no longer new there.
+		public readonly HashSet<long> ReadScenarios = new HashSet<long>();
 		// User battles: won and lost, the log of them (newest first), and the collection items held (id -> count).
 		public long WinNum;
 		public long LoseNum;

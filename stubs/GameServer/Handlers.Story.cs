@@ -30,6 +30,7 @@ namespace GameServer
 			Table["stage/battle/result"] = userBattleResult;
 			Table["collection/main"] = collectionMain;
 			Table["episode/main"] = episodeMain;
+			Table["scenario/result"] = scenarioResult;
 		}
 
 		// Story master rows (id, city, before scenario, after scenario, bg image, battle flag), in id order.
@@ -518,7 +519,7 @@ namespace GameServer
 		public const string EpisodeLayerFile = "episode_layer";
 
 		// episode/main (ResEpisodeMain): the scenarios open to the player (those of the stories reached), the newest
-		// of them marked new, and the friend points an episode key costs.
+		// of them marked new until it is read (scenario/result), and the friend points an episode key costs.
 		JsonObject episodeMain(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -527,7 +528,7 @@ namespace GameServer
 			foreach (var s in stories().Where(s => s.Id < next)) {
 				open.AddRange(new[] { s.Before, s.After }.Where(id => id != 0));
 			}
-			var newIds = open.Count > 0 ? new List<long> { open.Last() } : new List<long>();
+			var newIds = open.Count > 0 && !p.ReadScenarios.Contains(open.Last()) ? new List<long> { open.Last() } : new List<long>();
 			return new JsonObject {
 				["jsonFileName"] = EpisodeLayerFile,
 				["episodeInfo"] = new JsonObject {
@@ -537,6 +538,14 @@ namespace GameServer
 				["userStatus"] = new JsonObject { ["friendPoint"] = p.FriendPoint },
 				["webViewUrl"] = string.Empty,
 			};
+		}
+
+		// scenario/result (ResScenarioResult): the episode list marks a new scenario read as it plays it.
+		JsonObject scenarioResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			p.ReadScenarios.Add(r.GetLong("scenarioId"));
+			return new JsonObject();
 		}
 	}
 }
