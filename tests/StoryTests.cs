@@ -321,6 +321,31 @@ namespace Tests
 			Game.ToMyPage();
 		}
 
+		// Episode: a banner lists its category's layers; a layer lists its episodes, and the new one (the first story's
+		// scenario after its battle) is marked read (scenario/result) and plays.
+		[Fact]
+		public void EpisodeBannerListsItsLayersAndAnEpisodePlays()
+		{
+			onMyPage();
+			me.NextStoryId = 2;
+			Assert.True(Host.Player.Tap("episode"));
+			Assert.True(reaches(Scene.EpisodeTop));
+			Assert.True(Host.Player.Tap("bannerButton"));
+			Assert.True(reaches(Scene.Episode));
+			Assert.True(Host.Player.StepUntil(() => shows("text: Harbor Town"), 300));
+			Assert.True(shows("label: Main Story"));
+			// The first row stands picked up: a tap goes down to its episodes.
+			Assert.True(Host.Player.Tap("0"));
+			Assert.True(shows("label: Harbor Town"));
+			Assert.True(shows("text: Street Live"));
+			Assert.True(Host.Player.Tap("1"));
+			Assert.True(Host.Player.Tap("1"));
+			Assert.True(waitsOnLastPage("Then let us give them a song!"));
+			Assert.Contains(2L, me.ReadScenarios);
+			Assert.True(Host.Player.Tap("screenButton"));
+			Game.ToMyPage();
+		}
+
 		// The map's first area, its first story: its scenario before the boss starts.
 		static void openFirstStory()
 		{
