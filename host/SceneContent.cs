@@ -33,6 +33,8 @@ namespace Host
 			// Story map, battles, user battles, episodes
 			// One a MapType value (Auto 0 to Legend 4).
 			{ "MapButtons.buttons", 5 },
+			// A story node a story of the area shown (the seed's areas hold one).
+			{ "AreaListPopupStorySelect.nodes", 1 },
 			// One a collection item of the set shown (the seed's sets hold two).
 			{ "CollectItemsPanel.itemInfoList", 2 },
 			// One an EpisodeCategory.
@@ -133,6 +135,10 @@ namespace Host
 			// Story map, battles, user battles, episodes
 			// A battle number's first digit, whose end calls back once every digit has been shown (a frame each), plays on.
 			{ "BattleSpriteString.spriteList[0] SsAnimation.EndFrame", 10 },
+			// What an empty list says: the battle result's rewards, the battle log, the recovery items.
+			{ "RewardItemListManager ListManagerBase.warningMessageId", MessageID.NoRewardWaring },
+			{ "BattleLogListManager ListManagerBase.warningMessageId", MessageID.NoBattleLogWarning },
+			{ "PopupItemListManager ListManagerBase.warningMessageId", MessageID.NoItemWarnning },
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's save buttons are off until something is changed.
@@ -141,6 +147,11 @@ namespace Host
 			// The present box and UnitEdit show no message bar (their tabs have no description for one).
 			{ "PresentManager TabListSceneBase.messageBar", null },
 			{ "UnitEditManager TabListSceneBase.messageBar", null },
+			// What an empty list says: an item tab (one an ItemCategory), a present box, a unit's combos.
+			{ "ItemListManager TabListManagerBase.warningMessageIdList", Enumerable.Repeat(MessageID.NoItemWarnning, 5).ToList() },
+			{ "PresentListManager ListManagerBase.warningMessageId", MessageID.NoPresentWarning },
+			{ "InterimPresentListManager ListManagerBase.warningMessageId", MessageID.NoPresentWarning },
+			{ "ComboListManager ListManagerBase.warningMessageId", MessageID.NoComboWarning },
 
 			// Lessons
 			// The result animation of a group lesson: its last phase (Sparkle) is frame 200.
@@ -149,6 +160,8 @@ namespace Host
 			{ "partnerPanel SpecialLessonIdolPanel.type", 1 },
 			// The special lesson's result animation waits for the scene's load to end (SpecialLessonResultManager plays it).
 			{ "ssSpecialLesson SsSprite.PlayAtStart", false },
+			// The special lesson's result animation: 150 frames (5 seconds) to its end.
+			{ "ssSpecialLesson SsAnimation.EndFrame", 150 },
 
 			// Shops, coin purchase, prize shop, gacha
 
@@ -160,6 +173,8 @@ namespace Host
 			// The rival's side of the pre-live and result screens.
 			{ "enemyPanel PvpPrePanel.type", 1 },
 			{ "enemyPanel PvpResultPanel.type", PvpResultPanel.Type.Enemy },
+			// The pre-live's star buttons are off until the code enables one a star held.
+			{ "PvpPreLiveHololliumPanel.hololliumButtons Selectable.m_Interactable", false },
 
 			// Character raising, private lessons, missions
 			// The character select's grid: a row holds every character (the list makes the nodes of the rows in view).
@@ -257,6 +272,8 @@ namespace Host
 			// Story map, battles, user battles, episodes
 			// The battle's phases: each shown by the manager in its turn.
 			"BattleManager.battlePhaseList",
+			// The end phase's win and loss: the phase shows the one the battle ended with.
+			"BattleEndPhase.ssBattleEndWin", "BattleEndPhase.ssBattleEndLose",
 
 			// Idols, units, selling, library, items, presents
 
@@ -321,7 +338,7 @@ namespace Host
 
 		// "RootClass Class.field" (the scene's or prefab's root), "object Class.field" (the blank's name: an element's
 		// holds the index) or "Class.field": the class that its blank holds (for an array, one a name in the elements'
-		// order).
+		// order; "" none: the reference stays empty).
 		static readonly Dictionary<string, string> classes = new Dictionary<string, string>
 		{
 			{ "ItemManager TabListMenu.nodeBaseList", "ItemMenuNode" },
@@ -331,6 +348,8 @@ namespace Host
 			{ "PresentManager TabListMenu.nodeBaseList", "PresentMenuNode" },
 			{ "UnitEditManager TabListMenu.nodeBaseList", "UnitEditMenuNode" },
 			{ "FriendTopManager TabListMenu.nodeBaseList", "FriendMenuNode" },
+			// A toggle is in no group unless the parts table says which it joins.
+			{ "Toggle.m_Group", "" },
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 
@@ -427,6 +446,8 @@ namespace Host
 			{ "LiveBattleNoteManager.enemy", "LiveBattleManager.enemy" },
 			{ "player LiveBattlePlayer.enemy", "LiveBattleManager.enemy" },
 			{ "enemy LiveBattlePlayer.enemy", "LiveBattleManager.player" },
+			// The point-rate popup's choices (copies of its template) are one group: one rate is on.
+			{ "CpConsumeSelect.toggleBase Toggle.m_Group", "CpConsumeSelect.toggleGroup" },
 
 			// PvP and PerforMatch
 			// The battle's two unit panels, each the other's counterpart; the spy scope shows the rival's; the unit info's
@@ -506,13 +527,16 @@ namespace Host
 		}
 
 		// The line for the field: "HolderClass.part Class.field" (a field of the blank part that HolderClass's field "part"
-		// got), by the class that holds it, by the name of its object, by the scene's (or prefab's) root class, or for any.
+		// got, or of each of its elements), by the class that holds it, by the name of its object, by the scene's (or
+		// prefab's) root class, or for any.
 		static bool find<T>(Dictionary<string, T> table, FieldInfo field, Component owner, out T found)
 		{
 			Transform holder = owner.transform.parent == null ? null : owner.transform.parent.parent;
 			foreach (var part in holder == null ? new MonoBehaviour[0] : holder.GetComponents<MonoBehaviour>())
 			{
-				if (table.TryGetValue(part.GetType().Name + "." + owner.gameObject.name + " " + key(field), out found))
+				string name = owner.gameObject.name;
+				if (table.TryGetValue(part.GetType().Name + "." + name + " " + key(field), out found)
+					|| (name.EndsWith("]") && table.TryGetValue(part.GetType().Name + "." + name.Substring(0, name.IndexOf('[')) + " " + key(field), out found)))
 				{
 					return true;
 				}
@@ -605,7 +629,7 @@ namespace Host
 				|| classes.TryGetValue(key(field), out name)))
 			{
 				var names = name.Split(' ');
-				return game.GetType(names[Math.Max(index, 0) % names.Length], true);
+				return name.Length == 0 ? null : game.GetType(names[Math.Max(index, 0) % names.Length], true);
 			}
 			// A lookup: the class that the table names for the asked one below a component of a class ("PresentListManager
 			// ListNode"; "" where written content holds none there).

@@ -517,6 +517,7 @@ namespace Tests
 			Assert.True(Me.Money >= money + 100);
 			Assert.Equal(Me.Money, Player.Instance.UserStatus.money);
 			Tap("okButton");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("warningText: " + MessageManager.GetMessage(MessageID.NoPresentWarning)), 300));
 			Game.ToMyPage();
 		}
 	}

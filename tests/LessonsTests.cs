@@ -179,6 +179,9 @@ namespace Tests
 			tapUntilShown(label(MessageID.ButtonLabelLessonStart), label(MessageID.SpecialLessonWarning));
 			tap(label(MessageID.ButtonLabelYes));
 			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<SpecialLessonResultManager>()?.DidFinishLoad == true, 600));
+			// Its animation plays (150 frames) before the scene goes back.
+			Host.Player.Step(30);
+			Assert.Equal(Scene.SpecialLessonResult, SceneManager.Instance.LoadingScene);
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadParameter is SpecialLessonLoadParameter && UnityEngine.Object.FindObjectOfType<SpecialLessonManager>()?.DidFinishLoad == true, 600));
 
 			Assert.Equal(201, serverCard(cards[0].userCardId).CardId);

@@ -277,13 +277,15 @@ namespace Tests
 			Assert.True(Host.Player.Send("nodeBase(Clone)", "OnTap"));
 			Assert.True(Host.Player.StepUntil(() => Shown("okButton"), 300));
 			Assert.Contains("Text: 3Next Number Rate Suffix CP", Host.Player.Texts());
+			// The rates are one group: the second rate's tap chooses it.
+			Tap("toggleBase(Clone)#2");
 			Tap("okButton");
 			Until<NextNumberLivePanicTuneManager>();
 			Tap("startButton");
 			Assert.True(Host.Player.StepUntil(() => !Shown("startButton"), 300));
 			GameServer.LivePlayState session = Me.Lives.Last();
 			Assert.Equal(10, session.ChartId);
-			Assert.Equal(cp - 1, Me.NextNumberCp);
+			Assert.Equal(cp - 2, Me.NextNumberCp);
 			Host.Player.Touch(true);
 			Until<GuestSelectManager>();
 			Tap("0");

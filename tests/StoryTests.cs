@@ -43,12 +43,13 @@ namespace Tests
 			playNewAreaClip();
 		}
 
-		// A tap skips the battle to its end phase (the win or loss shown), which the next tap closes.
+		// A tap skips the battle to its end phase (the win shown: the tests' battles are won), which the next tap closes.
 		static void tapToTheEnd()
 		{
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Battle && SceneManager.Instance.LoadingScene == Scene.Battle, 300));
 			Host.Player.TapScreen();
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("ssBattleEnd").Any(), 300));
+			Assert.DoesNotContain(Host.Player.Objects("ssBattleEnd"), o => o.EndsWith("/ssBattleEndLose"));
 			Host.Player.TapScreen();
 		}
 
@@ -139,7 +140,8 @@ namespace Tests
 			// Past the last story.
 			Assert.Equal(3, me.NextStoryId);
 			Assert.True(Host.Player.Tap("screenButton"));
-			Host.Player.Step(10);
+			// The scenario's end marks the story cleared and closes the story player.
+			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<AdvPlayer>() == null, 300));
 			// Cleared now: its node asks before going to the episode.
 			Assert.True(Host.Player.Tap("nodes[0]/button"));
 			Assert.True(Host.Player.StepUntil(() => shows(MessageManager.GetMessage(MessageID.StorySelectConfirm)), 300));

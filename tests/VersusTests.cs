@@ -144,6 +144,8 @@ namespace Tests
 		{
 			toPreLive();
 			long stars = me.Versus.EventStar;
+			// A star button beyond those held takes no tap.
+			tap("mePanel/hololliumButtons[" + stars + "]");
 			tap("readyPanel/button");
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveStage, 600));
 			Assert.Equal(stars - 1, me.Versus.EventStar);

@@ -13,7 +13,7 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         private bool m_IsOn;
-        private ToggleGroup m_Group;
+        [SerializeField] private ToggleGroup m_Group;
 
         public ToggleGroup group
         {
@@ -49,6 +49,13 @@ namespace UnityEngine.UI
         {
             if (!IsActive() || !IsInteractable()) return;
             isOn = !isOn;
+        }
+
+        // As the engine does, an enabled toggle joins the group that its content (or a copied template's) names.
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (m_Group != null) group = m_Group;
         }
     }
 
