@@ -216,12 +216,24 @@ namespace Host
 			{ "UnitButton", "OnClick" },
 		};
 
+		// "Class.field": toggles that written content puts in one group (one on at a time).
+		static readonly HashSet<string> toggleGroups = new HashSet<string>
+		{
+			"IngCharacterSelectFilter.buttons",
+		};
+
 		public override void Wire(Component part)
 		{
 			// A copy of a part holds its own calls (copies of events are not wired to the copy): its event fields, and
 			// those of its elements, that the values wire.
 			foreach (var f in part.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
+				var toggles = f.GetValue(part) as UnityEngine.UI.Toggle[];
+				if (toggles != null && toggles.Length > 0 && toggleGroups.Contains(key(f)))
+				{
+					var group = toggles[0].transform.parent.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+					toggles.ToList().ForEach(t => t.group = group);
+				}
 				var elements = f.GetValue(part) as System.Collections.IList;
 				var elementType = elements == null || !f.FieldType.IsArray ? null : f.FieldType.GetElementType();
 				for (int i = 0; elementType != null && !elementType.IsValueType && i < elements.Count; i++)

@@ -106,7 +106,7 @@ public class GachaMenuNode : GachaLikeMenuNodeBase
 			var decoName = isDisable ? gachaDetail.decoPath.Insert(gachaDetail.decoPath.IndexOf('.'), "_invalid") : gachaDetail.decoPath;
 
 			var tmpButton = createButton(gachaDetail.buttonText, decoName, gachaDetail.PaymentKey, paymentType,
-				gachaDetail.usePoint, () => showConfirmPopup(gachaDetail));
+				gachaDetail.usePoint * gachaDetail.continueNum, () => showConfirmPopup(gachaDetail));
 
 			if (paymentType == PaymentType.PaidCoin)
 			{

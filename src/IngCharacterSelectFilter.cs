@@ -43,7 +43,7 @@ public class IngCharacterSelectFilter : MonoBehaviour
 			// Needs at least as many buttons and labels as Segment values.
 			buttons[i].onValueChanged.AddListener(isOn => {
 				// 他のボタンは戻す
-				for (int j = 1; j < buttons.Length; j++)
+				for (int j = 0; j < buttons.Length; j++)
 				{
 					buttons[j].interactable = true;
 					labels[j].enabled = true;
