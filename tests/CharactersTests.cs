@@ -202,7 +202,7 @@ namespace Tests
 		}
 
 		// The home's character list button opens the select screen on the first segment; a segment's toggle shows its
-		// characters only.
+		// characters only, the first one's again.
 		[Fact]
 		public void IngCharacterSelectFiltersBySegment()
 		{
@@ -221,6 +221,7 @@ namespace Tests
 			// A node's tap opens the detail panel of its character.
 			Assert.True(tap(nodes()[0].name + "/button"));
 			Assert.True(Host.Player.StepUntil(() => segment(2).Any(name => shows("characterName: " + name)), 60));
+			Assert.True(tap("buttons[0]") && Host.Player.StepUntil(() => nodes().Length == segment(1).Length, 60));
 		}
 
 		// The lesson popup opens from a character's detail; its difficulty and lesson start the tap lesson, where the

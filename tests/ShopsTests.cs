@@ -210,9 +210,9 @@ namespace Tests
 			tapTo<PrizeShopManager>("buttons[7]");
 			var name = new RewardData((long)RewardType.SeventhPoint, 0, 0).Name;
 			see(MessageManager.GetMessage(MessageID.PrizeShopTitle, name), "30", "Stamina Drink");
-			tapUntil("tradeButton", message(MessageID.PrizeShopTradeSelect));
-			tapUntil("CanvasButton", message(MessageID.PrizeShopTradeConfirm), message(MessageID.PrizeShopTradeSelect));
-			tapUntil("CanvasButton", message(MessageID.PrizeShopTraded), message(MessageID.PrizeShopTradeConfirm));
+			tapUntil("tradeButton", MessageManager.GetMessage(MessageID.PrizeShopTradeSelect, "Stamina Drink"));
+			tapUntil("CanvasButton", MessageManager.GetMessage(MessageID.PrizeShopTradeConfirm, "Stamina Drink"), MessageManager.GetMessage(MessageID.PrizeShopTradeSelect, "Stamina Drink"));
+			tapUntil("CanvasButton", MessageManager.GetMessage(MessageID.PrizeShopTraded, "Stamina Drink"), MessageManager.GetMessage(MessageID.PrizeShopTradeConfirm, "Stamina Drink"));
 			Assert.Equal(10, player.SeventhPoint);
 			Assert.Equal(drinks + 1, player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("pointText: 10"), 300));
@@ -251,6 +251,9 @@ namespace Tests
 			int cards = player.Cards.Count;
 			long points = player.SeventhPoint;
 			Game.Load<GachaManager>(Scene.Gacha, new GachaLoadParameter(1));
+			// Ten draws cost more than the coins held: the coin shortage popup, closed by a tap beside it.
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("buttonBase(Clone)"), 300) && Host.Player.Tap("buttonBase(Clone)#2") && Host.Player.StepUntil(() => shows(message(MessageID.GachaErrorCoinShortage)), 300));
+			tapUntil("Background", "Audition x1", message(MessageID.GachaErrorCoinShortage));
 			tapUntil("buttonBase(Clone)", message(MessageID.GachaWarning));
 			see("100", "50");
 			tap("CanvasButton");

@@ -62,7 +62,7 @@ namespace Tests
 		// beside it.
 		static void popupButton(MessageID message, int index)
 		{
-			string text = MessageManager.GetMessage(message).Split('{')[0];
+			string text = MessageManager.GetRawMessage(message).Split('{')[0];
 			UnityEngine.Object.FindObjectsOfType<SimplePopup>().Last(p => p.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text.Contains(text)))
 				.GetComponentsInChildren<CanvasButton>().ElementAt(index).OnClick();
 			Host.Player.Step(30);
@@ -203,7 +203,7 @@ namespace Tests
 			tap("startButton");
 			reach(Scene.PerforMatchTeamSelect);
 			tap("typeButtons[" + button + "]/button");
-			Assert.True(shows(MessageID.PerforMatchTeamSelectConfirm));
+			Assert.Contains(Host.Player.Texts(), t => t.Contains(MessageManager.GetRawMessage(MessageID.PerforMatchTeamSelectConfirm).Split('{')[0]));
 			popupButton(MessageID.PerforMatchTeamSelectConfirm, 0);
 			reach(Scene.PerforMatchEntry);
 		}
