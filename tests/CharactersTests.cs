@@ -46,8 +46,9 @@ namespace Tests
 			Assert.True(loaded<CharacterDetailManager>());
 		}
 
-		// On the open lesson popup: the difficulty, then the lesson's node (a first tap picks it up, a tap on the
-		// picked one asks), then Yes; steps until the lesson has loaded and closes its rules when they show.
+		// On the open lesson popup: the difficulty, then the lesson's node (the open lessons first; a first tap picks
+		// it up, a tap on the picked one asks), then Yes; steps until the lesson has loaded and closes its rules when
+		// they show.
 		static T playLesson<T>(int trainingId, PrivateLessonDifficulty difficulty) where T : PrivateLessonGameSceneBaseManager
 		{
 			// The lesson music, on the device as the resource download leaves it (fetched by the game's own loader).
@@ -56,11 +57,12 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => fetched, 300));
 			Assert.True(Host.Player.StepUntil(() => shows("label: Button Label Yes") || Host.Player.Buttons().Contains("difficultyButtons[0]"), 120));
 			Assert.True(tap("difficultyButtons[" + ((int)difficulty - 1) + "]"));
-			Assert.True(tap("carousel/Button#" + trainingId));
+			int place = IngPrivateLessonMaster.Load().OrderBy(m => m.IsLock != 0).ThenBy(m => m.LessonId).ToList().FindIndex(m => m.LessonId == trainingId) + 1;
+			Assert.True(tap("carousel/Button#" + place));
 			Host.Player.Step(10);
 			if (!shows("label: Button Label Yes"))
 			{
-				Assert.True(tap("carousel/Button#" + trainingId));
+				Assert.True(tap("carousel/Button#" + place));
 			}
 			Assert.True(Host.Player.StepUntil(() => shows("label: Button Label Yes"), 60));
 			Assert.True(tap("CanvasButton"));

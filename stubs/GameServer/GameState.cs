@@ -47,6 +47,8 @@ namespace GameServer
 		public string Comment = string.Empty;
 		// The team event (jack/*): the team and character chosen (0: not entered), its points and boosts.
 		public long JackTeamId, JackCharacterId, JackEventPoint, JackStraightWins, JackWins, JackLosses, JackBoost = 3, JackSiteId, JackChanges;
+		// When the boosts last came back (unix seconds; one comes back each recovery second, as stamina does).
+		public long JackBoostTime;
 		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.
 		public long HandoverRequestId;
 		public string HandoverUuid;

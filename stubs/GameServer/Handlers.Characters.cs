@@ -410,11 +410,12 @@ namespace GameServer
 			};
 		}
 
-		static JsonArray trainingList()
+		// The private lessons of the master (m_ing_private_lesson), those not open yet locked.
+		JsonArray trainingList()
 		{
 			var list = new JsonArray();
-			for (int i = 1; i <= TrainingCount; i++) {
-				list.Add(new JsonObject { ["trainingId"] = i, ["name"] = "Lesson " + i, ["typeId"] = i, ["isLock"] = false, ["ruleNum"] = 1 });
+			foreach (var row in masterRows("SELECT lesson_id, name, type_id, is_lock, rule_num FROM m_ing_private_lesson ORDER BY lesson_id")) {
+				list.Add(new JsonObject { ["trainingId"] = toLong(row[0]), ["name"] = row[1] as string ?? string.Empty, ["typeId"] = toLong(row[2]), ["isLock"] = toLong(row[3]) != 0, ["ruleNum"] = toLong(row[4]) });
 			}
 			return list;
 		}

@@ -94,6 +94,8 @@ namespace GameServer
 	public partial class Handlers
 	{
 		const int SiteHome = 0, SiteNormal = 1, SiteBoss = 2;
+		// EventInfoForMyPage.type of the team event (its TargetScenes: JackTop).
+		const int EventTypeJack = 7;
 
 		partial void addEvents()
 		{
@@ -120,6 +122,19 @@ namespace GameServer
 			Table["jack/item"] = jackItem;
 			Table["jack/battle/user/result"] = r => jackResult(r, false);
 			Table["jack/battle/boss/result"] = r => jackResult(r, true);
+			// MyPage's event button leads to the running event when mypage carries it (ResMyPage.eventInfo).
+			Func<ApiRequest, JsonObject> myPage = Table["mypage"];
+			Table["mypage"] = r => {
+				JsonObject res = myPage(r);
+				PlayerState p = authenticate(r, r.Pid);
+				if (jack().Status(now, p.JackTeamId != 0) != 0) {
+					res["eventInfo"] = new JsonObject {
+						["type"] = EventTypeJack, ["imgPath"] = "event_banner_jack.png", ["url"] = string.Empty, ["endTime"] = state.Jack.EndTime,
+						["eventCp"] = jackBoost(p),
+					};
+				}
+				return res;
+			};
 		}
 
 		// player/main (ResPlayerInfo): the profile of the player named by userId (the caller's own when it is theirs).
@@ -221,7 +236,7 @@ namespace GameServer
 			FriendBook book = state.Friends;
 			return new JsonObject {
 				["friendList"] = new JsonArray(book.FriendsOf(me.Id).Select(id => (JsonNode)friendEntry(state.Find(id), 0)).ToArray()),
-				["requestList"] = new JsonArray(book.Requests.Where(q => q.From == me.Id).Select(q => (JsonNode)friendEntry(state.Find(q.To), q.Id)).ToArray()),
+				["requestList"] = new JsonArray(book.Requests.Where(q => q.From == me.Id).Select(q => (JsonNode)friendEntry(opponent(q.To), q.Id)).ToArray()),
 				["noticeList"] = new JsonArray(book.Requests.Where(q => q.To == me.Id).Select(q => (JsonNode)friendEntry(state.Find(q.From), q.Id)).ToArray()),
 			};
 		}
@@ -245,13 +260,14 @@ namespace GameServer
 			return new JsonObject { ["searchList"] = new JsonArray(found.ToArray()) };
 		}
 
-		// friend/request/result (ResFriendRequest): requests to the players in userId[], while both have room.
+		// friend/request/result (ResFriendRequest): requests to the players in userId[] (the computer players met as
+		// live guests too), while both have room.
 		JsonObject friendRequest(ApiRequest r)
 		{
 			PlayerState me = authenticate(r, r.Pid);
 			var sent = new JsonArray();
 			foreach (long id in r.GetLongList("userId").Distinct()) {
-				PlayerState to = state.Find(id);
+				PlayerState to = opponent(id);
 				if (to == null || to.Id == me.Id || state.Friends.Relation(me.Id, id).Type != FriendBook.NoRelation) {
 					throw new ApiError(ApiError.BadRequest, "No request can go to player " + id + ".");
 				}
@@ -385,9 +401,20 @@ namespace GameServer
 			return !jacked && (owner == teamId || linked.Contains(teamId));
 		}
 
+		const long JackMaxBoost = 3, JackBoostSecond = 3600;
+
+		// The boosts now: one more each JackBoostSecond since the last came back, up to the maximum.
+		void normalizeJackBoost(PlayerState p)
+		{
+			long gained = p.JackBoost >= JackMaxBoost ? 0 : Math.Max(0, now - p.JackBoostTime) / JackBoostSecond;
+			p.JackBoost = Math.Min(JackMaxBoost, p.JackBoost + gained);
+			p.JackBoostTime = p.JackBoost >= JackMaxBoost ? now : p.JackBoostTime + gained * JackBoostSecond;
+		}
+
 		JsonObject jackBoost(PlayerState p)
 		{
-			return new JsonObject { ["currentNum"] = p.JackBoost, ["maxNum"] = 3, ["recoveryTime"] = 0, ["recoverySecond"] = 3600 };
+			normalizeJackBoost(p);
+			return new JsonObject { ["currentNum"] = p.JackBoost, ["maxNum"] = JackMaxBoost, ["recoveryTime"] = p.JackBoostTime, ["recoverySecond"] = JackBoostSecond };
 		}
 
 		PlayerState jackEntered(ApiRequest r)
@@ -613,7 +640,7 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No such item.");
 			}
 			item.Num--;
-			p.JackBoost = 3;
+			p.JackBoost = JackMaxBoost;
 			return new JsonObject { ["userItem"] = userItem(item), ["boost"] = jackBoost(p) };
 		}
 
@@ -633,6 +660,7 @@ namespace GameServer
 			if (p.Stamina < useCharisma) {
 				throw new ApiError(ApiError.BadRequest, "Not enough stamina.");
 			}
+			normalizeJackBoost(p);
 			bool useBoost = r.Get("useBoost") == "true" && p.JackBoost > 0;
 			p.Stamina -= useCharisma;
 			if (useBoost) {
@@ -663,12 +691,10 @@ namespace GameServer
 				p.JackStraightWins = 0;
 			}
 			p.JackSiteId = 0;
-			JsonObject result = ModelCatalog.Fill(typeof(NetworkModel.Result));
-			result["winOrLose"] = win ? 1 : 2;
-			result["userStatus"] = new JsonObject {
-				["level"] = p.Level, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
-				["maxFriendNum"] = p.MaxFriendNum, ["exp"] = p.Exp, ["money"] = p.Money, ["winNum"] = p.JackWins, ["loseNum"] = p.JackLosses,
-			};
+			// The rewards and the status after them, as a story battle's; the wins and losses are the event's.
+			JsonObject result = battleResult(p, win, 0);
+			result["userStatus"]["winNum"] = p.JackWins;
+			result["userStatus"]["loseNum"] = p.JackLosses;
 			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
 			var enemyUnit = battleUnit(new[] { (1, 1, enemyCard) }, (long)enemy["hp"], cardType(enemyCard));
 			return new JsonObject {
