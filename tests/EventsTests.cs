@@ -338,7 +338,10 @@ namespace Tests
 			Game.Start();
 			me.JackTeamId = 0;
 			SaveManager.DeleteKey(SaveKey.JackEventFisrtShow);
-			Game.Load<JackTopManager>(Scene.JackTop);
+			// MyPage's event button: the running event.
+			Game.ToMyPage();
+			Assert.True(Host.Player.Tap("eventButton"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackTop, 600));
 			Assert.True(Game.Server.State.Jack.Begun);
 			chooseCharacter();
 			Assert.Equal(MasterBase<JackCharacterMaster>.Load().First(c => c.TeamId == 1 && c.Lineup == 1).TeamId, me.JackTeamId);
@@ -397,9 +400,11 @@ namespace Tests
 			Assert.Equal((res.battle.result.winOrLose == 1 ? jack.PointWin : jack.PointLose) * 2, res.getEventPoint);
 			Assert.Equal(res.battle.result.winOrLose == 1, Game.Server.State.Jack.Sites[res.siteId].Now == me.JackTeamId);
 			Assert.Equal(res.straightWins.ToString(), text("straightWins"));
+			Assert.True(res.battle.result.reward.rewardExp > 0);
 			Assert.True(Host.Player.Tap("tapToNextButton"));
 			Assert.True(Host.Player.Tap("tapToNextButton"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackMap, 600));
+			Assert.True(Host.Player.StepUntil(() => text("boostPointText") == me.JackBoost.ToString("D2") + "/03", 300));
 		}
 	}
 }

@@ -131,6 +131,7 @@ namespace Tests
 			toMap(2);
 			// At the last story the scout map opens on the daily map; its Normal button switches to the story map.
 			Assert.True(shows("title: " + MessageManager.GetMessage(MessageID.SceneTitleDailyScout)));
+			Assert.True(shows("episodeName: " + StoryEpisodeMaster.GetByPK(MapIconMaster.Load().First(m => m.MapType == 2).CityId).IdString));
 			switchMap(MapType.Normal);
 			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button#2"));
 			Assert.True(Host.Player.StepUntil(() => shows("cityName: Hill Town"), 300));
