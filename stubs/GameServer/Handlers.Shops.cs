@@ -88,6 +88,7 @@ namespace GameServer
 			Table["shop/coin/main"] = coinMain;
 			Table["payment/result"] = paymentResult;
 			Table["shop/result2"] = shopResult;
+			Table["item/result"] = itemUse;
 			Table["prizeshop/main"] = prizeShopMain;
 			Table["prizeshop/result"] = prizeShopResult;
 			Table["gacha/main"] = gachaMain;
@@ -208,6 +209,33 @@ namespace GameServer
 			return new JsonObject {
 				["userStatus"] = new JsonObject { ["money"] = p.Money, ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p), ["maxCardNum"] = p.MaxCardNum },
 				["userItemList"] = new JsonArray(userItem(p.Items.First(i => i.ItemId == s.ItemId))),
+			};
+		}
+
+		// item/result (ResUseItem): uses one held item itemId: a charisma item (m_item effect type 1) restores its effect
+		// in percent of the maximum charisma, up to it; a lesson ticket item adds its effect in lesson tickets.
+		JsonObject itemUse(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long itemId = r.GetLong("itemId");
+			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
+			var master = masterRows("SELECT effect_type, effect FROM m_item WHERE delete_flg = 0 AND item_id = $id", ("$id", itemId)).FirstOrDefault();
+			// The lesson tickets (the client's ItemID.LessonTicket1 and LessonTicket3).
+			bool ticket = itemId == 401 || itemId == 402;
+			if (item == null || master == null || (toLong(master[0]) != 1 && !ticket)) {
+				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
+			}
+			item.Num--;
+			if (ticket) {
+				p.LessonTickets += toLong(master[1]);
+			} else {
+				normalizeStamina(p);
+				p.Stamina = Math.Min(p.MaxStamina, p.Stamina + p.MaxStamina * toLong(master[1]) / 100);
+			}
+			return new JsonObject {
+				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["charismaRecoveryTime"] = p.StaminaTime },
+				["userItem"] = userItem(item),
+				["ticketNum"] = p.LessonTickets,
 			};
 		}
 

@@ -411,7 +411,8 @@ namespace GameServer
 			return new JsonObject { ["historyList"] = list };
 		}
 
-		// The computer opponents: ids from 1,000,000 up, each with the master's starter cards in the first unit.
+		// The computer opponents: ids from 1,000,000 up, each with the master's starter cards in the first unit, as many
+		// as its place (the first fields one, a new player's match).
 		List<PlayerState> rivals()
 		{
 			if (state.Rivals.Count == 0) {
@@ -420,7 +421,7 @@ namespace GameServer
 					var rival = new PlayerState { Id = 1000000 + i, Name = "Rival " + (char)('A' + i), Level = 1 + i * 2, SetupComplete = true };
 					var unit = new UnitState { Id = rival.Id, Name = "UNIT-01", Flags = 1 };
 					// Each rival fields the cards from its own offset, so the three differ.
-					for (int c = 0; c < cards.Count; c++) {
+					for (int c = 0; c < Math.Min(cards.Count, i + 1); c++) {
 						unit.Slots[(1, c + 1)] = state.AddCard(rival, cards[(c + i) % cards.Count], cardStats(cards[(c + i) % cards.Count])).UserCardId;
 					}
 					rival.ProfileCardId = rival.Cards.Count > 0 ? rival.Cards[0].CardId : 0;
