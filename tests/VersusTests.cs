@@ -162,18 +162,25 @@ namespace Tests
 			Assert.Equal(me.Versus.SessionId, live.Data.playId);
 			Assert.Equal(9, live.Data.unitMemberList.Length);
 			Assert.Equal(me.Versus.EventStar, Player.Instance.EventCP.currentNum);
-			long rating = me.Versus.Rating;
+			long rating = me.Versus.Rating, points = me.EventPoint;
 			int matches = me.Versus.Results.Count;
 			string name = rival;
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.PvpResult
 				&& Host.Player.Texts().Contains("userName: " + name), 3000));
 			Assert.Equal(matches + 1, me.Versus.Results.Count);
 			Assert.Equal(Math.Max(0, rating - 20), me.Versus.Rating);
+			Assert.Equal(points + 50, me.EventPoint);
 			Host.Player.Send("OnTapNext");
 			Host.Player.Step(30);
 			Assert.Contains("name: " + Player.Instance.UserStatus.userName, Host.Player.Texts());
 			Host.Player.Send("OnTapNext");
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LiveStageResult, 600));
+			// The live's result taps on through its parts (the chart's achievements of livepvp/unit) to the event's top.
+			for (int i = 0; i < 3; i++) {
+				Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<AdditiveBlinkerBase>().Any(b => b.gameObject.activeInHierarchy), 300));
+				Host.Player.Send("OnTapNext");
+			}
+			reach(Scene.PvpTop);
 		}
 
 		// The team battle needs an event unit of nine cards of nine idols: the tutorial leaves a player a few, so the

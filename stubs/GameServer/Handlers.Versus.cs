@@ -76,11 +76,11 @@ namespace GameServer
 					["candidateChartList"] = charts,
 					["userPvPEventStatus"] = pvpStatus(v, true),
 				},
-				["isGachaReady"] = false,
+				["isGachaReady"] = p.EventPoint >= GachaNeedPoint,
 			};
 		}
 
-		// livepvp/unit (ResPvpLiveChartUnit): the charts of the difficulty asked for (with the player's best score on
+		// livepvp/unit (ResPvpLiveChartUnit): the charts of the difficulty asked for (with the player's achievements on
 		// each), one of them drawn.
 		JsonObject pvpUnit(ApiRequest r)
 		{
@@ -101,8 +101,7 @@ namespace GameServer
 				["timeLimit"] = PvpTimeLimit,
 				["pvpEventChartList"] = new JsonArray(charts.Select(c => (JsonNode)new JsonObject {
 					["isSelected"] = c.ChartId == v.ChartId,
-					["chartList"] = new JsonObject { ["chartId"] = c.ChartId, ["userAchieveList"] = new JsonArray(new JsonObject {
-						["highValue"] = p.Lives.Where(l => l.Finished && l.ChartId == c.ChartId).Select(l => l.Score).DefaultIfEmpty(0).Max(), ["highRank"] = 0 }),
+					["chartList"] = new JsonObject { ["chartId"] = c.ChartId, ["userAchieveList"] = achieves(p, c.ChartId),
 						["isPlayablePanicTune"] = false, ["jacketName"] = "jacket_" + c.MusicId + ".png", ["jacketCover"] = 0 },
 				}).ToArray()),
 				["eventCp"] = starStatus(v),
@@ -182,7 +181,7 @@ namespace GameServer
 		}
 
 		// livepvp/result (ResPvpLiveResult): the match of SessionId decided by score against the computer rival's
-		// (its rating times 100); the rating moves 20 and event points are earned, once.
+		// (its rating times 10); the rating moves 20 and event points are earned, once (also to spend on the event box).
 		JsonObject pvpResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -191,11 +190,12 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No match " + r.GetLong("SessionId") + ".");
 			}
 			v.SessionId = 0;
-			long score = r.GetLong("score"), rivalScore = (v.Rating + 50) * 100;
+			long score = r.GetLong("score"), rivalScore = (v.Rating + 50) * 10;
 			bool win = score > rivalScore;
 			long rating = v.Rating, ratingClass = v.RatingClass, points = win ? 200 : 50;
 			v.Rating = Math.Max(0, v.Rating + (win ? 20 : -20));
 			v.EventPoint += points;
+			p.EventPoint += points;
 			v.StraightWins = win ? v.StraightWins + 1 : 0;
 			v.Results.Add(win ? ResultWin : ResultLose);
 			long exp = 30, money = win ? 300 : 100;
@@ -298,7 +298,7 @@ namespace GameServer
 				["eventCpRecoverySecond"] = EventCpRecoverySecond,
 				["message"] = string.Empty,
 				["teamBattleUserStatus"] = teamUserStatus(p),
-				["isGachaReady"] = v.TeamEventPoint >= GachaNeedPoint,
+				["isGachaReady"] = p.EventPoint >= GachaNeedPoint,
 			};
 			if (v.Team != 0) {
 				var points = teamPoints();
@@ -476,7 +476,8 @@ namespace GameServer
 			};
 		}
 
-		// teambattle/result (ResTeamBattleResult): a finished battle's points, exp and money, once.
+		// teambattle/result (ResTeamBattleResult): a finished battle's points (also to spend on the event box), exp and money,
+		// once.
 		JsonObject teamBattleResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -497,6 +498,7 @@ namespace GameServer
 			v.TeamResults.Add((b.RivalId, win ? ResultWin : ResultLose));
 			long points = (win ? 100 : 30) + b.WinRounds * 20;
 			v.TeamEventPoint += points;
+			p.EventPoint += points;
 			long exp = win ? 50 : 20, money = win ? 500 : 200;
 			p.Exp += exp;
 			p.Money += money;
@@ -558,7 +560,7 @@ namespace GameServer
 				["straightWins"] = v.TeamStraightWins,
 				["userItemList"] = teamItems(p),
 				["gachaNeedPoint"] = GachaNeedPoint,
-				["consumableEventPoint"] = v.TeamEventPoint,
+				["consumableEventPoint"] = p.EventPoint,
 			};
 		}
 
