@@ -161,12 +161,13 @@ namespace Host
 			}
 			if (SceneManager.Instance.LoadingScene == Scene.LoginBonus)
 			{
-				// The day's login bonus comes first: its reward popup is closed, then the screen is tapped on.
+				// The day's login bonus comes first: its reward popup, once it has slid in, is closed (its background
+				// tapped); once it has gone the screen's next button goes on to MyPage.
 				StepUntil(() => UnityEngine.Object.FindObjectsOfType<LoginBonusManager>().Any(m => m.DidFinishLoad)
-					&& UnityEngine.Object.FindObjectOfType<AchieveRewardPopup>() != null);
-				Step(30);
-				Tap("Background");
-				Step(30);
+					&& UnityEngine.Object.FindObjectsOfType<AchieveRewardPopup>().Any(p => p.transform.Find("Background").gameObject.activeInHierarchy));
+				PopupsSettled();
+				Tap("PopupCanvas/Background");
+				StepUntil(() => UnityEngine.Object.FindObjectOfType<AchieveRewardPopup>() == null, 600);
 				Tap("nextButton");
 			}
 			if (!StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 900))
@@ -193,6 +194,15 @@ namespace Host
 		public static bool PlayTutorial(string name)
 		{
 			var download = UnityEngine.Object.FindObjectOfType<DownloadManager>();
+			// The drawn cards have come in (each its tween) and the 0.3 s after the last, when the result opens its
+			// popups, have passed (the scenario's end lets input go before that).
+			float cardsInAt = float.MaxValue;
+			Func<bool> cardsIn = () =>
+			{
+				bool moving = UnityEngine.Object.FindObjectsOfType<GachaResultCard>().Any(c => c.GetComponentsInChildren<uTools.uTweenScale>().Any(t => t.enabled));
+				cardsInAt = moving ? float.MaxValue : Math.Min(cardsInAt, Time.time);
+				return Time.time > cardsInAt + 0.3f + EnginePlayer.FrameStep;
+			};
 			Func<bool>[] steps = {
 				// The pick (its scenario first), then its scenario and the title again (at once if the download has
 				// finished, else when it has: OK, finish).
@@ -230,10 +240,10 @@ namespace Host
 				// The draw's last card hovers until its end (its clip's event: finish).
 				() => reaches(Scene.Gacha) && PlayScenario() && Tap("banner") && Answer(true)
 					&& StepUntil(() => UnityEngine.Object.FindObjectsOfType<Hoverer>().Any(h => h.OnFinish != null)) && Send("finish"),
-				// The cards show (input blocked till then), then their popups (a rare card's share: OK), then MyPage's
-				// button: the tutorial's last scenario, its end.
+				// The cards come in, then their popups (a rare card's share: OK), then MyPage's button: the tutorial's
+				// last scenario, its end.
 				() => reaches(Scene.GachaResult) && PlayScenario() && StepUntil(() => popupShown() ? Answer(true) && false
-					: !InputBlocker.Instance.gameObject.activeSelf),
+					: cardsIn() && !InputBlocker.Instance.gameObject.activeSelf),
 				() => Tap("mypageButton") && PlayScenario() && StepUntil(() => SceneManager.Instance.LoadingScene == Scene.MyPage, 900),
 			};
 			return steps.All(step => step());
