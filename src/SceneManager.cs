@@ -255,6 +255,8 @@ public class SceneManager : SingletonMonoBehaviour<SceneManager>
 	{
 		loading = new Entry(scene, parameter);
 		LoadingScene = scene;
+		// The scene left takes the handlers it gave the back button (the map's) with it: the next one's back is Back.
+		Returner.Instance.ResetBackAction();
 		if (scene == Scene.MyPage)
 		{
 			stack.Clear();
