@@ -64,6 +64,10 @@ namespace Host
 			{ "GachaResult", new[] { typeof(EventBoxGachaResultManager) } },
 		};
 
+		// The new-design screens whose code finds the header's back and MyPage buttons by name (BasePopUp.setBackButton)
+		// or takes them for granted: each holds a NewReturner under its root, as their scenes hold its prefab.
+		static readonly string[] withReturner = { "Map", "PreBossBattle", "EpisodeTop", "PrizeShop", "Mission" };
+
 		// Each scene renders through its main camera (one world unit a screen pixel) and holds the parts beside its root;
 		// the boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.
 		static void OnSceneBuilt(UnityEngine.SceneManagement.Scene scene, GameObject root)
@@ -96,6 +100,14 @@ namespace Host
 						EnginePlayer.FillPlaceholders(part);
 					});
 				}
+			}
+			if (root != null && withReturner.Contains(scene.name))
+			{
+				EnginePlayer.CreateRoot(nameof(NewReturner), null, false, go =>
+				{
+					go.transform.SetParent(root.transform, false);
+					EnginePlayer.FillPlaceholders(go.AddComponent<NewReturner>());
+				});
 			}
 			if (scene.name != "Boot" || root == null)
 			{

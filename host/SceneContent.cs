@@ -133,6 +133,13 @@ namespace Host
 			// Story map, battles, user battles, episodes
 			// A battle number's first digit, whose end calls back once every digit has been shown (a frame each), plays on.
 			{ "BattleSpriteString.spriteList[0] SsAnimation.EndFrame", 10 },
+			// The header's back and MyPage buttons (NewReturner) of the map, the battle's preparation and the episodes.
+			{ "MapManager NewReturner.showBackButton", true },
+			{ "MapManager NewReturner.showMyPageButton", true },
+			{ "PreBossManager NewReturner.showBackButton", true },
+			{ "PreBossManager NewReturner.showMyPageButton", true },
+			{ "EpisodeTopManager NewReturner.showBackButton", true },
+			{ "EpisodeTopManager NewReturner.showMyPageButton", true },
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's save buttons are off until something is changed.
@@ -151,15 +158,24 @@ namespace Host
 			{ "ssSpecialLesson SsSprite.PlayAtStart", false },
 
 			// Shops, coin purchase, prize shop, gacha
+			// The header's back (the shop's list sets its action) and MyPage buttons.
+			{ "ShopManager NewReturner.showBackButton", true },
+			{ "ShopManager NewReturner.showMyPageButton", true },
+			{ "PrizeShopManager NewReturner.showBackButton", true },
+			{ "PrizeShopManager NewReturner.showMyPageButton", true },
 
 			// Lives and live battles
 			// The battle's combo effect plays every this many combos (below 50, from 50): it divides by them.
 			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
+			// The panic tune's back, which the roulette's start hides.
+			{ "NextNumberLivePanicTuneManager NewReturner.showBackButton", true },
 
 			// PvP and PerforMatch
 			// The rival's side of the pre-live and result screens.
 			{ "enemyPanel PvpPrePanel.type", 1 },
 			{ "enemyPanel PvpResultPanel.type", PvpResultPanel.Type.Enemy },
+			// The team battle top's back, whose action it sets (to the entry).
+			{ "PerforMatchTopManager NewReturner.showBackButton", true },
 
 			// Character raising, private lessons, missions
 			// The character select's grid: a row holds every character (the list makes the nodes of the rows in view).
@@ -168,6 +184,9 @@ namespace Host
 			{ "IngHomeMailNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
 			{ "IngHomeScheduleNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
 			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
+			// The missions' header: back and MyPage.
+			{ "MissionManager NewReturner.showBackButton", true },
+			{ "MissionManager NewReturner.showMyPageButton", true },
 
 			// Event map, friends, player info, options, credits
 			// The site popup's graphs: one a team, at the team's id.
@@ -252,6 +271,9 @@ namespace Host
 		// the code shows itself stands in the written scene.
 		static readonly HashSet<string> hidden = new HashSet<string>
 		{
+			// The header's buttons, each shown by NewReturner where its scene shows it.
+			"NewReturner.backButton", "NewReturner.myPageButton", "NewReturner.ingHomeButton", "NewReturner.ingHomeLockButton",
+
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 
 			// Story map, battles, user battles, episodes
