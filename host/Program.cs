@@ -4,8 +4,9 @@ using System.Linq;
 
 namespace Host
 {
-	// The start: runs the game-server stand-in on this machine, points the game at it, boots the game to Title, logs
-	// in (a new player plays the tutorial first) and goes on to MyPage as a player would, then takes typed commands (one a line) so that each screen can be reached and used:
+	// The start: runs the game-server stand-in on this machine (or takes the server that GAME_API_URL names), points the
+	// game at it, boots the game to Title, logs in (a new player plays the tutorial first) and goes on to MyPage as a
+	// player would, then takes typed commands (one a line) so that each screen can be reached and used:
 	//   load SCENE [PARAMETER VALUES...]
 	//                  loads a scene as the button that leads to it does (a Scene value, e.g. Sell), with the load
 	//                  parameter that button makes, if any (its class and constructor values)
@@ -37,10 +38,13 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			var dataRoot = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine("host", "data"));
-			using (var server = GameServer.Server.Start())
+			// The server that GAME_API_URL names (one that several devices play against), else a stand-in of its own.
+			var apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
+			using (var server = string.IsNullOrEmpty(apiUrl) ? GameServer.Server.Start() : null)
 			{
-				Console.WriteLine("game server stand-in at " + server.Url + ", game data in " + dataRoot);
-				Player.Start(server.Url, dataRoot);
+				apiUrl = server?.Url ?? apiUrl;
+				Console.WriteLine((server != null ? "game server stand-in at " : "game server at ") + apiUrl + ", game data in " + dataRoot);
+				Player.Start(apiUrl, dataRoot);
 				Player.PlayToMyPage();
 				Console.WriteLine("scene: " + Player.CurrentScene + " (loading " + SceneManager.Instance.LoadingScene + ")");
 				string line;
