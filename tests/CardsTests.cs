@@ -381,7 +381,8 @@ namespace Tests
 		}
 
 		// Library (MyPage's library button): the first character in sort order is shown; its decide button (the tap
-		// effect's end calls the button back) opens LibraryCharacter, whose held card opens the detail popup and closes.
+		// effect's end calls the button back) opens LibraryCharacter, whose held card opens the detail popup and closes;
+		// its back goes back to Library.
 		[Fact]
 		public void LibraryOpensACharacterAndItsCard()
 		{
@@ -404,6 +405,9 @@ namespace Tests
 			Tap("closeButton");
 			Closed<IdolDetailPopup>();
 			Assert.DoesNotContain("cardName: " + card.CardName, Host.Player.Texts());
+			// Its back (the Returner's, which the tutorial's map had set to MyPage there) goes back to Library.
+			Tap("backButton");
+			Loaded<LibraryManager>();
 			Game.ToMyPage();
 		}
 

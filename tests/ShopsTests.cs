@@ -95,7 +95,7 @@ namespace Tests
 			Assert.False(shows("Stamina Drink"));
 		}
 
-		// An item's quantity rows, then the purchase popup's yes: the price is taken and the item given.
+		// An item's quantity rows, then the purchase popup's yes: the price is taken and the item given; the back leaves.
 		[Fact]
 		public void ShopBuyTakesThePriceAndGivesTheItem()
 		{
@@ -110,6 +110,9 @@ namespace Tests
 			Assert.Equal(drinks + 1, player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num));
 			see("40", (drinks + 1) + "/999");
 			tap("CanvasButton");
+			// The header's back (NewReturner) goes from the quantity rows to the category's items, then to MyPage.
+			tapUntil("backButton", "Stamina Drink (30 min)");
+			tapTo<MyPageManager>("backButton");
 		}
 
 		// Short of coins, a row's button offers coins instead: its popup leads to the coin shop and nothing is bought.
