@@ -141,6 +141,13 @@ namespace Host
 			{ "RewardItemListManager ListManagerBase.warningMessageId", MessageID.NoRewardWaring },
 			{ "BattleLogListManager ListManagerBase.warningMessageId", MessageID.NoBattleLogWarning },
 			{ "PopupItemListManager ListManagerBase.warningMessageId", MessageID.NoItemWarnning },
+			// The header's back and MyPage buttons (NewReturner) of the map, the battle's preparation and the episodes.
+			{ "MapManager NewReturner.showBackButton", true },
+			{ "MapManager NewReturner.showMyPageButton", true },
+			{ "PreBossManager NewReturner.showBackButton", true },
+			{ "PreBossManager NewReturner.showMyPageButton", true },
+			{ "EpisodeTopManager NewReturner.showBackButton", true },
+			{ "EpisodeTopManager NewReturner.showMyPageButton", true },
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's save buttons are off until something is changed.
@@ -166,10 +173,17 @@ namespace Host
 			{ "ssSpecialLesson SsAnimation.EndFrame", 150 },
 
 			// Shops, coin purchase, prize shop, gacha
+			// The header's back (the shop's list sets its action) and MyPage buttons.
+			{ "ShopManager NewReturner.showBackButton", true },
+			{ "ShopManager NewReturner.showMyPageButton", true },
+			{ "PrizeShopManager NewReturner.showBackButton", true },
+			{ "PrizeShopManager NewReturner.showMyPageButton", true },
 
 			// Lives and live battles
 			// The battle's combo effect plays every this many combos (below 50, from 50): it divides by them.
 			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
+			// The panic tune's back, which the roulette's start hides.
+			{ "NextNumberLivePanicTuneManager NewReturner.showBackButton", true },
 
 			// PvP and PerforMatch
 			// The rival's side of the pre-live and result screens.
@@ -177,6 +191,8 @@ namespace Host
 			{ "enemyPanel PvpResultPanel.type", PvpResultPanel.Type.Enemy },
 			// The pre-live's star buttons are off until the code enables one a star held.
 			{ "PvpPreLiveHololliumPanel.hololliumButtons Selectable.m_Interactable", false },
+			// The team battle top's back, whose action it sets (to the entry).
+			{ "PerforMatchTopManager NewReturner.showBackButton", true },
 
 			// Character raising, private lessons, missions
 			// The character select's grid: a row holds every character (the list makes the nodes of the rows in view).
@@ -185,6 +201,9 @@ namespace Host
 			{ "IngHomeMailNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
 			{ "IngHomeScheduleNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
 			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
+			// The missions' header: back and MyPage.
+			{ "MissionManager NewReturner.showBackButton", true },
+			{ "MissionManager NewReturner.showMyPageButton", true },
 
 			// Event map, friends, player info, options, credits
 			// The site popup's graphs: one a team, at the team's id.
@@ -281,6 +300,9 @@ namespace Host
 		// the code shows itself stands in the written scene.
 		static readonly HashSet<string> hidden = new HashSet<string>
 		{
+			// The header's buttons, each shown by NewReturner where its scene shows it.
+			"NewReturner.backButton", "NewReturner.myPageButton", "NewReturner.ingHomeButton", "NewReturner.ingHomeLockButton",
+
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 
 			// Story map, battles, user battles, episodes
