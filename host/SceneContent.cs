@@ -302,6 +302,8 @@ namespace Host
 			"PrivateLessonResultManager.tensionUp", "PrivateLessonResultManager.expUp", "PrivateLessonResultManager.tapToNextLabel",
 			"PrivateLessonResultManager.tapToNextButton", "PrivateLessonResultManager.tensionAnimation",
 			"PrivateLessonResultManager.ingTotalLevelUpAnimation",
+			// The mail menu's node and filter tab templates.
+			"IngMailListManager LayoutGroupListManager.nodeBase", "IngMailListManager.menuNodeBase",
 
 			// Event map, friends, player info, options, credits
 
@@ -480,6 +482,8 @@ namespace Host
 			"PerforMatchTopMenu.panels",
 
 			// Character raising, private lessons, missions
+			// The home's mail menu, which the training menu's mail entry opens as it closes the menu (and its entries).
+			"IngHomeMailMenu.mailSelectMenu",
 
 			// Event map, friends, player info, options, credits
 
