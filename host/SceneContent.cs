@@ -133,6 +133,9 @@ namespace Host
 			// Story map, battles, user battles, episodes
 			// A battle number's first digit, whose end calls back once every digit has been shown (a frame each), plays on.
 			{ "BattleSpriteString.spriteList[0] SsAnimation.EndFrame", 10 },
+			// The story player's text window opens and closes when a page asks (AdvPerformer plays its clips).
+			{ "textWindowAnimation SsSprite.PlayAtStart", false },
+			{ "textWindowCloseAnimation SsSprite.PlayAtStart", false },
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's save buttons are off until something is changed.
