@@ -144,6 +144,8 @@ namespace Host
 			// The present box and UnitEdit show no message bar (their tabs have no description for one).
 			{ "PresentManager TabListSceneBase.messageBar", null },
 			{ "UnitEditManager TabListSceneBase.messageBar", null },
+			// A text alert (the card picker's "already in the unit") stays shown for this many seconds, then fades.
+			{ "TextAlert.showTime", 2f },
 
 			// Lessons
 			// The result animation of a group lesson: its last phase (Sparkle) is frame 200.
@@ -204,6 +206,8 @@ namespace Host
 		{
 			// The option panels sit in the option view.
 			{ "OptionManager.groups", "view" },
+			// A text alert's text sits in its frame (hidden with it).
+			{ "TextAlert.warningText", "frameRectTrans" },
 		};
 
 		public override string Holder(FieldInfo field, Component owner)
@@ -497,6 +501,22 @@ namespace Host
 		public override bool AtTop(FieldInfo field, Component owner)
 		{
 			return atTop.Contains(owner.GetType().Name + " " + key(field)) || atTop.Contains(key(field));
+		}
+
+		// "Class.field": the levels that its blank (each blank element) holds beyond the stand-in's bound, where the code
+		// reaches further down (a card icon's images, in the nodes of a list in a shared part or in an element).
+		static readonly Dictionary<string, int> levels = new Dictionary<string, int>
+		{
+			// UnitEdit's card selector (one part every slot shares) lists the cards with their icons.
+			{ "UnitEditCard.cardSelector", 1 },
+			// A round's result phase shows each side's cards with their icons.
+			{ "PerforMatchBattleAnimationManager.phaseList", 1 },
+		};
+
+		public override int Levels(FieldInfo field, Component owner)
+		{
+			int more;
+			return find(levels, field, owner, out more) ? more : 0;
 		}
 
 		static readonly Assembly game = typeof(Boot).Assembly;

@@ -322,14 +322,18 @@ namespace Tests
 			// the removed card shows, which is picked and decided.
 			Tap("button", slot);
 			System.Func<UnityEngine.GameObject, bool> removed = o => SelectorCard(o)?.userCardId == third;
+			// A card still in the unit is refused with an alert.
+			System.Func<UnityEngine.GameObject, bool> inUnit = o => SelectorCard(o) != null && unit.Slots.ContainsValue(SelectorCard(o).userCardId);
 			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectsOfType<CardIconNode>().Any(n => SelectorCard(n.gameObject) != null), 600));
-			for (int i = 0; i < Player.Instance.UserCardList.Length && Index("button", removed) < 0; i++)
+			for (int i = 0; i < Player.Instance.UserCardList.Length && (Index("button", removed) < 0 || Index("button", inUnit) < 0); i++)
 			{
 				Assert.True(Host.Player.Drag("listManager/scrollRect", 0, 100));
 				Host.Player.Step();
 			}
 			// A node made as the list moves on (in the frame's late update) starts on the next frame, binding its button.
 			Host.Player.Step();
+			Tap("button", inUnit);
+			Assert.Contains("warningText: " + MessageManager.GetMessage(MessageID.UnitEditErrorAlreadyExists), Host.Player.Texts());
 			Tap("button", removed);
 			Tap("decideButton");
 			Assert.Contains(total, Host.Player.Texts());

@@ -383,6 +383,8 @@ namespace Tests
 			string name = MasterBase<CardMaster>.Load().First(m => m.CardId == me.Cards.First(c => c.UserCardId == battle.PlayerCards[0]).CardId).CardName;
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("playerCardName: " + name), 300));
 			playTurns();
+			// The fighters' cards (three a side) show their faces in their icons (the texture loaded, not the blank's).
+			Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<PerforMatchBattleAnimationResultCard>().Count(c => c.GetComponentsInChildren<UnityEngine.UI.Image>().Any(i => i.name == "image" && i.sprite.texture.name != "image")));
 			send("phaseList[2]", "OnFinishAllAnimation");
 			tap("tapToNext");
 			reach(battle.Finished ? Scene.PerforMatchBattleResult : Scene.PerforMatchBattle);
