@@ -208,6 +208,12 @@ namespace Host
 			{ "OptionManager.groups", "view" },
 			// A text alert's text sits in its frame (hidden with it).
 			{ "TextAlert.warningText", "frameRectTrans" },
+			// A friend tab's parts sit in its content (shown while its tab is picked).
+			{ "FriendManager.listManager", "content" }, { "FriendManager.toggles", "content" }, { "FriendManager.toggleLabels", "content" },
+			{ "FriendManager.friendCounts", "content" }, { "FriendManager.maxFriendCounts", "content" },
+			{ "FriendSearchManager.listManager", "content" }, { "FriendSearchManager.inputField", "content" },
+			{ "FriendSearchManager.searchButton", "content" }, { "FriendSearchManager.playerIdText", "content" },
+			{ "FriendCommentManager.listManager", "content" },
 		};
 
 		public override string Holder(FieldInfo field, Component owner)

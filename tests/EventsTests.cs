@@ -203,6 +203,13 @@ namespace Tests
 			return "menuButton#" + (2 + (int)type);
 		}
 
+		// The name of the friend list's row that shows the user (rows are named by their place in the list's pool, which
+		// starts a row above the top when the list scrolls).
+		static string row(string user)
+		{
+			return UnityEngine.Object.FindObjectsOfType<FriendNode>().First(n => n.gameObject.activeInHierarchy && n.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == user)).name;
+		}
+
 		// On the search tab the typed user code finds that player, whose relation button sends a friend request.
 		[Fact]
 		public void FriendSearchFindsThePlayerTypedAndAsksThem()
@@ -214,6 +221,8 @@ namespace Tests
 				openFriend();
 				Assert.True(Host.Player.Tap(tab(FriendTopManager.Type.Search)));
 				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("searchButton")));
+				// The friend tab's content (its list toggles) is hidden under the search tab's.
+				Assert.DoesNotContain("toggles[1]", Host.Player.Buttons());
 				Assert.True(Host.Player.TypeText("inputField", found.UserCode));
 				Assert.True(Host.Player.Tap("searchButton"));
 				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userNameText: Found")));
@@ -256,7 +265,8 @@ namespace Tests
 				Assert.True(Host.Player.Tap("toggles[" + (int)RelationType.Receiving + "]"));
 				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("userNameText: First") && Host.Player.Texts().Contains("userNameText: Second")));
 				// Permit, then the last confirmation.
-				Assert.True(Host.Player.Tap("friendListManager/0/relationButton/button"));
+				Host.Player.Step();
+				Assert.True(Host.Player.Tap("friendListManager/" + row("First") + "/relationButton/button"));
 				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.StepUntil(() => book.FriendsOf(me.Id).Contains(first.Id), 300));
@@ -265,7 +275,7 @@ namespace Tests
 				Assert.True(Host.Player.StepUntil(() => !Host.Player.Texts().Contains("userNameText: First") && Host.Player.Texts().Contains("friendCounts[0]: 1")));
 				// Reject, then the last confirmation.
 				Host.Player.Step();
-				Assert.True(Host.Player.Tap("friendListManager/0/relationButton/button"));
+				Assert.True(Host.Player.Tap("friendListManager/" + row("Second") + "/relationButton/button"));
 				Assert.True(Host.Player.Answer(false));
 				Assert.True(Host.Player.Answer(true));
 				Assert.True(Host.Player.StepUntil(() => !book.Requests.Any(q => q.To == me.Id), 300));
