@@ -181,6 +181,9 @@ namespace Tests
 			c.SelfishEnd = now + 3600;
 			var mail = new GameServer.IngMailState { MailId = 1000, CharacterId = c.CharacterId, Type = 1, Subject = "A lesson, please", Body = "Now?", ReceiveTime = now, SelfishStart = now, SelfishEnd = now + 3600 };
 			player.IngMails.Add(mail);
+			// A level-up mail, which only its character's tab lists.
+			var levelUp = new GameServer.IngMailState { MailId = 1001, CharacterId = c.CharacterId, Type = 3, Subject = "Level 2", Body = "Thanks!", ReceiveTime = now };
+			player.IngMails.Add(levelUp);
 			try
 			{
 				openHome();
@@ -193,11 +196,17 @@ namespace Tests
 				Assert.True(Host.Player.StepUntil(() => shows("title: A lesson, please"), 120));
 				Assert.True(tap("MailNode" + c.CharacterId + "SelfishMode"));
 				Assert.True(Host.Player.StepUntil(() => !mail.Unread, 120));
+				// A moment later the menu still shows; its character's tab lists the level-up mail.
+				Host.Player.Step(60);
+				Assert.DoesNotContain("title: Level 2", Host.Player.Texts());
+				Assert.True(tap("Character" + c.CharacterId + "MailMenu"));
+				Assert.True(Host.Player.StepUntil(() => shows("title: Level 2"), 120));
 			}
 			finally
 			{
 				c.SelfishEnd = 0;
 				player.IngMails.Remove(mail);
+				player.IngMails.Remove(levelUp);
 			}
 		}
 
