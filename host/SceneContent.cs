@@ -148,6 +148,9 @@ namespace Host
 			{ "PreBossManager NewReturner.showMyPageButton", true },
 			{ "EpisodeTopManager NewReturner.showBackButton", true },
 			{ "EpisodeTopManager NewReturner.showMyPageButton", true },
+			// The story player's text window opens and closes when a page asks (AdvPerformer plays its clips).
+			{ "textWindowAnimation SsSprite.PlayAtStart", false },
+			{ "textWindowCloseAnimation SsSprite.PlayAtStart", false },
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's save buttons are off until something is changed.
@@ -161,6 +164,8 @@ namespace Host
 			{ "PresentListManager ListManagerBase.warningMessageId", MessageID.NoPresentWarning },
 			{ "InterimPresentListManager ListManagerBase.warningMessageId", MessageID.NoPresentWarning },
 			{ "ComboListManager ListManagerBase.warningMessageId", MessageID.NoComboWarning },
+			// A text alert (the card picker's "already in the unit") stays shown for this many seconds, then fades.
+			{ "TextAlert.showTime", 2f },
 
 			// Lessons
 			// The result animation of a group lesson: its last phase (Sparkle) is frame 200.
@@ -237,6 +242,14 @@ namespace Host
 		{
 			// The option panels sit in the option view.
 			{ "OptionManager.groups", "view" },
+			// A text alert's text sits in its frame (hidden with it).
+			{ "TextAlert.warningText", "frameRectTrans" },
+			// A friend tab's parts sit in its content (shown while its tab is picked).
+			{ "FriendManager.listManager", "content" }, { "FriendManager.toggles", "content" }, { "FriendManager.toggleLabels", "content" },
+			{ "FriendManager.friendCounts", "content" }, { "FriendManager.maxFriendCounts", "content" },
+			{ "FriendSearchManager.listManager", "content" }, { "FriendSearchManager.inputField", "content" },
+			{ "FriendSearchManager.searchButton", "content" }, { "FriendSearchManager.playerIdText", "content" },
+			{ "FriendCommentManager.listManager", "content" },
 		};
 
 		public override string Holder(FieldInfo field, Component owner)
@@ -357,6 +370,8 @@ namespace Host
 			"PrivateLessonResultManager.tensionUp", "PrivateLessonResultManager.expUp", "PrivateLessonResultManager.tapToNextLabel",
 			"PrivateLessonResultManager.tapToNextButton", "PrivateLessonResultManager.tensionAnimation",
 			"PrivateLessonResultManager.ingTotalLevelUpAnimation",
+			// The mail menu's node and filter tab templates.
+			"IngMailListManager LayoutGroupListManager.nodeBase", "IngMailListManager.menuNodeBase",
 
 			// Event map, friends, player info, options, credits
 
@@ -541,6 +556,8 @@ namespace Host
 			"PerforMatchTopMenu.panels",
 
 			// Character raising, private lessons, missions
+			// The home's mail menu, which the training menu's mail entry opens as it closes the menu (and its entries).
+			"IngHomeMailMenu.mailSelectMenu",
 
 			// Event map, friends, player info, options, credits
 
@@ -551,6 +568,22 @@ namespace Host
 		public override bool AtTop(FieldInfo field, Component owner)
 		{
 			return atTop.Contains(owner.GetType().Name + " " + key(field)) || atTop.Contains(key(field));
+		}
+
+		// "Class.field": the levels that its blank (each blank element) holds beyond the stand-in's bound, where the code
+		// reaches further down (a card icon's images, in the nodes of a list in a shared part or in an element).
+		static readonly Dictionary<string, int> levels = new Dictionary<string, int>
+		{
+			// UnitEdit's card selector (one part every slot shares) lists the cards with their icons.
+			{ "UnitEditCard.cardSelector", 1 },
+			// A round's result phase shows each side's cards with their icons.
+			{ "PerforMatchBattleAnimationManager.phaseList", 1 },
+		};
+
+		public override int Levels(FieldInfo field, Component owner)
+		{
+			int more;
+			return find(levels, field, owner, out more) ? more : 0;
 		}
 
 		static readonly Assembly game = typeof(Boot).Assembly;
