@@ -133,6 +133,11 @@ namespace Tests
 			// At the last story the scout map opens on the daily map; its Normal button switches to the story map.
 			Assert.True(shows("title: " + MessageManager.GetMessage(MessageID.SceneTitleDailyScout)));
 			Assert.True(shows("episodeName: " + StoryEpisodeMaster.GetByPK(MapIconMaster.Load().First(m => m.MapType == 2).CityId).IdString));
+			// The day's story leads to its boss (story/preparation knows the daily stories).
+			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button") && Host.Player.StepUntil(() => Host.Player.Tap("nodes[0]/button"), 300) && reaches(Scene.PreBossBattle));
+			Assert.True(shows("bossName: Rival Unit " + DailyStoryMaster.FindAll(d => d.Week == (long)System.DateTime.UtcNow.DayOfWeek).First().StoryId));
+			Assert.True(Host.Player.Tap("backButton") && reaches(Scene.Map));
+			playNewAreaClip();
 			switchMap(MapType.Normal);
 			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button#2"));
 			Assert.True(Host.Player.StepUntil(() => shows("cityName: Hill Town"), 300));

@@ -77,13 +77,18 @@ namespace GameServer
 					return s;
 				}
 			}
+			// A daily story (m_daily_story): a battle with no scenarios.
+			foreach (var r in masterRows("SELECT story_id, city_id, bg_image_name FROM m_daily_story WHERE story_id = $id", ("$id", storyId))) {
+				return (toLong(r[0]), toLong(r[1]), 0, 0, r[2] as string ?? string.Empty, true);
+			}
 			throw new ApiError(ApiError.BadRequest, "No story " + storyId + ".");
 		}
 
-		// A story the player has not reached yet cannot be played.
+		// A story the player has not reached yet cannot be played; the daily stories open with the last story.
 		void checkReached(PlayerState p, long storyId)
 		{
-			if (storyId > nextStory(p)) {
+			var ids = stories().Select(s => s.Id).ToList();
+			if (ids.Contains(storyId) ? storyId > nextStory(p) : nextStory(p) < ids.DefaultIfEmpty(0).Max()) {
 				throw new ApiError(ApiError.BadRequest, "Story " + storyId + " is not open yet.");
 			}
 		}
