@@ -222,6 +222,10 @@ namespace Host
 			{ "FriendRelationButton FriendRelationSetting.Callback", new Calls("CreateRequest", "RemoveFriend", "CancelRequest", "SelectPermitOrReject") },
 			// The friend screen shows no message bar (its circle tabs have no description for one).
 			{ "FriendTopManager TabListSceneBase.messageBar", null },
+			// What an empty list says: the friends (and requests), the search's, the greetings.
+			{ "FriendListManager ListManagerBase.warningMessageId", MessageID.NoFriendWarning },
+			{ "FriendTopManager.searchListManager ListManagerBase.warningMessageId", MessageID.NoFriendSearchWarning },
+			{ "CommentListManager ListManagerBase.warningMessageId", MessageID.NoGreetingWarning },
 
 		};
 
