@@ -65,8 +65,9 @@ namespace Host
 		};
 
 		// The new-design screens whose code finds the header's back and MyPage buttons by name (BasePopUp.setBackButton)
-		// or takes them for granted: each holds a NewReturner under its root, as their scenes hold its prefab.
-		static readonly string[] withReturner = { "Map", "PreBossBattle", "EpisodeTop", "PrizeShop", "Mission" };
+		// or takes them for granted, or that have no other way back (the present box): each holds a NewReturner under its
+		// root, as their scenes hold its prefab.
+		static readonly string[] withReturner = { "Map", "PreBossBattle", "EpisodeTop", "PrizeShop", "Mission", "Present" };
 
 		// Each scene renders through its main camera (one world unit a screen pixel) and holds the parts beside its root;
 		// the boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.

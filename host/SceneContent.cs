@@ -159,6 +159,9 @@ namespace Host
 			// The present box and UnitEdit show no message bar (their tabs have no description for one).
 			{ "PresentManager TabListSceneBase.messageBar", null },
 			{ "UnitEditManager TabListSceneBase.messageBar", null },
+			// The present box's header: back and MyPage.
+			{ "PresentManager NewReturner.showBackButton", true },
+			{ "PresentManager NewReturner.showMyPageButton", true },
 			// What an empty list says: an item tab (one an ItemCategory), a present box, a unit's combos.
 			{ "ItemListManager TabListManagerBase.warningMessageIdList", Enumerable.Repeat(MessageID.NoItemWarnning, 5).ToList() },
 			{ "PresentListManager ListManagerBase.warningMessageId", MessageID.NoPresentWarning },

@@ -526,7 +526,9 @@ namespace Tests
 			Assert.Equal(Me.Money, Player.Instance.UserStatus.money);
 			Tap("okButton");
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("warningText: " + MessageManager.GetMessage(MessageID.NoPresentWarning)), 300));
-			Game.ToMyPage();
+			// The header's back goes to MyPage (the way to the friend scout with the login bonus's points).
+			Tap("backButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600));
 		}
 	}
 }
