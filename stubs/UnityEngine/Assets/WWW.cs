@@ -18,6 +18,7 @@ namespace UnityEngine
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         volatile bool done;
         volatile float progressValue;
+        readonly int madeInFrame = Time.frameCount;
         byte[] data = new byte[0];
         string errorText;
         Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -35,7 +36,9 @@ namespace UnityEngine
             Task.Run(() => Run(postData, headers));
         }
 
-        public override bool keepWaiting => !done;
+        // `yield return www` takes the answer up from the frame after the one that made the request on (as the engine's
+        // loop hands it over), never at once in the call that sent it, however soon the server answers.
+        public override bool keepWaiting => !done || Time.frameCount == madeInFrame;
 
         public bool isDone => done;
         public float progress => done ? 1f : progressValue;
