@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -28,6 +29,12 @@ namespace Tests
 			{
 				return;
 			}
+			// The tests step the game's frames on their own thread, a pool thread that each holds (as the test runner holds
+			// another): the pool may start threads at once for the stand-ins' requests and the server stand-in's answers,
+			// which else wait half a second a thread on one core while frames go by.
+			int workers, ports;
+			ThreadPool.GetMinThreads(out workers, out ports);
+			ThreadPool.SetMinThreads(Math.Max(workers, 16), ports);
 			server = GameServer.Server.Start();
 			var data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Host.Player.Start(server.Url, data);
