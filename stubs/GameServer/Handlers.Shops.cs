@@ -220,8 +220,7 @@ namespace GameServer
 			long itemId = r.GetLong("itemId");
 			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
 			var master = masterRows("SELECT effect_type, effect FROM m_item WHERE delete_flg = 0 AND item_id = $id", ("$id", itemId)).FirstOrDefault();
-			// The lesson tickets (the client's ItemID.LessonTicket1 and LessonTicket3).
-			bool ticket = itemId == 401 || itemId == 402;
+			bool ticket = itemId == (long)ItemID.LessonTicket1 || itemId == (long)ItemID.LessonTicket3;
 			if (item == null || master == null || (toLong(master[0]) != 1 && !ticket)) {
 				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
 			}
