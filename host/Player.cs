@@ -64,10 +64,16 @@ namespace Host
 			{ "GachaResult", new[] { typeof(EventBoxGachaResultManager) } },
 		};
 
-		// The new-design screens whose code finds the header's back and MyPage buttons by name (BasePopUp.setBackButton)
-		// or takes them for granted, or that have no other way back (the present box): each holds a NewReturner under its
-		// root, as their scenes hold its prefab.
-		static readonly string[] withReturner = { "Map", "PreBossBattle", "EpisodeTop", "PrizeShop", "Mission", "Present" };
+		// The new-design screens whose code holds no header of its own: their way back is the header (NewReturner) that
+		// their scenes hold as a prefab under the root (BasePopUp.setBackButton finds it by name). Its buttons are the
+		// content table's (`headers`).
+		static readonly string[] withReturner =
+		{
+			"Map", "PreBossBattle", "EpisodeTop", "PrizeShop", "Mission", "Present", "Item", "PlayerInfo", "ProduceLesson",
+			"Gacha", "EventBoxGacha", "GachaResult", "LiveSelect", "SongSelect", "LiveStageUnitSelect", "MultiPanicLiveTop",
+			"CardLimitedLiveTop", "LiveBattleTop", "LiveBattlePreparation", "CharacterDetail", "IngCharacterSelect", "JackTop",
+			"JackCharacterSelect", "JackMap", "JackBattlePreparation", "Friend", "SNS", "Credit",
+		};
 
 		// Each scene renders through its main camera (one world unit a screen pixel) and holds the parts beside its root;
 		// the boot scene holds Boot (with its logo and the message data) and the "DontDestroyObjects" object.

@@ -141,13 +141,6 @@ namespace Host
 			{ "RewardItemListManager ListManagerBase.warningMessageId", MessageID.NoRewardWaring },
 			{ "BattleLogListManager ListManagerBase.warningMessageId", MessageID.NoBattleLogWarning },
 			{ "PopupItemListManager ListManagerBase.warningMessageId", MessageID.NoItemWarnning },
-			// The header's back and MyPage buttons (NewReturner) of the map, the battle's preparation and the episodes.
-			{ "MapManager NewReturner.showBackButton", true },
-			{ "MapManager NewReturner.showMyPageButton", true },
-			{ "PreBossManager NewReturner.showBackButton", true },
-			{ "PreBossManager NewReturner.showMyPageButton", true },
-			{ "EpisodeTopManager NewReturner.showBackButton", true },
-			{ "EpisodeTopManager NewReturner.showMyPageButton", true },
 			// The story player's text window opens and closes when a page asks (AdvPerformer plays its clips).
 			{ "textWindowAnimation SsSprite.PlayAtStart", false },
 			{ "textWindowCloseAnimation SsSprite.PlayAtStart", false },
@@ -159,9 +152,6 @@ namespace Host
 			// The present box and UnitEdit show no message bar (their tabs have no description for one).
 			{ "PresentManager TabListSceneBase.messageBar", null },
 			{ "UnitEditManager TabListSceneBase.messageBar", null },
-			// The present box's header: back and MyPage.
-			{ "PresentManager NewReturner.showBackButton", true },
-			{ "PresentManager NewReturner.showMyPageButton", true },
 			// What an empty list says: an item tab (one an ItemCategory), a present box, a unit's combos.
 			{ "ItemListManager TabListManagerBase.warningMessageIdList", Enumerable.Repeat(MessageID.NoItemWarnning, 5).ToList() },
 			{ "PresentListManager ListManagerBase.warningMessageId", MessageID.NoPresentWarning },
@@ -181,17 +171,10 @@ namespace Host
 			{ "ssSpecialLesson SsAnimation.EndFrame", 150 },
 
 			// Shops, coin purchase, prize shop, gacha
-			// The header's back (the shop's list sets its action) and MyPage buttons.
-			{ "ShopManager NewReturner.showBackButton", true },
-			{ "ShopManager NewReturner.showMyPageButton", true },
-			{ "PrizeShopManager NewReturner.showBackButton", true },
-			{ "PrizeShopManager NewReturner.showMyPageButton", true },
 
 			// Lives and live battles
 			// The battle's combo effect plays every this many combos (below 50, from 50): it divides by them.
 			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
-			// The panic tune's back, which the roulette's start hides.
-			{ "NextNumberLivePanicTuneManager NewReturner.showBackButton", true },
 
 			// PvP and PerforMatch
 			// The rival's side of the pre-live and result screens.
@@ -199,8 +182,6 @@ namespace Host
 			{ "enemyPanel PvpResultPanel.type", PvpResultPanel.Type.Enemy },
 			// The pre-live's star buttons are off until the code enables one a star held.
 			{ "PvpPreLiveHololliumPanel.hololliumButtons Selectable.m_Interactable", false },
-			// The team battle top's back, whose action it sets (to the entry).
-			{ "PerforMatchTopManager NewReturner.showBackButton", true },
 
 			// Character raising, private lessons, missions
 			// The character select's grid: a row holds every character (the list makes the nodes of the rows in view).
@@ -209,9 +190,6 @@ namespace Host
 			{ "IngHomeMailNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
 			{ "IngHomeScheduleNode IngHomeBottomMenuNodeBase.detailNodeBase", null },
 			{ "IngHomeBottomMenuNodeBase IngHomeBottomMenuNodeBase.detailNodeBase", null },
-			// The missions' header: back and MyPage.
-			{ "MissionManager NewReturner.showBackButton", true },
-			{ "MissionManager NewReturner.showMyPageButton", true },
 
 			// Event map, friends, player info, options, credits
 			// The site popup's graphs: one a team, at the team's id.
@@ -231,6 +209,46 @@ namespace Host
 			{ "CommentListManager ListManagerBase.warningMessageId", MessageID.NoGreetingWarning },
 
 		};
+
+		// The new-design screens' headers (NewReturner): the scene's root class and the buttons its header shows (the
+		// boot scene's Returner is off there). A screen that leads on by its own buttons (a live, a battle, a result)
+		// has none; the team battle top and the panic tune set their back's action (the panic tune's roulette hides it);
+		// the credits, reached from the title, lead back to it.
+		static readonly Dictionary<string, string> headers = new Dictionary<string, string>
+		{
+			{ "MapManager", "BackButton MyPageButton" }, { "PreBossManager", "BackButton MyPageButton" },
+			{ "EpisodeTopManager", "BackButton MyPageButton" }, { "PresentManager", "BackButton MyPageButton" },
+			{ "ItemManager", "BackButton MyPageButton" }, { "PlayerInfoManager", "BackButton MyPageButton" },
+			{ "ProduceLessonManager", "BackButton MyPageButton" }, { "ShopManager", "BackButton MyPageButton" },
+			{ "PrizeShopManager", "BackButton MyPageButton" }, { "GachaManager", "BackButton MyPageButton" },
+			{ "EventGachaManager", "BackButton MyPageButton" },
+			// The draw's result: its MyPage button ends the tutorial (GachaResultManager takes the header's over).
+			{ "GachaResultManager", "BackButton MyPageButton MyPageButtonInTutorial" },
+			{ "LiveSelectManager", "BackButton MyPageButton" }, { "SongSelectManager", "BackButton MyPageButton" },
+			{ "GuestSelectManager", "BackButton MyPageButton" }, { "LiveStageUnitSelectManager", "BackButton MyPageButton" },
+			{ "MultiPanicLiveTopManager", "BackButton MyPageButton" }, { "CardLimitedLiveTopManager", "BackButton MyPageButton" },
+			{ "LiveBattleTopManager", "BackButton MyPageButton" }, { "LiveBattlePreparationManager", "BackButton MyPageButton" },
+			{ "NextNumberLivePanicTuneManager", "BackButton" },
+			{ "PerforMatchEntryManager", "BackButton MyPageButton" }, { "PerforMatchTeamSelectManager", "BackButton MyPageButton" },
+			{ "PerforMatchUnitManager", "BackButton MyPageButton" }, { "PerforMatchAttackSelectManager", "BackButton MyPageButton" },
+			{ "PerforMatchTopManager", "BackButton MyPageButton" },
+			{ "CharacterDetailManager", "BackButton MyPageButton" }, { "IngCharacterSelectManager", "BackButton MyPageButton" },
+			{ "MissionManager", "BackButton MyPageButton" }, { "JackTopManager", "BackButton MyPageButton" },
+			{ "JackCharacterSelectManager", "BackButton MyPageButton" }, { "JackMapManager", "BackButton MyPageButton" },
+			{ "JackBattlePreparationManager", "BackButton MyPageButton" }, { "FriendTopManager", "BackButton MyPageButton" },
+			{ "SNSSyncManager", "BackButton MyPageButton" }, { "CreditManager", "BackButton" },
+		};
+
+		static SceneContent()
+		{
+			foreach (var header in headers)
+			{
+				foreach (var button in header.Value.Split(' '))
+				{
+					values.Add(header.Key + " NewReturner.show" + button, true);
+				}
+			}
+		}
 
 		// A values line for an event field: the methods of the part holding it that written content wires it to (for an
 		// array's elements, one a name in their order).
@@ -334,6 +352,8 @@ namespace Host
 			"BattleEndPhase.ssBattleEndWin", "BattleEndPhase.ssBattleEndLose",
 
 			// Idols, units, selling, library, items, presents
+			// UnitEdit's card selector shows its back button while it is open.
+			"UnitEditCardSelector.backButton",
 
 			// Lessons
 			// The group lesson result's arrow (its end fills the rows) and sparkle come on at their frames.
@@ -341,6 +361,8 @@ namespace Host
 			"GroupLessonResultManager.sparkleIn",
 
 			// Shops, coin purchase, prize shop, gacha
+			// The draw screens' MyPage button: the header's, shown by it (or by the tutorial's step).
+			"GachaManager.mypageButton",
 			// The draw's sprites: each shown (and so played) by the code in its turn.
 			"ScoutCaravanManager.shows", "ScoutCaravanManager.backCards", "ScoutCaravanManager.cards", "ScoutCaravanManager.star",
 			"SeventhAuditionManager.silver", "SeventhAuditionManager.gold", "SeventhAuditionManager.platinum",
@@ -499,6 +521,10 @@ namespace Host
 			{ "GroupLessonManager CommonLessonManager.partnerPanel", "partnersPanel" },
 
 			// Shops, coin purchase, prize shop, gacha
+			// The draw screens' MyPage button is their header's.
+			{ "GachaManager NewReturner.myPageButton", "GachaManager.mypageButton" },
+			{ "EventGachaManager NewReturner.myPageButton", "EventGachaManager.mypageButton" },
+			{ "GachaResultManager NewReturner.myPageButton", "GachaResultManager.mypageButton" },
 
 			// Lives and live battles
 			// The notes' container that the note template plays its animations from.

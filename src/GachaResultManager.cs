@@ -34,7 +34,8 @@ public class GachaResultManager : GachaResultManagerBase
 		sceneTitleText.text = p.SceneTitle;
 		createCards();
 		setStatusBar();
-		ResourceNum = p.ResourceNum;
+		// A copy: setResource adds the counts, and a return to this scene (from the coin shop) reads the parameter again.
+		ResourceNum = new Dictionary<string, long>(p.ResourceNum);
 		// A missing next draw becomes an empty array, so setResource never gets a null element.
 		NetworkModel.Gacha[] res = ((p.Res.gacha != null) ? new NetworkModel.Gacha[1]
 		{

@@ -161,7 +161,11 @@ namespace Tests
 				Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == scenes[i], 300), scenes[i] + " not reached");
 				Game.ToMyPage();
 			}
-			Tap("liveStage");
+			// Song select's header (NewReturner) leads back to the live select.
+			ToLiveSelectBanner(0);
+			Until<SongSelectManager>();
+			Tap("backButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LiveSelect, 300));
 			Until<LiveSelectManager>();
 			Tap("goIdleList");
 			Assert.Equal(Scene.IngCharacterSelect, SceneManager.Instance.LoadingScene);

@@ -268,19 +268,29 @@ namespace Tests
 			see("Audition x1");
 			Assert.Equal(1, resultCards());
 			// A rare card's share popup comes first; then the seventh points the draw gave.
-			string gained = MessageManager.GetMessage(MessageID.SeventhPointGet, 1);
-			Assert.True(Host.Player.StepUntil(() => shows(gained) || shows(message(MessageID.ButtonLabelOK)), 300));
-			if (!shows(gained)) {
-				tapUntil("CanvasButton", gained, message(MessageID.ButtonLabelOK));
-			}
+			Action closePopups = () => {
+				string gained = MessageManager.GetMessage(MessageID.SeventhPointGet, 1);
+				Assert.True(Host.Player.StepUntil(() => shows(gained) || shows(message(MessageID.ButtonLabelOK)), 300));
+				if (!shows(gained)) {
+					tapUntil("CanvasButton", gained, message(MessageID.ButtonLabelOK));
+				}
+				tap("CloseButton");
+			};
+			closePopups();
 			Assert.Equal(points + 1, player.SeventhPoint);
-			tap("CloseButton");
 
 			tapUntil("repurchaseButton", "Audition x1");
 			tapUntil("buttonBase(Clone)", message(MessageID.GachaWarning));
 			tap("CanvasButton");
 			Assert.True(Host.Player.StepUntil(() => player.Coins == 0 && SceneManager.Instance.currentScene == Scene.SeventhAudition, 600));
 			finishDraw();
+			// Short of coins, the repeat draw's shortage popup leads to the coin shop, whose back returns to the result.
+			closePopups();
+			tapUntil("repurchaseButton", "Audition x1");
+			tapUntil("buttonBase(Clone)", message(MessageID.GachaErrorCoinShortage));
+			tapTo<CoinPurchaseManager>("CanvasButton");
+			tapTo<GachaResultManager>("backButton");
+			see("Audition x1");
 		}
 
 		// MyPage's gacha button: the friend point scout; its banner draws ten, played by ScoutCaravan, then
