@@ -141,6 +141,8 @@ namespace Host
 			{ "RewardItemListManager ListManagerBase.warningMessageId", MessageID.NoRewardWaring },
 			{ "BattleLogListManager ListManagerBase.warningMessageId", MessageID.NoBattleLogWarning },
 			{ "PopupItemListManager ListManagerBase.warningMessageId", MessageID.NoItemWarnning },
+			// The episode search lists each segment's idols: its toggles start on.
+			{ "EpisodeSearchPopup.toggles Toggle.m_IsOn", true },
 			// The story player's text window opens and closes when a page asks (AdvPerformer plays its clips).
 			{ "textWindowAnimation SsSprite.PlayAtStart", false },
 			{ "textWindowCloseAnimation SsSprite.PlayAtStart", false },
@@ -161,8 +163,12 @@ namespace Host
 			{ "TextAlert.showTime", 2f },
 
 			// Lessons
-			// The result animation of a group lesson: its last phase (Sparkle) is frame 200.
+			// The result animation of a group lesson: its last phase (Sparkle) is frame 200; the partner cards' clips (and
+			// its parts') take 120 frames: at 90% of the last one the base jumps to its Fade phase (frame 120).
 			{ "basic SsAnimation.EndFrame", 200 },
+			{ "GroupLessonResultManager SsAnimation.EndFrame", 120 },
+			// What the group lesson's partner list says with no partner.
+			{ "IdolPartnerListManager ListManagerBase.warningMessageId", MessageID.NoCardWarning },
 			// The special lesson's right panel picks the material (SpecialLessonIdolPanel.Type.Partner).
 			{ "partnerPanel SpecialLessonIdolPanel.type", 1 },
 			// The special lesson's result animation waits for the scene's load to end (SpecialLessonResultManager plays it).
@@ -182,6 +188,8 @@ namespace Host
 			{ "enemyPanel PvpResultPanel.type", PvpResultPanel.Type.Enemy },
 			// The pre-live's star buttons are off until the code enables one a star held.
 			{ "PvpPreLiveHololliumPanel.hololliumButtons Selectable.m_Interactable", false },
+			// What the team battle's empty attack log says.
+			{ "AttackLogListManager ListManagerBase.warningMessageId", MessageID.NoBattleLogWarning },
 
 			// Character raising, private lessons, missions
 			// The character select's grid: a row holds every character (the list makes the nodes of the rows in view).
@@ -196,6 +204,8 @@ namespace Host
 			{ "JackGraphManager.teams[1] JackGraph.teamId", 1 },
 			{ "JackGraphManager.teams[2] JackGraph.teamId", 2 },
 			{ "JackGraphManager.teams[3] JackGraph.teamId", 3 },
+			// The site's team names in their colours: one a team (none, red, blue, yellow).
+			{ "JackGraphManager.jackTextColors", new[] { "#ffffff", "#ff0000", "#0000ff", "#ffff00" } },
 			// A friend list outside the friend tab (the search's, the profile node's) updates its rows in place.
 			{ "searchListManager FriendListManager.manager", null },
 			{ "PlayerInfoManager FriendListManager.manager", null },
@@ -356,9 +366,9 @@ namespace Host
 			"UnitEditCardSelector.backButton",
 
 			// Lessons
-			// The group lesson result's arrow (its end fills the rows) and sparkle come on at their frames.
-			"GroupLessonResultManager.baseArrow",
-			"GroupLessonResultManager.sparkleIn",
+			// The group lesson result's fade, level-up, arrow (its end fills the rows) and sparkle come on at their frames.
+			"GroupLessonResultManager.fade", "GroupLessonResultManager.levelUp", "GroupLessonResultManager.levelUpBack",
+			"GroupLessonResultManager.baseArrow", "GroupLessonResultManager.sparkleIn", "GroupLessonResultManager.sparkleLoop",
 
 			// Shops, coin purchase, prize shop, gacha
 			// The draw screens' MyPage button: the header's, shown by it (or by the tutorial's step).

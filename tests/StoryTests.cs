@@ -317,11 +317,11 @@ namespace Tests
 			Assert.True(Host.Player.Tap("searchButton"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("outside"), 300));
 			Assert.True(shows("characterName: Rin Kazami"));
-			// Rin is of the second segment: its toggle shows it, then hides it.
-			Assert.True(Host.Player.Tap("toggles[2]"));
-			Assert.True(shows("characterName: Rin Kazami"));
+			// Rin is of the second segment, whose toggle starts on: it hides Rin, then shows Rin again.
 			Assert.True(Host.Player.Tap("toggles[2]"));
 			Assert.False(shows("characterName: Rin Kazami"));
+			Assert.True(Host.Player.Tap("toggles[2]"));
+			Assert.True(shows("characterName: Rin Kazami"));
 			Assert.True(shows("characterName: Aoi Hanamura"));
 			Assert.True(Host.Player.Tap("iconBase(Clone)/button"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.Episode, 300));

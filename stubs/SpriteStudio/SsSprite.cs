@@ -65,7 +65,8 @@ public class SsSprite : MonoBehaviour
 
     public float EndFrame
     {
-        get { return endFrame; }
+        // A part that blank content adds to an object already awake gets its animation after Awake: its length then.
+        get { return endFrame > 0f || animation == null ? endFrame : animation.EndFrame; }
         set { endFrame = value; }
     }
 
@@ -270,7 +271,7 @@ public class SsSprite : MonoBehaviour
 
     private float LastFrame()
     {
-        if (endFrame > 0f) return endFrame;
+        if (EndFrame > 0f) return EndFrame;
         float last = 0f;
         foreach (var frameEvent in frameEvents) last = Mathf.Max(last, frameEvent.Key);
         return last;

@@ -12,7 +12,7 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        private bool m_IsOn;
+        [SerializeField] private bool m_IsOn;
         [SerializeField] private ToggleGroup m_Group;
 
         public ToggleGroup group
