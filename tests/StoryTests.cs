@@ -271,6 +271,8 @@ namespace Tests
 				Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
 				Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<ItemUseListPopup>() != null, 300));
 				Host.Player.Step(30);
+				// The charisma items (ItemEffectType.Charisma) are offered.
+				Assert.True(shows("itemName: Stamina Drink"));
 				Assert.Equal(fought, me.BattleLog.Count);
 				Assert.Equal(Scene.UserBattleEnemySelect, SceneManager.Instance.currentScene);
 			}

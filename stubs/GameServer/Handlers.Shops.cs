@@ -212,8 +212,8 @@ namespace GameServer
 			};
 		}
 
-		// item/result (ResUseItem): uses one held item itemId: a charisma item (m_item effect type 1) restores its effect
-		// in percent of the maximum charisma, up to it; a lesson ticket item adds its effect in lesson tickets.
+		// item/result (ResUseItem): uses one held item itemId: a charisma item (m_item effect type 2, Charisma) restores
+		// its effect in percent of the maximum charisma, up to it; a lesson ticket item adds its effect in lesson tickets.
 		JsonObject itemUse(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -221,7 +221,7 @@ namespace GameServer
 			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
 			var master = masterRows("SELECT effect_type, effect FROM m_item WHERE delete_flg = 0 AND item_id = $id", ("$id", itemId)).FirstOrDefault();
 			bool ticket = itemId == (long)ItemID.LessonTicket1 || itemId == (long)ItemID.LessonTicket3;
-			if (item == null || master == null || (toLong(master[0]) != 1 && !ticket)) {
+			if (item == null || master == null || (toLong(master[0]) != (long)ItemEffectType.Charisma && !ticket)) {
 				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
 			}
 			item.Num--;
