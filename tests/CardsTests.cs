@@ -486,6 +486,8 @@ namespace Tests
 			Assert.InRange(raised, 1, card.Master.TypePotential - 1);
 			// Raised below the type change: the card's plain produce line; the raised trait's gauge bar is shown.
 			Assert.Contains("comment: " + card.Master.CardMessageMasterList[(int)CardMessageIndex.ItemProduce].Message, Host.Player.Texts());
+			// The lines are read by their place: one a message type (1 to 7, CardMessageIndex + 1).
+			Assert.Equal(Enumerable.Range(1, 7), card.Master.CardMessageMasterList.Select(m => m.MessageType));
 			var gauge = (ItemProduceResultPotentialGauge)typeof(ItemProduceResultManager).GetField("gauge", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(result);
 			Assert.True(Host.Player.StepUntil(() => gauge.Target.gameObject.activeInHierarchy, 600));
 
