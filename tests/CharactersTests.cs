@@ -368,8 +368,8 @@ namespace Tests
 			}
 		}
 
-		// The missions show by category (a tab each); an achieved one's receive button gives its reward once, and
-		// receive-all gives the achieved ones not yet received.
+		// The missions show by category (a tab each); an achieved one's receive button gives its reward once (into the
+		// present box), and receive-all gives the achieved ones not yet received.
 		[Fact]
 		public void MissionRewardsAreReceivedOnce()
 		{
@@ -384,13 +384,15 @@ namespace Tests
 			if (!open.Received)
 			{
 				Assert.True(tap("receiveButton"));
-				Assert.True(Host.Player.StepUntil(() => shows("Text: 1 mission reward(s) received."), 120));
+				Assert.True(Host.Player.StepUntil(() => shows("Text: 1 mission reward(s) sent to the present box."), 120));
 				Assert.True(tap("CanvasButton"));
-				Assert.Equal(money + open.RewardNum, player.Money);
+				Assert.Contains(player.Presents, x => x.Type == open.RewardType && x.Num == open.RewardNum && x.Message == open.Description);
 			}
+			int given = player.Presents.Count(x => x.Message == open.Description);
 			Assert.True(tap("collectivelyReceiveButton"));
 			Host.Player.Step(30);
-			Assert.Equal(money + open.RewardNum, player.Money);
+			Assert.Equal(money, player.Money);
+			Assert.Equal(given, player.Presents.Count(x => x.Message == open.Description));
 			Assert.True(tap("nodeBaseList[0](Clone)/menuButton#2"));
 			Assert.True(Host.Player.StepUntil(() => shows("missionContents: Reach player level 5"), 60));
 		}

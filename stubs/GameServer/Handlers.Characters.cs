@@ -273,25 +273,19 @@ namespace GameServer
 		}
 
 		// mission/result (ResMissionResult): gives the rewards of the named missions that are achieved and not yet
-		// received.
+		// received, into the present box (the answer carries no status for the game to take them from).
 		JsonObject missionResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			var ids = r.GetLongList("userMissionId");
 			int received = 0;
 			foreach (MissionState m in missions(p).Where(m => ids.Contains(m.UserMissionId) && m.AchievementNum >= m.TargetNum && !m.Received)) {
-				switch (m.RewardType) {
-				case RewardMoney: p.Money += m.RewardNum; break;
-				case RewardFriendPoint: p.FriendPoint += m.RewardNum; break;
-				case RewardSeventhCoin: p.FreeCoins += m.RewardNum; break;
-				case RewardItem: state.AddItem(p, m.RewardId, m.RewardNum); break;
-				default: state.AddPresent(p, m.RewardType, m.RewardId, m.RewardNum, m.Description); break;
-				}
+				state.AddPresent(p, m.RewardType, m.RewardId, m.RewardNum, m.Description);
 				m.Received = true;
 				received++;
 			}
 			return new JsonObject {
-				["message"] = received > 0 ? received + " mission reward(s) received." : "No reward to receive.",
+				["message"] = received > 0 ? received + " mission reward(s) sent to the present box." : "No reward to receive.",
 				["receiveFlag"] = received > 0,
 			};
 		}
