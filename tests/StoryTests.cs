@@ -136,6 +136,8 @@ namespace Tests
 			// The day's story leads to its boss (story/preparation knows the daily stories).
 			Assert.True(Host.Player.Tap("mapPanel/cityBase(Clone)/button") && Host.Player.StepUntil(() => Host.Player.Tap("nodes[0]/button"), 300) && reaches(Scene.PreBossBattle));
 			Assert.True(shows("bossName: Rival Unit " + DailyStoryMaster.FindAll(d => d.Week == (long)System.DateTime.UtcNow.DayOfWeek).First().StoryId));
+			// The day's boss grows with the player's progress (the story it is on), as a story's boss with its story.
+			Assert.True(shows("level: " + me.NextStoryId * 5));
 			Assert.True(Host.Player.Tap("backButton") && reaches(Scene.Map));
 			playNewAreaClip();
 			switchMap(MapType.Normal);

@@ -412,6 +412,8 @@ namespace Tests
 			}
 			reach(Scene.PerforMatchBattleResult);
 			Assert.True(battle.ResultReceived);
+			// The first computer rival is a new unit's match: two rounds won.
+			Assert.Equal(2, battle.WinRounds);
 			Assert.False(SaveManager.HasKey(SaveKey.perforMatchStatus));
 			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
 			Host.Player.Send("OnTapNext");

@@ -147,6 +147,13 @@ namespace GameServer
 			return rows == null || rows.Count == 0 ? 0 : toLong(rows[0][0]);
 		}
 
+		// How far a story's boss has grown: its story id; a daily story's (m_daily_story gives none) the story the player
+		// is on, so that the day's boss grows with the player's progress.
+		long bossGrowth(PlayerState p, long storyId)
+		{
+			return stories().Any(s => s.Id == storyId) ? storyId : nextStory(p);
+		}
+
 		// story/preparation (ResStoryBossBattlePreparation): the boss party the story's battle is fought against.
 		JsonObject storyPreparation(ApiRequest r)
 		{
@@ -158,7 +165,7 @@ namespace GameServer
 			return new JsonObject {
 				["leaderCardId"] = leader,
 				["partyName"] = "Rival Unit " + s.Id,
-				["partyLevel"] = s.Id * 5,
+				["partyLevel"] = bossGrowth(p, s.Id) * 5,
 				["partyType"] = cardType(leader),
 				["bgImageName"] = s.Bg.Length == 0 ? string.Empty : s.Bg + ".jpg",
 				["bgmSoundName"] = string.Empty,
@@ -296,8 +303,8 @@ namespace GameServer
 			var mine = mainUnitCards(p);
 			var boss = bossCards(s.Id);
 			var bossStats = boss.Select(cardStats).ToList();
-			// The boss grows with the story: each card's stats times (1 + id / 10).
-			double scale = 1 + s.Id / 10.0;
+			// The boss grows with the story: each card's stats times (1 + growth / 10).
+			double scale = 1 + bossGrowth(p, s.Id) / 10.0;
 			var enemyAtk = bossStats.Select(b => (long)(b.Atk * scale)).ToList();
 			long enemyHp = (long)(bossStats.Sum(b => b.Hp) * scale);
 			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(), enemyHp, enemyAtk);

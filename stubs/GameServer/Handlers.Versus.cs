@@ -119,7 +119,7 @@ namespace GameServer
 			}
 			v.UnitId = unit.Id;
 			v.SessionId = nextVersusId++;
-			var leader = rivalCards(0).FirstOrDefault();
+			var leader = rivalCards(p, 0).FirstOrDefault();
 			var rival = pvpStatus(v, false);
 			rival["rating"] = v.Rating + 50;
 			rival["rivalType"] = RivalCpu;
@@ -374,7 +374,7 @@ namespace GameServer
 			requireTeam(p);
 			var list = new JsonArray();
 			foreach (var rival in rivals(p)) {
-				var cards = rivalCards(rival.Id);
+				var cards = rivalCards(p, rival.Id);
 				list.Add(new JsonObject {
 					["userId"] = rival.Id, ["userName"] = rival.Name, ["level"] = rival.Level, ["leaderFaceId"] = cards.Count == 0 ? 0 : server.Master.CharacterOf(cards[0].CardId),
 					["team"] = rival.Team, ["teamRanking"] = 0, ["unitAtk"] = cards.Sum(c => c.Atk), ["unitHp"] = cards.Sum(c => c.Hp),
@@ -402,7 +402,7 @@ namespace GameServer
 			}
 			v.EventCp--;
 			var battle = new TeamBattleState { Id = nextVersusId++, RivalId = rival.Id, RivalName = rival.Name, RivalTeam = rival.Team };
-			battle.RivalCards.AddRange(rivalCards(rival.Id));
+			battle.RivalCards.AddRange(rivalCards(p, rival.Id));
 			v.Battle = battle;
 			return new JsonObject {
 				["battleId"] = battle.Id,
@@ -592,9 +592,11 @@ namespace GameServer
 		}
 
 		// A rival's nine cards: a player's event unit (else its first cards), a computer rival's from the master's
-		// starter cards in turn.
-		List<(int Group, int Position, long CardId, long Atk, long Hp)> rivalCards(long rivalId)
+		// starter cards in turn, at a strength that grows with its place among the player's computer rivals: a third of
+		// the cards' stats for the first (a new player's unit beats it), two thirds for the second.
+		List<(int Group, int Position, long CardId, long Atk, long Hp)> rivalCards(PlayerState p, long rivalId)
 		{
+			long thirds = versusTeams.Where(t => t != p.Versus.Team).ToList().IndexOf(rivalId - 900000) + 1;
 			var list = new List<(int, int, long, long, long)>();
 			PlayerState rival = state.Find(rivalId);
 			List<CardState> cards = rival == null ? null : rival.Versus.EventUnit.Values.Where(id => id != 0).Select(id => rival.Cards.First(c => c.UserCardId == id)).ToList();
@@ -604,7 +606,7 @@ namespace GameServer
 			List<long> ids = cards == null ? starterCards() : cards.Select(c => c.CardId).ToList();
 			for (int i = 0; i < 9 && ids.Count > 0; i++) {
 				long cardId = ids[i % ids.Count];
-				var stats = cards == null ? cardStats(cardId) : (cards[i % cards.Count].Hp, cards[i % cards.Count].Atk);
+				var stats = cards == null ? (cardStats(cardId).Hp * thirds / 3, cardStats(cardId).Atk * thirds / 3) : (cards[i % cards.Count].Hp, cards[i % cards.Count].Atk);
 				list.Add((i / 3 + 1, i % 3 + 1, cardId, stats.Item2, stats.Item1));
 			}
 			return list;
