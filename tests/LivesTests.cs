@@ -303,6 +303,10 @@ namespace Tests
 			{
 				TapToNext();
 			}
+			// The top's standing counts the live's event points and ranks the player.
+			Until<NextNumberLiveTopManager>();
+			Assert.Contains("totalEventPoint: " + Me.NextNumberEventPoint, Host.Player.Texts());
+			Assert.DoesNotContain("currentRanking: -", Host.Player.Texts());
 		}
 
 		// A chart costing more stamina than the player has left opens the recovery items instead of guest select.
@@ -354,6 +358,7 @@ namespace Tests
 		{
 			ToLiveSelectBanner(4);
 			Until<LiveBattleTopManager>();
+			long points = Me.LiveBattleEventPoint;
 			Tap("difficultyButtons[1]");
 			Until<LiveBattlePreparationManager>();
 			GameServer.LivePlayState battle = Me.Lives.Last();
@@ -402,9 +407,19 @@ namespace Tests
 			var result = Until<LiveBattleResultManager>();
 			Assert.True(battle.Finished);
 			Assert.Equal(6, battle.Judges[0]);
+			// Its event points (at normal at least (20 + six Perfects) times 2) show as digit images ("4a_tex_N_30_bl") and add
+			// to the total.
+			Assert.True(Me.LiveBattleEventPoint - points >= 52);
+			Assert.Equal((Me.LiveBattleEventPoint - points).ToString(), string.Concat(UnityEngine.Object.FindObjectsOfType<ImageString>().First(i => i.name == "getEventPoint").Images.Where(i => i.gameObject.activeSelf).Select(i => i.sprite.name.Split('_')[2])));
 			Assert.Equal(Me.Money, global::Player.Instance.UserStatus.money);
 			Assert.True(Host.Player.Send("OnTapNext"));
 			Assert.Equal(Scene.LiveBattleTop, SceneManager.Instance.LoadingScene);
+			// Panic is fought on the master's fastest battle chart.
+			Until<LiveBattleTopManager>();
+			Tap("difficultyButtons[3]");
+			Until<LiveBattlePreparationManager>();
+			Assert.True(Host.Player.Send("songDecideAnimationCallback", "Trigger"));
+			Assert.Contains("chartName: First Step Battle Rush", Host.Player.Texts());
 		}
 	}
 }

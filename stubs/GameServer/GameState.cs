@@ -25,8 +25,9 @@ namespace GameServer
 		public long EventPoint;
 		public readonly List<int> EventBoxTaken = new List<int>();
 		public long EventBoxLoop;
-		// The next-number live event (Handlers.Lives.cs): its CP and the live points that pay for its new song.
-		public long NextNumberCp = 5, LivePoint;
+		// The next-number live event (Handlers.Lives.cs): its CP, the live points that pay for its new song and the
+		// event points its lives earned; the live battles' event points.
+		public long NextNumberCp = 5, LivePoint, NextNumberEventPoint, LiveBattleEventPoint;
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
@@ -219,6 +220,9 @@ namespace GameServer
 		public long MaxCombo;
 		// A live battle's outcome (1: win, 2: lose, 3: draw).
 		public long Result;
+		// What its event points are multiplied by: the CP (or live point) rate a next-number live was paid at, a live
+		// battle's difficulty.
+		public long Rate = 1;
 		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last; a battle's: Perfect,
 		// Bad, Miss, auto Perfect).
 		public List<long> Judges = new List<long>();

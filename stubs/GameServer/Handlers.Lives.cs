@@ -1,7 +1,8 @@
 // Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
 // (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
 // appeal) and its result (live/result: the score kept, rewards given), the lives held (exlive/select), the
-// next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*).
+// next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*), with the event
+// points that their lives and battles earn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,12 +34,14 @@ namespace GameServer
 			Table["nnlive/rouletteselect"] = nextNumberRouletteSelect;
 			Table["nnlive/start"] = liveStart;
 			Table["nnlive/result"] = liveResult;
+			Table["betalivebattle/top"] = liveBattleTop;
 			Table["betalivebattle/preparation"] = liveBattlePreparation;
 			Table["betalivebattle/result"] = liveBattleResult;
 		}
 
 		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome and judgements; a win gives 100 money and 10
-		// experience, a draw or a loss 5 experience.
+		// experience, a draw or a loss 5 experience; its event points (100 for a win, 50 a draw, 20 a loss, and one a
+		// Perfect, times the difficulty) are added to the player's total.
 		JsonObject liveBattleResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -53,10 +56,12 @@ namespace GameServer
 			battle.Judges = new[] { "perfectCount", "badCount", "missCount", "autoPerfectCount" }
 				.Select(k => r.Get(k, string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Sum(long.Parse)).ToList();
 			long money = battle.Result == 1 ? 100 : 0, exp = battle.Result == 1 ? 10 : 5;
+			long points = ((battle.Result == 1 ? 100 : battle.Result == 3 ? 50 : 20) + battle.Judges[0] + battle.Judges[3]) * battle.Rate;
 			p.Money += money;
+			p.LiveBattleEventPoint += points;
 			bool levelUp = gainLiveExp(p, exp);
 			return new JsonObject {
-				["liveBattleEventResult"] = new JsonObject { ["userEventPoint"] = 0, ["getUserEventPoint"] = 0 },
+				["liveBattleEventResult"] = new JsonObject { ["userEventPoint"] = p.LiveBattleEventPoint, ["getUserEventPoint"] = points },
 				["rewardEventAchieveList"] = new JsonArray(),
 				["getExp"] = exp,
 				["levelUpFlg"] = levelUp,
@@ -65,25 +70,39 @@ namespace GameServer
 			};
 		}
 
+		// betalivebattle/top (ResLiveBattleTop): the player's standing: the event points of its live battles and the next
+		// reward.
+		JsonObject liveBattleTop(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("betalivebattle/top"));
+			res["liveBattleUserStatus"]["numEventPoint"] = p.LiveBattleEventPoint;
+			res["liveBattleUserStatus"]["nextReward"] = nextReward(p.LiveBattleEventPoint);
+			return res;
+		}
+
 		// betalivebattle/preparation (ResLiveBattlePreparation): a battle at the chosen difficulty between the player's
-		// first unit and another player's, a guest user's or a computer player's, on the first battle chart of the master;
-		// hp and attack are the cards' sums.
+		// first unit and another player's, a guest user's or a computer player's, both by the difficulty: the master's
+		// battle charts from the slowest up, spread over the four difficulties, and the rivals from the weakest unit up,
+		// easy the first and each difficulty the next; hp and attack are the cards' sums.
 		JsonObject liveBattlePreparation(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
+			long difficulty = Math.Min(4, Math.Max(1, r.GetLong("difficulty")));
 			long musicId = 0;
 			if (server.Master != null) {
-				foreach (object[] row in server.Master.Rows("SELECT id FROM m_gearbattle_chart ORDER BY id LIMIT 1")) {
-					musicId = Convert.ToInt64(row[0]);
-				}
+				var charts = server.Master.Rows("SELECT id FROM m_gearbattle_chart WHERE rate != 0 ORDER BY bpm, id").Select(row => Convert.ToInt64(row[0])).ToList();
+				musicId = charts.Count == 0 ? 0 : charts[(int)(difficulty - 1) * charts.Count / 4];
 			}
-			var session = new LivePlayState { PlayId = state.NewPlayId() };
+			var session = new LivePlayState { PlayId = state.NewPlayId(), Rate = difficulty };
 			p.Lives.Add(session);
-			PlayerState enemy = state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Concat(rivals()).First();
+			var enemies = state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Concat(rivals())
+				.OrderBy(x => x.Cards.Where(c => x.Units.Count > 0 && x.Units[0].Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp + c.Atk)).ToList();
+			PlayerState enemy = enemies[Math.Min((int)difficulty, enemies.Count) - 1];
 			return new JsonObject {
 				["player"] = battleUser(p),
 				["enemy"] = battleUser(enemy),
-				["battleInfo"] = new JsonObject { ["sessionId"] = session.PlayId, ["difficulty"] = r.GetLong("difficulty"), ["musicId"] = musicId },
+				["battleInfo"] = new JsonObject { ["sessionId"] = session.PlayId, ["difficulty"] = difficulty, ["musicId"] = musicId },
 			};
 		}
 
@@ -133,14 +152,23 @@ namespace GameServer
 			return info;
 		}
 
-		// The player's standing in the event: its CP, live points and damage rate.
+		// The player's standing in the event: its CP, live points, event points (with the next reward), its ranking
+		// among the server's players by them (0, unranked, before its first points) and damage rate.
 		JsonObject nextNumberStatus(PlayerState p)
 		{
 			JsonObject status = ModelCatalog.Fill(typeof(NetworkModel.UserEventStatusForNextNumberLive));
 			status["eventCp"] = new JsonObject { ["currentNum"] = p.NextNumberCp, ["maxNum"] = NextNumberCpMax, ["recoveryTime"] = now };
 			status["numLivePoint"] = p.LivePoint;
+			status["numEventPoint"] = p.NextNumberEventPoint;
+			status["numEventRanking"] = nextNumberRanking(p);
+			status["nextReward"] = nextReward(p.NextNumberEventPoint);
 			status["damageRate"] = 1.0;
 			return status;
+		}
+
+		long nextNumberRanking(PlayerState p)
+		{
+			return p.NextNumberEventPoint == 0 ? 0 : 1 + state.Players.Count(x => x.NextNumberEventPoint > p.NextNumberEventPoint);
 		}
 
 		// nnlive/roulette (ResNextNumberRoulette): the panic tunes the roulette draws from (the master's).
@@ -168,7 +196,7 @@ namespace GameServer
 			if (!liveCharts().TryGetValue(chartId, out chart) || (chart.Category != MacaroonCategory && chart.Category != NewSongCategory)) {
 				throw new ApiError(ApiError.BadRequest, "No event chart " + chartId + ".");
 			}
-			long cost = chart.Cost * Math.Max(1, r.GetLong("cpConsumeRate"));
+			long rate = Math.Max(1, r.GetLong("cpConsumeRate")), cost = chart.Cost * rate;
 			bool newSong = chart.Category == NewSongCategory;
 			if ((newSong ? p.LivePoint : p.NextNumberCp) < cost) {
 				throw new ApiError(ApiError.BadRequest, newSong ? "Not enough live points." : "Not enough event CP.");
@@ -178,7 +206,7 @@ namespace GameServer
 			} else {
 				p.NextNumberCp -= cost;
 			}
-			var session = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId };
+			var session = new LivePlayState { PlayId = state.NewPlayId(), ChartId = chartId, Rate = rate };
 			p.Lives.Add(session);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/rouletteselect"));
 			res["sessionId"] = session.PlayId;
@@ -398,10 +426,22 @@ namespace GameServer
 			if (part != null) {
 				res[part] = ModelCatalog.Fill(ModelCatalog.Find(r.ApiName))[part]?.DeepClone();
 			}
-			// A next-number event live earns a live point (the new song's pay).
+			// A next-number event live earns a live point (the new song's pay) and event points: a hundredth of the score
+			// and 10 for the live, times the rate it was paid at.
 			if (part == "userEventStatus") {
 				p.LivePoint++;
 				res[part]["damageRate"] = 1.0;
+				long points = (play.Score / 100 + 10) * play.Rate;
+				p.NextNumberEventPoint += points;
+				JsonObject info = ModelCatalog.Fill(typeof(NetworkModel.EventPointInfo));
+				info["eventItemName"] = nextNumberInfo()["eventItemName"].DeepClone();
+				info["getUserEventItem"] = 1;
+				info["userEventItem"] = p.LivePoint;
+				info["getUserEventPoint"] = points;
+				info["userEventPoint"] = p.NextNumberEventPoint;
+				info["userEventRanking"] = nextNumberRanking(p);
+				info["nextRewardEventPoint"] = nextReward(p.NextNumberEventPoint);
+				res["eventPointInfo"] = info;
 			}
 			return res;
 		}
