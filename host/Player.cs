@@ -577,13 +577,15 @@ namespace Host
 			}
 		}
 
-		// The texts on screen: each active Text with something in it, as "object: text".
+		// The texts on screen: each active Text with something in it, as "object: text", then the lines of the page that
+		// the device's web view shows over it, as "webview: line".
 		public static List<string> Texts()
 		{
 			return ActiveObjects()
 				.SelectMany(o => o.GetComponents<Text>())
 				.Where(t => t.enabled && !string.IsNullOrEmpty(t.text))
 				.Select(t => t.gameObject.name + ": " + t.text)
+				.Concat((WebView.Instance.Text ?? string.Empty).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Select(l => "webview: " + l))
 				.ToList();
 		}
 

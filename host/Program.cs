@@ -15,7 +15,7 @@ namespace Host
 	//                  as the screen
 	//   tap            taps the screen away from any button (a skip, "tap to go on")
 	//   step [N]       steps N frames (default 30)
-	//   texts          prints the texts on screen
+	//   texts          prints the texts on screen, then the lines of the page that the web view shows
 	//   buttons        prints the names of the objects that take a tap
 	//   send [OBJECT] METHOD
 	//                  calls a method of the scene's manager (or of a part on the object of that name) as an event

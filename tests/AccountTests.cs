@@ -91,6 +91,11 @@ namespace Tests
 			Game.Start();
 			var player = Game.Server.State.Players.Single();
 			string oldKey = player.Uuid;
+			// MyPage's transfer page (the side menu's buttons[10]) shows the code and password in the device's web view.
+			myPage();
+			Assert.True(tap("menu") && tap("buttons[10]"));
+			Assert.True(Host.Player.StepUntil(() => shows("ID: " + player.UserCode) && shows("Password: " + player.Password), 300));
+			Assert.True(Host.Player.CloseWebView());
 			openTitleMenu();
 			transfer(player.UserCode, "wrong password");
 			Assert.True(Host.Player.StepUntil(() => shows("The ID or the password is wrong."), 300));

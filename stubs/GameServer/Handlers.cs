@@ -41,6 +41,9 @@ namespace GameServer
 			addCharacters();
 			addEvents();
 			addTutorialMoves();
+			Pages = new Dictionary<string, Func<ApiRequest, string>>(StringComparer.Ordinal) {
+				{ "webview/inheriting/oauth/set", inheritPage },
+			};
 		}
 
 		partial void addAccount();
@@ -54,6 +57,10 @@ namespace GameServer
 		partial void addEvents();
 
 		public Dictionary<string, Func<ApiRequest, JsonObject>> Table { get; private set; }
+
+		// The web pages that the game opens in the device's web view (WebViewManager: webview/{path}?pid=...&sig=...),
+		// as HTML.
+		public Dictionary<string, Func<ApiRequest, string>> Pages { get; private set; }
 
 		GameState state { get { return server.State; } }
 
@@ -148,6 +155,14 @@ namespace GameServer
 			p.HandoverRequestId = 0;
 			p.CustomToken = null;
 			return new JsonObject();
+		}
+
+		// webview/inheriting/oauth/set (MyPage's transfer page, WebViewID.Inherit): the signed-in player's code and
+		// password, which a new device gives inheriting/first.
+		string inheritPage(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			return "<html><body>\n<h1>Account transfer</h1>\n<p>ID: " + p.UserCode + "</p>\n<p>Password: " + p.Password + "</p>\n</body></html>\n";
 		}
 
 		// setup/resource/result (ResUpdateResource): the files to fetch to reach the server's revision: every file

@@ -1,6 +1,7 @@
 // Stand-in for the game's API and resource server (server not available here): HttpListener on 127.0.0.1. POST (or
 // GET) /{ApiName} answers JSON built by Handlers, else the default fill of the path's Res* model, else a 404 error
-// body; GET /resource/{path} serves the resource folder and the master database (mst.7th).
+// body; GET /webview/{path} answers the web view's pages (HTML) that Handlers.Pages holds; GET /resource/{path}
+// serves the resource folder and the master database (mst.7th).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -176,6 +177,19 @@ namespace GameServer
 			return (status, json.ToJsonString(jsonOptions));
 		}
 
+		// A web page of the game's web view (Handlers.Pages), as the status and HTML it goes out with; a request that the
+		// server refuses (a bad signature, say) gets a page that says why.
+		public (int Status, string Body) Page(string path, string query)
+		{
+			try {
+				lock (State) {
+					return (200, handlers.Pages[path](new ApiRequest(path, query)));
+				}
+			} catch (ApiError e) {
+				return (e.Code == ApiError.Unauthorized ? 403 : 400, "<html><body>\n<p>" + WebUtility.HtmlEncode(e.Message) + "</p>\n</body></html>\n");
+			}
+		}
+
 		async Task acceptLoop()
 		{
 			while (listener.IsListening) {
@@ -207,6 +221,11 @@ namespace GameServer
 						body = Encoding.UTF8.GetBytes("not found: " + path);
 						type = "text/plain; charset=utf-8";
 					}
+				} else if (handlers.Pages.ContainsKey(path.TrimEnd('/'))) {
+					var page = Page(path.TrimEnd('/'), req.Url.Query);
+					status = page.Status;
+					body = Encoding.UTF8.GetBytes(page.Body);
+					type = "text/html; charset=utf-8";
 				} else {
 					string form = req.Url.Query.TrimStart('?');
 					if (req.HasEntityBody) {

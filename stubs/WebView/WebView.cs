@@ -1,6 +1,8 @@
 // Stand-in for the WebView plugin's WebView (native web view not available here): keeps the URL it was asked to
-// show and raises its callback with messages the page sends (Receive, PressCloseButton); nothing is fetched or drawn.
+// show, loads the page (through WWW) and gives its text (Text), and raises its callback with messages the page sends
+// (Receive, PressCloseButton); nothing is drawn.
 using System;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public class WebView
@@ -26,6 +28,14 @@ public class WebView
     public bool IsOpen { get; private set; }
     public bool HasCloseButton { get; private set; }
 
+    WWW page;
+
+    // The text that the open page shows (its markup dropped), once it has loaded; null else.
+    public string Text
+    {
+        get { return IsOpen && page != null && page.isDone ? Regex.Replace(page.text, "<[^>]*>", string.Empty) : null; }
+    }
+
     public void Initialize()
     {
         Url = null;
@@ -41,6 +51,7 @@ public class WebView
     public void Open(string url)
     {
         Url = url;
+        page = new WWW(url);
         IsOpen = true;
         Debug.Log("WebView.Open: " + url);
     }
