@@ -65,19 +65,14 @@ public class SsSprite : MonoBehaviour
 
     public float EndFrame
     {
-        // A part that blank content adds to an object already awake gets its animation after Awake: its length then.
+        // The length set, else its animation's (set in the scene, copied by Instantiate, or given to a blank part that
+        // blank content adds to an object already awake).
         get { return endFrame > 0f || animation == null ? endFrame : animation.EndFrame; }
         set { endFrame = value; }
     }
 
     public float Alpha { get { return alpha; } }
     public bool IsMeshRendererEnabled { get { return meshRendererEnabled; } }
-
-    // The animation set in the scene (or copied by Instantiate) gives the length.
-    void Awake()
-    {
-        if (animation != null && endFrame == 0f) endFrame = animation.EndFrame;
-    }
 
     void Start()
     {
