@@ -161,6 +161,8 @@ namespace Host
 			{ "ComboListManager ListManagerBase.warningMessageId", MessageID.NoComboWarning },
 			// A text alert (the card picker's "already in the unit") stays shown for this many seconds, then fades.
 			{ "TextAlert.showTime", 2f },
+			// The type change's button effect plays when the server has answered (TypeChangeManager replays it).
+			{ "buttonAnimation SsSprite.PlayAtStart", false },
 
 			// Lessons
 			// The result animation of a group lesson: its last phase (Sparkle) is frame 200; the partner cards' clips (and
@@ -364,6 +366,8 @@ namespace Host
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's card selector shows its back button while it is open.
 			"UnitEditCardSelector.backButton",
+			// The type change's effect and its skip button, shown once the server has answered.
+			"TypeChangeManager.mainAnimation", "TypeChangeManager.frontButton",
 
 			// Lessons
 			// The group lesson result's fade, level-up, arrow (its end fills the rows) and sparkle come on at their frames.

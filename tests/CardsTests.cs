@@ -437,7 +437,7 @@ namespace Tests
 		// Item (MyPage's item button) -> ItemProduceCardSelect -> ItemProduceItemSelect -> ItemProduceResult: the produce
 		// tab lists the held trait item; its use button leads to the cards it can raise; a card is picked and decided; the
 		// item is chosen, its number confirmed and used (produce/item/result); the result shows the card's line and
-		// gauge; back leads to the item choice again.
+		// gauge; back leads to the item choice again; two more reach the trait's type change, made in the detail popup.
 		[Fact]
 		public void ItemRaisesACardsTrait()
 		{
@@ -445,7 +445,7 @@ namespace Tests
 			OnMyPage();
 			Player.Instance.AddItems(Receive(2, 22, 5).userItemList);
 			long held = Me.Items.Single(i => i.ItemId == 22).Num;
-			// The Dancer card to raise, the newest: the list's first nodes show it, whatever cards the player drew before.
+			// The card to raise, the newest: the list's first nodes show it, whatever cards the player drew before.
 			GiveCard(2);
 			Open<ItemManager>("buttons[6]");
 			Tap("menuButton", o => o.GetComponentInParent<ItemMenuNode>().Data != null && o.GetComponentInParent<ItemMenuNode>().Category == ItemCategory.ProduceItem);
@@ -459,7 +459,8 @@ namespace Tests
 			var cards = Player.Instance.UserCardList.Where(c => c.Master.RarityId > 1 && c.Master.CardTypeId != 11 && (c.Master.SkillPotential > 0 || c.Master.TypePotential > 0))
 				.OrderByDescending(c => c.userCardId).ToList();
 			Assert.Equal("value: " + cards.Count, Status("ไอดอลเป้าหมาย:"));
-			// A Dancer card for the dance shoe: picked (the first card is picked already), then decided with a second tap.
+			// Card 2 for the dance shoe (its group's first trait is the Dancer's): picked (the first card is picked already),
+			// then decided with a second tap.
 			UserCard card = cards.First(c => c.cardId == 2);
 			int node = cards.IndexOf(card);
 			if (node > 0)
@@ -495,6 +496,33 @@ namespace Tests
 			Assert.True(Host.Player.Tap("ItemProduceResult"));
 			Loaded<ItemProduceItemSelectManager>();
 			Assert.Contains("itemNum: " + (held - 1), Host.Player.Texts());
+
+			// Two more reach the trait's type change: the detail popup's row of the group's Dancer card changes the card's
+			// type (produce/change/result), and its message tab shows the card's type-change line.
+			Shown<IdolDetailPopup>();
+			Tap("closeButton");
+			Closed<IdolDetailPopup>();
+			Tap("button", o => o.GetComponentInParent<ItemProduceItems>() != null);
+			Shown<SimplePopup>();
+			Tap("plusButton");
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("Text: " + MessageManager.GetMessage(MessageID.ItemProduceConfirmSelectedItemNum, item.ItemName, 2)), 600));
+			Tap("CanvasButton");
+			Loaded<ItemProduceResultManager>();
+			Assert.True(Host.Player.Tap("ItemProduceResult"));
+			Loaded<ItemProduceItemSelectManager>();
+			Shown<IdolDetailPopup>();
+			CardMaster dancer = card.GetPotentialCard(5);
+			Tap("typeChangeButton", o => o.GetComponentInParent<PotentialNode>().Data.CardId == dancer.CardId);
+			Shown<SimplePopup>();
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => card.cardId == dancer.CardId, 600));
+			Assert.Equal(dancer.CardId, Me.Cards.Single(c => c.UserCardId == card.userCardId).CardId);
+			// The effect plays, then the popup shows the new card.
+			Closed<TypeChangeManager>();
+			Tap("button", In("tabs[0]"));
+			Assert.Contains("Message: " + dancer.CardMessageMasterList[(int)CardMessageIndex.TypeChange].Message, Host.Player.Texts());
+			Assert.Contains("type: " + dancer.CardTypeMaster.TypeName, Host.Player.Texts());
 			Game.ToMyPage();
 		}
 

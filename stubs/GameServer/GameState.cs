@@ -348,6 +348,19 @@ namespace GameServer
 			return p;
 		}
 
+		// A unit bought (unit/add): empty, named after its place.
+		public UnitState AddUnit(PlayerState p)
+		{
+			var unit = new UnitState { Id = nextUnitId++, Name = "UNIT-" + (p.Units.Count + 1).ToString("00") };
+			for (int g = 1; g <= 3; g++) {
+				for (int pos = 1; pos <= 3; pos++) {
+					unit.Slots[(g, pos)] = 0;
+				}
+			}
+			p.Units.Add(unit);
+			return unit;
+		}
+
 		public CardState AddCard(PlayerState p, long cardId, (long Hp, long Atk) stats)
 		{
 			var card = new CardState { UserCardId = nextUserCardId++, CardId = cardId, Hp = stats.Hp, Atk = stats.Atk };

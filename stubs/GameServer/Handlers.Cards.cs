@@ -37,6 +37,9 @@ namespace GameServer
 			Table["player/card/result"] = profileCardResult;
 			Table["unit/edit"] = unitEdit;
 			Table["produce/item/result"] = itemProduceResult;
+			Table["produce/change/result"] = typeChangeResult;
+			Table["unit/add"] = unitAdd;
+			Table["image/result"] = imageResult;
 		}
 
 		// The traits of a potential group: the card types of the group's master cards, in card id order.
@@ -104,6 +107,79 @@ namespace GameServer
 				},
 				["userItem"] = userItem(held),
 			};
+		}
+
+		// produce/change/result (ResTypeChangeResult): the card userCardId becomes the card of its potential group with
+		// the type cardTypeId (the game's UserCard.GetPotentialCard), once the group's trait of that type has reached that
+		// card's type potential. The card keeps its level, exp and intimacy, with the new card's HP and attack at them.
+		// Answered: the card, the units (and the event unit) holding it, and the profile card (its user card id).
+		JsonObject typeChangeResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			CardState card = p.Cards.FirstOrDefault(c => c.UserCardId == r.GetLong("userCardId"));
+			if (card == null) {
+				throw new ApiError(ApiError.BadRequest, "No such card.");
+			}
+			long group = potentialGroupOf(card.CardId), type = r.GetLong("cardTypeId");
+			var target = masterRows("SELECT card_id, type_potential FROM m_card WHERE delete_flg = 0 AND potential_group = $group AND card_type_id = $type ORDER BY card_id LIMIT 1",
+				("$group", group), ("$type", type)).FirstOrDefault();
+			if (group == 0 || target == null || Convert.ToInt64(target[0]) == card.CardId) {
+				throw new ApiError(ApiError.BadRequest, "The card has no other card of that type.");
+			}
+			long typePotential = target[1] == null ? 0 : Convert.ToInt64(target[1]);
+			if (typePotential <= 0 || (p.Potentials.TryGetValue((group, type), out long v) ? v : 0) < typePotential) {
+				throw new ApiError(ApiError.BadRequest, "The trait has not reached the type change.");
+			}
+			bool profile = p.Cards.FirstOrDefault(c => c.CardId == p.ProfileCardId) == card;
+			LessonCard m = lessonCard(Convert.ToInt64(target[0]));
+			card.CardId = m.CardId;
+			card.Hp = statAt(card.Level, m.HpGrowType, m.DefaultHp, m.MaxHp, m.BreakMaxHp, m, card.IntimatePoint);
+			card.Atk = statAt(card.Level, m.AttackGrowType, m.DefaultAttack, m.MaxAttack, m.BreakMaxAttack, m, card.IntimatePoint);
+			p.OwnedCardIds.Add(m.CardId);
+			if (profile) {
+				p.ProfileCardId = m.CardId;
+			}
+			var res = new JsonObject {
+				["userCard"] = userCard(card),
+				["userUnitList"] = new JsonArray(p.Units.Where(u => u.Slots.ContainsValue(card.UserCardId)).Select(userUnit).ToArray()),
+				["userStatus"] = new JsonObject { ["profileCardId"] = p.Cards.Where(c => c.CardId == p.ProfileCardId).Select(c => c.UserCardId).FirstOrDefault() },
+			};
+			if (p.Versus.EventUnit.ContainsValue(card.UserCardId)) {
+				res["userEventUnitList"] = new JsonArray(eventUnit(p.Versus));
+			}
+			return res;
+		}
+
+		// unit/add (ResAddUnit): a new, empty unit for the coins (free ones first) that m_unit_price asks for the unit
+		// count it makes; without a row no more units are sold.
+		JsonObject unitAdd(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var row = masterRows("SELECT price FROM m_unit_price WHERE unit_count = $count", ("$count", p.Units.Count + 1)).FirstOrDefault();
+			if (row == null) {
+				throw new ApiError(ApiError.BadRequest, "No more units.");
+			}
+			long price = Convert.ToInt64(row[0]);
+			if (p.Coins < price) {
+				throw new ApiError(ApiError.BadRequest, "Not enough coins.");
+			}
+			long free = Math.Min(p.FreeCoins, price);
+			p.FreeCoins -= free;
+			p.PaidCoins -= price - free;
+			UnitState unit = state.AddUnit(p);
+			return new JsonObject { ["userStatus"] = coinStatus(p), ["userUnit"] = userUnit(unit) };
+		}
+
+		// image/result (ResImage): the address of the card's large image: its art (CardMaster.GetCardFileName) under the
+		// resource server's path, where the client fetches the other card art.
+		JsonObject imageResult(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			long cardId = r.GetLong("cardId");
+			if (masterRows("SELECT card_id FROM m_card WHERE card_id = $id", ("$id", cardId)).Count == 0) {
+				throw new ApiError(ApiError.BadRequest, "No master card " + cardId + ".");
+			}
+			return new JsonObject { ["imgPath"] = server.Url + "/" + Server.ResourcePrefix + "card_m_" + cardId.ToString("D5") + ".jpg.enc" };
 		}
 
 		// The rows of a master query, each column as stored (long, double, string or null).

@@ -243,7 +243,7 @@ namespace GameServer
 		}
 
 		// produce/special/result (ResSpecialLessonResult): baseUserCardId evolves with the material useUserCardId
-		// (used up) into the m_evolution card, starting again at level 1.
+		// (used up) into the m_evolution card, starting again at level 1; the potential of its group comes with it.
 		JsonObject specialLessonResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -266,6 +266,7 @@ namespace GameServer
 			p.OwnedCardIds.Add(resultCardId);
 			return new JsonObject {
 				["userCard"] = lessonUserCard(baseCard),
+				["userCardPotential"] = userCardPotentials(p, new[] { baseCard }),
 				["userStatus"] = new JsonObject { ["money"] = p.Money, ["cardNum"] = p.Cards.Count },
 			};
 		}
