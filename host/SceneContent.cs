@@ -285,6 +285,8 @@ namespace Host
 			{ "FriendSearchManager.listManager", "content" }, { "FriendSearchManager.inputField", "content" },
 			{ "FriendSearchManager.searchButton", "content" }, { "FriendSearchManager.playerIdText", "content" },
 			{ "FriendCommentManager.listManager", "content" },
+			// A dormitory row's buy button sits on the cover of a dormitory not bought yet.
+			{ "DormitoryListNode.buyButton", "cover" },
 		};
 
 		public override string Holder(FieldInfo field, Component owner)
@@ -352,6 +354,8 @@ namespace Host
 			"NewReturner.backButton", "NewReturner.myPageButton", "NewReturner.ingHomeButton", "NewReturner.ingHomeLockButton",
 
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
+			// MyPage's beginner mission button and balloons: shown by their manager while a mission is given.
+			"BeginnerMissionManager.beginnerMissionButton", "BeginnerMissionManager.balloon", "BeginnerMissionManager.balloonSmall",
 
 			// Story map, battles, user battles, episodes
 			// The battle's phases: each shown by the manager in its turn.
@@ -500,6 +504,8 @@ namespace Host
 			// layer.
 			{ "UnitEditTutorial.cardManager", "UnitEditManager.cardManager" },
 			{ "UnitEditTutorial.saveAndBackButton", "UnitEditManager.saveBackButton" },
+			// The beginner mission's level-up shows on MyPage's status.
+			{ "BeginnerMissionManager.mypageStatus", "MyPageManager.status" },
 
 			// Story map, battles, user battles, episodes
 			// The battle's phases show one player and one enemy, each the other's opponent.

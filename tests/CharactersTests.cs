@@ -318,6 +318,16 @@ namespace Tests
 			Assert.True(Host.Player.Tap("Button Label OK"));
 			Assert.True(Host.Player.StepUntil(() => player.Ornaments.All(o => o.CharacterId != 2), 120));
 			Assert.True(Host.Player.StepUntil(() => Object.FindObjectsOfType<NetworkModel.OrnamentSlotNode>().All(n => n.UserOrnamentId == -1), 60));
+			// One slot's change puts the list's ornament on (ing/character/ornament/set) and shows it in the slot; its
+			// unSet takes it off again (ing/character/ornament/takeoff).
+			Assert.True(tap("OrnamentSlot0"));
+			Assert.True(tap("change"));
+			Assert.True(tap("nodeBase(Clone)/button"));
+			Assert.True(Host.Player.StepUntil(() => Object.FindObjectsOfType<NetworkModel.OrnamentSlotNode>().Any(n => n.UserOrnamentId != -1) && !Host.Player.Buttons().Contains("change"), 120));
+			Assert.Contains(player.Ornaments, o => o.CharacterId == 2 && o.SlotPosition == 0);
+			Assert.True(tap("OrnamentSlot0"));
+			Assert.True(tap("unSet"));
+			Assert.True(Host.Player.StepUntil(() => player.Ornaments.All(o => o.CharacterId != 2), 120));
 		}
 
 		// The select screen's attach-all puts the free ornaments on the listed characters, its detach-all takes them off.

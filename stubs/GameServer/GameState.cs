@@ -39,6 +39,9 @@ namespace GameServer
 		public bool InTutorial;
 		public long LoginBonusDay = -1;   // the server day (unix time / 86400) of the last login bonus given
 		public long LoginBonusCount;      // the day of the login bonus sheet stamped last
+		// The beginner mission the player is on (m_mission_beginner id; 0: not begun, the first), and the count of its
+		// kind (battles won, lives played, lessons finished) when it began; past the last row, none is left.
+		public long BeginnerMissionId, BeginnerMissionBase;
 		public long ProfileCardId;
 		public int MaxCardNum = 100;
 		public int MaxFriendNum = 20;

@@ -22,8 +22,10 @@ namespace GameServer
 		// sells for (10 + level) * base / 10.
 		static readonly long[] salePriceBase = { 2000, 50, 100, 200, 400, 1000, 2000, 2000, 4000, 1500, 3000 };
 
-		// Every player holds the first dormitory, given free, of this size.
-		const long FirstDormitoryMaxNum = 50;
+		// Every player holds the first dormitory, given free, of this size. More can be bought, up to DormitoryMaxCount,
+		// each of the first one's size, and each enlarged by DormitoryExtendNum rooms up to DormitoryMaxNum; a dormitory
+		// or an extension costs DormitoryPrice coins.
+		const long FirstDormitoryMaxNum = 50, DormitoryMaxCount = 3, DormitoryExtendNum = 10, DormitoryMaxNum = 70, DormitoryPrice = 10;
 
 		partial void addCards()
 		{
@@ -33,6 +35,8 @@ namespace GameServer
 			Table["dormitory/main"] = dormitoryMain;
 			Table["dormitory/move"] = dormitoryMove;
 			Table["dormitory/rename"] = dormitoryRename;
+			Table["dormitory/add"] = dormitoryAdd;
+			Table["dormitory/extend"] = dormitoryExtend;
 			Table["produce/sales/result"] = salesResult;
 			Table["player/card/result"] = profileCardResult;
 			Table["unit/edit"] = unitEdit;
@@ -184,14 +188,79 @@ namespace GameServer
 			return d;
 		}
 
-		// dormitory/list (ResDormitoryList): the player's dormitories with their fill.
+		// dormitory/list (ResDormitoryList): the player's dormitories with their fill, then the next one to buy (id 0, at
+		// its price) while the player holds fewer than DormitoryMaxCount. Only the dormitory that dormitory/extend
+		// enlarges (the first below DormitoryMaxNum) has a price: its extension's.
 		JsonObject dormitoryList(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
+			var list = new JsonArray(dormitories(p).Select(d => (JsonNode)new JsonObject {
+				["userDormitoryId"] = d.Id, ["name"] = d.Name, ["cardNum"] = d.Cards.Count, ["maxNum"] = d.MaxNum, ["price"] = extendPrice(p, d),
+			}).ToArray());
+			if (p.Dormitories.Count < DormitoryMaxCount) {
+				list.Add(new JsonObject {
+					["userDormitoryId"] = 0, ["name"] = "Dormitory " + (p.Dormitories.Count + 1), ["cardNum"] = 0, ["maxNum"] = FirstDormitoryMaxNum, ["price"] = DormitoryPrice,
+				});
+			}
+			return new JsonObject { ["dormitoryInfoList"] = list };
+		}
+
+		// The dormitory that dormitory/extend enlarges: the first one below DormitoryMaxNum.
+		DormitoryState extendable(PlayerState p)
+		{
+			return dormitories(p).FirstOrDefault(d => d.MaxNum < DormitoryMaxNum);
+		}
+
+		long extendPrice(PlayerState p, DormitoryState d)
+		{
+			return extendable(p) == d ? DormitoryPrice : 0;
+		}
+
+		// Spends coins, the free ones first.
+		static void spendCoins(PlayerState p, long price)
+		{
+			if (p.Coins < price) {
+				throw new ApiError(ApiError.BadRequest, "Not enough coins.");
+			}
+			long free = Math.Min(p.FreeCoins, price);
+			p.FreeCoins -= free;
+			p.PaidCoins -= price - free;
+		}
+
+		// dormitory/add (ResDormitoryAdd): buys the dormitory the list offers, for DormitoryPrice coins. The client copies
+		// the answer into the list's row: its new id and its price now (its extension's, as the list would show it).
+		JsonObject dormitoryAdd(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			if (dormitories(p).Count >= DormitoryMaxCount) {
+				throw new ApiError(ApiError.BadRequest, "No more dormitories to buy.");
+			}
+			spendCoins(p, DormitoryPrice);
+			var d = new DormitoryState { Id = p.Dormitories.Max(x => x.Id) + 1, Name = "Dormitory " + (p.Dormitories.Count + 1), MaxNum = FirstDormitoryMaxNum };
+			p.Dormitories.Add(d);
 			return new JsonObject {
-				["dormitoryInfoList"] = new JsonArray(dormitories(p).Select(d => (JsonNode)new JsonObject {
-					["userDormitoryId"] = d.Id, ["name"] = d.Name, ["cardNum"] = d.Cards.Count, ["maxNum"] = d.MaxNum, ["price"] = 0,
-				}).ToArray()),
+				["userDormitoryId"] = d.Id,
+				["price"] = extendPrice(p, d),
+				["userStatus"] = new JsonObject { ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p) },
+			};
+		}
+
+		// dormitory/extend (ResDormitoryExtend): enlarges the dormitory the list offers an extension of by
+		// DormitoryExtendNum rooms, for DormitoryPrice coins; the row takes its new size and price (0 once it is at its
+		// largest).
+		JsonObject dormitoryExtend(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			DormitoryState d = extendable(p);
+			if (d == null) {
+				throw new ApiError(ApiError.BadRequest, "No dormitory to extend.");
+			}
+			spendCoins(p, DormitoryPrice);
+			d.MaxNum = Math.Min(DormitoryMaxNum, d.MaxNum + DormitoryExtendNum);
+			return new JsonObject {
+				["maxNum"] = d.MaxNum,
+				["price"] = extendPrice(p, d),
+				["userStatus"] = new JsonObject { ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p) },
 			};
 		}
 

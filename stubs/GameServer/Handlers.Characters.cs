@@ -35,6 +35,9 @@ namespace GameServer
 			Table["ing/character/main"] = ingCharacterMain;
 			Table["ing/character/ornament/setbundle"] = ingOrnamentSetBundle;
 			Table["ing/character/ornament/takeoffsetbundle"] = ingOrnamentTakeoffBundle;
+			Table["ing/character/ornament/set"] = ingOrnamentSet;
+			Table["ing/character/ornament/takeoff"] = ingOrnamentTakeoff;
+			Table["ing/character/ornament/sell"] = ingOrnamentSell;
 			Table["ing/mail/main"] = ingMailMain;
 			Table["ing/mail/set"] = ingMailSet;
 			Table["ing/mail/setbundle"] = ingMailSetBundle;
@@ -219,6 +222,72 @@ namespace GameServer
 			var ids = r.GetLongList("userOrnamentIds");
 			p.Ornaments.Where(o => ids.Contains(o.UserOrnamentId)).ToList().ForEach(takeOff);
 			return new JsonObject { ["brokenOrnamentList"] = new JsonArray() };
+		}
+
+		// ing/character/ornament/set (ResIngCharacterOrnamentSet): the character characterId wears the ornament
+		// userOrnamentId in its open slot `slot` (from 0, below its slot count), leaving where it was worn before; the
+		// ornament the slot held comes off (changeOrnamentList). None breaks here (brokenOrnament -1).
+		JsonObject ingOrnamentSet(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			IngCharacterState c = findIngCharacter(p, r.GetLong("characterId"));
+			long slot = r.GetLong("slot");
+			OrnamentState o = p.Ornaments.FirstOrDefault(x => x.UserOrnamentId == r.GetLong("userOrnamentId"));
+			if (o == null) {
+				throw new ApiError(ApiError.BadRequest, "No ornament " + r.GetLong("userOrnamentId") + ".");
+			}
+			if (slot < 0 || slot >= c.Slot) {
+				throw new ApiError(ApiError.BadRequest, "Slot " + slot + " is not open.");
+			}
+			var changed = p.Ornaments.Where(x => x != o && x.CharacterId == c.CharacterId && x.SlotPosition == slot).ToList();
+			changed.ForEach(takeOff);
+			o.CharacterId = c.CharacterId;
+			o.SlotPosition = slot;
+			o.EquipmentCount++;
+			return new JsonObject {
+				["ornamentList"] = new JsonArray(userOrnament(o)),
+				["brokenOrnament"] = -1,
+				["changeOrnamentList"] = new JsonArray(changed.Select(userOrnament).ToArray()),
+			};
+		}
+
+		// ing/character/ornament/takeoff (ResIngCharacterOrnamentTakeoff): the ornament the character characterId wears
+		// in slot `slot` comes off (none breaks here: brokenOrnament -1).
+		JsonObject ingOrnamentTakeoff(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long characterId = r.GetLong("characterId"), slot = r.GetLong("slot");
+			OrnamentState o = p.Ornaments.FirstOrDefault(x => x.CharacterId == characterId && characterId != 0 && x.SlotPosition == slot);
+			if (o == null) {
+				throw new ApiError(ApiError.BadRequest, "Character " + characterId + " wears no ornament in slot " + slot + ".");
+			}
+			takeOff(o);
+			return new JsonObject { ["brokenOrnament"] = -1 };
+		}
+
+		// ing/character/ornament/sell (ResIngCharacterOrnamentSell): sells the ornaments userOrnamentIds[] (none worn)
+		// for their m_ing_ornament sell_num, paid as its sell_type says (RewardType: seventh points, else money).
+		JsonObject ingOrnamentSell(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var sold = r.GetLongList("userOrnamentIds").Distinct().Select(id => p.Ornaments.FirstOrDefault(o => o.UserOrnamentId == id)).ToList();
+			if (sold.Count == 0 || sold.Any(o => o == null)) {
+				throw new ApiError(ApiError.BadRequest, "An ornament to sell is not the player's.");
+			}
+			if (sold.Any(o => o.CharacterId != 0)) {
+				throw new ApiError(ApiError.BadRequest, "A worn ornament can't be sold.");
+			}
+			foreach (OrnamentState o in sold) {
+				var row = masterRows("SELECT sell_type, sell_num FROM m_ing_ornament WHERE id = $id", ("$id", o.OrnamentId)).FirstOrDefault();
+				long num = row == null ? 0 : toLong(row[1]);
+				if (row != null && toLong(row[0]) == RewardSeventhPoint) {
+					p.SeventhPoint += num;
+				} else {
+					p.Money += num;
+				}
+				p.Ornaments.Remove(o);
+			}
+			return new JsonObject { ["userStatus"] = new JsonObject { ["money"] = p.Money, ["seventhPoint"] = p.SeventhPoint } };
 		}
 
 		// ing/mail/main (ResIngMailMain): the mail the characters sent, newest first.

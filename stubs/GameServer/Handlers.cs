@@ -29,6 +29,7 @@ namespace GameServer
 				{ "mypage", myPage },
 				{ "present/main", presentMain },
 				{ "present/result", presentResult },
+				{ "mypage/beginnermission/result", beginnerMissionResult },
 			};
 			// Each group of screens adds its paths in a file of its own (Handlers.<Group>.cs).
 			addAccount();
@@ -234,6 +235,87 @@ namespace GameServer
 				["informationNum"] = 0,
 				["badgeList"] = new JsonArray(),
 				["movie"] = string.Empty,
+				["beginnerMission"] = beginnerMission(p),
+			};
+		}
+
+		// The beginner missions (m_mission_beginner), one after another in id order: what each counts (mission_type 1:
+		// story battles won, 2: lives played, 3: private lessons finished), how many, its reward.
+		List<(long Id, long Type, long Target, int RewardType, long RewardId, long RewardNum)> beginnerMissions()
+		{
+			return masterRows("SELECT mission_id, mission_type, target_num, reward_type, reward_id, reward_num FROM m_mission_beginner ORDER BY mission_id")
+				.Select(x => (toLong(x[0]), toLong(x[1]), toLong(x[2]), (int)toLong(x[3]), toLong(x[4]), toLong(x[5]))).ToList();
+		}
+
+		long beginnerCount(PlayerState p, long type)
+		{
+			switch (type) {
+			case 1: return stories().Count(s => s.Battle && s.Id > 0 && s.Id < nextStory(p));
+			case 2: return p.Lives.Count(l => l.Finished);
+			case 3: return p.TrainingPlays.Count(t => t.Finished);
+			default: return 0;
+			}
+		}
+
+		// The place of the player's beginner mission in beginnerMissions() (-1: all done); the first begins when first
+		// asked for. Its progress counts from when it began.
+		int currentBeginnerMission(PlayerState p, List<(long Id, long Type, long Target, int RewardType, long RewardId, long RewardNum)> list)
+		{
+			if (p.BeginnerMissionId == 0 && list.Count > 0) {
+				p.BeginnerMissionId = list[0].Id;
+				p.BeginnerMissionBase = beginnerCount(p, list[0].Type);
+			}
+			return list.FindIndex(m => m.Id == p.BeginnerMissionId);
+		}
+
+		// ResMyPage.beginnerMission: the mission the player is on and its progress; null once all are done.
+		JsonNode beginnerMission(PlayerState p)
+		{
+			var list = beginnerMissions();
+			int i = currentBeginnerMission(p, list);
+			if (i < 0) {
+				return null;
+			}
+			return new JsonObject {
+				["missionId"] = list[i].Id,
+				["achievementNum"] = Math.Min(list[i].Target, beginnerCount(p, list[i].Type) - p.BeginnerMissionBase),
+			};
+		}
+
+		// mypage/beginnermission/result (ResBeginnerMissionResult): the reward of the achieved mission userMissionId (the
+		// player's current one): exp at once (the status answered, levels from the master), anything else into the
+		// present box; then the next mission begins and is answered (null after the last).
+		JsonObject beginnerMissionResult(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var list = beginnerMissions();
+			int i = currentBeginnerMission(p, list);
+			if (i < 0 || list[i].Id != r.GetLong("userMissionId")) {
+				throw new ApiError(ApiError.BadRequest, "Mission " + r.GetLong("userMissionId") + " is not the player's.");
+			}
+			var m = list[i];
+			if (beginnerCount(p, m.Type) - p.BeginnerMissionBase < m.Target) {
+				throw new ApiError(ApiError.BadRequest, "The mission is not achieved yet.");
+			}
+			bool levelUp = false;
+			if (m.RewardType == RewardExp) {
+				levelUp = gainLiveExp(p, m.RewardNum);
+			} else {
+				state.AddPresent(p, m.RewardType, m.RewardId, m.RewardNum, "Beginner mission reward");
+			}
+			if (i + 1 < list.Count) {
+				p.BeginnerMissionId = list[i + 1].Id;
+				p.BeginnerMissionBase = beginnerCount(p, list[i + 1].Type);
+			} else {
+				p.BeginnerMissionId = m.Id + 1;
+			}
+			return new JsonObject {
+				["beginnerMission"] = beginnerMission(p),
+				["levelUpFlg"] = levelUp,
+				["userStatus"] = new JsonObject {
+					["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
+					["level"] = p.Level, ["exp"] = p.Exp, ["nextLvExp"] = nextLevelExp(p),
+				},
 			};
 		}
 
