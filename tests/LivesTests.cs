@@ -339,12 +339,27 @@ namespace Tests
 			}
 		}
 
-		// The live battle top's unit button opens the unit editor.
+		// The live battle top's unit change makes the unit tapped the main one, kept by the server (unit/main) and shown
+		// (the second unit's node shows once the list is dragged; the second time it is the first unit again); its unit
+		// button opens the unit editor.
 		[Fact]
 		public void LiveBattleTopOpensTheUnitEditor()
 		{
 			ToLiveSelectBanner(4);
 			Until<LiveBattleTopManager>();
+			Host.Player.Step(60);
+			for (int i = 0; i < 2; i++)
+			{
+				string name = Me.Units[i == 0 ? 1 : 0].Name;
+				Tap("unitSelect");
+				Host.Player.Step(30);
+				Assert.True(Host.Player.Drag("scrollRect", 0, 100));
+				Host.Player.Step(30);
+				Tap("button#3");
+				Assert.True(Host.Player.StepUntil(() => Me.Units.Single(u => (u.Flags & 1) != 0).Name == name, 120));
+				Host.Player.Step(60);
+				Assert.Contains("unitName: " + name, Host.Player.Texts());
+			}
 			Tap("unitEdit");
 			Assert.Equal(Scene.UnitEdit, SceneManager.Instance.LoadingScene);
 		}

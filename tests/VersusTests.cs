@@ -183,6 +183,10 @@ namespace Tests
 				Host.Player.Send("OnTapNext");
 			}
 			reach(Scene.PvpTop);
+			// With a star spent, the charge menu's small star item asks to be used (or, none held, offers the shop); cancel.
+			tap("chargeButton");
+			tap("miniButton");
+			popupButton(Player.Instance.GetItemNum(37) == 0 ? MessageID.PvpItemShortageWarning : MessageID.PvpItemUseConfirm, 1);
 		}
 
 		// The team battle needs an event unit of nine cards of nine idols: the tutorial leaves a player a few, so the

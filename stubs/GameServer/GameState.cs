@@ -28,6 +28,8 @@ namespace GameServer
 		// The next-number live event (Handlers.Lives.cs): its CP, the live points that pay for its new song and the
 		// event points its lives earned; the live battles' event points.
 		public long NextNumberCp = 5, LivePoint, NextNumberEventPoint, LiveBattleEventPoint;
+		// The server day (unix time / 86400) of the live battles counted, and how many were begun that day.
+		public long LiveBattleDay, LiveBattlePlays;
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;

@@ -94,8 +94,9 @@ namespace GameServer
 	public partial class Handlers
 	{
 		const int SiteHome = 0, SiteNormal = 1, SiteBoss = 2;
-		// EventInfoForMyPage.type of the team event (its TargetScenes: JackTop).
-		const int EventTypeJack = 7;
+		// EventInfoForMyPage.type of the events MyPage may announce (its TargetScenes: PvpTop, PerforMatchEntry,
+		// NextNumberLiveTop, JackTop).
+		const int EventTypePvp = 1, EventTypeTeamBattle = 4, EventTypeNextNumber = 6, EventTypeJack = 7;
 
 		partial void addEvents()
 		{
@@ -122,15 +123,35 @@ namespace GameServer
 			Table["jack/item"] = jackItem;
 			Table["jack/battle/user/result"] = r => jackResult(r, false);
 			Table["jack/battle/boss/result"] = r => jackResult(r, true);
-			// MyPage's event button leads to the running event when mypage carries it (ResMyPage.eventInfo).
+			// MyPage's event button leads to the running event when mypage carries it (ResMyPage.eventInfo): the one the
+			// server's EventType setting names, with its end and the player's energy for it.
 			Func<ApiRequest, JsonObject> myPage = Table["mypage"];
 			Table["mypage"] = r => {
 				JsonObject res = myPage(r);
 				PlayerState p = authenticate(r, r.Pid);
-				if (jack().Status(now, p.JackTeamId != 0) != 0) {
+				(long End, JsonObject Cp)? e = null;
+				switch (server.EventType) {
+				case EventTypePvp:
+					e = (now + 6 * 86400, pvpEventCp(p));
+					break;
+				case EventTypeTeamBattle:
+					e = (now + 6 * 86400, teamBattleEventCp(p));
+					break;
+				case EventTypeNextNumber:
+					var cp = (JsonObject)nextNumberStatus(p)["eventCp"].DeepClone();
+					cp["recoverySecond"] = NextNumberCpRecoverySecond;
+					e = ((long)nextNumberInfo()["endTime"], cp);
+					break;
+				case EventTypeJack:
+					if (jack().Status(now, p.JackTeamId != 0) != 0) {
+						e = (state.Jack.EndTime, jackBoost(p));
+					}
+					break;
+				}
+				if (e != null) {
 					res["eventInfo"] = new JsonObject {
-						["type"] = EventTypeJack, ["imgPath"] = "event_banner_jack.png", ["url"] = string.Empty, ["endTime"] = state.Jack.EndTime,
-						["eventCp"] = jackBoost(p),
+						["type"] = server.EventType, ["imgPath"] = "event_banner_" + server.EventType + ".png", ["url"] = string.Empty,
+						["endTime"] = e.Value.End, ["eventCp"] = e.Value.Cp,
 					};
 				}
 				return res;

@@ -1,8 +1,8 @@
 // Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
 // (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
 // appeal) and its result (live/result: the score kept, rewards given), the lives held (exlive/select), the
-// next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*), with the event
-// points that their lives and battles earn.
+// next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*, with the main unit's
+// change, unit/main), with the event points that their lives and battles earn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +37,40 @@ namespace GameServer
 			Table["betalivebattle/top"] = liveBattleTop;
 			Table["betalivebattle/preparation"] = liveBattlePreparation;
 			Table["betalivebattle/result"] = liveBattleResult;
+			Table["unit/main"] = mainUnitChange;
+		}
+
+		// Live battles a player may begin a server day (unix time / 86400).
+		const long LiveBattlesADay = 5;
+
+		long liveBattlesLeft(PlayerState p)
+		{
+			if (p.LiveBattleDay != now / 86400) {
+				p.LiveBattleDay = now / 86400;
+				p.LiveBattlePlays = 0;
+			}
+			return Math.Max(0, LiveBattlesADay - p.LiveBattlePlays);
+		}
+
+		// A player's main unit (flag 1), which live battles take; else its first.
+		static UnitState mainUnit(PlayerState p)
+		{
+			return p.Units.FirstOrDefault(u => (u.Flags & 1) != 0) ?? p.Units.First();
+		}
+
+		// unit/main (ResMainUnitChange): the unit userUnitId becomes the main unit, which the other units leave.
+		JsonObject mainUnitChange(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			UnitState unit = p.Units.FirstOrDefault(u => u.Id == r.GetLong("userUnitId"));
+			if (unit == null) {
+				throw new ApiError(ApiError.BadRequest, "No such unit.");
+			}
+			foreach (UnitState other in p.Units) {
+				other.Flags &= ~1;
+			}
+			unit.Flags |= 1;
+			return new JsonObject();
 		}
 
 		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome and judgements; a win gives 100 money and 10
@@ -70,24 +104,35 @@ namespace GameServer
 			};
 		}
 
-		// betalivebattle/top (ResLiveBattleTop): the player's standing: the event points of its live battles and the next
-		// reward.
+		// betalivebattle/top (ResLiveBattleTop): the player's standing: the event points of its live battles, the battles
+		// left today and the next reward; the event's pages (rewards, tutorial).
 		JsonObject liveBattleTop(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("betalivebattle/top"));
+			res["rewardUrl"] = server.Url + "/event/reward";
+			res["tutorialUrl"] = server.Url + "/event/tutorial";
 			res["liveBattleUserStatus"]["numEventPoint"] = p.LiveBattleEventPoint;
+			res["liveBattleUserStatus"]["playableCount"] = liveBattlesLeft(p);
 			res["liveBattleUserStatus"]["nextReward"] = nextReward(p.LiveBattleEventPoint);
 			return res;
 		}
 
-		// betalivebattle/preparation (ResLiveBattlePreparation): a battle at the chosen difficulty between the player's
-		// first unit and another player's, a guest user's or a computer player's, both by the difficulty: the master's
-		// battle charts from the slowest up, spread over the four difficulties, and the rivals from the weakest unit up,
-		// easy the first and each difficulty the next; hp and attack are the cards' sums.
+		// betalivebattle/preparation (ResLiveBattlePreparation): one of the day's battles, at the chosen difficulty, between
+		// the player's main unit (refused while it holds no card) and another player's, a guest user's or a computer
+		// player's, both by the difficulty: the master's battle charts from the slowest up, spread over the four
+		// difficulties, and the rivals from the weakest main unit up, easy the first and each difficulty the next; hp and
+		// attack are the cards' sums.
 		JsonObject liveBattlePreparation(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
+			if (mainUnit(p).Slots.Values.All(id => id == 0)) {
+				throw new ApiError(ApiError.BadRequest, "The main unit holds no card.");
+			}
+			if (liveBattlesLeft(p) == 0) {
+				throw new ApiError(ApiError.BadRequest, "No live battles left today.");
+			}
+			p.LiveBattlePlays++;
 			long difficulty = Math.Min(4, Math.Max(1, r.GetLong("difficulty")));
 			long musicId = 0;
 			if (server.Master != null) {
@@ -97,7 +142,7 @@ namespace GameServer
 			var session = new LivePlayState { PlayId = state.NewPlayId(), Rate = difficulty };
 			p.Lives.Add(session);
 			var enemies = state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(state.GuestUsers).Concat(rivals())
-				.OrderBy(x => x.Cards.Where(c => x.Units.Count > 0 && x.Units[0].Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp + c.Atk)).ToList();
+				.OrderBy(x => x.Cards.Where(c => x.Units.Count > 0 && mainUnit(x).Slots.ContainsValue(c.UserCardId)).Sum(c => c.Hp + c.Atk)).ToList();
 			PlayerState enemy = enemies[Math.Min((int)difficulty, enemies.Count) - 1];
 			return new JsonObject {
 				["player"] = battleUser(p),
@@ -108,7 +153,7 @@ namespace GameServer
 
 		JsonObject battleUser(PlayerState p)
 		{
-			UnitState unit = p.Units.First();
+			UnitState unit = mainUnit(p);
 			var teams = new JsonArray();
 			long hp = 0, atk = 0;
 			for (int group = 1; group <= 3; group++) {

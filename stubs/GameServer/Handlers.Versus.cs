@@ -1,6 +1,6 @@
 // Stand-in for the game server's versus-event handlers (server not available here): the live rival event
-// (livepvp/*: event top, chart draw, rival matching) and the team battle event (teambattle/*: entry, event unit,
-// rivals, a three-round battle and its result), built from GameState and the request.
+// (livepvp/*: event top, chart draw, rival matching, star items) and the team battle event (teambattle/*: entry, event
+// unit, rivals, a three-round battle, its result and the spy scope), built from GameState and the request.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,8 @@ namespace GameServer
 		const long EventStarRecoverySecond = 1800, EventCpRecoverySecond = 600, PvpTimeLimit = 30, GachaNeedPoint = 100;
 		const int NoEventError = 3207, AlreadyReceivedError = 3227, ShortageError = 3208;
 		const long RivalCpu = 1, ResultWin = 1, ResultLose = 2, NextActionSuccess = 2;
+		// The live rival event's star items (the game's PvpChargerBase: small and full) and the team battle's spy scope.
+		const long ItemMiniStar = 37, ItemFullStar = 38, ItemSpyScope = 41;
 		long nextVersusId = 1;
 
 		partial void addVersus()
@@ -24,6 +26,7 @@ namespace GameServer
 			Table["livepvp/preparation"] = pvpPreparation;
 			Table["livepvp/start"] = pvpStart;
 			Table["livepvp/result"] = pvpResult;
+			Table["livepvp/item"] = pvpItem;
 			Table["teambattle/main"] = teamBattleMain;
 			Table["teambattle/team/list"] = teamBattleTeamList;
 			Table["teambattle/team/select"] = teamBattleTeamSelect;
@@ -32,6 +35,7 @@ namespace GameServer
 			Table["teambattle/preparation"] = teamBattlePreparation;
 			Table["teambattle/fight"] = teamBattleFight;
 			Table["teambattle/result"] = teamBattleResult;
+			Table["teambattle/item"] = teamBattleItem;
 			// login also carries the team battle's event unit once one is made (the client makes a blank one else).
 			Func<ApiRequest, JsonObject> login = Table["login"];
 			Table["login"] = r => {
@@ -74,7 +78,7 @@ namespace GameServer
 					["resourceNum"] = 1,
 					["scenarioScript"] = string.Empty,
 					["candidateChartList"] = charts,
-					["userPvPEventStatus"] = pvpStatus(v, true),
+					["userPvPEventStatus"] = pvpStatus(p, true),
 				},
 				["isGachaReady"] = p.EventPoint >= GachaNeedPoint,
 			};
@@ -104,7 +108,7 @@ namespace GameServer
 					["chartList"] = new JsonObject { ["chartId"] = c.ChartId, ["userAchieveList"] = achieves(p, c.ChartId),
 						["isPlayablePanicTune"] = false, ["jacketName"] = "jacket_" + c.MusicId + ".png", ["jacketCover"] = 0 },
 				}).ToArray()),
-				["eventCp"] = starStatus(v),
+				["eventCp"] = starStatus(p),
 			};
 		}
 
@@ -120,7 +124,7 @@ namespace GameServer
 			v.UnitId = unit.Id;
 			v.SessionId = nextVersusId++;
 			var leader = rivalCards(p, 0).FirstOrDefault();
-			var rival = pvpStatus(v, false);
+			var rival = pvpStatus(p, false);
 			rival["rating"] = v.Rating + 50;
 			rival["rivalType"] = RivalCpu;
 			rival["UserId"] = 0;
@@ -135,7 +139,7 @@ namespace GameServer
 				["nextConnectionFrame"] = 0,
 				["userNextAction"] = NextActionSuccess,
 				["SessionId"] = v.SessionId,
-				["userPvpEventStarStatus"] = starStatus(v),
+				["userPvpEventStarStatus"] = starStatus(p),
 				["rivalPvpEventStatus"] = rival,
 			};
 		}
@@ -176,7 +180,7 @@ namespace GameServer
 				["timeLimit"] = PvpTimeLimit,
 				["nextConnectionFrame"] = 0,
 				["userNextAction"] = NextActionSuccess,
-				["eventCp"] = starStatus(v),
+				["eventCp"] = starStatus(p),
 			};
 		}
 
@@ -194,6 +198,10 @@ namespace GameServer
 			bool win = score > rivalScore;
 			long rating = v.Rating, ratingClass = v.RatingClass, points = win ? 200 : 50;
 			v.Rating = Math.Max(0, v.Rating + (win ? 20 : -20));
+			var rewards = pvpRewards(v.EventPoint + points).Where(x => x.Border > v.EventPoint).ToList();
+			foreach (var x in rewards) {
+				state.AddPresent(p, x.Type, x.Id, x.Num, "Live rival event: " + x.Border + " points");
+			}
 			v.EventPoint += points;
 			p.EventPoint += points;
 			v.StraightWins = win ? v.StraightWins + 1 : 0;
@@ -226,8 +234,60 @@ namespace GameServer
 					["useNumEventStar"] = 1, ["pvpScore"] = rivalScore, ["unitAtkWeightedSum"] = 0, ["unitTension"] = 0,
 					["maxCombo"] = 0, ["isFullCombo"] = false, ["eventItemInfo"] = new JsonArray(),
 				},
-				["rewardEventAchieveList"] = new JsonArray(),
+				["rewardEventAchieveList"] = new JsonArray(rewards.Select(x => (JsonNode)eventReward(x)).ToArray()),
 			};
+		}
+
+		// livepvp/item (ResPvpLiveItem): uses one held star item itemId (m_item: an event item of the star effect type):
+		// its effect in stars, up to the maximum; refused while the stars are full.
+		JsonObject pvpItem(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			VersusState v = recoverStars(p);
+			long itemId = r.GetLong("itemId");
+			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
+			var master = masterRows("SELECT effect FROM m_item WHERE delete_flg = 0 AND item_category = $category AND effect_type = $effect AND item_id = $id",
+				("$category", (long)ItemCategory.EventItem), ("$effect", (long)ItemEffectType.Holollium), ("$id", itemId)).FirstOrDefault();
+			if (item == null || master == null) {
+				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
+			}
+			if (v.EventStar >= v.MaxEventStar) {
+				throw new ApiError(ApiError.BadRequest, "The stars are full.");
+			}
+			item.Num--;
+			v.EventStar = Math.Min(v.MaxEventStar, v.EventStar + toLong(master[0]));
+			if (v.EventStar >= v.MaxEventStar) {
+				v.EventStarTime = now;
+			}
+			return new JsonObject { ["userPvpEventStarRecoveryStatus"] = starStatus(p), ["userItemList"] = userItem(item) };
+		}
+
+		// The live rival event's point rewards up to a number of points, by border: a small and a full star item at 50
+		// and 200 points, then 1000 money at each 1000 points. Each goes to the present box once the points reach it.
+		static readonly (long Border, int Type, long Id, long Num)[] pvpItemRewards = { (50, RewardItem, ItemMiniStar, 1), (200, RewardItem, ItemFullStar, 1) };
+
+		static IEnumerable<(long Border, int Type, long Id, long Num)> pvpRewards(long upTo)
+		{
+			return pvpItemRewards.Concat(Enumerable.Range(1, (int)(upTo / 1000)).Select(k => (Border: k * 1000L, Type: RewardMoney, Id: 0L, Num: 1000L)))
+				.Where(x => x.Border <= upTo).OrderBy(x => x.Border);
+		}
+
+		static JsonObject eventReward((long Border, int Type, long Id, long Num) x)
+		{
+			return new JsonObject { ["rewardType"] = x.Type, ["rewardId"] = x.Id, ["rewardNum"] = x.Num, ["isSell"] = false, ["border"] = x.Border };
+		}
+
+		// The energy of the live rival event (stars) and of the team battle as MyPage announces it (EventCpForMyPage).
+		JsonObject pvpEventCp(PlayerState p)
+		{
+			VersusState v = recoverStars(p);
+			return new JsonObject { ["currentNum"] = v.EventStar, ["maxNum"] = v.MaxEventStar, ["recoveryTime"] = v.EventStarTime, ["recoverySecond"] = EventStarRecoverySecond };
+		}
+
+		JsonObject teamBattleEventCp(PlayerState p)
+		{
+			VersusState v = recoverEventCp(p);
+			return new JsonObject { ["currentNum"] = v.EventCp, ["maxNum"] = v.MaxEventCp, ["recoveryTime"] = v.EventCpTime, ["recoverySecond"] = EventCpRecoverySecond };
 		}
 
 		VersusState recoverStars(PlayerState p)
@@ -244,18 +304,26 @@ namespace GameServer
 			return v;
 		}
 
-		static JsonObject starStatus(VersusState v)
+		// The stars, and the star items (m_item: event items of the star effect type) with the player's count of each.
+		JsonObject starStatus(PlayerState p)
 		{
+			VersusState v = p.Versus;
+			var items = masterRows("SELECT item_id FROM m_item WHERE delete_flg = 0 AND item_category = $category AND effect_type = $effect ORDER BY item_id",
+				("$category", (long)ItemCategory.EventItem), ("$effect", (long)ItemEffectType.Holollium)).Select(x => Convert.ToInt64(x[0]));
 			return new JsonObject {
 				["eventStar"] = v.EventStar, ["maxEventStar"] = v.MaxEventStar, ["eventStarRecoveryTime"] = v.EventStarTime,
-				["eventItemInfo"] = new JsonArray(),
+				["eventItemInfo"] = new JsonArray(items.Select(id => (JsonNode)new JsonObject {
+					["recoveryItemId"] = id, ["numRecoveryItem"] = p.Items.Where(i => i.ItemId == id).Sum(i => i.Num),
+				}).ToArray()),
 			};
 		}
 
-		// The player's side of ResPvpUserEventStatusBase (UserPvPEventStatus when own adds points, rank and reward).
-		static JsonObject pvpStatus(VersusState v, bool own)
+		// The player's side of ResPvpUserEventStatusBase (UserPvPEventStatus when own adds points, rank and reward; the
+		// rival's side shows no items).
+		JsonObject pvpStatus(PlayerState p, bool own)
 		{
-			JsonObject o = starStatus(v);
+			VersusState v = p.Versus;
+			JsonObject o = starStatus(p);
 			o["rating"] = v.Rating;
 			o["ratingClass"] = v.RatingClass;
 			o["matchResultInfo"] = results(v.Results);
@@ -263,7 +331,9 @@ namespace GameServer
 			if (own) {
 				o["numEventPoint"] = v.EventPoint;
 				o["userEventRanking"] = 0;
-				o["nextReward"] = nextReward(v.EventPoint);
+				o["nextReward"] = eventReward(pvpRewards(v.EventPoint + 1000).First(x => x.Border > v.EventPoint));
+			} else {
+				o["eventItemInfo"] = new JsonArray();
 			}
 			return o;
 		}
@@ -502,7 +572,7 @@ namespace GameServer
 			long exp = win ? 50 : 20, money = win ? 500 : 200;
 			p.Exp += exp;
 			p.Money += money;
-			return new JsonObject {
+			var res = new JsonObject {
 				["teamBattleEventResult"] = new JsonObject {
 					["matchResultType"] = win ? ResultWin : ResultLose, ["userEventPoint"] = v.TeamEventPoint, ["getUserEventPoint"] = points,
 					["eventRanking"] = 0, ["getTeamPoint"] = points, ["attackTeamPoint"] = points, ["straightWins"] = v.TeamStraightWins, ["isBonusTime"] = false,
@@ -514,6 +584,43 @@ namespace GameServer
 				["userStatus"] = new JsonObject {
 					["level"] = p.Level, ["exp"] = p.Exp, ["money"] = p.Money, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
 				},
+			};
+			// Each third straight win gives a spy scope, to the present box (the list is left out when none is won).
+			if (win && v.TeamStraightWins % 3 == 0) {
+				state.AddPresent(p, RewardItem, ItemSpyScope, 1, "Team battle: " + v.TeamStraightWins + " straight wins");
+				res["rewardEventStraightWinsList"] = new JsonArray(eventReward((v.TeamStraightWins, RewardItem, ItemSpyScope, 1)));
+			}
+			return res;
+		}
+
+		// teambattle/item (ResTeamBattleItem): uses one held team battle item itemId; the spy scope (m_item effect type 4)
+		// in the battle battleId while it goes on: it shows the order the rival's nine cards fight in, group by group
+		// (orderId 1 to 9, three a round, as teambattle/fight takes them).
+		JsonObject teamBattleItem(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			VersusState v = recoverEventCp(p);
+			long itemId = r.GetLong("itemId");
+			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
+			var master = masterRows("SELECT effect_type FROM m_item WHERE delete_flg = 0 AND item_category = $category AND item_id = $id",
+				("$category", (long)ItemCategory.EventItem), ("$id", itemId)).FirstOrDefault();
+			if (item == null || master == null || toLong(master[0]) != (long)ItemEffectType.SpyConey) {
+				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
+			}
+			TeamBattleState b = v.Battle;
+			if (b == null || b.Id != r.GetLong("battleId") || b.Finished) {
+				throw new ApiError(ApiError.BadRequest, "No battle " + r.GetLong("battleId") + " in progress.");
+			}
+			item.Num--;
+			return new JsonObject {
+				["eventCp"] = eventCp(v),
+				["teamBattleItemStatus"] = new JsonObject {
+					["isScoreUp"] = false, ["scoreUpEndTime"] = 0, ["isHackingScope"] = true,
+					["teamBattleRivalUnitOrderList"] = new JsonArray(b.RivalCards.Select((c, i) => (JsonNode)new JsonObject {
+						["orderId"] = i + 1, ["group"] = c.Group, ["position"] = c.Position,
+					}).ToArray()),
+				},
+				["userItemList"] = userItem(item),
 			};
 		}
 

@@ -4,6 +4,7 @@
 // serves the resource folder and the master database (mst.7th).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -57,6 +58,11 @@ namespace GameServer
 		// The background MyPage shows (ResMyPage.background).
 		public string BackgroundFile { get; set; } = "bg_01.jpg";
 
+		// The event MyPage announces (ResMyPage.eventInfo.type, its event button's scene): 1 the live rival event
+		// (PvpTop), 4 the team battle (PerforMatchEntry), 6 the next-number live (NextNumberLiveTop), 7 the team event
+		// (JackTop), 0 none (env GAME_SERVER_EVENT, else 7).
+		public int EventType { get; set; } = 7;
+
 		// Unix time the answers use; tests may set another clock.
 		public Func<long> Now { get; set; } = () => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
@@ -97,7 +103,12 @@ namespace GameServer
 					}
 					continue;
 				}
-				return new Server(listener, p, new GameState(), master, resources);
+				var server = new Server(listener, p, new GameState(), master, resources);
+				int eventType;
+				if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_EVENT"), NumberStyles.Integer, CultureInfo.InvariantCulture, out eventType)) {
+					server.EventType = eventType;
+				}
+				return server;
 			}
 		}
 
