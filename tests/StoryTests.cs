@@ -355,6 +355,11 @@ namespace Tests
 			Assert.True(waitsOnLastPage("Then let us give them a song!"));
 			Assert.Contains(2L, me.ReadScenarios);
 			Assert.True(Host.Player.Tap("screenButton"));
+			// The list's voice button offers the towns' voice packs, which the download fetches from setup/voice/result's path.
+			Assert.True(tapOnceShown("voiceDownloadButton"));
+			Assert.True(Host.Player.StepUntil(() => shows("Voice Download Confirm"), 300) && Host.Player.Tap("Button Label Yes"));
+			Assert.True(Host.Player.StepUntil(() => shows(MessageManager.GetMessage(MessageID.DownloadComplete)), 600));
+			Assert.Equal("@UTF", System.Text.Encoding.ASCII.GetString(System.IO.File.ReadAllBytes(VoiceDownloadMaster.GetByPK(1, 2).GetLocalFileName()), 0, 4));
 			Game.ToMyPage();
 		}
 

@@ -26,6 +26,7 @@ namespace GameServer
 				{ "inheriting/first", inheritingFirst },
 				{ "inheriting/comp", inheritingComp },
 				{ "setup/resource/result", resourceUpdate },
+				{ "setup/voice/result", voiceDownload },
 				{ "mypage", myPage },
 				{ "present/main", presentMain },
 				{ "present/result", presentResult },
@@ -182,6 +183,18 @@ namespace GameServer
 				["oneByOneModifyList"] = new JsonArray(),
 				["deleteList"] = new JsonArray(),
 				["downloadConfig"] = new JsonObject { ["domain"] = server.Url + "/", ["subDomain"] = string.Empty, ["oneByOneDownloadPath"] = Server.ResourcePrefix },
+				["imagePath"] = Server.ResourcePrefix,
+				["imageRev"] = state.ResourceRevision,
+			};
+		}
+
+		// setup/voice/result (ResDownloadVoice): where the voice packs (m_voice_download, named by m_acb_name) are
+		// fetched from: the resource folder's voice packs; the download screen's pictures as the resource revision's.
+		JsonObject voiceDownload(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			return new JsonObject {
+				["path"] = Server.ResourcePrefix + Server.VoiceFolder,
 				["imagePath"] = Server.ResourcePrefix,
 				["imageRev"] = state.ResourceRevision,
 			};

@@ -22,6 +22,10 @@ namespace GameServer
 		// The path prefix resources are served under (ResUpdateResource lists files as this + name).
 		public const string ResourcePrefix = "resource/";
 
+		// The resource folder's voice packs, fetched one by one as the player asks (setup/voice/result), not with the
+		// resource revision.
+		public const string VoiceFolder = "voice/";
+
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		readonly HttpListener listener;
@@ -125,15 +129,15 @@ namespace GameServer
 			Stop();
 		}
 
-		// Relative paths of the files served under resource/: the resource folder's files (not dot files) and the
-		// master database.
+		// Relative paths of the files served under resource/ that the resource revision brings: the resource folder's
+		// files (not dot files, not the voice packs) and the master database.
 		public List<string> ResourceFiles()
 		{
 			var files = new List<string>();
 			if (!string.IsNullOrEmpty(ResourceFolder) && Directory.Exists(ResourceFolder)) {
 				foreach (string f in Directory.GetFiles(ResourceFolder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)) {
 					string rel = Path.GetRelativePath(ResourceFolder, f).Replace('\\', '/');
-					if (!rel.Split('/').Any(part => part.StartsWith(".", StringComparison.Ordinal)) && rel != MasterStore.FileName) {
+					if (!rel.Split('/').Any(part => part.StartsWith(".", StringComparison.Ordinal)) && rel != MasterStore.FileName && !rel.StartsWith(VoiceFolder, StringComparison.Ordinal)) {
 						files.Add(rel);
 					}
 				}
