@@ -78,6 +78,9 @@ namespace Host
 			{ "GuestListNode.icons", 3 },
 			// The result's judgement counts, Perfect to Miss.
 			{ "LiveStageResultScore.evaluationNumbers", 5 },
+			// The achievement popup's rows, one an achievement type, are its children by index (in the blank popup the
+			// Name and Close it looked up first, then a blank Child2): an item a rank of the seed's live rewards (two).
+			{ "Name AchieveItem", 2 }, { "Close AchieveItem", 2 }, { "Child2 AchieveItem", 2 },
 			// The live battle's difficulty buttons: easy to panic.
 			{ "LiveBattleTopManager.difficultyButtons", 4 },
 			// A battle side's characters: one a card of a team.

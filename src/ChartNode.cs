@@ -76,7 +76,7 @@ public class ChartNode : CarouselNode
         // for them and the node is always left un-picked.
         if (!chart.IsSelectable) {
             lockedImage.gameObject.SetActive(true);
-            var message = chart.IsOverOpenLevel ? MessageID.LiveStageLockShortageLevel : MessageID.LiveStageLockNoPlay;
+            var message = chart.IsOverOpenLevel ? MessageID.LiveStageLockNoPlay : MessageID.LiveStageLockShortageLevel;
             lockedLevel.text = MessageManager.GetMessage(message, chart.Master.OpenLevel);
             jacket.color = LockedColor;
             RemovePickup();

@@ -89,9 +89,9 @@ public class LiveStageSceneBase : SceneBase {
             return;
         }
         selectablePanicTuneButton.gameObject.SetActive(true);
-        long currentEffectId = SingletonBase<Player>.Instance.GetSession<NetworkModel.PanicTune>(SessionKey.LiveStagePanicTune).effectId;
-        bool isCurrentSettable = panicTuneInfo.selectablePanicTuneList.Any(p => p.effectId == currentEffectId);
-        // When the session's current tune is not in the selectable list, the first entry is
+        NetworkModel.PanicTune current = SingletonBase<Player>.Instance.GetSession<NetworkModel.PanicTune>(SessionKey.LiveStagePanicTune);
+        bool isCurrentSettable = current != null && panicTuneInfo.selectablePanicTuneList.Any(p => p.effectId == current.effectId);
+        // When the session holds no tune or one not in the selectable list, the first entry is
         // stored. The list must not be empty.
         if (!isCurrentSettable) {
             SingletonBase<Player>.Instance.SetSession(SessionKey.LiveStagePanicTune, panicTuneInfo.selectablePanicTuneList[0]);

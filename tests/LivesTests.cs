@@ -164,6 +164,7 @@ namespace Tests
 			// Song select's header (NewReturner) leads back to the live select.
 			ToLiveSelectBanner(0);
 			Until<SongSelectManager>();
+			Assert.True(Shown("selectablePanicTuneButton"));
 			Tap("backButton");
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.LiveSelect, 300));
 			Until<LiveSelectManager>();
@@ -203,6 +204,64 @@ namespace Tests
 			int expected = 3 * (int)Math.Ceiling(appeal * 1.0) + (int)Math.Ceiling(appeal * 0.5f) + (int)Math.Ceiling(appeal * 0.8f);
 			Assert.Equal(expected, play.Score);
 			Assert.Equal(3, play.MaxCombo);
+			// The score reached a rank of the song's live rewards, which the server keeps.
+			Assert.True(Me.LiveAchieveRanks[(1, 1, 0)] > 0);
+		}
+
+		// A live whose HP runs out (Long Night's panic chart, untouched) offers to go on for coins; yes takes the price
+		// (50) from the player's coins, the status shows what is left, and the live goes on to its result.
+		[Fact]
+		public void ALiveWhoseHpRunsOutGoesOnForCoins()
+		{
+			Rest();
+			lock (Game.Server.State)
+			{
+				Me.FreeCoins = 50;
+				Me.PaidCoins = 0;
+			}
+			ToLiveSelectBanner(0);
+			Until<SongSelectManager>();
+			ChooseDifficulty(4);
+			Tap("nodeBase(Clone)/Button");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("title: Long Night"), 300));
+			ChooseChartAndGuest();
+			StartLive();
+			GameServer.LivePlayState play = Me.Lives.Last();
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("Text: Live Stage Continue Confirm 50") && Host.Player.Buttons().Contains("CanvasButton"), 1800));
+			Tap("Button Label Yes");
+			Assert.True(Host.Player.StepUntil(() => global::Player.Instance.UserStatus.coin == 0, 300));
+			Assert.Equal(0, Me.Coins);
+			Until<LiveStageResultManager>();
+			Assert.True(play.Finished);
+		}
+
+		// A multi-panic chart whose song was never played at its difficulty (First Step hard: the plays set aside) is
+		// locked and says so.
+		[Fact]
+		public void AMultiPanicChartLockedTellsItsSongIsNotPlayed()
+		{
+			var state = Game.Server.State;
+			List<GameServer.LivePlayState> hard;
+			lock (state)
+			{
+				hard = Me.Lives.Where(l => new long[] { 3, 8, 9, 10 }.Contains(l.ChartId)).ToList();
+				Me.Lives.RemoveAll(hard.Contains);
+			}
+			try
+			{
+				ToLiveSelectBanner(1);
+				Until<MultiPanicLiveTopManager>();
+				Tap("buttonBase(Clone)");
+				Until<SongSelectManager>();
+				Assert.Contains("lockedLevel: Live Stage Lock No Play 1", Host.Player.Texts());
+			}
+			finally
+			{
+				lock (state)
+				{
+					Me.Lives.AddRange(hard);
+				}
+			}
 		}
 
 		// A live played without a touch: every note missed, score 0. The result screen takes the rewards into the

@@ -28,6 +28,8 @@ namespace GameServer
 		// The next-number live event (Handlers.Lives.cs): its CP, the live points that pay for its new song and the
 		// event points its lives earned; the live battles' event points.
 		public long NextNumberCp = 5, LivePoint, NextNumberEventPoint, LiveBattleEventPoint;
+		// The live achievements' ranks reached (m_live_reward): (music, difficulty, achievement type) -> rank.
+		public readonly Dictionary<(long MusicId, long Difficulty, long Type), long> LiveAchieveRanks = new Dictionary<(long, long, long), long>();
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;

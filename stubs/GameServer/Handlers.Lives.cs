@@ -1,6 +1,7 @@
 // Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
 // (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
-// appeal) and its result (live/result: the score kept, rewards given), the lives held (exlive/select), the
+// appeal) and its result (live/result: the score kept, rewards given, achievements ranked), a continue once the HP
+// runs out (live/continue), the panic tunes a chart may be played with, the lives held (exlive/select), the
 // next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*), with the event
 // points that their lives and battles earn.
 using System;
@@ -19,6 +20,7 @@ namespace GameServer
 			Table["live/unit"] = liveUnit;
 			Table["live/start"] = liveStart;
 			Table["live/result"] = liveResult;
+			Table["live/continue"] = liveContinue;
 			// The multi-panic and card-limited lives: their own charts, then as a live.
 			Table["exlive/panic/main"] = r => liveMain(r, c => c == MultiPanicCategory);
 			Table["exlive/limit/main"] = r => liveMain(r, c => c == CardLimitedCategory);
@@ -178,11 +180,11 @@ namespace GameServer
 			return new JsonObject { ["effectList"] = new JsonArray(panicTunes().Select(t => (JsonNode)t.Id).ToArray()), ["eventInfo"] = nextNumberInfo(), ["userEventStatus"] = nextNumberStatus(p) };
 		}
 
-		// The panic tunes of the master: id, name.
+		// The panic tunes of the master (not the no-tune row, type 0, which the normal lives offer): id, name.
 		List<(long Id, string Name)> panicTunes()
 		{
 			return server.Master == null ? new List<(long, string)>()
-				: server.Master.Rows("SELECT panic_id, name FROM m_nnlive_panic WHERE delete_flg = 0 ORDER BY panic_id").Select(row => (Convert.ToInt64(row[0]), Convert.ToString(row[1]))).ToList();
+				: server.Master.Rows("SELECT panic_id, name FROM m_nnlive_panic WHERE delete_flg = 0 AND panic_type != 0 ORDER BY panic_id").Select(row => (Convert.ToInt64(row[0]), Convert.ToString(row[1]))).ToList();
 		}
 
 		// nnlive/rouletteselect (ResNextNumberRouletteSelect): spends the event chart's cost times the chosen rate (event
@@ -247,8 +249,9 @@ namespace GameServer
 			return new JsonObject { ["liveEventList"] = list };
 		}
 
-		// Chart categories (the game's ChartCategory) of the lives that answer their own charts.
-		const long MultiPanicCategory = 8, CardLimitedCategory = 9;
+		// Chart categories (the game's ChartCategory) of the lives that answer their own charts, and the normal one.
+		const long MultiPanicCategory = 8, CardLimitedCategory = 9, NormalCategory = 1;
+		const long PanicDifficulty = 4;
 
 		// live/main (ResLiveStageMain) and the multi-panic and card-limited lives' (exlive/*/main): the master's charts
 		// of the categories shown, with the player's achievements on them and, a place each, no multi-panic clear; with
@@ -263,7 +266,7 @@ namespace GameServer
 				charts.Add(new JsonObject {
 					["chartId"] = chart.Key,
 					["userAchieveList"] = achieves(p, chart.Key),
-					["isPlayablePanicTune"] = false,
+					["isPlayablePanicTune"] = panicTuneOpen(p, chart.Key),
 					["jacketCover"] = 0,
 					["multiPanicClearStatus"] = new JsonArray(Enumerable.Range(0, (int)places + 1).Select(_ => (JsonNode)false).ToArray()),
 				});
@@ -273,6 +276,10 @@ namespace GameServer
 				["chartList"] = charts,
 				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
 			};
+			// The normal lives offer the panic tunes to choose.
+			if (r.ApiName == "live/main") {
+				res["panicTuneInfo"] = panicTuneInfo();
+			}
 			// The next-number event's charts come with the event.
 			if (liveCharts().Values.Any(c => shown(c.Category) && (c.Category == MacaroonCategory || c.Category == NewSongCategory))) {
 				res["eventInfo"] = nextNumberInfo();
@@ -282,14 +289,78 @@ namespace GameServer
 		}
 
 		// The player's achievements on a chart's song at its difficulty (as the live rewards are kept), one an
-		// achievement type: best score, best combo, lives played.
+		// achievement type: best score, best combo, lives played, each with the rank reached.
 		JsonArray achieves(PlayerState p, long chartId)
 		{
-			var charts = liveCharts();
-			Func<long, (long, long)> song = id => charts.TryGetValue(id, out var c) ? (c.MusicId, c.Difficulty) : (0, 0);
-			var plays = p.Lives.Where(l => l.Finished && song(l.ChartId) == song(chartId)).ToList();
-			long[] values = { plays.Select(l => l.Score).DefaultIfEmpty(0).Max(), plays.Select(l => l.MaxCombo).DefaultIfEmpty(0).Max(), plays.Count };
-			return new JsonArray(values.Select((v, type) => (JsonNode)new JsonObject { ["achieveType"] = type, ["highValue"] = v, ["highRank"] = 0 }).ToArray());
+			var song = songOf(chartId);
+			return new JsonArray(achieveValues(p, chartId).Select((v, type) => (JsonNode)new JsonObject {
+				["achieveType"] = type, ["highValue"] = v, ["highRank"] = p.LiveAchieveRanks.GetValueOrDefault((song.MusicId, song.Difficulty, type)),
+			}).ToArray());
+		}
+
+		// A chart's song and difficulty ((0, 0): no chart).
+		(long MusicId, long Difficulty) songOf(long chartId)
+		{
+			return liveCharts().TryGetValue(chartId, out var c) ? (c.MusicId, c.Difficulty) : (0, 0);
+		}
+
+		// The achievement values on a chart's song at its difficulty: best score, best combo, lives played (those finished).
+		long[] achieveValues(PlayerState p, long chartId)
+		{
+			var song = songOf(chartId);
+			var plays = p.Lives.Where(l => l.Finished && l.ChartId != 0 && songOf(l.ChartId) == song).ToList();
+			return new[] { plays.Select(l => l.Score).DefaultIfEmpty(0).Max(), plays.Select(l => l.MaxCombo).DefaultIfEmpty(0).Max(), plays.Count };
+		}
+
+		// A live's achievements: each type's rank rises to the highest of the song's live rewards (m_live_reward, rank 0:
+		// none) whose border its value reaches, and each rank newly reached gives its reward (money and friend points at
+		// once, else to the present box).
+		void rankAchievements(PlayerState p, long chartId)
+		{
+			var song = songOf(chartId);
+			long[] values = achieveValues(p, chartId);
+			for (int type = 0; type < values.Length && server.Master != null; type++) {
+				long kept = p.LiveAchieveRanks.GetValueOrDefault((song.MusicId, song.Difficulty, type));
+				var rows = server.Master.Rows("SELECT rank, reward_type, reward_num FROM m_live_reward WHERE music_id = $music AND difficulty = $difficulty AND achieve_type = $type AND rank > $kept AND border <= $value ORDER BY rank",
+					("$music", song.MusicId), ("$difficulty", song.Difficulty), ("$type", type), ("$kept", kept), ("$value", values[type]));
+				foreach (object[] row in rows) {
+					long rank = Convert.ToInt64(row[0]), rewardType = Convert.ToInt64(row[1]), num = Convert.ToInt64(row[2]);
+					switch (rewardType) {
+					case RewardMoney: p.Money += num; break;
+					case RewardFriendPoint: p.FriendPoint += num; break;
+					default: state.AddPresent(p, (int)rewardType, 0, num, "Live achievement"); break;
+					}
+					p.LiveAchieveRanks[(song.MusicId, song.Difficulty, type)] = rank;
+				}
+			}
+		}
+
+		// A panic tune's strength (the game's param): the power the notes' way is raised to for Speed Up, the notes' size
+		// swing for Rhythmical; else 1.
+		static readonly Dictionary<long, double> panicTuneParams = new Dictionary<long, double> { [20] = 2.0, [26] = 0.2 };
+
+		// The panic tunes the normal lives offer (the master's in effect now, the no-tune row first: the one chosen until
+		// the player picks another), each with its strength; the revision counts them, so that a tune added marks the
+		// button new.
+		JsonObject panicTuneInfo()
+		{
+			var tunes = new JsonArray();
+			if (server.Master != null) {
+				foreach (object[] row in server.Master.Rows("SELECT panic_id, name FROM m_nnlive_panic WHERE delete_flg = 0 AND start_time <= $now AND (end_time = 0 OR end_time > $now) ORDER BY panic_id", ("$now", now))) {
+					long id = Convert.ToInt64(row[0]);
+					tunes.Add(new JsonObject { ["name"] = Convert.ToString(row[1]), ["effectId"] = id, ["param"] = panicTuneParams.GetValueOrDefault(id, 1.0) });
+				}
+			}
+			return new JsonObject { ["selectablePanicTuneList"] = tunes, ["isPlayable"] = tunes.Count > 0, ["revision"] = tunes.Count };
+		}
+
+		// A normal chart takes a panic tune once its song's score at that difficulty has reached the first rank of its
+		// live rewards; a panic chart at once (the game has no condition for it).
+		bool panicTuneOpen(PlayerState p, long chartId)
+		{
+			(long MusicId, long Difficulty, long Cost, long Category) chart;
+			return liveCharts().TryGetValue(chartId, out chart) && chart.Category == NormalCategory
+				&& (chart.Difficulty == PanicDifficulty || p.LiveAchieveRanks.GetValueOrDefault((chart.MusicId, chart.Difficulty, 0)) > 0);
 		}
 
 		// live/guest (ResLiveStageGuest): the other players, guest users and computer players, with the leaders of their
@@ -313,7 +384,7 @@ namespace GameServer
 			return new JsonObject { ["message"] = string.Empty, ["guestList"] = guests };
 		}
 
-		// live/unit (ResLiveStageUnit): no event, no panic tune.
+		// live/unit (ResLiveStageUnit): an event chart's event, a normal chart's panic tunes.
 		JsonObject liveUnit(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -322,6 +393,8 @@ namespace GameServer
 			if (liveCharts().TryGetValue(r.GetLong("chartId"), out chart) && (chart.Category == MacaroonCategory || chart.Category == NewSongCategory)) {
 				res["eventInfo"] = nextNumberInfo();
 				res["userEventStatus"] = nextNumberStatus(p);
+			} else if (chart.Category == NormalCategory) {
+				res["panicTuneInfo"] = panicTuneInfo();
 			}
 			return res;
 		}
@@ -340,6 +413,11 @@ namespace GameServer
 			UnitState unit = p.Units.FirstOrDefault(u => u.Id == r.GetLong("unitId"));
 			if (unit == null) {
 				throw new ApiError(ApiError.BadRequest, "No unit " + r.GetLong("unitId") + ".");
+			}
+			// A panic tune chosen must be one offered, on a chart open to it (an event live's is its roulette's).
+			long tune = r.GetLong("selectPanicTuneId");
+			if (tune != 0 && !r.Has("sessionId") && (!panicTuneOpen(p, chartId) || !panicTuneInfo()["selectablePanicTuneList"].AsArray().Any(t => (long)t["effectId"] == tune))) {
+				throw new ApiError(ApiError.BadRequest, "Panic tune " + tune + " is not open on chart " + chartId + ".");
 			}
 			normalizeStamina(p);
 			LivePlayState play;
@@ -386,8 +464,9 @@ namespace GameServer
 			};
 		}
 
-		// live/result (ResLiveStageResult): keeps the play's score, combo and judgements; gives money (a tenth of the
-		// score) and experience (ten a cleared live), and friend points to a play with a guest.
+		// live/result (ResLiveStageResult): keeps the play's score, combo and judgements and ranks its achievements; gives
+		// money (a tenth of the score) and experience (ten a cleared live), and friend points to a play with a guest; the
+		// panic tunes its score opens are told (a flag a difficulty: easy first).
 		JsonObject liveResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -395,6 +474,7 @@ namespace GameServer
 			if (play == null || play.Finished) {
 				throw new ApiError(ApiError.BadRequest, "No live " + r.GetLong("playId") + " in play.");
 			}
+			var before = Enumerable.Range(1, (int)PanicDifficulty).Select(d => panicTunesOpenAt(p, play.ChartId, d)).ToList();
 			play.Finished = true;
 			play.Score = r.GetLong("score");
 			play.MaxCombo = r.GetLong("maxCombo");
@@ -403,6 +483,7 @@ namespace GameServer
 			p.Money += money;
 			bool levelUp = gainLiveExp(p, exp);
 			p.FriendPoint += friendPoint;
+			rankAchievements(p, play.ChartId);
 			var res = new JsonObject {
 				["cardRewardList"] = new JsonArray(),
 				["getFriendPoint"] = friendPoint,
@@ -416,7 +497,8 @@ namespace GameServer
 					["friendPoint"] = p.FriendPoint, ["cardNum"] = p.Cards.Count, ["maxFriendNum"] = p.MaxFriendNum, ["charismaRecoveryTime"] = p.StaminaTime,
 				},
 				["isMaxMode"] = false,
-				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(),
+				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(Enumerable.Range(1, (int)PanicDifficulty)
+					.Select(d => (JsonNode)(!before[d - 1] && panicTunesOpenAt(p, play.ChartId, d))).ToArray()),
 				["rewardPopupList"] = new JsonArray(),
 			};
 			// An event live's result carries its event's part (plain values): the next-number event's standing, the
@@ -444,6 +526,32 @@ namespace GameServer
 				res["eventPointInfo"] = info;
 			}
 			return res;
+		}
+
+		// Whether the normal chart of a chart's song at difficulty d takes panic tunes.
+		bool panicTunesOpenAt(PlayerState p, long chartId, long d)
+		{
+			var song = songOf(chartId);
+			return liveCharts().Any(c => c.Value.MusicId == song.MusicId && c.Value.Difficulty == d && c.Value.Category == NormalCategory && panicTuneOpen(p, c.Key));
+		}
+
+		// live/continue (ResLiveStageContinue): a live whose HP ran out goes on for the continue price (m_key_value
+		// LiveContinuePrice) in coins, free ones first; answers the coins left.
+		JsonObject liveContinue(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			LivePlayState play = p.Lives.FirstOrDefault(l => l.PlayId == r.GetLong("playId"));
+			if (play == null || play.Finished) {
+				throw new ApiError(ApiError.BadRequest, "No live " + r.GetLong("playId") + " in play.");
+			}
+			long price = server.Master == null ? 0 : server.Master.Rows("SELECT value FROM m_key_value WHERE key = $key", ("$key", "LiveContinuePrice")).Select(row => Convert.ToInt64(row[0])).FirstOrDefault();
+			if (p.Coins < price) {
+				throw new ApiError(ApiError.BadRequest, "Not enough coins.");
+			}
+			long free = Math.Min(p.FreeCoins, price);
+			p.FreeCoins -= free;
+			p.PaidCoins -= price - free;
+			return new JsonObject { ["userStatus"] = coinStatus(p) };
 		}
 
 		// Experience gained: the level rises to the highest whose accumulated experience is reached (user level
