@@ -30,6 +30,8 @@ namespace GameServer
 		public long NextNumberCp = 5, LivePoint, NextNumberEventPoint, LiveBattleEventPoint;
 		// The server day (unix time / 86400) of the live battles counted, and how many were begun that day.
 		public long LiveBattleDay, LiveBattlePlays;
+		// The live achievements' ranks reached (m_live_reward): (music, difficulty, achievement type) -> rank.
+		public readonly Dictionary<(long MusicId, long Difficulty, long Type), long> LiveAchieveRanks = new Dictionary<(long, long, long), long>();
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
