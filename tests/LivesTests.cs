@@ -150,6 +150,32 @@ namespace Tests
 			Assert.False(float.IsNaN(Host.Player.Touch(left, at)), "the music did not reach " + at);
 		}
 
+		// Whether the newest active button of that name takes a tap.
+		static bool Interactable(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Last(b => b.name == name && b.gameObject.activeInHierarchy).interactable;
+		}
+
+		// The number that the digit images of that name show (their sprites, "4a_tex_N_30_bl").
+		static string Digits(string name)
+		{
+			return string.Concat(UnityEngine.Object.FindObjectsOfType<ImageString>().First(i => i.name == name).Images.Where(i => i.gameObject.activeSelf).Select(i => i.sprite.name.Split('_')[2]));
+		}
+
+		// What the present box gives (an item, coins), as a present's receipt gives it (present/result).
+		static void Receive(int type, long id, long num)
+		{
+			long presentId = Game.Server.State.AddPresent(Me, type, id, num, "test").Id;
+			ResPresentResult res = null;
+			var request = ApiClient.Instance.MakeRequest<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }),
+				new StringParam<long>("latestUserPresentId", 0), new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
+			request.OnSuccess += r => res = r;
+			SceneManager.Instance.StartCoroutine(request.Connect());
+			Assert.True(Host.Player.StepUntil(() => res != null, 600));
+			Copier.CopyProperty(res.userStatus, global::Player.Instance.UserStatus);
+			global::Player.Instance.AddItems(res.userItemList);
+		}
+
 		// The live select offers a banner a live the server holds, each leading to its screen, and the idle list.
 		[Fact]
 		public void LiveSelectBannersLeadToTheirLives()
@@ -231,18 +257,47 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SongSelect, 300));
 		}
 
-		// The card-limited live: start (enabled: no limit is set, any unit with cards meets it) opens song select on the
-		// card-limited charts, and the live is played through its own paths (exlive/limit/*).
+		// The card-limited live takes units of one to three cards (m_exlive_limit_condition): with the starter unit's four
+		// its start is off; the unit editor (the top's unit button) takes a card out, and back on the top the start opens
+		// song select on the card-limited charts, whose live is played through its own paths (exlive/limit/*). The unit is
+		// put back after.
 		[Fact]
 		public void CardLimitedLiveTopStartsItsLive()
 		{
 			Rest();
-			ToLiveSelectBanner(2);
-			Until<CardLimitedLiveTopManager>();
-			Tap("startButton");
-			Until<SongSelectManager>();
-			Assert.Contains("title: First Step", Host.Player.Texts());
-			PlaysTheChart(8);
+			UserUnit main = global::Player.Instance.UserUnitList.First(u => u.IsMain);
+			var kept = new UserUnit();
+			Copier.CopyProperty(main, kept);
+			GameServer.UnitState unit = Me.Units.Single(u => u.Id == main.userUnitId);
+			long third = unit.Slots[(1, 3)];
+			try
+			{
+				ToLiveSelectBanner(2);
+				var top = Until<CardLimitedLiveTopManager>();
+				Assert.False(Interactable("startButton"));
+				Tap("unitEditButton");
+				Until<UnitEditManager>();
+				Tap("groups[0]/cards[2]/button");
+				Tap("removeButton");
+				Tap("decideButton");
+				Tap("saveButton");
+				Assert.True(Host.Player.StepUntil(() => main.GetCardFromPosition(1, 3) == null, 600));
+				Tap("backButton");
+				Until<CardLimitedLiveTopManager>(m => m != top);
+				Assert.True(Interactable("startButton"));
+				Tap("startButton");
+				Until<SongSelectManager>();
+				Assert.Contains("title: First Step", Host.Player.Texts());
+				PlaysTheChart(8);
+			}
+			finally
+			{
+				lock (Game.Server.State)
+				{
+					unit.Slots[(1, 3)] = third;
+				}
+				Copier.CopyProperty(kept, main);
+			}
 		}
 
 		// The multi-panic live: a place button opens song select on the multi-panic charts; a chart opens once its song
@@ -263,6 +318,10 @@ namespace Tests
 			Assert.Contains("title: First Step", Host.Player.Texts());
 			Assert.DoesNotContain(Host.Player.Texts(), t => t.StartsWith("lockedLevel: "));
 			PlaysTheChart(9);
+			// Back on the top, the last live's place and score show.
+			Game.Load<MultiPanicLiveTopManager>(Scene.MultiPanicLiveTop);
+			Assert.True(Shown("prevPlace"));
+			Assert.Equal(Me.Lives.Last().Score.ToString(), Digits("prevScore"));
 		}
 
 		// The next-number event: its start opens song select on the event's charts; a Macaroon chart (hard tab) asks the
@@ -303,10 +362,39 @@ namespace Tests
 			{
 				TapToNext();
 			}
-			// The top's standing counts the live's event points and ranks the player.
+			// The top's standing counts the live's event points and ranks the player; the live at rate 2 filled the synchro
+			// gauge by 40.
 			Until<NextNumberLiveTopManager>();
 			Assert.Contains("totalEventPoint: " + Me.NextNumberEventPoint, Host.Player.Texts());
 			Assert.DoesNotContain("currentRanking: -", Host.Player.Texts());
+			Assert.Contains("synchroGaugeRate: 40", Host.Player.Texts());
+			// A try drink (the event items' shop sells it) held: the CP gauge's button lists it, and its use (nnlive/item)
+			// fills the CP.
+			Receive(2, 511, 1);
+			Tap("eventCpButton");
+			Assert.True(Host.Player.StepUntil(() => Shown("useButton") && Interactable("useButton"), 300));
+			Host.Player.Step();
+			Tap("useButton");
+			Assert.True(Host.Player.StepUntil(() => Shown("CanvasButton"), 300));
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => Me.NextNumberCp == 5 && Host.Player.Texts().Contains("Text: Item Use Try Drink"), 300));
+			Assert.Equal(0, global::Player.Instance.GetItemNum(511));
+			// In max mode (a full gauge) the synchro gauge's extension (its button, wired by the prefab) takes its 50 coins
+			// (nnlive/extend) and extends it by half an hour.
+			Receive(9, 0, 50);
+			long coins = Me.Coins, end;
+			lock (Game.Server.State)
+			{
+				Me.SynchroGauge = 100;
+				end = Me.MaxModeEndTime = Game.Server.Now() + 600;
+			}
+			Game.Load<NextNumberLiveTopManager>(Scene.NextNumberLiveTop);
+			Assert.True(Interactable("synchroExtendButton"));
+			Assert.True(Host.Player.Send("synchroGauge", "OnClickExtendButton"));
+			Assert.True(Host.Player.StepUntil(() => Shown("CanvasButton"), 300));
+			Tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => Me.MaxModeEndTime == end + 1800, 300));
+			Assert.Equal(coins - 50, Me.Coins);
 		}
 
 		// A chart costing more stamina than the player has left opens the recovery items instead of guest select.

@@ -28,6 +28,10 @@ namespace GameServer
 		// The next-number live event (Handlers.Lives.cs): its CP, the live points that pay for its new song and the
 		// event points its lives earned; the live battles' event points.
 		public long NextNumberCp = 5, LivePoint, NextNumberEventPoint, LiveBattleEventPoint;
+		// When the event's CP recovers from (as StaminaTime), its synchro gauge (0 to 100), when its max mode ends (0:
+		// off) and whether the event's first top has given its live points.
+		public long NextNumberCpTime, SynchroGauge, MaxModeEndTime;
+		public bool NextNumberWelcomed;
 		// Prize shop trades so far: shop prize id -> number traded (against the prize's trade limit).
 		public readonly Dictionary<long, long> PrizeTrades = new Dictionary<long, long>();
 		public long Stamina;
@@ -223,6 +227,8 @@ namespace GameServer
 		// What its event points are multiplied by: the CP (or live point) rate a next-number live was paid at, a live
 		// battle's difficulty.
 		public long Rate = 1;
+		// The place (m_exlive_panic_rule) a multi-panic live was played at.
+		public long PlaceId;
 		// Counts of each judgement as the client sends them (noteJudgeList: Max first, Miss last; a battle's: Perfect,
 		// Bad, Miss, auto Perfect).
 		public List<long> Judges = new List<long>();

@@ -1,8 +1,8 @@
 // Stand-in for the game server's live API handlers (server not available here): song select (live/main), guests
 // (live/guest), the unit screen (live/unit), a live's start (live/start: stamina spent, the unit's members and their
 // appeal) and its result (live/result: the score kept, rewards given), the lives held (exlive/select), the
-// next-number live event's top (nnlive/top) and roulette, and the live battle (betalivebattle/*), with the event
-// points that their lives and battles earn.
+// multi-panic and card-limited lives' tops, the next-number live event's top (nnlive/top), roulette, try items and
+// synchro extension, and the live battle (betalivebattle/*), with the event points that their lives and battles earn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,12 +28,16 @@ namespace GameServer
 				Table[live + "start"] = liveStart;
 				Table[live + "result"] = liveResult;
 			}
+			Table["exlive/panic/top"] = multiPanicTop;
+			Table["exlive/limit/top"] = cardLimitedTop;
 			Table["exlive/select"] = liveSelect;
 			Table["nnlive/top"] = nextNumberLiveTop;
 			Table["nnlive/roulette"] = nextNumberRoulette;
 			Table["nnlive/rouletteselect"] = nextNumberRouletteSelect;
 			Table["nnlive/start"] = liveStart;
 			Table["nnlive/result"] = liveResult;
+			Table["nnlive/item"] = nextNumberItem;
+			Table["nnlive/extend"] = nextNumberExtend;
 			Table["betalivebattle/top"] = liveBattleTop;
 			Table["betalivebattle/preparation"] = liveBattlePreparation;
 			Table["betalivebattle/result"] = liveBattleResult;
@@ -134,6 +138,11 @@ namespace GameServer
 		// paid in event CP) and the new song (paid in live points).
 		const long MacaroonCategory = 6, NewSongCategory = 7;
 		const long NextNumberCpMax = 5, NextNumberCpRecoverySecond = 1800;
+		// The synchro gauge: a live fills it by 20 times the rate it was paid at; full (100), max mode starts for half an
+		// hour, in which a live earns twice the event and live points and deals twice the damage (the gauge stands).
+		const long SynchroGaugeMax = 100, SynchroGaugePerRate = 20, MaxModeSecond = 1800, MaxModeRate = 2;
+		// The live points that the event's first top gives (the new song's pay).
+		const long WelcomeLivePoints = 2;
 		static readonly Random rouletteRandom = new Random();
 
 		// The event as its answers carry it: held from a day ago for a week (eventStatus 1), its CP recovery, the rates a
@@ -146,6 +155,7 @@ namespace GameServer
 			info["endTime"] = now + 6 * 86400;
 			info["message"] = "Next number live is on.";
 			info["eventItemName"] = "Live Point";
+			info["livePointName"] = "Live Point";
 			info["eventCpRecoverySecond"] = NextNumberCpRecoverySecond;
 			info["eventCpConsumeRateList"] = new JsonArray(1, 2, 3);
 			info["livePointConsumeRateList"] = new JsonArray(1, 2);
@@ -153,17 +163,78 @@ namespace GameServer
 		}
 
 		// The player's standing in the event: its CP, live points, event points (with the next reward), its ranking
-		// among the server's players by them (0, unranked, before its first points) and damage rate.
+		// among the server's players by them (0, unranked, before its first points), its synchro gauge and max mode
+		// with the rates they give.
 		JsonObject nextNumberStatus(PlayerState p)
 		{
+			normalizeNextNumber(p);
+			long rate = p.MaxModeEndTime != 0 ? MaxModeRate : 1;
 			JsonObject status = ModelCatalog.Fill(typeof(NetworkModel.UserEventStatusForNextNumberLive));
-			status["eventCp"] = new JsonObject { ["currentNum"] = p.NextNumberCp, ["maxNum"] = NextNumberCpMax, ["recoveryTime"] = now };
+			status["eventCp"] = new JsonObject { ["currentNum"] = p.NextNumberCp, ["maxNum"] = NextNumberCpMax, ["recoveryTime"] = p.NextNumberCpTime };
 			status["numLivePoint"] = p.LivePoint;
 			status["numEventPoint"] = p.NextNumberEventPoint;
 			status["numEventRanking"] = nextNumberRanking(p);
 			status["nextReward"] = nextReward(p.NextNumberEventPoint);
-			status["damageRate"] = 1.0;
+			status["synchroGaugeRate"] = p.SynchroGauge;
+			status["isMaxMode"] = p.MaxModeEndTime != 0;
+			status["maxModeEndTime"] = p.MaxModeEndTime;
+			status["damageRate"] = (double)rate;
+			status["livePointGetRate"] = rate;
+			status["eventPointGetRate"] = rate;
 			return status;
+		}
+
+		// The event's CP now: one back each recovery second since NextNumberCpTime, up to the maximum (as stamina); a
+		// max mode whose time is over ends with the gauge emptied.
+		void normalizeNextNumber(PlayerState p)
+		{
+			long t = now;
+			long gained = Math.Min(Math.Max(0, NextNumberCpMax - p.NextNumberCp), Math.Max(0, t - p.NextNumberCpTime) / NextNumberCpRecoverySecond);
+			p.NextNumberCp += gained;
+			p.NextNumberCpTime = p.NextNumberCp >= NextNumberCpMax ? t : p.NextNumberCpTime + gained * NextNumberCpRecoverySecond;
+			if (p.MaxModeEndTime != 0 && p.MaxModeEndTime <= t) {
+				p.MaxModeEndTime = 0;
+				p.SynchroGauge = 0;
+			}
+		}
+
+		// nnlive/item (ResNextNumberLiveItem): uses one held try item (m_item: an event item of the TryPoint effect type):
+		// restores its effect in percent of the maximum CP, up to it.
+		JsonObject nextNumberItem(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long itemId = r.GetLong("itemId");
+			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
+			var master = masterRows("SELECT effect FROM m_item WHERE delete_flg = 0 AND item_category = $category AND effect_type = $type AND item_id = $id",
+				("$category", (long)ItemCategory.EventItem), ("$type", (long)ItemEffectType.TryPoint), ("$id", itemId)).FirstOrDefault();
+			if (item == null || master == null) {
+				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
+			}
+			item.Num--;
+			normalizeNextNumber(p);
+			p.NextNumberCp = Math.Min(NextNumberCpMax, p.NextNumberCp + NextNumberCpMax * toLong(master[0]) / 100);
+			return new JsonObject { ["userEventStatus"] = nextNumberStatus(p), ["userItem"] = userItem(item) };
+		}
+
+		// nnlive/extend (ResNextNumberSynchroExtend): in max mode, extends it by its time for the master's price in coins
+		// (m_key_value NnliveExtendPrice; free coins first) and empties the gauge; after it, spends nothing and answers
+		// max mode over.
+		JsonObject nextNumberExtend(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			normalizeNextNumber(p);
+			if (p.MaxModeEndTime != 0) {
+				long price = masterRows("SELECT value FROM m_key_value WHERE key = $key", ("$key", ServerConstKey.NnliveExtendPrice.ToString())).Select(x => toLong(x[0])).FirstOrDefault();
+				if (p.Coins < price) {
+					throw new ApiError(ApiError.BadRequest, "Not enough coins.");
+				}
+				long free = Math.Min(p.FreeCoins, price);
+				p.FreeCoins -= free;
+				p.PaidCoins -= price - free;
+				p.MaxModeEndTime += MaxModeSecond;
+				p.SynchroGauge = 0;
+			}
+			return new JsonObject { ["userEventStatus"] = nextNumberStatus(p), ["userStatus"] = new JsonObject { ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p) } };
 		}
 
 		long nextNumberRanking(PlayerState p)
@@ -191,6 +262,7 @@ namespace GameServer
 		JsonObject nextNumberRouletteSelect(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
+			normalizeNextNumber(p);
 			long chartId = r.GetLong("chartId");
 			(long MusicId, long Difficulty, long Cost, long Category) chart;
 			if (!liveCharts().TryGetValue(chartId, out chart) || (chart.Category != MacaroonCategory && chart.Category != NewSongCategory)) {
@@ -223,11 +295,19 @@ namespace GameServer
 			return res;
 		}
 
-		// nnlive/top (ResNextNumberLiveTop): the event and the player's standing in it.
+		// nnlive/top (ResNextNumberLiveTop): the event and the player's standing in it; the event's first top gives the
+		// live points that pay for its new song, told in a popup.
 		JsonObject nextNumberLiveTop(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			JsonObject res = ModelCatalog.Fill(ModelCatalog.Find("nnlive/top"));
+			if (!p.NextNumberWelcomed) {
+				p.NextNumberWelcomed = true;
+				p.LivePoint += WelcomeLivePoints;
+				res["livePointPopupList"] = new JsonArray(new JsonObject {
+					["title"] = "Next Number Live", ["description"] = "Live points to play the new song.", ["livePointNum"] = WelcomeLivePoints,
+				});
+			}
 			res["eventInfo"] = nextNumberInfo();
 			res["userEventStatus"] = nextNumberStatus(p);
 			return res;
@@ -249,6 +329,51 @@ namespace GameServer
 
 		// Chart categories (the game's ChartCategory) of the lives that answer their own charts.
 		const long MultiPanicCategory = 8, CardLimitedCategory = 9;
+		// The card-limited live's rule: one page (the unit's limit).
+		const long CardLimitedRulePages = 1;
+
+		// exlive/panic/top (ResMultiPanicLiveTop): the place and score of the player's last multi-panic live (place 0:
+		// none played yet); the ranking and reward pages are not served.
+		JsonObject multiPanicTop(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			LivePlayState last = lastLive(p, MultiPanicCategory);
+			return new JsonObject {
+				["previousPlaceId"] = last == null ? 0 : last.PlaceId, ["previousScore"] = last == null ? 0 : last.Score,
+				["rankingUrl"] = string.Empty, ["rewardUrl"] = string.Empty,
+			};
+		}
+
+		// exlive/limit/top (ResCardLimitedLiveTop): the score of the player's last card-limited live and the rule's pages;
+		// the ranking and reward pages are not served.
+		JsonObject cardLimitedTop(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			LivePlayState last = lastLive(p, CardLimitedCategory);
+			return new JsonObject {
+				["previousScore"] = last == null ? 0 : last.Score, ["rankingUrl"] = string.Empty, ["rewardUrl"] = string.Empty, ["numRule"] = CardLimitedRulePages,
+			};
+		}
+
+		// The player's last finished live on a chart of the category, or null.
+		LivePlayState lastLive(PlayerState p, long category)
+		{
+			var charts = liveCharts();
+			return p.Lives.LastOrDefault(l => l.Finished && charts.TryGetValue(l.ChartId, out var c) && c.Category == category);
+		}
+
+		// Whether the unit meets the card-limited live's limits (m_exlive_limit_condition of its category), as the game
+		// checks them: a unit with cards, and for each limit type (1 character, 2 card, 3 card type, 4 rarity) each card's
+		// value among its params, for type 5 the count of cards.
+		bool meetsCardLimit(PlayerState p, UnitState unit)
+		{
+			var cards = p.Cards.Where(c => unit.Slots.ContainsValue(c.UserCardId))
+				.Select(c => masterRows("SELECT character_id, card_id, card_type_id, rarity_id FROM m_card WHERE card_id = $id", ("$id", c.CardId)).FirstOrDefault()).ToList();
+			var limits = masterRows("SELECT type, param FROM m_exlive_limit_condition WHERE category = $category", ("$category", CardLimitedCategory))
+				.GroupBy(row => toLong(row[0]), row => toLong(row[1]));
+			return cards.Count > 0 && limits.All(limit => limit.Key == 5 ? limit.Contains(cards.Count)
+				: cards.All(m => m != null && limit.Contains(limit.Key >= 1 && limit.Key <= 4 ? toLong(m[limit.Key - 1]) : 0)));
+		}
 
 		// live/main (ResLiveStageMain) and the multi-panic and card-limited lives' (exlive/*/main): the master's charts
 		// of the categories shown, with the player's achievements on them and, a place each, no multi-panic clear; with
@@ -341,6 +466,13 @@ namespace GameServer
 			if (unit == null) {
 				throw new ApiError(ApiError.BadRequest, "No unit " + r.GetLong("unitId") + ".");
 			}
+			// A card-limited live takes a unit that meets its limits; a multi-panic live names a place of the master.
+			if (chart.Category == CardLimitedCategory && !meetsCardLimit(p, unit)) {
+				throw new ApiError(ApiError.BadRequest, "The unit does not meet the live's limits.");
+			}
+			if (chart.Category == MultiPanicCategory && masterRows("SELECT id FROM m_exlive_panic_rule WHERE id = $id", ("$id", r.GetLong("placeId"))).Count == 0) {
+				throw new ApiError(ApiError.BadRequest, "No place " + r.GetLong("placeId") + ".");
+			}
 			normalizeStamina(p);
 			LivePlayState play;
 			if (r.Has("sessionId")) {
@@ -362,6 +494,7 @@ namespace GameServer
 			}
 			play.UnitId = unit.Id;
 			play.GuestUserId = r.GetLong("guestUserId");
+			play.PlaceId = r.GetLong("placeId");
 			var members = new JsonArray();
 			var groups = new JsonArray();
 			long tension = 0;
@@ -419,23 +552,39 @@ namespace GameServer
 				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(),
 				["rewardPopupList"] = new JsonArray(),
 			};
-			// An event live's result carries its event's part (plain values): the next-number event's standing, the
-			// multi-panic or the card-limited live's.
+			// An event live's result carries its event's part (plain values, the live's score): the next-number event's
+			// standing, the multi-panic or the card-limited live's.
 			string part = r.ApiName == "nnlive/result" ? "userEventStatus" : r.ApiName == "exlive/panic/result" ? "multiPanicInfo"
 				: r.ApiName == "exlive/limit/result" ? "cardLimitedInfo" : null;
 			if (part != null) {
 				res[part] = ModelCatalog.Fill(ModelCatalog.Find(r.ApiName))[part]?.DeepClone();
 			}
+			if (part == "multiPanicInfo" || part == "cardLimitedInfo") {
+				res[part]["score"] = play.Score;
+			}
 			// A next-number event live earns a live point (the new song's pay) and event points: a hundredth of the score
-			// and 10 for the live, times the rate it was paid at.
+			// and 10 for the live, times the rate it was paid at, both times max mode's rate when it is on; out of max mode
+			// it fills the synchro gauge, and a full gauge starts max mode.
 			if (part == "userEventStatus") {
-				p.LivePoint++;
-				res[part]["damageRate"] = 1.0;
-				long points = (play.Score / 100 + 10) * play.Rate;
+				normalizeNextNumber(p);
+				long rate = p.MaxModeEndTime != 0 ? MaxModeRate : 1;
+				long gauge = p.MaxModeEndTime != 0 ? 0 : Math.Min(SynchroGaugeMax - p.SynchroGauge, SynchroGaugePerRate * play.Rate);
+				p.SynchroGauge += gauge;
+				if (p.MaxModeEndTime == 0 && p.SynchroGauge >= SynchroGaugeMax) {
+					p.MaxModeEndTime = now + MaxModeSecond;
+				}
+				p.LivePoint += rate;
+				res[part]["getSynchroGauge"] = gauge;
+				res[part]["synchroGaugeRate"] = p.SynchroGauge;
+				res[part]["damageRate"] = (double)rate;
+				res[part]["livePointGetRate"] = rate;
+				res[part]["eventPointGetRate"] = rate;
+				res["isMaxMode"] = p.MaxModeEndTime != 0;
+				long points = (play.Score / 100 + 10) * play.Rate * rate;
 				p.NextNumberEventPoint += points;
 				JsonObject info = ModelCatalog.Fill(typeof(NetworkModel.EventPointInfo));
 				info["eventItemName"] = nextNumberInfo()["eventItemName"].DeepClone();
-				info["getUserEventItem"] = 1;
+				info["getUserEventItem"] = rate;
 				info["userEventItem"] = p.LivePoint;
 				info["getUserEventPoint"] = points;
 				info["userEventPoint"] = p.NextNumberEventPoint;
