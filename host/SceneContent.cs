@@ -45,6 +45,8 @@ namespace Host
 			{ "EpisodeSearchPopup.toggleContents", 5 },
 			// The episode list's filters: one an EpisodeToggle.Type (Closed, New, All).
 			{ "EpisodeToggle.buttons", 3 },
+			// A locked episode's release mark: one a release type, an item's by its id (the episode keys, 43 and 55).
+			{ "EpisodeNode.releaseConditionSprites", 56 },
 			// The story player's skip, fast-forward, auto and log buttons, and a menu sprite a MenuButtonState.
 			{ "AdvControlButtonManager.buttons", 4 },
 			{ "AdvControlButtonManager.sprites", 3 },

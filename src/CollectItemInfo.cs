@@ -232,8 +232,7 @@ public class CollectItemInfo : MonoBehaviour , IPointerClickHandler
                     });
                 }
             }, isActiveCancel: false,
-            isInteractableRight: userCollectionItem.retentionNum == 0
-            || userCollectionItem.trapNum == MaxTrapSetNum);
+            isInteractableRight: userCollectionItem.retentionNum > 0 && userCollectionItem.trapNum < MaxTrapSetNum);
         });
     }
 

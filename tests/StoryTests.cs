@@ -225,6 +225,7 @@ namespace Tests
 		{
 			onMyPage();
 			me.Stamina = me.MaxStamina;
+			me.CollectionItems[1] = Math.Max(1, me.CollectionItems.TryGetValue(1, out long shells) ? shells : 0);
 			// MyPage's side menu: user battle.
 			Assert.True(Host.Player.Tap("buttons[9]"));
 			Assert.True(reaches(Scene.UserBattleCollectSetSelect));
@@ -236,6 +237,8 @@ namespace Tests
 			Assert.True(shows("itemName: Sea Shell"));
 			Assert.True(Host.Player.Tap("itemInfoList[0]"));
 			Assert.True(Host.Player.StepUntil(() => shows("nameText: Sea Shell"), 300));
+			// A Sea Shell held and no guard set on it: its Collect Guard button takes a tap.
+			Assert.True(UnityEngine.Object.FindObjectsOfType<CanvasButton>().Single(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == MessageManager.GetMessage(MessageID.ButtonLabelCollectGuard)).IsEnabled);
 			Assert.True(tapOnceShown("CanvasButton"));
 			Assert.True(reaches(Scene.UserBattleEnemySelect));
 			Assert.True(shows("itemName: Sea Shell"));

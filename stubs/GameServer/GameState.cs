@@ -60,13 +60,17 @@ namespace GameServer
 		public readonly List<LivePlayState> Lives = new List<LivePlayState>();
 		// Story progress: the story the scout map offers next (0: the first one of the master).
 		public long NextStoryId;
-		// Episodes: the scenarios read in the episode list (scenario/result), no longer new there.
+		// Episodes: the scenarios read in the episode list (scenario/result), no longer new there, and those released
+		// ahead of the story (scenario/release).
 		public readonly HashSet<long> ReadScenarios = new HashSet<long>();
+		public readonly HashSet<long> ReleasedScenarios = new HashSet<long>();
 		// User battles: won and lost, the log of them (newest first), and the collection items held (id -> count).
 		public long WinNum;
 		public long LoseNum;
 		public readonly List<BattleLogState> BattleLog = new List<BattleLogState>();
 		public readonly Dictionary<long, long> CollectionItems = new Dictionary<long, long>();
+		// Collection guards set on the items held (id -> guards, collection/trap): each takes one lost battle for it.
+		public readonly Dictionary<long, long> CollectionGuards = new Dictionary<long, long>();
 		// Legend bosses beaten: legend id -> wins.
 		public readonly Dictionary<long, long> LegendWins = new Dictionary<long, long>();
 		public readonly List<DormitoryState> Dormitories = new List<DormitoryState>();
@@ -135,6 +139,9 @@ namespace GameServer
 		public long Time;
 		public long CollectionItemId;
 		public long Money;
+		// 1: the player's battle, 2: another's battle against the player; whether a guard kept the item.
+		public int BattleType = 1;
+		public bool Guarded;
 	}
 
 	public class UnitState

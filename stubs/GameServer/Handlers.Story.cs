@@ -1,6 +1,7 @@
 // Stand-in for the game server's story and battle API (server not available here): the scout map's progress, story
 // boss battles fought out turn by turn from the cards' stats, user battles between players, their log, the
-// collection sets, the legend map and the episode list, built from GameState and the master database.
+// collection sets and their guards, the legend map, the episode list and its releases, built from GameState and the
+// master database.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,8 +30,10 @@ namespace GameServer
 			Table["stage/battle/select"] = battleSelect;
 			Table["stage/battle/result"] = userBattleResult;
 			Table["collection/main"] = collectionMain;
+			Table["collection/trap"] = collectionTrap;
 			Table["episode/main"] = episodeMain;
 			Table["scenario/result"] = scenarioResult;
+			Table["scenario/release"] = scenarioRelease;
 		}
 
 		// Story master rows (id, city, before scenario, after scenario, bg image, battle flag), in id order.
@@ -247,8 +250,9 @@ namespace GameServer
 			p.Stamina -= cost;
 		}
 
-		// A battle's result block: rewards on a win, level ups from the user level master, the status after it.
-		JsonObject battleResult(PlayerState p, bool won, long collectionItemId)
+		// A battle's result block: rewards on a win, level ups from the user level master, the status after it. A user
+		// battle's item battled for is not won where the opponent's guard keeps it (guarded).
+		JsonObject battleResult(PlayerState p, bool won, long collectionItemId, bool guarded = false)
 		{
 			int level = p.Level;
 			long exp = won ? BattleRewardExp : BattleRewardExp / 3;
@@ -259,7 +263,7 @@ namespace GameServer
 				p.Level = Math.Max(p.Level, (int)server.Master.LevelOf(p.Exp));
 			}
 			var rewardItems = new JsonArray();
-			if (won && collectionItemId != 0) {
+			if (won && collectionItemId != 0 && !guarded) {
 				p.CollectionItems[collectionItemId] = (p.CollectionItems.TryGetValue(collectionItemId, out long held) ? held : 0) + 1;
 				rewardItems.Add(new JsonObject { ["rewardType"] = RewardCollectItem, ["rewardId"] = collectionItemId, ["rewardNum"] = 1, ["isSell"] = false });
 			}
@@ -273,7 +277,7 @@ namespace GameServer
 					["charismaRecoveryTime"] = p.StaminaTime, ["maxFriendNum"] = p.MaxFriendNum, ["exp"] = p.Exp,
 					["money"] = p.Money, ["winNum"] = p.WinNum, ["loseNum"] = p.LoseNum,
 				},
-				["trapFlg"] = false,
+				["trapFlg"] = guarded,
 				["targetCollectItemId"] = collectionItemId,
 				["collectionCompReward"] = null,
 			};
@@ -314,10 +318,25 @@ namespace GameServer
 			}
 			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
 			var enemyUnit = battleUnit(boss.Select((id, i) => (i + 1, 1, id)), enemyHp, boss.Count > 0 ? cardType(boss[0]) : 0);
+			var result = battleResult(p, fought.Won, 0);
+			if (fought.Won) {
+				giveStoryRewards(p, s.Id, result["rewardItemList"].AsArray());
+			}
 			return new JsonObject {
 				["scenarioId"] = firstClear ? s.After : 0,
-				["battle"] = battle("Rival Unit " + s.Id, playerUnit, enemyUnit, fought.Turns, battleResult(p, fought.Won, 0)),
+				["battle"] = battle("Rival Unit " + s.Id, playerUnit, enemyUnit, fought.Turns, result),
 			};
+		}
+
+		// A story's rewards (m_story_reward: the rows of the player's type, as the map's story node shows them): each win
+		// gives one of each, to the present box, and the result lists them.
+		void giveStoryRewards(PlayerState p, long storyId, JsonArray rewardItems)
+		{
+			foreach (var row in masterRows("SELECT reward_type, reward_id FROM m_story_reward WHERE story_id = $id AND user_type_id = $type ORDER BY story_reward_id",
+				("$id", storyId), ("$type", (long)p.TypeId))) {
+				state.AddPresent(p, (int)toLong(row[0]), toLong(row[1]), 1, "Story reward");
+				rewardItems.Add(new JsonObject { ["rewardType"] = toLong(row[0]), ["rewardId"] = toLong(row[1]), ["rewardNum"] = 1, ["isSell"] = false });
+			}
 		}
 
 		// Wins over a legend boss; each win raises its level by one.
@@ -417,8 +436,8 @@ namespace GameServer
 					["winOrLose"] = b.Won ? BattleWin : BattleLose,
 					["collectionItemId"] = b.CollectionItemId,
 					["money"] = b.Money,
-					["battleType"] = 1,
-					["trapFlg"] = false,
+					["battleType"] = b.BattleType,
+					["trapFlg"] = b.Guarded,
 				});
 			}
 			return new JsonObject { ["historyList"] = list };
@@ -493,9 +512,15 @@ namespace GameServer
 				p.LoseNum++;
 				enemy.WinNum++;
 			}
-			var result = battleResult(p, fought.Won, itemId);
-			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? itemId : 0, Money = fought.Won ? BattleRewardMoney : 0 });
-			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now });
+			// A guard the opponent set on the item keeps it from a win, and is used up.
+			long guards = enemy.CollectionGuards.TryGetValue(itemId, out long g) ? g : 0;
+			bool guarded = fought.Won && itemId != 0 && guards > 0;
+			if (guarded) {
+				enemy.CollectionGuards[itemId] = guards - 1;
+			}
+			var result = battleResult(p, fought.Won, itemId, guarded);
+			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? itemId : 0, Money = fought.Won ? BattleRewardMoney : 0, Guarded = guarded });
+			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now, BattleType = 2, CollectionItemId = guarded ? itemId : 0, Guarded = guarded });
 			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
 			var enemyUnit = battleUnit(theirs.Select(c => (c.Team, c.Position, c.Card.CardId)), theirs.Sum(c => c.Card.Hp), theirs.Count > 0 ? cardType(theirs[0].Card.CardId) : 0);
 			return new JsonObject {
@@ -520,7 +545,7 @@ namespace GameServer
 						["collectionSetId"] = setId,
 						["completeCount"] = held.Count == 0 ? 0 : held.Min(),
 						["userCollectionItemList"] = new JsonArray(items.Select((id, i) => (JsonNode)new JsonObject {
-							["collectionItemId"] = id, ["retentionNum"] = held[i], ["trapNum"] = 0,
+							["collectionItemId"] = id, ["retentionNum"] = held[i], ["trapNum"] = p.CollectionGuards.TryGetValue(id, out long guards) ? guards : 0,
 						}).ToArray()),
 					});
 				}
@@ -528,20 +553,56 @@ namespace GameServer
 			return new JsonObject { ["userCollectionSetList"] = sets };
 		}
 
+		// The item a collection guard is (CollectItemInfo.CollectGuardItemId).
+		public const long CollectGuardItemId = 5;
+
+		// collection/trap (ResCollectionTrap): sets useNum collection guards, spent from the items, on a collection item
+		// the player holds, up to MaxTrapSetNum (m_key_value) on it.
+		JsonObject collectionTrap(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long itemId = r.GetLong("collectionItemId"), useNum = r.GetLong("useNum");
+			long set = p.CollectionGuards.TryGetValue(itemId, out long g) ? g : 0;
+			ItemState guards = p.Items.FirstOrDefault(i => i.ItemId == CollectGuardItemId);
+			var max = masterRows("SELECT value FROM m_key_value WHERE key = $key", ("$key", "MaxTrapSetNum"));
+			if (!p.CollectionItems.TryGetValue(itemId, out long held) || held == 0) {
+				throw new ApiError(ApiError.BadRequest, "Collection item " + itemId + " is not held.");
+			}
+			if (useNum < 1 || guards == null || guards.Num < useNum) {
+				throw new ApiError(ApiError.BadRequest, "Not enough collection guards.");
+			}
+			if (max.Count > 0 && set + useNum > toLong(max[0][0])) {
+				throw new ApiError(ApiError.BadRequest, "No room for more guards on collection item " + itemId + ".");
+			}
+			guards.Num -= useNum;
+			p.CollectionGuards[itemId] = set + useNum;
+			return new JsonObject();
+		}
+
 		// The episode layer file the episode top reads (resources/episode_layer.json: the game adds ".json").
 		public const string EpisodeLayerFile = "episode_layer";
 
-		// episode/main (ResEpisodeMain): the scenarios open to the player (those of the stories reached), the newest
-		// of them marked new until it is read (scenario/result), and the friend points an episode key costs.
-		JsonObject episodeMain(ApiRequest r)
+		// The scenarios of the stories reached, in story order.
+		List<long> reachedScenarios(PlayerState p)
 		{
-			PlayerState p = authenticate(r, r.Pid);
 			long next = nextStory(p);
 			var open = new List<long>();
 			foreach (var s in stories().Where(s => s.Id < next)) {
 				open.AddRange(new[] { s.Before, s.After }.Where(id => id != 0));
 			}
+			return open;
+		}
+
+		// episode/main (ResEpisodeMain): the scenarios open to the player (those of the stories reached and those
+		// released), the newest reached and each released one marked new until it is read (scenario/result), and the
+		// friend points that release episodes.
+		JsonObject episodeMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			var open = reachedScenarios(p);
 			var newIds = open.Count > 0 && !p.ReadScenarios.Contains(open.Last()) ? new List<long> { open.Last() } : new List<long>();
+			newIds.AddRange(p.ReleasedScenarios.Where(id => !p.ReadScenarios.Contains(id) && !newIds.Contains(id)).ToList());
+			open.AddRange(p.ReleasedScenarios);
 			return new JsonObject {
 				["jsonFileName"] = EpisodeLayerFile,
 				["episodeInfo"] = new JsonObject {
@@ -559,6 +620,42 @@ namespace GameServer
 			PlayerState p = authenticate(r, r.Pid);
 			p.ReadScenarios.Add(r.GetLong("scenarioId"));
 			return new JsonObject();
+		}
+
+		// How m_scenario_release prices a release (ScenarioReleaseMaster.ReleaseType): items, friend points; the other
+		// kinds (the story, a legend boss, an event...) open by play only.
+		const long ReleaseByItem = 1, ReleaseByFriendPoint = 2;
+
+		// scenario/release (ResScenarioRelease): a locked episode released ahead of the story at the price of its first
+		// m_scenario_release row (content_id: the item; num: how many, or the friend points), answering what is left.
+		JsonObject scenarioRelease(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			long scenarioId = r.GetLong("scenarioId");
+			var rows = masterRows("SELECT type, content_id, num FROM m_scenario_release WHERE scenario_id = $id ORDER BY id", ("$id", scenarioId));
+			if (rows.Count == 0 || reachedScenarios(p).Contains(scenarioId) || p.ReleasedScenarios.Contains(scenarioId)) {
+				throw new ApiError(ApiError.BadRequest, "Episode " + scenarioId + " is open or has no release.");
+			}
+			long type = toLong(rows[0][0]), contentId = toLong(rows[0][1]), num = toLong(rows[0][2]);
+			var res = new JsonObject();
+			if (type == ReleaseByItem) {
+				ItemState item = p.Items.FirstOrDefault(i => i.ItemId == contentId);
+				if (item == null || item.Num < num) {
+					throw new ApiError(ApiError.BadRequest, "Not enough of item " + contentId + ".");
+				}
+				item.Num -= num;
+				res["userItem"] = userItem(item);
+			} else if (type == ReleaseByFriendPoint) {
+				if (p.FriendPoint < num) {
+					throw new ApiError(ApiError.BadRequest, "Not enough friend points.");
+				}
+				p.FriendPoint -= num;
+				res["userStatus"] = new JsonObject { ["friendPoint"] = p.FriendPoint };
+			} else {
+				throw new ApiError(ApiError.BadRequest, "Episode " + scenarioId + " opens by play.");
+			}
+			p.ReleasedScenarios.Add(scenarioId);
+			return res;
 		}
 	}
 }
