@@ -112,24 +112,11 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => UnityEngine.Object.FindObjectOfType<T>() == null, 600));
 		}
 
-		// What the present box gives (a card, an item), as a present's receipt gives it (present/result).
-		static ResPresentResult Receive(int type, long id, long num)
-		{
-			long presentId = Game.Server.State.AddPresent(Me, type, id, num, "test").Id;
-			ResPresentResult res = null;
-			var request = ApiClient.Instance.MakeRequest<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }),
-				new StringParam<long>("latestUserPresentId", 0), new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
-			request.OnSuccess += r => res = r;
-			SceneManager.Instance.StartCoroutine(request.Connect());
-			Assert.True(Host.Player.StepUntil(() => res != null, 600));
-			Copier.CopyProperty(res.userStatus, Player.Instance.UserStatus);
-			return res;
-		}
 
 		// A card in no unit.
 		static UserCard GiveCard(long cardId)
 		{
-			ResPresentResult res = Receive(1, cardId, 1);
+			ResPresentResult res = Game.Receive(1, cardId, 1);
 			Player.Instance.AddCards(res.userCardList);
 			Player.Instance.AddCardPotentials(res.userCardPotential);
 			return Player.Instance.UserCardList.Single(c => c.userCardId == res.userCardList[0].userCardId);
@@ -443,7 +430,7 @@ namespace Tests
 		{
 			Game.Start();
 			OnMyPage();
-			Player.Instance.AddItems(Receive(2, 22, 5).userItemList);
+			Player.Instance.AddItems(Game.Receive(2, 22, 5).userItemList);
 			long held = Me.Items.Single(i => i.ItemId == 22).Num;
 			// The card to raise, the newest: the list's first nodes show it, whatever cards the player drew before.
 			GiveCard(2);

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Donuts.Network;
+using NetworkModel;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -62,6 +64,20 @@ namespace Tests
 			T manager = null;
 			Host.Player.StepUntil(() => (manager = UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(m => !before.Contains(m))) != null && manager.DidFinishLoad, 600);
 			return manager;
+		}
+
+		// What the present box gives (a card, an item), as a present's receipt gives it (present/result).
+		public static ResPresentResult Receive(int type, long id, long num)
+		{
+			long presentId = Server.State.AddPresent(Server.State.Find(ApiClient.Instance.UserId), type, id, num, "test").Id;
+			ResPresentResult res = null;
+			var request = ApiClient.Instance.MakeRequest<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }),
+				new StringParam<long>("latestUserPresentId", 0), new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
+			request.OnSuccess += r => res = r;
+			SceneManager.Instance.StartCoroutine(request.Connect());
+			Assert.True(Host.Player.StepUntil(() => res != null, 600));
+			Copier.CopyProperty(res.userStatus, global::Player.Instance.UserStatus);
+			return res;
 		}
 	}
 }

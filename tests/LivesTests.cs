@@ -162,19 +162,6 @@ namespace Tests
 			return string.Concat(UnityEngine.Object.FindObjectsOfType<ImageString>().First(i => i.name == name).Images.Where(i => i.gameObject.activeSelf).Select(i => i.sprite.name.Split('_')[2]));
 		}
 
-		// What the present box gives (an item, coins), as a present's receipt gives it (present/result).
-		static void Receive(int type, long id, long num)
-		{
-			long presentId = Game.Server.State.AddPresent(Me, type, id, num, "test").Id;
-			ResPresentResult res = null;
-			var request = ApiClient.Instance.MakeRequest<ResPresentResult>(new ListParam<long>("userPresentId", new[] { presentId }),
-				new StringParam<long>("latestUserPresentId", 0), new StringParam<long>("latestInterimUserPresentId", 0), new StringParam<long>("sceneType", 0));
-			request.OnSuccess += r => res = r;
-			SceneManager.Instance.StartCoroutine(request.Connect());
-			Assert.True(Host.Player.StepUntil(() => res != null, 600));
-			Copier.CopyProperty(res.userStatus, global::Player.Instance.UserStatus);
-			global::Player.Instance.AddItems(res.userItemList);
-		}
 
 		// The live select offers a banner a live the server holds, each leading to its screen, and the idle list.
 		[Fact]
@@ -429,7 +416,7 @@ namespace Tests
 			Assert.Contains("synchroGaugeRate: 40", Host.Player.Texts());
 			// A try drink (the event items' shop sells it) held: the CP gauge's button lists it, and its use (nnlive/item)
 			// fills the CP.
-			Receive(2, 511, 1);
+			global::Player.Instance.AddItems(Game.Receive(2, 511, 1).userItemList);
 			Tap("eventCpButton");
 			Assert.True(Host.Player.StepUntil(() => Shown("useButton") && Interactable("useButton"), 300));
 			Host.Player.Step();
@@ -440,7 +427,7 @@ namespace Tests
 			Assert.Equal(0, global::Player.Instance.GetItemNum(511));
 			// In max mode (a full gauge) the synchro gauge's extension (its button, wired by the prefab) takes its 50 coins
 			// (nnlive/extend) and extends it by half an hour.
-			Receive(9, 0, 50);
+			Game.Receive(9, 0, 50);
 			long coins = Me.Coins, end;
 			lock (Game.Server.State)
 			{
