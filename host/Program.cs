@@ -42,6 +42,7 @@ namespace Host
 			var apiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
 			using (var server = string.IsNullOrEmpty(apiUrl) ? GameServer.Server.Start() : null)
 			{
+				standIn = server;
 				apiUrl = server?.Url ?? apiUrl;
 				Console.WriteLine((server != null ? "game server stand-in at " : "game server at ") + apiUrl + ", game data in " + dataRoot);
 				Player.Start(apiUrl, dataRoot);
@@ -72,6 +73,9 @@ namespace Host
 			return 0;
 		}
 
+		// The host's own server stand-in (null: the one GAME_API_URL names).
+		static GameServer.Server standIn;
+
 		static void run(string[] words)
 		{
 			switch (words[0])
@@ -93,8 +97,15 @@ namespace Host
 				case "web": Console.WriteLine(Player.CloseWebView() ? "closed the web view" : "no web view"); Player.Step(30); break;
 				case "objects": Player.Objects(words.Length > 1 ? words[1] : string.Empty).ForEach(Console.WriteLine); break;
 				case "scene": Console.WriteLine("scene: " + Player.CurrentScene); break;
+				// Time going by on the server (the host's own stand-in): its clock moves on by the seconds given.
+				case "wait" when standIn != null:
+					var clock = standIn.Now;
+					long seconds = long.Parse(words[1]);
+					standIn.Now = () => clock() + seconds;
+					Console.WriteLine("the server's clock moved on " + seconds + " s");
+					break;
 				case "quit": break;
-				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, press NAME, release NAME, drag NAME DX DY, objects [PREFIX], touch left|right [SECONDS], web close, step [N], texts, buttons, scene, quit"); break;
+				default: Console.WriteLine("commands: load SCENE [PARAMETER VALUES...], tap [NAME], send [OBJECT] METHOD, type NAME TEXT, press NAME, release NAME, drag NAME DX DY, objects [PREFIX], touch left|right [SECONDS], web close, wait SECONDS, step [N], texts, buttons, scene, quit"); break;
 			}
 		}
 	}

@@ -68,6 +68,8 @@ namespace Host
 			// One a frame of its end-frame tables (BackCardEndFrames, ShowEndFrames).
 			{ "ScoutCaravanManager.backCards", 5 },
 			{ "ScoutCaravanManager.shows", 2 },
+			// A prize's holdings panel: one a RewardType value (to Random, 15).
+			{ "PrizeNodeCommonData.possessionsPanels", 16 },
 
 			// Lives and live battles
 			// Song select's difficulty tabs: one a Difficulty (none to panic).
@@ -119,6 +121,9 @@ namespace Host
 			{ "OptionItemSimpleButtons.buttons", 2 },
 			{ "FriendTopManager TabListMenu.nodeBaseList", 1 },
 			{ "FriendMenuNode.settings", 3 },
+			// The event's team rankings: a panel a team; the event end's panels, its character and rank, then the teams.
+			{ "JackTeamRankingPanel.panels", 3 },
+			{ "JackEventEndAnimation.panels", 2 },
 
 		};
 
@@ -133,6 +138,8 @@ namespace Host
 			// Title, tutorial, account, login bonus, MyPage, SNS, download
 			// The download screen's characters (the tutorial's pick): one the master knows.
 			{ "DownloadCharaPanel Data.CharacterId", 1 },
+			// What MyPage's coin popup's free coin list says empty.
+			{ "CoinLimitListManager ListManagerBase.warningMessageId", MessageID.NoFreeCoinWarning },
 
 			// Story map, battles, user battles, episodes
 			// A battle number's first digit, whose end calls back once every digit has been shown (a frame each), plays on.
@@ -377,6 +384,8 @@ namespace Host
 			"ScoutCaravanManager.shows", "ScoutCaravanManager.backCards", "ScoutCaravanManager.cards", "ScoutCaravanManager.star",
 			"SeventhAuditionManager.silver", "SeventhAuditionManager.gold", "SeventhAuditionManager.platinum",
 			"SeventhAuditionAnimation.onceAnimes", "SeventhAuditionAnimation.lights", "SeventhAuditionAnimation.cards",
+			// The gacha pickers' carousel node that each choice copies.
+			"ConditionalGachaManagerBase.nodeBase",
 
 			// Lives and live battles
 			// The note pool hands out inactive copies of the note template.
@@ -413,6 +422,12 @@ namespace Host
 			"IngMailListManager LayoutGroupListManager.nodeBase", "IngMailListManager.menuNodeBase",
 
 			// Event map, friends, player info, options, credits
+			// The battle gimmick menu's item that each gimmick copies.
+			"JackBattleGimmickButtonGroup.itemNodeBase",
+			// The round end's and the event end's next button (shown when their clips end), the event end's panels (shown
+			// in turn) and its rank (the one that fits).
+			"JackRoundEndAnimation.tapToNext", "JackEventEndAnimation.tapToNext", "JackEventEndAnimation.panels",
+			"JackEventEndAnimation.rankImage", "JackEventEndAnimation.rankContainer", "JackEventEndAnimation.outRanking",
 
 		};
 
@@ -463,6 +478,13 @@ namespace Host
 			// Shops, coin purchase, prize shop, gacha
 			{ "GachaResultManager TabListMenu.nodeBaseList", "GachaMenuNode" },
 			{ "EventBoxGachaResultManager TabListMenu.nodeBaseList", "GachaMenuNode" },
+			// A gacha tab's conditional buttons, one a ConditionalGachaInfo.conditionType: a card picked, a scout picked.
+			{ "GachaMenuNode.conditionalButtons", "GachaSelectCardButton GachaSelectGachaButton" },
+			// The pickers that those buttons load.
+			{ "GachaSelectCard ConditionalGachaManagerBase", "GachaSelectCardManager" },
+			{ "GachaSelectGacha ConditionalGachaManagerBase", "GachaSelectGachaManager" },
+			{ "GachaSelectCardManager ConditionalGachaManagerBase.nodeBase", "GachaSelectCardCarouselNode" },
+			{ "GachaSelectGachaManager ConditionalGachaManagerBase.nodeBase", "GachaSelectGachaCarouselNode" },
 			// "Class.field.targetGraphic": the graphic that a blank button of that field shows.
 			{ "GachaLikeSceneBase.banner.targetGraphic", "UnityEngine.UI.RawImage" },
 
@@ -481,6 +503,8 @@ namespace Host
 			// Character raising, private lessons, missions
 
 			// Event map, friends, player info, options, credits
+			// The event end's team ranking shows the totals alone (no round's points before and won).
+			{ "JackEventEndAnimation TeamPanel.PrevPoint", "" },
 			// A friend list outside the friend tab (the search's, the profile's) sits in no FriendManager.
 			{ "FriendScrollList FriendManager", "" },
 			// One panel an OptionCategory, in its order.
@@ -535,6 +559,8 @@ namespace Host
 			{ "GachaManager NewReturner.myPageButton", "GachaManager.mypageButton" },
 			{ "EventGachaManager NewReturner.myPageButton", "EventGachaManager.mypageButton" },
 			{ "GachaResultManager NewReturner.myPageButton", "GachaResultManager.mypageButton" },
+			// The gacha bonus box's icons line up in one part of the popup.
+			{ "GachaBonusItemIcon.parent", "" },
 
 			// Lives and live battles
 			// The notes' container that the note template plays its animations from.
@@ -746,6 +772,11 @@ namespace Host
 			{
 				var names = name.Split(' ');
 				return name.Length == 0 ? null : game.GetType(names[Math.Max(index, 0) % names.Length], true);
+			}
+			// A prefab loaded by its name: the class that the table names for it ("GachaSelectGacha ConditionalGachaManagerBase").
+			if (field == null && at.transform.parent == null && classes.TryGetValue(at.name + " " + plain(type), out name))
+			{
+				return game.GetType(name, true);
 			}
 			// A lookup: the class that the table names for the asked one below a component of a class ("PresentListManager
 			// ListNode"; "" where written content holds none there).

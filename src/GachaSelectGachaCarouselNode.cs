@@ -57,7 +57,7 @@ public class GachaSelectGachaCarouselNode : ConditionalGachaCarouselNodeBase
 			if(isPickuped)
 			{
 				var isOpen = gacha.releaseType == (long)GachaReleaseType.Open;
-				var actionButton = isOpen ? releaseButton : decideButton;
+				var actionButton = isOpen ? decideButton : releaseButton;
 				actionButton.RemoveTapSE();
 				actionButton.onClick.Invoke();
 				actionButton.AddTapSE();

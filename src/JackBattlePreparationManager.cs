@@ -91,12 +91,15 @@ public partial class JackBattlePreparationManager : JackSceneBase
     /// <summary>
     /// Sends the battle against the prepared opponent: the server keeps the user opponent from the
     /// preparation (or the last change), a boss is named by its party (the chosen difficulty).
-    /// useBoost spends one boost on the battle.
+    /// useBoost spends one boost on the battle; the gimmicks picked (0: none) are paid for with money
+    /// and raise the unit's attack and HP.
     /// </summary>
     private void startBattleConnection<T>(bool useBoost) where T : ResJackBattleUserResult
     {
         var elements = new System.Collections.Generic.List<Donuts.Network.IParamElement> {
-            new Donuts.Network.StringParam<bool>("useBoost", useBoost)
+            new Donuts.Network.StringParam<bool>("useBoost", useBoost),
+            new Donuts.Network.StringParam<long>("atkGimmickId", gimmickButton.AtkGimmickId),
+            new Donuts.Network.StringParam<long>("hpGimmickId", gimmickButton.HpGimmickId)
         };
         if (!param.IsUser)
         {

@@ -617,6 +617,7 @@ public enum MessageID
 	JackSiteStatusHome,
 	VoiceDeleteConfirm2,
 	VoiceDownloadConfirm2,
+	NoFreeCoinWarning,
 	/// <summary>
 	/// None is pinned at 100000, well clear of the implicit range, so it stays fixed however many
 	/// ids come before it.

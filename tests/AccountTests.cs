@@ -238,6 +238,13 @@ namespace Tests
 			Assert.True(tap("buttons[14]"));
 			Assert.True(Host.Player.StepUntil(() => shows("/ " + Game.Server.State.UpdateInfoPages), 300));
 
+			// The coin popup's detail lists when the free coins held run out (coin/free/list).
+			me.FreeCoins = Math.Max(1, me.FreeCoins);
+			myPage();
+			Assert.True(tap("coinButton"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("DetailButton"), 300) && tap("DetailButton"));
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.StartsWith("limitText: ")), 300));
+
 			myPage();
 			Assert.True(tap("menu"));
 			Assert.True(tap("buttons[15]"));

@@ -392,6 +392,14 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => text("userName", 1) == rival + "-1", 300));
 			Assert.True(me.Money < money);
 
+			// The gimmicks (m_jack_battle_gimmick): an attack one and an HP one picked, paid for at the battle.
+			Assert.True(Host.Player.PopupsSettled() && Host.Player.Tap("gimmickButton"));
+			Assert.True(Host.Player.StepUntil(() => text("cost") == "0", 300) && Host.Player.PopupsSettled() && Host.Player.Tap("atkGroup/itemNodeBase(Clone)"));
+			Assert.True(Host.Player.Tap("hpGroup/itemNodeBase(Clone)") && text("cost") == "2000");
+			Assert.True(Host.Player.Tap("JackBattleGimmickMenuManager/okButton"));
+			Assert.True(Host.Player.StepUntil(() => text("atkUpText") == "10%" && text("hpUpText") == "10%", 300));
+			money = me.Money;
+
 			long points = me.JackEventPoint, boost = me.JackBoost;
 			// The battle button, shown again once the new rival's panel has come in.
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("battleButton").Contains("battleButton area/battleButton"), 300));
@@ -411,10 +419,35 @@ namespace Tests
 			Assert.Equal(res.battle.result.winOrLose == 1, Game.Server.State.Jack.Sites[res.siteId].Now == me.JackTeamId);
 			Assert.Equal(res.straightWins.ToString(), text("straightWins"));
 			Assert.True(res.battle.result.reward.rewardExp > 0);
+			Assert.Equal(money - 2000 + res.battle.result.reward.rewardMoney, me.Money);
 			Assert.True(Host.Player.Tap("tapToNextButton"));
 			Assert.True(Host.Player.Tap("tapToNextButton"));
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.JackMap, 600));
 			Assert.True(Host.Player.StepUntil(() => text("boostPointText") == me.JackBoost.ToString("D2") + "/03", 300));
+
+			// The first round's time over, JackTop shows its team ranking (the points each team won in it); at the event's
+			// end the last round's, then the event end's.
+			var clock = Game.Server.Now;
+			try
+			{
+				long at = jack.RoundEnd(1) + 1;
+				Game.Server.Now = () => at;
+				Game.Load<JackTopManager>(Scene.JackTop);
+				Assert.True(Host.Player.StepUntil(() => text("title") == "1st" && text("Point") == jack.RoundScores[0].Values.Max().ToString(), 600));
+				Assert.True(Host.Player.Send("RoundEnd(Clone)", "ShowTapToNext"));
+				at = jack.EndTime + 1;
+				Game.Load<JackTopManager>(Scene.JackTop);
+				Assert.True(Host.Player.StepUntil(() => text("title") == "3rd", 600) && Host.Player.Send("RoundEnd(Clone)", "ShowTapToNext") && Host.Player.Tap("tapToNext"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("OK"), 300) && Host.Player.PopupsSettled() && Host.Player.Tap("OK"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("screenButton"), 600) && Host.Player.Tap("screenButton"));
+				Assert.True(Host.Player.StepUntil(() => text("characterNameText") == CharacterMaster.GetByPK(me.JackCharacterId).CharacterName, 600));
+			}
+			finally
+			{
+				Game.Server.Now = clock;
+				Game.Server.State.Jack = new GameServer.JackEventState();
+				me.JackRoundShown = 0;
+			}
 		}
 	}
 }

@@ -220,6 +220,17 @@ namespace Tests
 			Assert.Equal(drinks + 1, player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("pointText: 10"), 300));
 			tap("CanvasButton");
+
+			// The lucky bag (a random prize, its third row) lists what it may give (randomreward/main); its trade gives one.
+			long money = player.Money, friendPoints = player.FriendPoint;
+			drinks = player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num);
+			Assert.True(Host.Player.PopupsSettled() && Host.Player.Tap("2/tradeButton"));
+			see(message(MessageID.PrizeShopRandomDescription), new RewardData((long)RewardType.FriendPoint, 0, 0).Name);
+			Assert.True(Host.Player.PopupsSettled() && Host.Player.Tap("OK"));
+			see(MessageManager.GetMessage(MessageID.PrizeShopTradeConfirm, "Lucky Bag"));
+			tapUntil("CanvasButton", message(MessageID.PrizeShopRandomResult));
+			Assert.Equal(9, player.SeventhPoint);
+			Assert.True(player.Money == money + 3000 || player.FriendPoint == friendPoints + 300 || player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num) == drinks + 2);
 		}
 
 		// The draw's last card hovers until its end (`send finish` stands for it); then GachaResult loads.
@@ -253,6 +264,8 @@ namespace Tests
 			coins(100);
 			int cards = player.Cards.Count;
 			long points = player.SeventhPoint;
+			long bonusDraws;
+			player.GachaBonusDraws.TryGetValue(2, out bonusDraws);
 			Game.Load<GachaManager>(Scene.Gacha, new GachaLoadParameter(1));
 			// Ten draws cost more than the coins held: the coin shortage popup, closed by a tap beside it.
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("buttonBase(Clone)"), 300) && Host.Player.Tap("buttonBase(Clone)#2") && Host.Player.StepUntil(() => shows(message(MessageID.GachaErrorCoinShortage)), 300));
@@ -267,17 +280,22 @@ namespace Tests
 			Assert.IsType<GachaResultManager>(finishDraw());
 			see("Audition x1");
 			Assert.Equal(1, resultCards());
-			// A rare card's share popup comes first; then the seventh points the draw gave.
+			// A rare card's share popup comes first; then the audition's bonus box, its next step stamped (that step's
+			// reward in a popup over it); then the seventh points the draw gave.
 			Action closePopups = () => {
-				string gained = MessageManager.GetMessage(MessageID.SeventhPointGet, 1);
-				Assert.True(Host.Player.StepUntil(() => shows(gained) || shows(message(MessageID.ButtonLabelOK)), 300));
-				if (!shows(gained)) {
-					tapUntil("CanvasButton", gained, message(MessageID.ButtonLabelOK));
+				string gained = MessageManager.GetMessage(MessageID.SeventhPointGet, 1), box = "Audition Bonus Box";
+				Assert.True(Host.Player.StepUntil(() => shows(box) || shows(message(MessageID.ButtonLabelOK)), 300));
+				if (!shows(box)) {
+					tapUntil("CanvasButton", box, message(MessageID.ButtonLabelOK));
 				}
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Objects("okButton").Count(o => o.EndsWith("/okButton")) == 2 && Host.Player.PopupsSettled(), 300));
+				Assert.True(Host.Player.Tap("okButton#2"));
+				tapUntil("okButton", gained, box);
 				tap("CloseButton");
 			};
 			closePopups();
 			Assert.Equal(points + 1, player.SeventhPoint);
+			Assert.Equal(bonusDraws + 1, player.GachaBonusDraws[2]);
 
 			tapUntil("repurchaseButton", "Audition x1");
 			tapUntil("buttonBase(Clone)", message(MessageID.GachaWarning));
@@ -291,6 +309,46 @@ namespace Tests
 			tapTo<CoinPurchaseManager>("CanvasButton");
 			tapTo<GachaResultManager>("backButton");
 			see("Audition x1");
+		}
+
+		// The character scout tab: its banner's caution opens the character scouts (gacha/charalimited/main); the key held
+		// opens one (gacha/charalimited/release) and the picker's decide gives the tab its draws, of that character's cards.
+		[Fact]
+		public void CharacterScoutOpensWithItsKeyAndDrawsItsCharacter()
+		{
+			coins(40);
+			player.CharaGachaOpenUntil.Clear();
+			player.Items.RemoveAll(i => i.ItemId == 701);
+			// The key, received from the present box (the shop's ticket category sells it).
+			long present = Game.Server.State.AddPresent(player, (int)RewardType.Item, 701, 1, "test").Id;
+			ResPresentResult got = null;
+			var request = Donuts.Network.ApiClient.Instance.MakeRequest<ResPresentResult>(new Donuts.Network.ListParam<long>("userPresentId", new[] { present }),
+				new Donuts.Network.StringParam<long>("latestUserPresentId", 0), new Donuts.Network.StringParam<long>("latestInterimUserPresentId", 0), new Donuts.Network.StringParam<long>("sceneType", 0));
+			request.OnSuccess += r => got = r;
+			SceneManager.Instance.StartCoroutine(request.Connect());
+			Assert.True(Host.Player.StepUntil(() => got != null, 600));
+			Player.Instance.AddItems(got.userItemList);
+			Game.Load<GachaManager>(Scene.Gacha, new GachaLoadParameter(2));
+			tapUntil("banner", "Pick a character's scout first (open it with the character's key).");
+			see("OK");
+			Assert.True(Host.Player.PopupsSettled() && Host.Player.Tap("OK"));
+			see("Aoi Scout Key");
+			tapUntil("releaseButton", message(MessageID.ButtonLabelYes));
+			tapUntil("CanvasButton", message(MessageID.GachaReleaseResult));
+			Assert.Equal(0, player.Items.Single(i => i.ItemId == 701).Num);
+			// The result's OK once the confirmation has gone.
+			Assert.True(Host.Player.PopupsSettled());
+			tap("CanvasButton");
+			Assert.True(Host.Player.PopupsSettled() && Host.Player.Tap("GachaSelectGacha(Clone)/decideButton"));
+			see("Aoi Scout x1");
+			tapUntil("buttonBase(Clone)", message(MessageID.GachaWarning));
+			int cards = player.Cards.Count;
+			tap("CanvasButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SeventhAudition, 600));
+			Assert.Equal(0, player.Coins);
+			Assert.Equal(1, Game.Server.Master.CharacterOf(player.Cards.Skip(cards).Single().CardId));
+			finishDraw();
+			see("Aoi Scout x1");
 		}
 
 		// MyPage's gacha button: the friend point scout; its banner draws ten, played by ScoutCaravan, then

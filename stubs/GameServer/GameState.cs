@@ -18,6 +18,9 @@ namespace GameServer
 		public long Exp;
 		public long Money;
 		public long FreeCoins;
+		// The free coins above by the time they were got (unix seconds) -> how many of them are left: each lot lasts
+		// the free coin term (Handlers.Shops.cs), the oldest is spent first.
+		public readonly SortedDictionary<long, long> FreeCoinLots = new SortedDictionary<long, long>();
 		public long PaidCoins;
 		public long FriendPoint;
 		public long SeventhPoint;
@@ -25,6 +28,10 @@ namespace GameServer
 		public long EventPoint;
 		public readonly List<int> EventBoxTaken = new List<int>();
 		public long EventBoxLoop;
+		// Draws of each gacha with a bonus box (gacha id -> draws): they stamp its boxes' steps.
+		public readonly Dictionary<long, long> GachaBonusDraws = new Dictionary<long, long>();
+		// The character-limited scouts opened with their key item: key item id -> when the scout closes again (unix seconds).
+		public readonly Dictionary<long, long> CharaGachaOpenUntil = new Dictionary<long, long>();
 		// The next-number live event (Handlers.Lives.cs): its CP, the live points that pay for its new song and the
 		// event points its lives earned; the live battles' event points.
 		public long NextNumberCp = 5, LivePoint, NextNumberEventPoint, LiveBattleEventPoint;
@@ -48,6 +55,8 @@ namespace GameServer
 		public string Comment = string.Empty;
 		// The team event (jack/*): the team and character chosen (0: not entered), its points and boosts.
 		public long JackTeamId, JackCharacterId, JackEventPoint, JackStraightWins, JackWins, JackLosses, JackBoost = 3, JackSiteId, JackChanges;
+		// The last round whose end the player has been shown (the event's rounds over when the player entered count as shown).
+		public long JackRoundShown;
 		// When the boosts last came back (unix seconds; one comes back each recovery second, as stamina does).
 		public long JackBoostTime;
 		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.

@@ -16,8 +16,16 @@ namespace GameServer
 		// site id -> (team holding it now, team that held it before the last change).
 		public readonly Dictionary<long, (long Now, long Prev)> Sites = new Dictionary<long, (long, long)>();
 		public readonly Dictionary<long, long> BossPoints = new Dictionary<long, long>();
+		// The rounds over so far, each team's score at each one's end (team id -> score): RoundId is the next.
+		public readonly List<Dictionary<long, long>> RoundScores = new List<Dictionary<long, long>>();
 
 		public bool Begun { get { return EndTime != 0; } }
+
+		// The battles' time is split evenly into the rounds: when round (1 to MaxRoundId) ends; the last ends the event.
+		public long RoundEnd(long round)
+		{
+			return BattleStartTime + round * (EndTime - BattleStartTime) / MaxRoundId;
+		}
 
 		// The event starts with its battles under way and runs for a week; the boss site is open for the first hour.
 		// (Set the times back or forth to see entry time or the end.)
@@ -381,10 +389,36 @@ namespace GameServer
 
 		JackEventState jack()
 		{
-			if (!state.Jack.Begun) {
-				state.Jack.Begin(now, jackSites());
+			JackEventState e = state.Jack;
+			if (!e.Begun) {
+				e.Begin(now, jackSites());
 			}
-			return state.Jack;
+			// The rounds over since the last look: each team's score at its end is kept (nothing scores without this
+			// look first), and the next round is under way.
+			while (e.RoundScores.Count < e.MaxRoundId && now >= e.RoundEnd(e.RoundScores.Count + 1)) {
+				e.RoundScores.Add(jackTeams().ToDictionary(t => t, jackScore));
+			}
+			e.RoundId = Math.Min(e.MaxRoundId, e.RoundScores.Count + 1);
+			return e;
+		}
+
+		// The round end's ranking (roundEndAnimation of jack/top and jack/map), shown once to each player entered: the
+		// last round over, each team's score at its start and at its end.
+		JsonObject jackRoundEnd(PlayerState p)
+		{
+			JackEventState e = jack();
+			int ended = e.RoundScores.Count;
+			if (p.JackTeamId == 0 || ended == 0 || p.JackRoundShown >= ended) {
+				return null;
+			}
+			p.JackRoundShown = ended;
+			var before = ended > 1 ? e.RoundScores[ended - 2] : null;
+			return new JsonObject {
+				["roundId"] = ended,
+				["teamInfoList"] = new JsonArray(e.RoundScores[ended - 1].Select(t => (JsonNode)new JsonObject {
+					["teamId"] = t.Key, ["prevScore"] = before == null ? 0 : before[t.Key], ["nowScore"] = t.Value,
+				}).ToArray()),
+			};
 		}
 
 		// A team may attack a site it holds or one next to a site it holds, unless the site and every neighbour are
@@ -443,6 +477,7 @@ namespace GameServer
 				["pickupTeamId"] = pickup,
 			};
 			if (p.JackTeamId != 0) {
+				res["roundEndAnimation"] = jackRoundEnd(p);
 				res["jackUserStatus"] = new JsonObject {
 					["teamInfo"] = new JsonObject { ["teamId"] = p.JackTeamId, ["characterId"] = p.JackCharacterId },
 					["numEventPoint"] = p.JackEventPoint,
@@ -480,6 +515,7 @@ namespace GameServer
 			}
 			p.JackTeamId = teamId;
 			p.JackCharacterId = characterId;
+			p.JackRoundShown = jack().RoundScores.Count;
 			return new JsonObject();
 		}
 
@@ -498,7 +534,7 @@ namespace GameServer
 			info["bossStartTime"] = e.BossStartTime;
 			info["bossEndTime"] = e.BossEndTime;
 			info["mapUpdateTime"] = now + 3600 - now % 3600;
-			info["roundEndTime"] = e.EndTime;
+			info["roundEndTime"] = e.RoundEnd(e.RoundId);
 			info["messageInfo"] = new JsonObject { ["fileName"] = string.Empty, ["text"] = "Round " + e.RoundId + ": take the sites next to yours.", ["time"] = 5 };
 			return new JsonObject {
 				["siteInfoList"] = new JsonArray(e.Sites.Select(s => (JsonNode)new JsonObject {
@@ -512,6 +548,7 @@ namespace GameServer
 				["boost"] = jackBoost(p),
 				["eventInfo"] = info,
 				["teamId"] = p.JackTeamId,
+				["roundEndAnimation"] = jackRoundEnd(p),
 			};
 		}
 
@@ -644,6 +681,27 @@ namespace GameServer
 			return new JsonObject { ["userItem"] = userItem(item), ["boost"] = jackBoost(p) };
 		}
 
+		// JackBattleGimmickMaster.EffectType: a gimmick that raises attack, or HP.
+		const long JackGimmickAtk = 1, JackGimmickHp = 2;
+
+		// A battle gimmick picked (m_jack_battle_gimmick, of the effect type asked; 0: none): its price in money and the
+		// percent it raises.
+		(long Money, long Percent) jackGimmick(long gimmickId, long effectType)
+		{
+			if (gimmickId == 0) {
+				return (0, 0);
+			}
+			(long, long)? found = null;
+			if (server.Master != null) {
+				server.Master.query("SELECT use_money, effect_value FROM m_jack_battle_gimmick WHERE gimmick_id = $id AND effect_type = $type",
+					x => found = (x.GetInt64(0), x.GetInt64(1)), ("$id", gimmickId), ("$type", effectType));
+			}
+			if (found == null) {
+				throw new ApiError(ApiError.BadRequest, "No gimmick " + gimmickId + " of that kind.");
+			}
+			return found.Value;
+		}
+
 		// jack/battle/{user,boss}/result: the battle on the site prepared last. It takes stamina; the main unit's total
 		// power against the rival's decides it; a win takes the site (a user battle) or scores boss points, and a boost
 		// doubles the points gained.
@@ -660,6 +718,12 @@ namespace GameServer
 			if (p.Stamina < useCharisma) {
 				throw new ApiError(ApiError.BadRequest, "Not enough stamina.");
 			}
+			var atkGimmick = jackGimmick(r.GetLong("atkGimmickId"), JackGimmickAtk);
+			var hpGimmick = jackGimmick(r.GetLong("hpGimmickId"), JackGimmickHp);
+			if (p.Money < atkGimmick.Money + hpGimmick.Money) {
+				throw new ApiError(ApiError.BadRequest, "Not enough money for the gimmicks.");
+			}
+			p.Money -= atkGimmick.Money + hpGimmick.Money;
 			normalizeJackBoost(p);
 			bool useBoost = r.Get("useBoost") == "true" && p.JackBoost > 0;
 			p.Stamina -= useCharisma;
@@ -669,9 +733,11 @@ namespace GameServer
 			int strength = boss ? 1 + (int)Math.Clamp(r.GetLong("bossPartyId", 1), 1, bossDifficulties.Length) : JackRivalStrength;
 			JsonObject enemy = jackEnemyUnit(siteId, boss ? 0 : e.Sites[siteId].Now, strength, boss ? 0 : p.JackChanges);
 			// Fought out as the story's battles are: the main unit against the rival's one card.
+			// The gimmicks raise the unit's HP and each team's attack by their percent.
 			var mine = mainUnitCards(p);
+			long myHp = mine.Sum(c => c.Card.Hp) * (100 + hpGimmick.Percent) / 100;
 			long enemyCard = (long)enemy["cardId"];
-			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(),
+			var fought = fight(myHp, mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk) * (100 + atkGimmick.Percent) / 100).ToList(),
 				(long)enemy["hp"], new List<long> { (long)enemy["atk"] });
 			bool win = fought.Won;
 			long gained = (win ? e.PointWin : e.PointLose) * (useBoost ? 2 : 1);
@@ -695,7 +761,7 @@ namespace GameServer
 			JsonObject result = battleResult(p, win, 0);
 			result["userStatus"]["winNum"] = p.JackWins;
 			result["userStatus"]["loseNum"] = p.JackLosses;
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
+			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), myHp, mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
 			var enemyUnit = battleUnit(new[] { (1, 1, enemyCard) }, (long)enemy["hp"], cardType(enemyCard));
 			return new JsonObject {
 				["siteId"] = siteId,

@@ -32,6 +32,13 @@ namespace GameServer
 			public long Category;
 			public bool EventBox;
 			public DrawOption[] Options;
+			// The bonus box (none: null): a reward a step, stamped one a draw, and the reward for the whole box.
+			public (int Type, long Id, long Num)[] BonusSteps;
+			public (int Type, long Id, long Num) BonusComplete;
+			// The character-limited scouts (their condition: one of them picked): the menu's entry (no character, no
+			// draws), and each scout its picker lists, drawing CharacterId's cards once opened with its key (ReleaseItemId).
+			public bool CharaLimited;
+			public long CharacterId, ReleaseItemId;
 		}
 
 		static readonly Random drawRandom = new Random();
@@ -69,11 +76,31 @@ namespace GameServer
 				new DrawOption { Id = 202, Name = "Audition x10", Payment = PayCoin, Price = 500, Count = 10 },
 				// The audition ticket (the client's default ticket, Ticket26) that a coin gacha's tab counts.
 				new DrawOption { Id = 203, Name = "Audition Ticket x1", Payment = PayTicket, Price = 1, Count = 1, TicketItemId = 26 },
-			} },
+			}, BonusSteps = new[] {
+				(RewardItem, 1L, 1L), (RewardMoney, 0L, 1000L), (RewardFriendPoint, 0L, 100L), (RewardItem, 1L, 1L), (RewardMoney, 0L, 2000L),
+			}, BonusComplete = (RewardItem, 26, 1) },
 			new GachaOffer { Id = 3, Name = "Event Box", Category = 3, EventBox = true, Options = new[] {
 				new DrawOption { Id = 301, Name = "Event Box x1", Payment = PayEventPoint, Price = 100, Count = 1 },
 			} },
+			new GachaOffer { Id = 4, Name = "Character Scout", Category = 4, CharaLimited = true, Options = new DrawOption[0] },
 		};
+
+		// The character-limited scouts (gacha/charalimited/main): the character's cards, for coins, once opened with
+		// the character's key (m_item) for CharaGachaOpenSecond.
+		static readonly GachaOffer[] charaGachas = {
+			new GachaOffer { Id = 41, Name = "Aoi Scout", Category = 4, CharaLimited = true, CharacterId = 1, ReleaseItemId = 701, Options = new[] {
+				new DrawOption { Id = 411, Name = "Aoi Scout x1", Payment = PayCoin, Price = 40, Count = 1 },
+				new DrawOption { Id = 412, Name = "Aoi Scout x10", Payment = PayCoin, Price = 400, Count = 10 },
+			} },
+			new GachaOffer { Id = 42, Name = "Mika Scout", Category = 4, CharaLimited = true, CharacterId = 2, ReleaseItemId = 702, Options = new[] {
+				new DrawOption { Id = 421, Name = "Mika Scout x1", Payment = PayCoin, Price = 40, Count = 1 },
+				new DrawOption { Id = 422, Name = "Mika Scout x10", Payment = PayCoin, Price = 400, Count = 10 },
+			} },
+		};
+		const long CharaGachaOpenSecond = 86400;
+		// ConditionalGachaInfo of the character-limited scouts: its id, and its type (the GachaMenuNode's conditional
+		// button that asks for it: 1, the scout picker, GachaSelectGachaButton).
+		const long CharaGachaCondition = 1, ConditionSelectGacha = 1;
 
 		// The coin products the store sells (SaleCoin): id, store product id, coins, price.
 		static readonly (long Id, string ProductId, long Coins, long Price)[] saleCoins = {
@@ -86,14 +113,18 @@ namespace GameServer
 		{
 			Table["shop/main2"] = shopMain;
 			Table["shop/coin/main"] = coinMain;
+			Table["coin/free/list"] = freeCoinList;
 			Table["payment/result"] = paymentResult;
 			Table["shop/result2"] = shopResult;
 			Table["item/result"] = itemUse;
 			Table["prizeshop/main"] = prizeShopMain;
 			Table["prizeshop/result"] = prizeShopResult;
+			Table["randomreward/main"] = randomRewardMain;
 			Table["gacha/main"] = gachaMain;
 			Table["gacha/result"] = gachaResult;
 			Table["gacha/reset"] = gachaReset;
+			Table["gacha/charalimited/main"] = charaGachaMain;
+			Table["gacha/charalimited/release"] = charaGachaRelease;
 		}
 
 		// shop/main2 (ResShopMain): the normal shop's master items (m_shop_item) by category, each with its quantity
@@ -177,9 +208,57 @@ namespace GameServer
 			return new JsonObject { ["userStatus"] = coinStatus(p) };
 		}
 
-		static JsonObject coinStatus(PlayerState p)
+		JsonObject coinStatus(PlayerState p)
 		{
 			return new JsonObject { ["coin"] = p.Coins, ["coinDetail"] = coinDetail(p) };
+		}
+
+		// Free coins last this long from the time they were got (paid coins don't run out).
+		const long FreeCoinTerm = 180 * 86400;
+
+		// The free coins by lot (PlayerState.FreeCoinLots) brought up to date: free coins got since the last count (held
+		// above the lots) are a lot got now, those spent come out of the oldest lots, and a lot whose term is over is
+		// taken from the free coins held.
+		void normalizeFreeCoins(PlayerState p)
+		{
+			long counted = p.FreeCoinLots.Values.Sum();
+			if (p.FreeCoins > counted) {
+				long lot;
+				p.FreeCoinLots.TryGetValue(now, out lot);
+				p.FreeCoinLots[now] = lot + p.FreeCoins - counted;
+			}
+			for (long spent = counted - p.FreeCoins; spent > 0 && p.FreeCoinLots.Count > 0;) {
+				var oldest = p.FreeCoinLots.First();
+				long taken = Math.Min(spent, oldest.Value);
+				spent -= taken;
+				if (taken == oldest.Value) {
+					p.FreeCoinLots.Remove(oldest.Key);
+				} else {
+					p.FreeCoinLots[oldest.Key] = oldest.Value - taken;
+				}
+			}
+			foreach (var lot in p.FreeCoinLots.Where(l => l.Key + FreeCoinTerm <= now).ToList()) {
+				p.FreeCoins -= Math.Min(p.FreeCoins, lot.Value);
+				p.FreeCoinLots.Remove(lot.Key);
+			}
+		}
+
+		// When the free coins held run out, lot by lot, oldest first: at each lot's end the free coins drop to the coins
+		// of the later lots (the game's limitTime and limitCoin).
+		List<(long Coin, long Time)> freeCoinLimits(PlayerState p)
+		{
+			normalizeFreeCoins(p);
+			var lots = p.FreeCoinLots.ToList();
+			return lots.Select((l, i) => (lots.Skip(i + 1).Sum(x => x.Value), l.Key + FreeCoinTerm)).ToList();
+		}
+
+		// coin/free/list (ResFreeCoinDetail): the free coins' limits, MyPage's coin popup's list.
+		JsonObject freeCoinList(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			return new JsonObject {
+				["freeCoinLimitList"] = new JsonArray(freeCoinLimits(p).Select(l => (JsonNode)new JsonObject { ["limitCoin"] = l.Coin, ["limitTime"] = l.Time }).ToArray()),
+			};
 		}
 
 		// shop/result2 (ResShopResult): buys the shop sale saleItemId (a m_shop_item_detail) with coins (free ones
@@ -192,6 +271,7 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No shop item " + r.GetLong("saleItemId") + ".");
 			}
 			var s = sale.Value;
+			normalizeFreeCoins(p);
 			if (s.PriceType == PayCoin) {
 				if (p.Coins < s.Price) {
 					throw new ApiError(ApiError.BadRequest, "Not enough coins.");
@@ -300,6 +380,11 @@ namespace GameServer
 			if (supply >= 0 && supply < num) {
 				throw new ApiError(ApiError.BadRequest, "This prize is sold out.");
 			}
+			// A random prize gives, a trade, one of its table's contents, drawn evenly.
+			var contents = prize.Type == RewardRandom ? server.Master.RandomRewards(prize.Id) : null;
+			if (contents != null && contents.Count == 0) {
+				throw new ApiError(ApiError.ServerError, "Random reward table " + prize.Id + " is empty.");
+			}
 			long cost = prize.Price * num;
 			if (prize.Category == RewardSeventhPoint && p.SeventhPoint >= cost) {
 				p.SeventhPoint -= cost;
@@ -311,28 +396,18 @@ namespace GameServer
 			long traded;
 			p.PrizeTrades.TryGetValue(prizeId, out traded);
 			p.PrizeTrades[prizeId] = traded + num;
-			long count = prize.Num * num;
 			var newCards = new List<CardState>();
 			bool toPresentBox = false;
-			switch (prize.Type) {
-			case RewardCard:
-				if (p.Cards.Count + count > p.MaxCardNum) {
-					state.AddPresent(p, RewardCard, prize.Id, count, "Prize shop");
-					toPresentBox = true;
-				} else {
-					for (long i = 0; i < count; i++) {
-						newCards.Add(state.AddCard(p, prize.Id, cardStats(prize.Id)));
-					}
+			JsonArray random = null;
+			if (contents != null) {
+				random = new JsonArray();
+				for (long i = 0; i < num; i++) {
+					var got = contents[drawRandom.Next(contents.Count)];
+					toPresentBox |= givePrize(p, got.Type, got.Id, got.Num, newCards);
+					random.Add(new JsonObject { ["rewardType"] = got.Type, ["rewardId"] = got.Id, ["rewardNum"] = got.Num, ["isSell"] = false });
 				}
-				break;
-			case RewardItem: state.AddItem(p, prize.Id, count); break;
-			case RewardMoney: p.Money += count; break;
-			case RewardFriendPoint: p.FriendPoint += count; break;
-			case RewardSeventhCoin: p.FreeCoins += count; break;
-			default:
-				state.AddPresent(p, (int)prize.Type, prize.Id, count, "Prize shop");
-				toPresentBox = true;
-				break;
+			} else {
+				toPresentBox = givePrize(p, prize.Type, prize.Id, prize.Num * num, newCards);
 			}
 			return new JsonObject {
 				["levelUpFlg"] = false,
@@ -349,10 +424,51 @@ namespace GameServer
 				},
 				["userCardList"] = new JsonArray(newCards.Select(userCard).ToArray()),
 				["userCardPotential"] = new JsonArray(),
-				["userItemList"] = new JsonArray(p.Items.Where(i => prize.Type == RewardItem && i.ItemId == prize.Id).Select(userItem).ToArray()),
+				["userItemList"] = new JsonArray(p.Items.Where(i => (prize.Type == RewardItem && i.ItemId == prize.Id)
+					|| (random != null && random.Any(x => (long)x["rewardType"] == RewardItem && (long)x["rewardId"] == i.ItemId))).Select(userItem).ToArray()),
 				["userOrnamentList"] = new JsonArray(),
 				["isPresentBox"] = toPresentBox,
 				["prizeCategoryList"] = prizeCategories(p, prize.Category),
+				["randomReward"] = random,
+			};
+		}
+
+		// RewardType.Random: a prize whose id names a random reward table.
+		const long RewardRandom = 15;
+
+		// Gives count of a prize (reward type, id): cards go to the present box when the card box lacks room, as does what
+		// the player can't hold at once. True when something went to the present box.
+		bool givePrize(PlayerState p, long type, long id, long count, List<CardState> newCards, string from = "Prize shop")
+		{
+			switch (type) {
+			case RewardCard:
+				if (p.Cards.Count + count > p.MaxCardNum) {
+					state.AddPresent(p, RewardCard, id, count, from);
+					return true;
+				}
+				for (long i = 0; i < count; i++) {
+					newCards.Add(state.AddCard(p, id, cardStats(id)));
+				}
+				return false;
+			case RewardItem: state.AddItem(p, id, count); return false;
+			case RewardMoney: p.Money += count; return false;
+			case RewardFriendPoint: p.FriendPoint += count; return false;
+			case RewardSeventhCoin: p.FreeCoins += count; return false;
+			default:
+				state.AddPresent(p, (int)type, id, count, from);
+				return true;
+			}
+		}
+
+		// randomreward/main (ResRandomRewardMain): what the random reward table rewardTableId may give.
+		JsonObject randomRewardMain(ApiRequest r)
+		{
+			authenticate(r, r.Pid);
+			var contents = server.Master == null ? new List<(long Type, long Id, long Num)>() : server.Master.RandomRewards(r.GetLong("rewardTableId"));
+			return new JsonObject {
+				["rewardList"] = new JsonArray(contents.Select(c => (JsonNode)new JsonObject {
+					["rewardType"] = c.Type, ["rewardId"] = c.Id, ["rewardNum"] = c.Num, ["isSell"] = false,
+				}).ToArray()),
 			};
 		}
 
@@ -373,7 +489,8 @@ namespace GameServer
 		JsonObject gachaJson(GachaOffer g, PlayerState p)
 		{
 			var o = new JsonObject {
-				["description"] = g.Name + ": draw " + string.Join(" or ", g.Options.Select(d => d.Count)) + ".",
+				["description"] = g.Options.Length == 0 ? g.Name + ": the cards of the character whose scout is picked."
+					: g.Name + ": draw " + string.Join(" or ", g.Options.Select(d => d.Count)) + ".",
 				// The event box's page of its contents (the box panel holds the button that opens it).
 				["url"] = g.EventBox ? server.Url + "/gacha/box" : string.Empty,
 				["category"] = g.Category,
@@ -397,6 +514,21 @@ namespace GameServer
 					["available"] = true,
 				}).ToArray()),
 			};
+			if (g.CharaLimited) {
+				o["conditionalGachaInfo"] = new JsonObject {
+					["conditionId"] = CharaGachaCondition, ["conditionType"] = ConditionSelectGacha, ["cardIds"] = new JsonArray(),
+					["caution"] = "Pick a character's scout first (open it with the character's key).",
+				};
+			}
+			if (g.ReleaseItemId != 0) {
+				long until;
+				p.CharaGachaOpenUntil.TryGetValue(g.ReleaseItemId, out until);
+				o["releaseType"] = (long)charaGachaRelease(p, g);
+				o["releaseItemId"] = g.ReleaseItemId;
+				o["releaseItemNum"] = 1;
+				o["releaseItemFileName"] = "item_" + g.ReleaseItemId.ToString("0000") + ".jpg";
+				o["endTime"] = until;
+			}
 			if (g.EventBox) {
 				o["eventBoxDetail"] = new JsonObject {
 					["boxNum"] = p.EventBoxTaken.Count,
@@ -436,7 +568,7 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			long optionId = r.GetLong("gachaId");
-			GachaOffer g = gachas.FirstOrDefault(x => x.Options.Any(d => d.Id == optionId));
+			GachaOffer g = gachas.Concat(charaGachas).FirstOrDefault(x => x.Options.Any(d => d.Id == optionId));
 			if (g == null) {
 				throw new ApiError(ApiError.BadRequest, "No gacha " + optionId + ".");
 			}
@@ -445,13 +577,17 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "The draw does not match gacha " + optionId + ".");
 			}
 			bool tutorial = tutorialDraw(p, g);
+			normalizeFreeCoins(p);
 			if (!tutorial && balance(p, option) < option.Price) {
 				throw new ApiError(ApiError.BadRequest, "Not enough to pay for this draw.");
 			}
 			if (p.Cards.Count + option.Count > p.MaxCardNum && !g.EventBox) {
 				throw new ApiError(ApiError.BadRequest, "The card box is full.");
 			}
-			List<long> pool = server.Master == null ? new List<long>() : server.Master.DrawableCardIds();
+			if (g.ReleaseItemId != 0 && charaGachaRelease(p, g) != GachaReleaseType.Open) {
+				throw new ApiError(ApiError.BadRequest, g.Name + " is not open.");
+			}
+			List<long> pool = server.Master == null ? new List<long>() : server.Master.DrawableCardIds(g.CharacterId);
 			if (pool.Count == 0) {
 				throw new ApiError(ApiError.ServerError, "No cards to draw.");
 			}
@@ -504,6 +640,8 @@ namespace GameServer
 			if (option.Payment == PayCoin || option.Payment == PayPaidCoin) {
 				p.SeventhPoint += SeventhPointPerCoinCard * option.Count;
 			}
+			JsonArray bonusGot = null;
+			JsonObject bonusBox = g.BonusSteps == null ? null : stampBonusBox(p, g, out bonusGot);
 			var res = new JsonObject {
 				["cautionMessage"] = null,
 				["userStatus"] = new JsonObject {
@@ -521,10 +659,14 @@ namespace GameServer
 				["getCardList"] = got,
 				["userCardList"] = new JsonArray(newCards.Select(userCard).ToArray()),
 				["userCardPotential"] = new JsonArray(),
-				["userItemList"] = g.EventBox ? new JsonArray(p.Items.Select(userItem).ToArray()) : new JsonArray(),
+				["userItemList"] = g.EventBox || bonusBox != null ? new JsonArray(p.Items.Select(userItem).ToArray()) : new JsonArray(),
 				["userOrnamentList"] = new JsonArray(),
 				["popupMessage"] = string.Empty,
 			};
+			if (bonusBox != null) {
+				res["bonusBoxInfo"] = new JsonArray(bonusBox);
+				res["getItemList"] = bonusGot;
+			}
 			if (g.EventBox) {
 				res["getItemList"] = items;
 				if (resetTarget != null) {
@@ -537,6 +679,75 @@ namespace GameServer
 				}
 			}
 			return res;
+		}
+
+		// A draw of a gacha with a bonus box stamps the box's next step and gives its reward (the last step the box's reward
+		// too; the next draw starts a new box). Answers the box as it now stands (BonusBoxInfo: stepNum the box's number)
+		// and, in got, the rewards given (the popups after the box).
+		JsonObject stampBonusBox(PlayerState p, GachaOffer g, out JsonArray got)
+		{
+			long draws;
+			p.GachaBonusDraws.TryGetValue(g.Id, out draws);
+			p.GachaBonusDraws[g.Id] = ++draws;
+			int size = g.BonusSteps.Length;
+			int stamped = (int)((draws - 1) % size) + 1;
+			bool complete = stamped == size;
+			got = new JsonArray();
+			var list = new JsonArray();
+			for (int i = 0; i <= size; i++) {
+				var reward = i < size ? g.BonusSteps[i] : g.BonusComplete;
+				bool isNew = i < size ? i == stamped - 1 : complete;
+				Func<JsonObject> item = () => new JsonObject {
+					["itemType"] = reward.Type, ["itemId"] = reward.Id, ["itemNum"] = reward.Num,
+					["type"] = i < size ? (long)GachaBonusItemType.Normal : (long)GachaBonusItemType.Bonus,
+					["isGet"] = i < size ? i < stamped : complete, ["isNew"] = isNew,
+					["title"] = g.Name + " Bonus",
+					["message"] = i < size ? "Step " + (i + 1) + " of " + size + " stamped." : "The box is complete.",
+				};
+				list.Add(item());
+				if (isNew) {
+					givePrize(p, reward.Type, reward.Id, reward.Num, new List<CardState>(), g.Name + " bonus box");
+					got.Add(item());
+				}
+			}
+			return new JsonObject { ["stepNum"] = (draws - 1) / size + 1, ["message"] = g.Name + " Bonus Box", ["bonusList"] = list };
+		}
+
+		// Where a character-limited scout stands for the player: open until its time, openable with its key held,
+		// closed once its time is over (no key held), not opened yet.
+		GachaReleaseType charaGachaRelease(PlayerState p, GachaOffer g)
+		{
+			long until;
+			bool opened = p.CharaGachaOpenUntil.TryGetValue(g.ReleaseItemId, out until);
+			if (opened && until > now) {
+				return GachaReleaseType.Open;
+			}
+			if (p.Items.Any(i => i.ItemId == g.ReleaseItemId && i.Num > 0)) {
+				return GachaReleaseType.Openable;
+			}
+			return opened ? GachaReleaseType.Closed : GachaReleaseType.Unopen;
+		}
+
+		// gacha/charalimited/main (ResGachaCharaLimited): the character-limited scouts and where each stands.
+		JsonObject charaGachaMain(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			return new JsonObject { ["gachaList"] = new JsonArray(charaGachas.Select(g => (JsonNode)gachaJson(g, p)).ToArray()) };
+		}
+
+		// gacha/charalimited/release (ResGachaCharaLimitedRelease): one key itemId opens its character's scout (one not
+		// open now) for CharaGachaOpenSecond.
+		JsonObject charaGachaRelease(ApiRequest r)
+		{
+			PlayerState p = authenticate(r, r.Pid);
+			GachaOffer g = charaGachas.FirstOrDefault(x => x.ReleaseItemId == r.GetLong("itemId"));
+			ItemState key = g == null ? null : p.Items.FirstOrDefault(i => i.ItemId == g.ReleaseItemId && i.Num > 0);
+			if (key == null || charaGachaRelease(p, g) == GachaReleaseType.Open) {
+				throw new ApiError(ApiError.BadRequest, "No scout to open with item " + r.GetLong("itemId") + ".");
+			}
+			key.Num--;
+			p.CharaGachaOpenUntil[g.ReleaseItemId] = now + CharaGachaOpenSecond;
+			return new JsonObject { ["endTime"] = p.CharaGachaOpenUntil[g.ReleaseItemId], ["userItem"] = userItem(key) };
 		}
 
 		// gacha/reset (ResGachaReset): starts the next event box early, once its featured reward is drawn.

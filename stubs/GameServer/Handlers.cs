@@ -402,9 +402,11 @@ namespace GameServer
 			};
 		}
 
-		static JsonObject coinDetail(PlayerState p)
+		// The free coins and the next time some of them run out (the coins left then); see freeCoinLimits.
+		JsonObject coinDetail(PlayerState p)
 		{
-			return new JsonObject { ["freeCoin"] = p.FreeCoins, ["nextLimitCoin"] = 0, ["nextLimitTime"] = 0 };
+			var next = freeCoinLimits(p).FirstOrDefault();
+			return new JsonObject { ["freeCoin"] = p.FreeCoins, ["nextLimitCoin"] = next.Coin, ["nextLimitTime"] = next.Time };
 		}
 
 		static JsonNode userCard(CardState c)

@@ -7,11 +7,13 @@ namespace GameServer
 {
 	public partial class MasterStore
 	{
-		// Master card ids a draw may give: every card not deleted and not material-only (role 0).
-		public List<long> DrawableCardIds()
+		// Master card ids a draw may give: every card not deleted and not material-only (role 0); of one character only
+		// when characterId is not 0.
+		public List<long> DrawableCardIds(long characterId = 0)
 		{
 			var ids = new List<long>();
-			query("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 ORDER BY card_id", r => ids.Add(r.GetInt64(0)));
+			query("SELECT card_id FROM m_card WHERE delete_flg = 0 AND role = 0 AND ($character = 0 OR character_id = $character) ORDER BY card_id",
+				r => ids.Add(r.GetInt64(0)), ("$character", characterId));
 			return ids;
 		}
 
@@ -48,6 +50,17 @@ namespace GameServer
 			query("SELECT s.item_id, s.price_type, d.price, d.sale_num FROM m_shop_item_detail d JOIN m_shop_item s ON s.shop_item_id = d.shop_item_id WHERE d.delete_flg = 0 AND s.delete_flg = 0 AND d.shop_item_detail_id = $id",
 				r => sale = (r.GetInt64(0), r.GetInt64(1), r.GetInt64(2), r.GetInt64(3)), ("$id", detailId));
 			return sale;
+		}
+
+		// The contents of the random reward table tableId (a random prize's prize id): the m_prizeshop_item rows of the
+		// points kind Random (category 15, which no prize shop lists) whose shop category is the table, as (reward type,
+		// id, number).
+		public List<(long Type, long Id, long Num)> RandomRewards(long tableId)
+		{
+			var list = new List<(long, long, long)>();
+			query("SELECT prize_type, prize_id, prize_num FROM m_prizeshop_item WHERE delete_flg = 0 AND category = 15 AND shop_category = $table ORDER BY priority, shop_prize_id",
+				r => list.Add((r.GetInt64(0), r.GetInt64(1), r.GetInt64(2))), ("$table", tableId));
+			return list;
 		}
 
 		// A prize (m_prizeshop_item): the points it costs (category), what it gives, its price and trade limit.

@@ -120,9 +120,10 @@ namespace UnityEngine
         // filled with placeholders: not in any scene, no callbacks until instantiated.
         public static Object Placeholder(string name, Type type)
         {
-            if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) return null;
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return null;
+            // An abstract component's prefab holds the class that the content names for it (none: no prefab).
             GameObject go = EnginePlayer.CreateRoot(name, type, asPrefab: true);
-            return type == typeof(GameObject) ? go : go.GetComponentOf(type);
+            return go == null ? null : type == typeof(GameObject) ? go : go.GetComponentOf(type);
         }
     }
 }
