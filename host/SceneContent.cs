@@ -29,6 +29,8 @@ namespace Host
 			{ "LessonTicketPopupManager.ticketNodes", 2 },
 			// "Object Type": blank parts that a lookup of many finds. Title's transfer popup: the code and the password.
 			{ "Inherit InputFieldEvent", 2 },
+			// MyPage's information popup: a row a news (the server sends four at most) and its "see more".
+			{ "NewInformationPopup Button", 5 },
 
 			// Story map, battles, user battles, episodes
 			// One a MapType value (Auto 0 to Legend 4).

@@ -238,12 +238,29 @@ namespace Tests
 			Assert.True(tap("buttons[14]"));
 			Assert.True(Host.Player.StepUntil(() => shows("/ " + Game.Server.State.UpdateInfoPages), 300));
 
-			// The coin popup's detail lists when the free coins held run out (coin/free/list).
-			me.FreeCoins = Math.Max(1, me.FreeCoins);
+			// The coin popup's detail lists when the free coins held run out (coin/free/list): a free coin received, as the
+			// client knows the coins from the answers that carry them.
+			Game.Receive(9, 0, 1);
 			myPage();
 			Assert.True(tap("coinButton"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("DetailButton"), 300) && tap("DetailButton"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.StartsWith("limitText: ")), 300));
+
+			// The information popup lists what came for the player (mypage/information): a friend request, by its sender.
+			var sender = Game.Server.State.CreatePlayer(Donuts.Common.Utility.GetUnixTime(), new long[0], id => (0, 0));
+			sender.Name = "Sender";
+			var request = Game.Server.State.Friends.Request(sender.Id, me.Id);
+			try
+			{
+				myPage();
+				Assert.True(tap("info"));
+				Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("Text: " + MessageManager.GetMessage(MessageID.NewInformation02, "Sender")), 300));
+			}
+			finally
+			{
+				Game.Server.State.Friends.Requests.Remove(request);
+				Game.Server.State.RemovePlayer(sender);
+			}
 
 			myPage();
 			Assert.True(tap("menu"));

@@ -70,6 +70,8 @@ namespace GameServer
 		public long JackRoundShown;
 		// When the boosts last came back (unix seconds; one comes back each recovery second, as stamina does).
 		public long JackBoostTime;
+		// When MyPage's information popup was last opened (unix seconds): the comments and battles since are its news.
+		public long InformationSeenTime;
 		// A device handover in progress (inheriting/first): the UUID the new device gets at inheriting/comp.
 		public long HandoverRequestId;
 		public string HandoverUuid;

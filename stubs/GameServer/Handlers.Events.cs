@@ -121,6 +121,7 @@ namespace GameServer
 			Table["greeting/result"] = greeting;
 			Table["greeting/history"] = greetingHistory;
 			Table["greeting/comment/delete"] = greetingDelete;
+			Table["mypage/information"] = newInformation;
 			Table["jack/top"] = jackTop;
 			Table["jack/characterselect"] = jackCharacterSelect;
 			Table["jack/map"] = jackMap;
@@ -369,6 +370,29 @@ namespace GameServer
 						["greetingDate"] = DateTimeOffset.FromUnixTimeSeconds(g.Time).ToLocalTime().ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture),
 					};
 				}).ToArray()),
+			};
+		}
+
+		// The news rows of MyPage's information popup (its prefab's buttons: one more stands for "see more").
+		const int InformationRows = 4;
+
+		// mypage/information (ResNewInformation): what came for the player: the friend requests waiting for its answer
+		// (NewInformationPopup.Type.FriendApproval), then the comments left on its profile (Greeting) and the user battles
+		// fought against it (Battle) since it last looked, newest first, each with the other player's name; past the
+		// popup's rows, seesMore.
+		JsonObject newInformation(ApiRequest r)
+		{
+			PlayerState me = authenticate(r, r.Pid);
+			var news = state.Friends.Requests.Where(q => q.To == me.Id).Select(q => (Type: NewInformationPopup.Type.FriendApproval, From: q.From, Time: long.MaxValue))
+				.Concat(state.Friends.Greetings.Where(g => g.To == me.Id && g.Time > me.InformationSeenTime).Select(g => (Type: NewInformationPopup.Type.Greeting, From: g.From, Time: g.Time)))
+				.Concat(me.BattleLog.Where(b => b.BattleType == 2 && b.Time > me.InformationSeenTime).Select(b => (Type: NewInformationPopup.Type.Battle, From: b.EnemyId, Time: b.Time)))
+				.OrderByDescending(x => x.Time).ToList();
+			me.InformationSeenTime = now;
+			return new JsonObject {
+				["informationList"] = new JsonArray(news.Take(InformationRows).Select(x => (JsonNode)new JsonObject {
+					["infoType"] = (long)x.Type, ["infoParam"] = state.Find(x.From)?.Name ?? string.Empty, ["url"] = string.Empty,
+				}).ToArray()),
+				["seesMore"] = news.Count > InformationRows,
 			};
 		}
 

@@ -243,7 +243,8 @@ namespace GameServer
 		}
 
 		// produce/special/result (ResSpecialLessonResult): baseUserCardId evolves with the material useUserCardId
-		// (used up) into the m_evolution card, starting again at level 1; the potential of its group comes with it.
+		// (used up) into the m_evolution card, starting again at level 1; the potential of its group comes with it where the
+		// player's other cards don't hold that group (the client adds it to those it has).
 		JsonObject specialLessonResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -264,9 +265,10 @@ namespace GameServer
 			baseCard.Atk = stats.Atk;
 			baseCard.New = !p.OwnedCardIds.Contains(resultCardId);
 			p.OwnedCardIds.Add(resultCardId);
+			JsonArray potential = userCardPotentials(p, new[] { baseCard });
 			return new JsonObject {
 				["userCard"] = lessonUserCard(baseCard),
-				["userCardPotential"] = userCardPotentials(p, new[] { baseCard }),
+				["userCardPotential"] = potential.Count > 0 ? potential[0].DeepClone() : null,
 				["userStatus"] = new JsonObject { ["money"] = p.Money, ["cardNum"] = p.Cards.Count },
 			};
 		}
