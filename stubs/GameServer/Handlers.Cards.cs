@@ -164,12 +164,7 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No more units.");
 			}
 			long price = Convert.ToInt64(row[0]);
-			if (p.Coins < price) {
-				throw new ApiError(ApiError.BadRequest, "Not enough coins.");
-			}
-			long free = Math.Min(p.FreeCoins, price);
-			p.FreeCoins -= free;
-			p.PaidCoins -= price - free;
+			spendCoins(p, price);
 			UnitState unit = state.AddUnit(p);
 			return new JsonObject { ["userStatus"] = coinStatus(p), ["userUnit"] = userUnit(unit) };
 		}

@@ -273,12 +273,7 @@ namespace GameServer
 			normalizeNextNumber(p);
 			if (p.MaxModeEndTime != 0) {
 				long price = masterRows("SELECT value FROM m_key_value WHERE key = $key", ("$key", ServerConstKey.NnliveExtendPrice.ToString())).Select(x => toLong(x[0])).FirstOrDefault();
-				if (p.Coins < price) {
-					throw new ApiError(ApiError.BadRequest, "Not enough coins.");
-				}
-				long free = Math.Min(p.FreeCoins, price);
-				p.FreeCoins -= free;
-				p.PaidCoins -= price - free;
+				spendCoins(p, price);
 				p.MaxModeEndTime += MaxModeSecond;
 				p.SynchroGauge = 0;
 			}
@@ -740,12 +735,7 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No live " + r.GetLong("playId") + " in play.");
 			}
 			long price = server.Master == null ? 0 : server.Master.Rows("SELECT value FROM m_key_value WHERE key = $key", ("$key", "LiveContinuePrice")).Select(row => Convert.ToInt64(row[0])).FirstOrDefault();
-			if (p.Coins < price) {
-				throw new ApiError(ApiError.BadRequest, "Not enough coins.");
-			}
-			long free = Math.Min(p.FreeCoins, price);
-			p.FreeCoins -= free;
-			p.PaidCoins -= price - free;
+			spendCoins(p, price);
 			return new JsonObject { ["userStatus"] = coinStatus(p) };
 		}
 
