@@ -146,7 +146,7 @@ namespace GameServer
 			var res = new JsonObject {
 				["userCard"] = userCard(card),
 				["userUnitList"] = new JsonArray(p.Units.Where(u => u.Slots.ContainsValue(card.UserCardId)).Select(userUnit).ToArray()),
-				["userStatus"] = new JsonObject { ["profileCardId"] = p.Cards.Where(c => c.CardId == p.ProfileCardId).Select(c => c.UserCardId).FirstOrDefault() },
+				["userStatus"] = new JsonObject { ["profileCardId"] = profileUserCardId(p) },
 			};
 			if (p.Versus.EventUnit.ContainsValue(card.UserCardId)) {
 				res["userEventUnitList"] = new JsonArray(eventUnit(p.Versus));

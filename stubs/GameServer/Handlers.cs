@@ -463,6 +463,13 @@ namespace GameServer
 			p.Presents.RemoveAll(x => x.ReceiveDeadline != 0 && x.ReceiveDeadline < t);
 		}
 
+		// The profile card as the client's status holds it (CardListData compares it with user card ids): the user card
+		// id of the player's card of the profile's master card.
+		static long profileUserCardId(PlayerState p)
+		{
+			return p.Cards.Where(c => c.CardId == p.ProfileCardId).Select(c => c.UserCardId).FirstOrDefault();
+		}
+
 		JsonObject userStatus(PlayerState p)
 		{
 			long maxFriend = server.Master == null ? 0 : server.Master.MaxFriendNum(p.Level);
@@ -486,7 +493,7 @@ namespace GameServer
 				["winNum"] = 0,
 				["loseNum"] = 0,
 				["maxFriendNum"] = maxFriend > 0 ? maxFriend : p.MaxFriendNum,
-				["profileCardId"] = p.ProfileCardId,
+				["profileCardId"] = profileUserCardId(p),
 				["charismaRecoveryTime"] = p.StaminaTime,
 				["raidRequestFlg"] = p.RaidRequest,
 				["privateLessonFlg"] = p.PrivateLesson,
