@@ -384,6 +384,8 @@ namespace Host
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's card selector shows its back button while it is open.
 			"UnitEditCardSelector.backButton",
+			// UnitEdit's combo list (with its empty list's warning), shown by its show button.
+			"UnitEditComboManager UnitComboManagerBase.manager",
 			// The type change's effect and its skip button, shown once the server has answered.
 			"TypeChangeManager.mainAnimation", "TypeChangeManager.frontButton",
 
