@@ -559,7 +559,7 @@ namespace Tests
 			// Its event points (at normal at least (20 + six Perfects) times 2) show as digit images ("4a_tex_N_30_bl") and add
 			// to the total.
 			Assert.True(Me.LiveBattleEventPoint - points >= 52);
-			Assert.Equal((Me.LiveBattleEventPoint - points).ToString(), string.Concat(UnityEngine.Object.FindObjectsOfType<ImageString>().First(i => i.name == "getEventPoint").Images.Where(i => i.gameObject.activeSelf).Select(i => i.sprite.name.Split('_')[2])));
+			Assert.Equal((Me.LiveBattleEventPoint - points).ToString(), Digits("getEventPoint"));
 			Assert.Equal(Me.Money, global::Player.Instance.UserStatus.money);
 			Assert.True(Host.Player.Send("OnTapNext"));
 			Assert.Equal(Scene.LiveBattleTop, SceneManager.Instance.LoadingScene);
