@@ -251,16 +251,10 @@ namespace GameServer
 		JsonObject nextNumberItem(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
-			long itemId = r.GetLong("itemId");
-			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
-			var master = masterRows("SELECT effect FROM m_item WHERE delete_flg = 0 AND item_category = $category AND effect_type = $type AND item_id = $id",
-				("$category", (long)ItemCategory.EventItem), ("$type", (long)ItemEffectType.TryPoint), ("$id", itemId)).FirstOrDefault();
-			if (item == null || master == null) {
-				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
-			}
+			var (item, effect) = heldEventItem(p, r.GetLong("itemId"), ItemEffectType.TryPoint);
 			item.Num--;
 			normalizeNextNumber(p);
-			p.NextNumberCp = Math.Min(NextNumberCpMax, p.NextNumberCp + NextNumberCpMax * toLong(master[0]) / 100);
+			p.NextNumberCp = Math.Min(NextNumberCpMax, p.NextNumberCp + NextNumberCpMax * effect / 100);
 			return new JsonObject { ["userEventStatus"] = nextNumberStatus(p), ["userItem"] = userItem(item) };
 		}
 

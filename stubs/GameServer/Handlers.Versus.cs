@@ -244,18 +244,12 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			VersusState v = recoverStars(p);
-			long itemId = r.GetLong("itemId");
-			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
-			var master = masterRows("SELECT effect FROM m_item WHERE delete_flg = 0 AND item_category = $category AND effect_type = $effect AND item_id = $id",
-				("$category", (long)ItemCategory.EventItem), ("$effect", (long)ItemEffectType.Holollium), ("$id", itemId)).FirstOrDefault();
-			if (item == null || master == null) {
-				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
-			}
+			var (item, effect) = heldEventItem(p, r.GetLong("itemId"), ItemEffectType.Holollium);
 			if (v.EventStar >= v.MaxEventStar) {
 				throw new ApiError(ApiError.BadRequest, "The stars are full.");
 			}
 			item.Num--;
-			v.EventStar = Math.Min(v.MaxEventStar, v.EventStar + toLong(master[0]));
+			v.EventStar = Math.Min(v.MaxEventStar, v.EventStar + effect);
 			if (v.EventStar >= v.MaxEventStar) {
 				v.EventStarTime = now;
 			}
@@ -600,13 +594,7 @@ namespace GameServer
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			VersusState v = recoverEventCp(p);
-			long itemId = r.GetLong("itemId");
-			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
-			var master = masterRows("SELECT effect_type FROM m_item WHERE delete_flg = 0 AND item_category = $category AND item_id = $id",
-				("$category", (long)ItemCategory.EventItem), ("$id", itemId)).FirstOrDefault();
-			if (item == null || master == null || toLong(master[0]) != (long)ItemEffectType.SpyConey) {
-				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
-			}
+			ItemState item = heldEventItem(p, r.GetLong("itemId"), ItemEffectType.SpyConey).Item;
 			TeamBattleState b = v.Battle;
 			if (b == null || b.Id != r.GetLong("battleId") || b.Finished) {
 				throw new ApiError(ApiError.BadRequest, "No battle " + r.GetLong("battleId") + " in progress.");

@@ -537,6 +537,19 @@ namespace GameServer
 			};
 		}
 
+		// A held event item (m_item: an event item of the effect type) that an event's item path uses up: the player's
+		// item and the master's effect; refused where the player holds none or the item is not of that kind.
+		(ItemState Item, long Effect) heldEventItem(PlayerState p, long itemId, ItemEffectType effectType)
+		{
+			ItemState item = p.Items.FirstOrDefault(i => i.ItemId == itemId && i.Num > 0);
+			var master = masterRows("SELECT effect FROM m_item WHERE delete_flg = 0 AND item_category = $category AND effect_type = $effect AND item_id = $id",
+				("$category", (long)ItemCategory.EventItem), ("$effect", (long)effectType), ("$id", itemId)).FirstOrDefault();
+			if (item == null || master == null) {
+				throw new ApiError(ApiError.BadRequest, "Item " + itemId + " cannot be used.");
+			}
+			return (item, toLong(master[0]));
+		}
+
 		static JsonNode userItem(ItemState i)
 		{
 			return new JsonObject { ["itemId"] = i.ItemId, ["itemNum"] = i.Num };
