@@ -153,6 +153,18 @@ namespace GameServer
 			if (v.SessionId == 0 || v.SessionId != r.GetLong("SessionId")) {
 				throw new ApiError(ApiError.BadRequest, "No match " + r.GetLong("SessionId") + ".");
 			}
+			// The star items used on the pre-live (itemIdList, with their counts by position) are spent and their stars
+			// added first, up to the maximum, as the panel counted them.
+			var itemIds = r.GetLongList("itemIdList");
+			var itemCounts = r.GetLongList("useNumRecoveryItemList");
+			for (int i = 0; i < itemIds.Count; i++) {
+				var (item, effect) = heldEventItem(p, itemIds[i], ItemEffectType.Holollium);
+				if (item.Num < itemCounts[i]) {
+					throw new ApiError(ApiError.BadRequest, "Item " + itemIds[i] + " is not held " + itemCounts[i] + " times.");
+				}
+				item.Num -= itemCounts[i];
+				v.EventStar = Math.Min(v.MaxEventStar, v.EventStar + effect * itemCounts[i]);
+			}
 			long stars = Math.Max(1, r.GetLong("useNumEventStar"));
 			if (stars > v.EventStar) {
 				throw new ApiError(ShortageError, "Not enough stars.");
