@@ -80,6 +80,8 @@ namespace Host
 			{ "SongSelectManager.difficultyButtons", 5 },
 			// The multi-panic song select's place buttons: one a place of the master (three seeded).
 			{ "SongSelectManager.placeButtons", 3 },
+			// The panic tune menu: a node a tune of the master (m_nnlive_panic: three seeded).
+			{ "SelectablePanicTuneMenu.nodes", 3 },
 			// A guest's group leaders: one a group.
 			{ "GuestListNode.icons", 3 },
 			// The result's judgement counts, Perfect to Miss.
@@ -303,6 +305,9 @@ namespace Host
 			{ "FriendCommentManager.listManager", "content" },
 			// A dormitory row's buy button sits on the cover of a dormitory not bought yet.
 			{ "DormitoryListNode.buyButton", "cover" },
+			// The next-number result's point rates sit on their bases (shown above a rate of 1).
+			{ "LiveStageResultNextNumber.livePointGetRate", "livePointGetRateBase" },
+			{ "LiveStageResultNextNumber.eventPointGetRate", "eventPointGetRateBase" },
 		};
 
 		public override string Holder(FieldInfo field, Component owner)
@@ -403,10 +408,14 @@ namespace Host
 			"SeventhAuditionAnimation.onceAnimes", "SeventhAuditionAnimation.lights", "SeventhAuditionAnimation.cards",
 			// The gacha pickers' carousel node that each choice copies.
 			"ConditionalGachaManagerBase.nodeBase",
+			// A prize's holdings panels: the one of its reward type is shown.
+			"PrizeNodeCommonData.possessionsPanels",
 
 			// Lives and live battles
 			// The note pool hands out inactive copies of the note template.
 			"LiveStageManager.noteBase",
+			// The live result's event part, shown in its phase.
+			"LiveStageResultManager.events",
 			// Shown when the code says: the ready prompt once both sides are in, a side's damage when the notes end.
 			"LiveBattlePreparationManager.readyPanel",
 			"LiveBattlePlayer.damageAnimation",
@@ -497,6 +506,8 @@ namespace Host
 			{ "EventBoxGachaResultManager TabListMenu.nodeBaseList", "GachaMenuNode" },
 			// A gacha tab's conditional buttons, one a ConditionalGachaInfo.conditionType: a card picked, a scout picked.
 			{ "GachaMenuNode.conditionalButtons", "GachaSelectCardButton GachaSelectGachaButton" },
+			// A prize's holdings panels: none for a random prize (RewardType.Random), whose panel the code skips.
+			{ "possessionsPanels[15] PrizeNodeCommonData.possessionsPanels", "" },
 			// The pickers that those buttons load.
 			{ "GachaSelectCard ConditionalGachaManagerBase", "GachaSelectCardManager" },
 			{ "GachaSelectGacha ConditionalGachaManagerBase", "GachaSelectGachaManager" },
@@ -506,6 +517,8 @@ namespace Host
 			{ "GachaLikeSceneBase.banner.targetGraphic", "UnityEngine.UI.RawImage" },
 
 			// Lives and live battles
+			// The live result's event parts, one a LiveStageResultManager.EventType (None's is never shown).
+			{ "LiveStageResultManager.events", "LiveStageResultPart LiveStageResultNextNumber LiveStageResultMultiPanic LiveStageResultCardLimited" },
 
 			// PvP and PerforMatch
 			// The team battle top's menu panels, a PanelType each.

@@ -140,25 +140,25 @@ namespace Tests
 		}
 
 		// The ready button spends the stars chosen and the waiting ends in the live, loaded for the match. A star short of
-		// the full count, a Holollium (S) (from the present box) used on the panel fills it, and every star is chosen:
+		// the full count, a Holollium (S) (from the present box) used on the panel fills it, and two stars are chosen:
 		// livepvp/start spends the item and counts its star.
 		static LiveStageLoadParameter toLive()
 		{
-			me.Versus.EventStar = me.Versus.MaxEventStar - 1;
+			long full = me.Versus.MaxEventStar;
+			me.Versus.EventStar = full - 1;
 			me.Versus.EventStarTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			Player.Instance.AddItems(Game.Receive(2, 37, 1).userItemList);
 			long held = me.Items.Where(i => i.ItemId == 37).Sum(i => i.Num);
 			toPreLive();
-			string last = "mePanel/hololliumButtons[" + (me.Versus.MaxEventStar - 1) + "]";
 			// A star button beyond those held takes no tap.
-			tap(last);
+			tap("mePanel/hololliumButtons[" + (full - 1) + "]");
 			Assert.Equal(1, UnityEngine.Object.FindObjectOfType<PvpPreLiveHololliumPanel>().UseStarNum);
 			tap("mePanel/chargeButton");
 			tap("miniButton");
-			tap(last);
+			tap("mePanel/hololliumButtons[1]");
 			tap("readyPanel/button");
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.LoadingScene == Scene.LiveStage, 600));
-			Assert.Equal(0, me.Versus.EventStar);
+			Assert.Equal(full - 2, me.Versus.EventStar);
 			Assert.Equal(held - 1, me.Items.Where(i => i.ItemId == 37).Sum(i => i.Num));
 			return (LiveStageLoadParameter)SceneManager.Instance.LoadParameter;
 		}

@@ -678,6 +678,14 @@ namespace GameServer
 			}
 			if (part == "multiPanicInfo" || part == "cardLimitedInfo") {
 				res[part]["score"] = play.Score;
+				// Their result shows the player's Ing standing too: the characters' Ing levels and points in all (a live
+				// gives none here).
+				var chars = ingCharacters(p);
+				res["ingStatus"] = new JsonObject { ["getLevel"] = 0, ["totalLevel"] = chars.Sum(c => c.IngLevel), ["getExp"] = 0, ["totalExp"] = chars.Sum(c => c.IngPoint) };
+			}
+			// The card-limited live earns no event points, so its part names no next reward.
+			if (part == "cardLimitedInfo") {
+				res[part]["nextRewardEventPoint"] = null;
 			}
 			// A next-number event live earns a live point (the new song's pay) and event points: a hundredth of the score
 			// and 10 for the live, times the rate it was paid at, both times max mode's rate when it is on; out of max mode
