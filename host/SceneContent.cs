@@ -380,6 +380,9 @@ namespace Host
 			"BreadCrumbsManager.crumbBase",
 			// The end phase's win and loss: the phase shows the one the battle ended with.
 			"BattleEndPhase.ssBattleEndWin", "BattleEndPhase.ssBattleEndLose",
+			// A battle side's type marks, combo cut-in, texts and effect and skill cut-ins: each shown when it plays.
+			"Battler.ssMatchType", "Battler.ssAdvantageType", "Battler.ssComboCutin", "Battler.ssComboText", "Battler.ssComboEffect",
+			"Battler.ssMemberSkillCutin", "Battler.ssLeaderSkillCutin", "Battler.memberSkillName",
 
 			// Idols, units, selling, library, items, presents
 			// UnitEdit's card selector shows its back button while it is open.

@@ -199,6 +199,9 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => field<BattlePhase>(battle, "currentPhase") is BattleTurnPhase, 600));
 			var result = battle.Battle.result;
 			Assert.Equal(BattleResultManager.WinOrLose.Win, (BattleResultManager.WinOrLose)result.winOrLose);
+			// The starter unit's Aoi and Mika make "Team One" (10% of its HP); a side's combos and marks count in the fight.
+			Assert.Equal(battle.Battle.playerUnit.baseHp / 10, battle.Battle.combo.playerComboList.Single(c => c.comboId == 1).effectHp);
+			Assert.Equal(battle.Battle.enemyUnit.baseHp + battle.Battle.combo.enemyComboList.Sum(c => c.effectHp) + battle.Battle.cardTypeEffect.enemyTypeEffectList.Sum(t => t.effectHp), battle.Battle.turn[0].beforeHp);
 			tapToTheEnd();
 			Assert.True(reaches(Scene.BattleResult));
 			Assert.True(shows("rewardExp: +" + result.reward.rewardExp));

@@ -779,11 +779,9 @@ namespace GameServer
 			JsonObject enemy = jackEnemyUnit(siteId, boss ? 0 : e.Sites[siteId].Now, strength, boss ? 0 : p.JackChanges);
 			// Fought out as the story's battles are: the main unit against the rival's one card.
 			// The gimmicks raise the unit's HP and each team's attack by their percent.
-			var mine = mainUnitCards(p);
-			long myHp = mine.Sum(c => c.Card.Hp) * (100 + hpGimmick.Percent) / 100;
-			long enemyCard = (long)enemy["cardId"];
-			var fought = fight(myHp, mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk) * (100 + atkGimmick.Percent) / 100).ToList(),
-				(long)enemy["hp"], new List<long> { (long)enemy["atk"] });
+			var player = mainUnitSide(p, 100 + hpGimmick.Percent, 100 + atkGimmick.Percent);
+			var rival = battleSide(new[] { (1, 1, (long)enemy["cardId"], (long)enemy["hp"], (long)enemy["atk"]) });
+			var fought = fight(player, rival);
 			bool win = fought.Won;
 			long gained = (win ? e.PointWin : e.PointLose) * (useBoost ? 2 : 1);
 			p.JackEventPoint += gained;
@@ -806,14 +804,12 @@ namespace GameServer
 			JsonObject result = battleResult(p, win, 0);
 			result["userStatus"]["winNum"] = p.JackWins;
 			result["userStatus"]["loseNum"] = p.JackLosses;
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), myHp, mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
-			var enemyUnit = battleUnit(new[] { (1, 1, enemyCard) }, (long)enemy["hp"], cardType(enemyCard));
 			return new JsonObject {
 				["siteId"] = siteId,
 				["straightWins"] = p.JackStraightWins,
 				["numEventPoint"] = p.JackEventPoint,
 				["getEventPoint"] = gained,
-				["battle"] = battle((string)enemy["name"], playerUnit, enemyUnit, fought.Turns, result),
+				["battle"] = battle((string)enemy["name"], player, rival, fought.Turns, result),
 				["teamId"] = p.JackTeamId,
 				["boost"] = jackBoost(p),
 			};

@@ -191,48 +191,147 @@ namespace GameServer
 			return list;
 		}
 
-		// A unit as the battle shows it: its three teams of three places each (card id 0: an empty place).
-		static JsonObject battleUnit(IEnumerable<(int Team, int Position, long CardId)> cards, long baseHp, long cardTypeId)
+		// A battle side: its cards in team and place order (team, place 1 to 3, master card id, HP, attack), their HP, the HP
+		// its combos and same-type marks add, its type, the combos and marks as the battle sends them, and its skills.
+		class BattleSide
+		{
+			public List<(int Team, int Position, long CardId, long Hp, long Atk)> Cards;
+			public long BaseHp, BonusHp, TypeId;
+			public JsonArray Combos = new JsonArray(), TypeEffects = new JsonArray();
+			// Skills by the side's turn (from 1): skillType (1 leader, 2 member), skill id, place in the turn's team,
+			// effect and effect_param of its master row.
+			public ILookup<int, (long Type, long Id, long Position, long Effect, long Param)> Skills;
+		}
+
+		// The same-type bonus (GroupLessonCalculatePanel.SameTypeBonus, 1.1): a card of its side's type gets 10% more HP.
+		long sameTypeHp(long cardId, long hp, long typeId)
+		{
+			return cardType(cardId) == typeId ? hp / 10 : 0;
+		}
+
+		// A side as the battle shows and fights it, from its cards; its type is its first card's. Combos by UnitEdit's rule
+		// (UnitComboManagerBase.UpdateData: the cards whose combo_ids hold the combo, card_num_1 to card_num_2 of them;
+		// effect 1 adds effect_param_1 % of the unit's HP), the same-type mark (effectType 1) on the cards of its type, the
+		// leader's skill (the first card's) on the side's first turn and each card's member skill on its team's
+		// trigger_turn-th turn. Positions of combos and marks count through the unit ((team - 1) * 3 + place).
+		BattleSide battleSide(IEnumerable<(int Team, int Position, long CardId, long Hp, long Atk)> cards)
+		{
+			var s = new BattleSide { Cards = cards.OrderBy(c => c.Team).ThenBy(c => c.Position).ToList() };
+			s.BaseHp = s.Cards.Sum(c => c.Hp);
+			s.TypeId = s.Cards.Count > 0 ? cardType(s.Cards[0].CardId) : 0;
+			var combos = s.Cards.SelectMany(c => masterRows("SELECT combo_ids FROM m_card WHERE card_id = $id", ("$id", c.CardId))
+				.SelectMany(r => Convert.ToString(r[0]).Split(',')).Where(id => id.Length > 0 && id != "0").Select(id => (Id: long.Parse(id), Card: c))).ToLookup(x => x.Id, x => x.Card);
+			foreach (var row in masterRows("SELECT combo_id, effect, effect_param_1, card_num_1, card_num_2 FROM m_combo WHERE delete_flg = 0 ORDER BY combo_id")) {
+				var members = combos[toLong(row[0])].ToList();
+				if (members.Count > 0 && members.Count >= toLong(row[3]) && members.Count <= toLong(row[4])) {
+					long hp = toLong(row[1]) == 1 ? s.BaseHp * toLong(row[2]) / 100 : 0;
+					s.BonusHp += hp;
+					s.Combos.Add(new JsonObject { ["comboId"] = toLong(row[0]), ["positionList"] = unitPositions(members), ["effectHp"] = hp });
+				}
+			}
+			var sameType = s.Cards.Where(c => sameTypeHp(c.CardId, c.Hp, s.TypeId) > 0).ToList();
+			if (sameType.Count > 0) {
+				long hp = sameType.Sum(c => sameTypeHp(c.CardId, c.Hp, s.TypeId));
+				s.BonusHp += hp;
+				s.TypeEffects.Add(new JsonObject { ["effectType"] = 1, ["positionList"] = unitPositions(sameType), ["effectHp"] = hp });
+			}
+			var teams = s.Cards.Select(c => c.Team).Distinct().ToList();
+			var skills = new List<(int Turn, (long, long, long, long, long) Skill)>();
+			foreach (var c in s.Cards.Take(1)) {
+				foreach (var row in masterRows("SELECT l.leader_skill_id, l.effect, l.effect_param FROM m_card c JOIN m_skill_leader l ON l.leader_skill_id = c.leader_skill_id WHERE c.card_id = $id", ("$id", c.CardId))) {
+					skills.Add((1, (1L, toLong(row[0]), c.Position, toLong(row[1]), toLong(row[2]))));
+				}
+			}
+			foreach (var c in s.Cards) {
+				foreach (var row in masterRows("SELECT m.member_skill_id, m.effect, m.effect_param, m.trigger_turn FROM m_card c JOIN m_skill_member m ON m.member_skill_id = c.member_skill_id WHERE c.card_id = $id", ("$id", c.CardId))) {
+					skills.Add(((int)(toLong(row[3]) - 1) * teams.Count + teams.IndexOf(c.Team) + 1, (2L, toLong(row[0]), c.Position, toLong(row[1]), toLong(row[2]))));
+				}
+			}
+			s.Skills = skills.ToLookup(x => x.Turn, x => x.Skill);
+			return s;
+		}
+
+		// The player's main unit as a side; the percentages raise each card's HP and attack (the team event's gimmicks).
+		BattleSide mainUnitSide(PlayerState p, long hpPercent = 100, long atkPercent = 100)
+		{
+			return battleSide(mainUnitCards(p).Select(c => (c.Team, c.Position, c.Card.CardId, c.Card.Hp * hpPercent / 100, c.Card.Atk * atkPercent / 100)));
+		}
+
+		// A boss party as a side: a card a team, each card's level-1 stats times num / den.
+		BattleSide bossSide(List<long> cards, long num, long den)
+		{
+			return battleSide(cards.Select((id, i) => (i + 1, 1, id, cardStats(id).Hp * num / den, cardStats(id).Atk * num / den)));
+		}
+
+		static JsonArray unitPositions(IEnumerable<(int Team, int Position, long CardId, long Hp, long Atk)> cards)
+		{
+			return new JsonArray(cards.Select(c => (JsonNode)((c.Team - 1) * 3 + c.Position)).ToArray());
+		}
+
+		// A unit as the battle shows it: its three teams of three places each (card id 0: an empty place), the cards' HP.
+		static JsonObject battleUnit(BattleSide side)
 		{
 			var teams = new JsonArray();
 			for (int team = 1; team <= 3; team++) {
 				teams.Add(new JsonObject {
 					["no"] = team,
 					["cardList"] = new JsonArray(Enumerable.Range(1, 3).Select(pos => (JsonNode)new JsonObject {
-						["cardId"] = cards.Where(c => c.Team == team && c.Position == pos).Select(c => c.CardId).FirstOrDefault(),
+						["cardId"] = side.Cards.Where(c => c.Team == team && c.Position == pos).Select(c => c.CardId).FirstOrDefault(),
 					}).ToArray()),
 				});
 			}
-			return new JsonObject { ["baseHp"] = baseHp, ["cardTypeId"] = cardTypeId, ["teamList"] = teams };
+			return new JsonObject { ["baseHp"] = side.BaseHp, ["cardTypeId"] = side.TypeId, ["teamList"] = teams };
 		}
 
-		// A battle fought out turn by turn: the sides strike in turn, team by team, each strike the team's attack, until
-		// one side's HP is gone (at most 30 turns; then the side with more HP left wins). Answers the turns and whether
-		// the player won.
-		static (JsonArray Turns, bool Won) fight(long playerHp, List<long> playerTeamAtk, long enemyHp, List<long> enemyTeamAtk)
+		// A battle fought out turn by turn: each side starts with its cards' HP and its combos' and marks' HP; the sides
+		// strike in turn, team by team, each strike the team's attack, until one side's HP is gone (at most 30 turns; then
+		// the side with more HP left wins). A side's skills come on its turns before the strike: effect 1 raises, as the
+		// rows say, a leader's the unit's HP and a member's the unit's attack from then on, by effect_param %. Answers the
+		// turns and whether the player won.
+		static (JsonArray Turns, bool Won) fight(BattleSide player, BattleSide enemy)
 		{
 			var turns = new JsonArray();
-			long[] hp = { playerHp, enemyHp };
-			var atk = new[] { playerTeamAtk.DefaultIfEmpty(0).ToList(), enemyTeamAtk.DefaultIfEmpty(0).ToList() };
+			var sides = new[] { player, enemy };
+			long[] hp = { player.BaseHp + player.BonusHp, enemy.BaseHp + enemy.BonusHp }, atkUp = { 0, 0 };
+			var atk = sides.Select(s => s.Cards.GroupBy(c => c.Team).Select(g => (Team: g.Key, Atk: g.Sum(c => c.Atk))).DefaultIfEmpty((1, 0)).ToList()).ToArray();
 			for (int turn = 1; turn <= 30 && hp[0] > 0 && hp[1] > 0; turn++) {
 				// attacker 1: the player, 2: the enemy; the side struck loses the damage.
-				int side = (turn - 1) % 2;
-				int team = ((turn - 1) / 2) % atk[side].Count;
-				long damage = Math.Max(1, atk[side][team]);
+				int side = (turn - 1) % 2, sideTurn = (turn + 1) / 2;
 				int target = 1 - side;
+				var team = atk[side][(sideTurn - 1) % atk[side].Count];
+				var effects = new JsonArray();
+				var activated = new JsonArray();
+				foreach (var skill in sides[side].Skills[sideTurn]) {
+					effects.Add(new JsonObject { ["skillType"] = skill.Type, ["skillId"] = skill.Id, ["position"] = skill.Position });
+					long volume = sides[side].BaseHp * skill.Param / 100;
+					if (skill.Effect == 1) {
+						hp[side] += skill.Type == 1 ? volume : 0;
+						atkUp[side] += skill.Type == 2 ? skill.Param : 0;
+					}
+					// Battler.ActivatedSkillType's effects (effect_param % of the unit's HP), counted on the HP the client
+					// shows them on: a heal (3) raises the attacker's, a damage (4) and a reflect (6) lower it, a heal
+					// when damaged (5) raises the side struck's; a weakening (8) moves none.
+					if (new long[] { 3, 4, 5, 6, 8 }.Contains(skill.Effect)) {
+						volume = skill.Effect == 8 ? 0 : volume;
+						hp[skill.Effect == 5 ? target : side] += skill.Effect == 4 || skill.Effect == 6 ? -volume : volume;
+						activated.Add(new JsonObject { ["skillType"] = skill.Type, ["skillId"] = skill.Id, ["position"] = skill.Position, ["effect"] = skill.Effect, ["effectVolume"] = volume });
+					}
+				}
+				long damage = Math.Max(1, team.Atk * (100 + atkUp[side]) / 100);
 				long before = hp[target];
 				hp[target] = Math.Max(0, before - damage);
 				turns.Add(new JsonObject {
 					["turnNum"] = turn,
-					["skillEffectList"] = new JsonArray(),
-					["skillActivatedList"] = new JsonArray(),
+					["skillEffectList"] = effects,
+					["skillActivatedList"] = activated,
 					["attacker"] = side + 1,
-					["team"] = team + 1,
+					["team"] = team.Team,
 					["damage"] = new JsonArray(damage),
 					["totalDamage"] = damage,
 					["beforeHp"] = before,
 					["afterHp"] = hp[target],
 				});
+				hp[side] = Math.Max(0, hp[side]);
 			}
 			return (turns, hp[1] <= 0 || (hp[0] > 0 && hp[0] >= hp[1]));
 		}
@@ -283,14 +382,14 @@ namespace GameServer
 			};
 		}
 
-		JsonObject battle(string bossName, JsonObject playerUnit, JsonObject enemyUnit, JsonArray turns, JsonObject result)
+		JsonObject battle(string bossName, BattleSide player, BattleSide enemy, JsonArray turns, JsonObject result)
 		{
 			return new JsonObject {
 				["bossName"] = bossName,
-				["playerUnit"] = playerUnit,
-				["enemyUnit"] = enemyUnit,
-				["combo"] = new JsonObject { ["playerComboList"] = new JsonArray(), ["enemyComboList"] = new JsonArray() },
-				["cardTypeEffect"] = new JsonObject { ["playerTypeEffectList"] = new JsonArray(), ["enemyTypeEffectList"] = new JsonArray() },
+				["playerUnit"] = battleUnit(player),
+				["enemyUnit"] = battleUnit(enemy),
+				["combo"] = new JsonObject { ["playerComboList"] = player.Combos, ["enemyComboList"] = enemy.Combos },
+				["cardTypeEffect"] = new JsonObject { ["playerTypeEffectList"] = player.TypeEffects, ["enemyTypeEffectList"] = enemy.TypeEffects },
 				["turn"] = turns,
 				["result"] = result,
 			};
@@ -304,27 +403,21 @@ namespace GameServer
 			var s = story(r.GetLong("storyId"));
 			checkReached(p, s.Id);
 			spendStamina(p, StoryBattleCost);
-			var mine = mainUnitCards(p);
-			var boss = bossCards(s.Id);
-			var bossStats = boss.Select(cardStats).ToList();
 			// The boss grows with the story: each card's stats times (1 + growth / 10).
-			double scale = 1 + bossGrowth(p, s.Id) / 10.0;
-			var enemyAtk = bossStats.Select(b => (long)(b.Atk * scale)).ToList();
-			long enemyHp = (long)(bossStats.Sum(b => b.Hp) * scale);
-			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(), enemyHp, enemyAtk);
+			var player = mainUnitSide(p);
+			var enemy = bossSide(bossCards(s.Id), 10 + bossGrowth(p, s.Id), 10);
+			var fought = fight(player, enemy);
 			bool firstClear = fought.Won && s.Id == nextStory(p);
 			if (fought.Won) {
 				clearStory(p, s.Id);
 			}
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
-			var enemyUnit = battleUnit(boss.Select((id, i) => (i + 1, 1, id)), enemyHp, boss.Count > 0 ? cardType(boss[0]) : 0);
 			var result = battleResult(p, fought.Won, 0);
 			if (fought.Won) {
 				giveStoryRewards(p, s.Id, result["rewardItemList"].AsArray());
 			}
 			return new JsonObject {
 				["scenarioId"] = firstClear ? s.After : 0,
-				["battle"] = battle("Rival Unit " + s.Id, playerUnit, enemyUnit, fought.Turns, result),
+				["battle"] = battle("Rival Unit " + s.Id, player, enemy, fought.Turns, result),
 			};
 		}
 
@@ -358,12 +451,10 @@ namespace GameServer
 			throw new ApiError(ApiError.BadRequest, "No legend " + legendId + ".");
 		}
 
-		// A legend boss's HP and attack: its cards' level-1 stats grown by half for each win over it.
-		(long Hp, List<long> Atk) legendStats(PlayerState p, (long Id, string Boss, List<long> Cards) l)
+		// A legend boss: its cards' level-1 stats grown by half for each win over it.
+		BattleSide legendSide(PlayerState p, (long Id, string Boss, List<long> Cards) l)
 		{
-			double scale = 1 + legendWins(p, l.Id) / 2.0;
-			var stats = l.Cards.Select(cardStats).ToList();
-			return ((long)(stats.Sum(s => s.Hp) * scale), stats.Select(s => (long)(s.Atk * scale)).ToList());
+			return bossSide(l.Cards, 2 + legendWins(p, l.Id), 2);
 		}
 
 		// legend/main (ResLegendStageMain): the legends of the master with the player's wins over them; a legend
@@ -399,7 +490,7 @@ namespace GameServer
 				["userStatus"] = new JsonObject { ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
 				["legendBoss"] = new JsonObject {
 					["legendId"] = l.Id, ["bossId"] = leader, ["partyName"] = l.Boss, ["partyType"] = cardType(leader),
-					["level"] = wins + 1, ["win"] = wins, ["hp"] = legendStats(p, l).Hp, ["bgImageName"] = string.Empty, ["bgmSoundName"] = string.Empty,
+					["level"] = wins + 1, ["win"] = wins, ["hp"] = legendSide(p, l).BaseHp, ["bgImageName"] = string.Empty, ["bgmSoundName"] = string.Empty,
 				},
 			};
 		}
@@ -410,15 +501,13 @@ namespace GameServer
 			PlayerState p = authenticate(r, r.Pid);
 			var l = legend(r.GetLong("legendId"));
 			spendStamina(p, StoryBattleCost);
-			var mine = mainUnitCards(p);
-			var boss = legendStats(p, l);
-			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(), boss.Hp, boss.Atk);
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
-			var enemyUnit = battleUnit(l.Cards.Select((id, i) => (i + 1, 1, id)), boss.Hp, l.Cards.Count > 0 ? cardType(l.Cards[0]) : 0);
+			var player = mainUnitSide(p);
+			var enemy = legendSide(p, l);
+			var fought = fight(player, enemy);
 			if (fought.Won) {
 				p.LegendWins[l.Id] = legendWins(p, l.Id) + 1;
 			}
-			return new JsonObject { ["battle"] = battle(l.Boss, playerUnit, enemyUnit, fought.Turns, battleResult(p, fought.Won, 0)) };
+			return new JsonObject { ["battle"] = battle(l.Boss, player, enemy, fought.Turns, battleResult(p, fought.Won, 0)) };
 		}
 
 		// stage/battle/history (ResBattleHistory): the player's user battles, newest first.
@@ -502,9 +591,9 @@ namespace GameServer
 			long itemId = r.GetLong("collectionItemId");
 			var mine = mainUnitCards(p);
 			spendStamina(p, mine.Sum(c => cardCost(c.Card.CardId)));
-			var theirs = mainUnitCards(enemy);
-			var fought = fight(mine.Sum(c => c.Card.Hp), mine.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList(),
-				theirs.Sum(c => c.Card.Hp), theirs.GroupBy(c => c.Team).OrderBy(g => g.Key).Select(g => g.Sum(c => c.Card.Atk)).ToList());
+			var player = mainUnitSide(p);
+			var rival = mainUnitSide(enemy);
+			var fought = fight(player, rival);
 			if (fought.Won) {
 				p.WinNum++;
 				enemy.LoseNum++;
@@ -521,11 +610,9 @@ namespace GameServer
 			var result = battleResult(p, fought.Won, itemId, guarded);
 			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? itemId : 0, Money = fought.Won ? BattleRewardMoney : 0, Guarded = guarded });
 			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now, BattleType = 2, CollectionItemId = guarded ? itemId : 0, Guarded = guarded });
-			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
-			var enemyUnit = battleUnit(theirs.Select(c => (c.Team, c.Position, c.Card.CardId)), theirs.Sum(c => c.Card.Hp), theirs.Count > 0 ? cardType(theirs[0].Card.CardId) : 0);
 			return new JsonObject {
 				["enemyUserStatus"] = new JsonObject { ["userId"] = enemy.Id },
-				["battle"] = battle(enemy.Name, playerUnit, enemyUnit, fought.Turns, result),
+				["battle"] = battle(enemy.Name, player, rival, fought.Turns, result),
 			};
 		}
 

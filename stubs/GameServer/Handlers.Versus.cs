@@ -507,8 +507,11 @@ namespace GameServer
 			var rivalRound = b.RivalCards.Skip(b.Round * 3).Take(3).ToList();
 			b.Round++;
 			b.PlayerCards.AddRange(chosen);
-			long userAtk = cards.Sum(c => c.Atk), userHp = cards.Sum(c => c.Hp), userMax = Math.Max(1, userHp);
-			long enemyAtk = rivalRound.Sum(c => c.Atk), enemyHp = rivalRound.Sum(c => c.Hp), enemyMax = Math.Max(1, enemyHp);
+			// The same-type mark (teamEffectType 1) on the cards of the side's team type adds their bonus HP.
+			var userMarks = typeEffects(cards.Select(c => (c.CardId, c.Hp)), p.Versus.Team);
+			var enemyMarks = typeEffects(rivalRound.Select(c => (c.CardId, c.Hp)), b.RivalTeam);
+			long userAtk = cards.Sum(c => c.Atk), userHp = cards.Sum(c => c.Hp) + userMarks.Hp, userMax = Math.Max(1, userHp);
+			long enemyAtk = rivalRound.Sum(c => c.Atk), enemyHp = rivalRound.Sum(c => c.Hp) + enemyMarks.Hp, enemyMax = Math.Max(1, enemyHp);
 			var turns = new JsonArray();
 			for (int t = 0; t < 3 && userHp > 0 && enemyHp > 0; t++) {
 				userHp = Math.Max(0, userHp - enemyAtk);
@@ -535,9 +538,17 @@ namespace GameServer
 					["cardStatus"] = i < round * 3 ? 1 : 0, ["group"] = c.Group, ["position"] = c.Position, ["orderId"] = i + 1,
 				}).ToArray()),
 				["turnList"] = turns,
-				["playerTypeEffectList"] = new JsonArray(),
-				["rivalTypeEffectList"] = new JsonArray(),
+				["playerTypeEffectList"] = userMarks.List,
+				["rivalTypeEffectList"] = enemyMarks.List,
 			};
+		}
+
+		// A round's same-type marks: the cards (numbered from 1 in their order) of the team's type, each with its bonus HP.
+		(JsonArray List, long Hp) typeEffects(IEnumerable<(long CardId, long Hp)> cards, long team)
+		{
+			var marked = cards.Select((c, i) => (Num: i + 1, Hp: sameTypeHp(c.CardId, c.Hp, team))).Where(c => c.Hp > 0).ToList();
+			var positions = new JsonArray(marked.Select(c => (JsonNode)new JsonObject { ["num"] = c.Num, ["effectAtk"] = 0, ["effectHP"] = c.Hp }).ToArray());
+			return (marked.Count == 0 ? new JsonArray() : new JsonArray(new JsonObject { ["teamEffectType"] = 1, ["positionList"] = positions }), marked.Sum(c => c.Hp));
 		}
 
 		// teambattle/result (ResTeamBattleResult): a finished battle's points (also to spend on the event box), exp and money,
