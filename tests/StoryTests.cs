@@ -243,6 +243,7 @@ namespace Tests
 			Assert.True(reaches(Scene.UserBattleEnemySelect));
 			Assert.True(shows("itemName: Sea Shell"));
 			var rival = Game.Server.State.Rivals[1];
+			rival.CollectionItems[1] = 1;
 			Assert.True(shows("name: " + rival.Name));
 			Assert.True(Host.Player.Tap("1"));
 			long cost = Player.Instance.GetMainUnit().GetTotalCost();
@@ -251,6 +252,9 @@ namespace Tests
 			Assert.Equal(rival.Id, me.BattleLog[0].EnemyId);
 			Assert.Equal(me.MaxStamina - cost, me.Stamina);
 			Assert.True(me.BattleLog[0].Won);
+			// The loser gives up the item that the winner takes, and its log names it.
+			Assert.Equal(0, rival.CollectionItems[1]);
+			Assert.Equal(1, rival.BattleLog[0].CollectionItemId);
 			tapToTheEnd();
 			Assert.True(reaches(Scene.BattleResult));
 			Assert.True(shows("itemDescription: Sea Shell ×1"));

@@ -512,15 +512,19 @@ namespace GameServer
 				p.LoseNum++;
 				enemy.WinNum++;
 			}
-			// A guard the opponent set on the item keeps it from a win, and is used up.
+			// A guard the opponent set on the item keeps it from a win, and is used up; else a win takes the opponent's one.
 			long guards = enemy.CollectionGuards.TryGetValue(itemId, out long g) ? g : 0;
 			bool guarded = fought.Won && itemId != 0 && guards > 0;
+			bool taken = fought.Won && itemId != 0 && !guarded && enemy.CollectionItems.TryGetValue(itemId, out long held) && held > 0;
 			if (guarded) {
 				enemy.CollectionGuards[itemId] = guards - 1;
 			}
+			if (taken) {
+				enemy.CollectionItems[itemId]--;
+			}
 			var result = battleResult(p, fought.Won, itemId, guarded);
 			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? itemId : 0, Money = fought.Won ? BattleRewardMoney : 0, Guarded = guarded });
-			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now, BattleType = 2, CollectionItemId = guarded ? itemId : 0, Guarded = guarded });
+			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now, BattleType = 2, CollectionItemId = guarded || taken ? itemId : 0, Guarded = guarded });
 			var playerUnit = battleUnit(mine.Select(c => (c.Team, c.Position, c.Card.CardId)), mine.Sum(c => c.Card.Hp), mine.Count > 0 ? cardType(mine[0].Card.CardId) : 0);
 			var enemyUnit = battleUnit(theirs.Select(c => (c.Team, c.Position, c.Card.CardId)), theirs.Sum(c => c.Card.Hp), theirs.Count > 0 ? cardType(theirs[0].Card.CardId) : 0);
 			return new JsonObject {
