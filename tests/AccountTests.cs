@@ -245,6 +245,7 @@ namespace Tests
 			Assert.True(tap("coinButton"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Buttons().Contains("DetailButton"), 300) && tap("DetailButton"));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Any(t => t.StartsWith("limitText: ")), 300));
+			Assert.Equal(me.FreeCoinLots.Values.Select(n => "coinText: " + n + MessageManager.GetMessage(MessageID.CoinLimitNode)), Host.Player.Texts().Where(t => t.StartsWith("coinText: ")));
 
 			// The information popup lists what came for the player (mypage/information): a friend request, by its sender.
 			var sender = Game.Server.State.CreatePlayer(Donuts.Common.Utility.GetUnixTime(), new long[0], id => (0, 0));

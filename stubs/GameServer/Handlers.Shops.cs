@@ -243,13 +243,12 @@ namespace GameServer
 			}
 		}
 
-		// When the free coins held run out, lot by lot, oldest first: at each lot's end the free coins drop to the coins
-		// of the later lots (the game's limitTime and limitCoin).
+		// When the free coins held run out, lot by lot, oldest first: at each lot's end its coins run out (the game's
+		// limitTime and limitCoin).
 		List<(long Coin, long Time)> freeCoinLimits(PlayerState p)
 		{
 			normalizeFreeCoins(p);
-			var lots = p.FreeCoinLots.ToList();
-			return lots.Select((l, i) => (lots.Skip(i + 1).Sum(x => x.Value), l.Key + FreeCoinTerm)).ToList();
+			return p.FreeCoinLots.Select(l => (l.Value, l.Key + FreeCoinTerm)).ToList();
 		}
 
 		// coin/free/list (ResFreeCoinDetail): the free coins' limits, MyPage's coin popup's list.

@@ -504,7 +504,7 @@ namespace GameServer
 			};
 		}
 
-		// The free coins and the next time some of them run out (the coins left then); see freeCoinLimits.
+		// The free coins and the next time some of them run out (the coins that run out then); see freeCoinLimits.
 		JsonObject coinDetail(PlayerState p)
 		{
 			var next = freeCoinLimits(p).FirstOrDefault();
