@@ -195,6 +195,8 @@ namespace Host
 			// Shops, coin purchase, prize shop, gacha
 
 			// Lives and live battles
+			// A percentage's digits change their look past each band's border (the multi-panic result's satisfaction): one to 100.
+			{ "LiveStageResultNumberAnimation Data.Border", 100 },
 			// The battle's combo effect plays every this many combos (below 50, from 50): it divides by them.
 			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
 
@@ -506,6 +508,8 @@ namespace Host
 			{ "GachaLikeSceneBase.banner.targetGraphic", "UnityEngine.UI.RawImage" },
 
 			// Lives and live battles
+			// The live result's event part at its EventType: the multi-panic live's.
+			{ "events[2] LiveStageResultManager.events", "LiveStageResultMultiPanic" },
 
 			// PvP and PerforMatch
 			// The team battle top's menu panels, a PanelType each.

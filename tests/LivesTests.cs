@@ -364,6 +364,8 @@ namespace Tests
 			Assert.Contains("title: First Step", Host.Player.Texts());
 			Assert.DoesNotContain(Host.Player.Texts(), t => t.StartsWith("lockedLevel: "));
 			PlaysTheChart(9);
+			// The result's part: the place's audience (the first floor's 100).
+			Assert.Equal("100", Digits("audienceMaxNum"));
 			// Back on the top, the last live's place and score show.
 			Game.Load<MultiPanicLiveTopManager>(Scene.MultiPanicLiveTop);
 			Assert.True(Shown("prevPlace"));

@@ -679,6 +679,14 @@ namespace GameServer
 			if (part == "multiPanicInfo" || part == "cardLimitedInfo") {
 				res[part]["score"] = play.Score;
 			}
+			// The multi-panic place holds an audience of 100 a floor (its id); the satisfaction is the share of the notes
+			// judged Great or better (noteJudgeList: Max, Perfect, Great, Good, Bad, Miss), and as much of the audience comes.
+			if (part == "multiPanicInfo") {
+				long notes = play.Judges.Sum(), rate = notes == 0 ? 0 : play.Judges.Take(3).Sum() * 100 / notes;
+				res[part]["satisfactoryRate"] = rate;
+				res[part]["audienceMaxNum"] = play.PlaceId * 100;
+				res[part]["audienceNum"] = play.PlaceId * rate;
+			}
 			// A next-number event live earns a live point (the new song's pay) and event points: a hundredth of the score
 			// and 10 for the live, times the rate it was paid at, both times max mode's rate when it is on; out of max mode
 			// it fills the synchro gauge, and a full gauge starts max mode.
