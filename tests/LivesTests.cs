@@ -382,6 +382,9 @@ namespace Tests
 			ToLiveSelectBanner(3);
 			Until<NextNumberLiveTopManager>();
 			long cp = Me.NextNumberCp;
+			// Just below a reward's border, which the live's points cross.
+			long border = (Me.NextNumberEventPoint / 1000 + 1) * 1000;
+			Me.NextNumberEventPoint = border - 1;
 			Tap("startButton");
 			Until<SongSelectManager>();
 			ChooseDifficulty(3);
@@ -414,6 +417,7 @@ namespace Tests
 			// gauge by 40.
 			Until<NextNumberLiveTopManager>();
 			Assert.Contains("totalEventPoint: " + Me.NextNumberEventPoint, Host.Player.Texts());
+			Assert.Contains(Me.Presents, x => x.Message == "Next number live: " + border + " points");
 			Assert.DoesNotContain("currentRanking: -", Host.Player.Texts());
 			Assert.Contains("synchroGaugeRate: 40", Host.Player.Texts());
 			// A try drink (the event items' shop sells it) held: the CP gauge's button lists it, and its use (nnlive/item)
@@ -509,6 +513,9 @@ namespace Tests
 		{
 			ToLiveSelectBanner(4);
 			Until<LiveBattleTopManager>();
+			// Just below a reward's border, which the battle's points cross.
+			long border = (Me.LiveBattleEventPoint / 1000 + 1) * 1000;
+			Me.LiveBattleEventPoint = border - 1;
 			long points = Me.LiveBattleEventPoint;
 			Tap("difficultyButtons[1]");
 			Until<LiveBattlePreparationManager>();
@@ -562,6 +569,7 @@ namespace Tests
 			// to the total.
 			Assert.True(Me.LiveBattleEventPoint - points >= 52);
 			Assert.Equal((Me.LiveBattleEventPoint - points).ToString(), Digits("getEventPoint"));
+			Assert.Contains(Me.Presents, x => x.Message == "Live battle event: " + border + " points");
 			Assert.Equal(Me.Money, global::Player.Instance.UserStatus.money);
 			Assert.True(Host.Player.Send("OnTapNext"));
 			Assert.Equal(Scene.LiveBattleTop, SceneManager.Instance.LoadingScene);

@@ -411,6 +411,9 @@ namespace Tests
 		{
 			toBattle();
 			var battle = me.Versus.Battle;
+			// Just below a reward's border, which the battle's points cross.
+			long border = (me.Versus.TeamEventPoint / 1000 + 1) * 1000;
+			me.Versus.TeamEventPoint = border - 1;
 			for (int group = 0; !battle.Finished; group++) {
 				playRound(group);
 			}
@@ -420,6 +423,7 @@ namespace Tests
 			Assert.Equal(2, battle.WinRounds);
 			Assert.False(SaveManager.HasKey(SaveKey.perforMatchStatus));
 			Assert.Equal(me.Money, Player.Instance.UserStatus.money);
+			Assert.Contains(me.Presents, x => x.Message == "Team battle: " + border + " points");
 			Host.Player.Send("OnTapNext");
 			reach(Scene.PerforMatchTop);
 		}

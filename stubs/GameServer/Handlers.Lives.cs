@@ -82,7 +82,7 @@ namespace GameServer
 
 		// betalivebattle/result (ResLiveBattleResult): keeps the battle's outcome and judgements; a win gives 100 money and 10
 		// experience, a draw or a loss 5 experience; its event points (100 for a win, 50 a draw, 20 a loss, and one a
-		// Perfect, times the difficulty) are added to the player's total.
+		// Perfect, times the difficulty) are added to the player's total, and the rewards of the borders they cross given.
 		JsonObject liveBattleResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -99,11 +99,12 @@ namespace GameServer
 			long money = battle.Result == 1 ? 100 : 0, exp = battle.Result == 1 ? 10 : 5;
 			long points = ((battle.Result == 1 ? 100 : battle.Result == 3 ? 50 : 20) + battle.Judges[0] + battle.Judges[3]) * battle.Rate;
 			p.Money += money;
+			var rewards = giveEventRewards(p, moneyRewards(p.LiveBattleEventPoint + points), p.LiveBattleEventPoint, "Live battle event");
 			p.LiveBattleEventPoint += points;
 			bool levelUp = gainLiveExp(p, exp);
 			return new JsonObject {
 				["liveBattleEventResult"] = new JsonObject { ["userEventPoint"] = p.LiveBattleEventPoint, ["getUserEventPoint"] = points },
-				["rewardEventAchieveList"] = new JsonArray(),
+				["rewardEventAchieveList"] = rewards,
 				["getExp"] = exp,
 				["levelUpFlg"] = levelUp,
 				["getMoney"] = money,
@@ -688,8 +689,8 @@ namespace GameServer
 				res[part]["audienceNum"] = play.PlaceId * rate;
 			}
 			// A next-number event live earns a live point (the new song's pay) and event points: a hundredth of the score
-			// and 10 for the live, times the rate it was paid at, both times max mode's rate when it is on; out of max mode
-			// it fills the synchro gauge, and a full gauge starts max mode.
+			// and 10 for the live, times the rate it was paid at, both times max mode's rate when it is on (the rewards of
+			// the borders they cross given); out of max mode it fills the synchro gauge, and a full gauge starts max mode.
 			if (part == "userEventStatus") {
 				normalizeNextNumber(p);
 				long rate = p.MaxModeEndTime != 0 ? MaxModeRate : 1;
@@ -706,8 +707,9 @@ namespace GameServer
 				res[part]["eventPointGetRate"] = rate;
 				res["isMaxMode"] = p.MaxModeEndTime != 0;
 				long points = (play.Score / 100 + 10) * play.Rate * rate;
-				p.NextNumberEventPoint += points;
 				JsonObject info = ModelCatalog.Fill(typeof(NetworkModel.EventPointInfo));
+				info["rewardEventPointList"] = giveEventRewards(p, moneyRewards(p.NextNumberEventPoint + points), p.NextNumberEventPoint, "Next number live");
+				p.NextNumberEventPoint += points;
 				info["eventItemName"] = nextNumberInfo()["eventItemName"].DeepClone();
 				info["getUserEventItem"] = rate;
 				info["userEventItem"] = p.LivePoint;

@@ -198,10 +198,7 @@ namespace GameServer
 			bool win = score > rivalScore;
 			long rating = v.Rating, ratingClass = v.RatingClass, points = win ? 200 : 50;
 			v.Rating = Math.Max(0, v.Rating + (win ? 20 : -20));
-			var rewards = pvpRewards(v.EventPoint + points).Where(x => x.Border > v.EventPoint).ToList();
-			foreach (var x in rewards) {
-				state.AddPresent(p, x.Type, x.Id, x.Num, "Live rival event: " + x.Border + " points");
-			}
+			var rewards = giveEventRewards(p, pvpRewards(v.EventPoint + points), v.EventPoint, "Live rival event");
 			v.EventPoint += points;
 			p.EventPoint += points;
 			v.StraightWins = win ? v.StraightWins + 1 : 0;
@@ -234,7 +231,7 @@ namespace GameServer
 					["useNumEventStar"] = 1, ["pvpScore"] = rivalScore, ["unitAtkWeightedSum"] = 0, ["unitTension"] = 0,
 					["maxCombo"] = 0, ["isFullCombo"] = false, ["eventItemInfo"] = new JsonArray(),
 				},
-				["rewardEventAchieveList"] = new JsonArray(rewards.Select(x => (JsonNode)eventReward(x)).ToArray()),
+				["rewardEventAchieveList"] = rewards,
 			};
 		}
 
@@ -262,8 +259,24 @@ namespace GameServer
 
 		static IEnumerable<(long Border, int Type, long Id, long Num)> pvpRewards(long upTo)
 		{
-			return pvpItemRewards.Concat(Enumerable.Range(1, (int)(upTo / 1000)).Select(k => (Border: k * 1000L, Type: RewardMoney, Id: 0L, Num: 1000L)))
-				.Where(x => x.Border <= upTo).OrderBy(x => x.Border);
+			return pvpItemRewards.Concat(moneyRewards(upTo)).Where(x => x.Border <= upTo).OrderBy(x => x.Border);
+		}
+
+		// The events' point rewards up to a number of points: 1000 money at each 1000 points (nextReward tells the next).
+		static IEnumerable<(long Border, int Type, long Id, long Num)> moneyRewards(long upTo)
+		{
+			return Enumerable.Range(1, (int)(upTo / 1000)).Select(k => (Border: k * 1000L, Type: RewardMoney, Id: 0L, Num: 1000L));
+		}
+
+		// Gives the rewards whose borders the points crossed (those above the points before) to the present box; answers
+		// them as a result lists them.
+		JsonArray giveEventRewards(PlayerState p, IEnumerable<(long Border, int Type, long Id, long Num)> rewards, long before, string from)
+		{
+			var crossed = rewards.Where(x => x.Border > before).ToList();
+			foreach (var x in crossed) {
+				state.AddPresent(p, x.Type, x.Id, x.Num, from + ": " + x.Border + " points");
+			}
+			return new JsonArray(crossed.Select(x => (JsonNode)eventReward(x)).ToArray());
 		}
 
 		static JsonObject eventReward((long Border, int Type, long Id, long Num) x)
@@ -540,8 +553,8 @@ namespace GameServer
 			};
 		}
 
-		// teambattle/result (ResTeamBattleResult): a finished battle's points (also to spend on the event box), exp and money,
-		// once.
+		// teambattle/result (ResTeamBattleResult): a finished battle's points (also to spend on the event box) and the rewards
+		// of the borders they cross, exp and money, once.
 		JsonObject teamBattleResult(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
@@ -561,6 +574,7 @@ namespace GameServer
 			v.TeamStraightWins = win ? v.TeamStraightWins + 1 : 0;
 			v.TeamResults.Add((b.RivalId, win ? ResultWin : ResultLose));
 			long points = (win ? 100 : 30) + b.WinRounds * 20;
+			var rewards = giveEventRewards(p, moneyRewards(v.TeamEventPoint + points), v.TeamEventPoint, "Team battle");
 			v.TeamEventPoint += points;
 			p.EventPoint += points;
 			long exp = win ? 50 : 20, money = win ? 500 : 200;
@@ -571,7 +585,7 @@ namespace GameServer
 					["matchResultType"] = win ? ResultWin : ResultLose, ["userEventPoint"] = v.TeamEventPoint, ["getUserEventPoint"] = points,
 					["eventRanking"] = 0, ["getTeamPoint"] = points, ["attackTeamPoint"] = points, ["straightWins"] = v.TeamStraightWins, ["isBonusTime"] = false,
 				},
-				["rewardEventAchieveList"] = new JsonArray(),
+				["rewardEventAchieveList"] = rewards,
 				["getExp"] = exp,
 				["levelUpFlg"] = false,
 				["getMoney"] = money,
