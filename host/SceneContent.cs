@@ -197,6 +197,8 @@ namespace Host
 			// Shops, coin purchase, prize shop, gacha
 
 			// Lives and live battles
+			// A percentage's digits change their look past each band's border (the multi-panic result's satisfaction): one to 100.
+			{ "LiveStageResultNumberAnimation Data.Border", 100 },
 			// The battle's combo effect plays every this many combos (below 50, from 50): it divides by them.
 			{ "LiveBattleSkillGauge.comboEffectPlayCycles", new[] { 1, 1 } },
 
@@ -417,8 +419,6 @@ namespace Host
 			// Lives and live battles
 			// The note pool hands out inactive copies of the note template.
 			"LiveStageManager.noteBase",
-			// The live result's event part, shown in its phase.
-			"LiveStageResultManager.events",
 			// Shown when the code says: the ready prompt once both sides are in, a side's damage when the notes end.
 			"LiveBattlePreparationManager.readyPanel",
 			"LiveBattlePlayer.damageAnimation",
