@@ -589,9 +589,8 @@ namespace GameServer
 				throw new ApiError(ApiError.BadRequest, "No such opponent.");
 			}
 			long itemId = r.GetLong("collectionItemId");
-			var mine = mainUnitCards(p);
-			spendStamina(p, mine.Sum(c => cardCost(c.Card.CardId)));
 			var player = mainUnitSide(p);
+			spendStamina(p, player.Cards.Sum(c => cardCost(c.CardId)));
 			var rival = mainUnitSide(enemy);
 			var fought = fight(player, rival);
 			if (fought.Won) {

@@ -363,10 +363,10 @@ namespace GameServer
 			return new JsonArray(new long[] { ResultWin, ResultLose, 3 }.Select(x => (JsonNode)new JsonObject { ["matchResultType"] = x, ["matchResultNum"] = list.Count(y => y == x) }).ToArray());
 		}
 
-		// The next event point reward: money at each 1000 points.
+		// The next event point reward: the first of moneyRewards above the points.
 		static JsonObject nextReward(long points)
 		{
-			return new JsonObject { ["rewardType"] = RewardMoney, ["rewardId"] = 0, ["rewardNum"] = 1000, ["isSell"] = false, ["border"] = (points / 1000 + 1) * 1000 };
+			return eventReward(moneyRewards(points + 1000).First(x => x.Border > points));
 		}
 
 		// teambattle/main (ResTeamBattleMain): the event (open), the player's team standing; eventStatus 3 before the
