@@ -219,6 +219,8 @@ namespace Tests
 			Assert.Equal(10, player.SeventhPoint);
 			Assert.Equal(drinks + 1, player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num));
 			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("pointText: 10"), 300));
+			// The trade's status (copied whole into the player's) keeps the charisma's maximum.
+			Assert.Equal(player.MaxStamina, Player.Instance.UserStatus.maxCharisma);
 			tap("CanvasButton");
 
 			// The lucky bag (a random prize, its third row) lists what it may give (randomreward/main); its trade gives one.

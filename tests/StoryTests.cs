@@ -242,12 +242,18 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => shows("nameText: Sea Shell"), 300));
 			// A Sea Shell held and no guard set on it: its Collect Guard button takes a tap.
 			Assert.True(UnityEngine.Object.FindObjectsOfType<CanvasButton>().Single(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == MessageManager.GetMessage(MessageID.ButtonLabelCollectGuard)).IsEnabled);
+			// Another player who holds no Sea Shell is not offered: a win would take none from it.
+			var empty = Game.Server.State.CreatePlayer(Donuts.Common.Utility.GetUnixTime(), new long[0], id => (0, 0));
+			empty.SetupComplete = true;
+			empty.Name = "Empty Hands";
 			Assert.True(tapOnceShown("CanvasButton"));
 			Assert.True(reaches(Scene.UserBattleEnemySelect));
+			Game.Server.State.RemovePlayer(empty);
 			Assert.True(shows("itemName: Sea Shell"));
 			var rival = Game.Server.State.Rivals[1];
 			rival.CollectionItems[1] = 1;
 			Assert.True(shows("name: " + rival.Name));
+			Assert.False(shows("name: Empty Hands"));
 			Assert.True(Host.Player.Tap("1"));
 			long cost = Player.Instance.GetMainUnit().GetTotalCost();
 			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));

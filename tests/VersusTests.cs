@@ -194,6 +194,8 @@ namespace Tests
 				Host.Player.Send("OnTapNext");
 			}
 			reach(Scene.PvpTop);
+			// The result's status (copied whole into the player's) keeps the cards held.
+			Assert.Equal(me.Cards.Count, Player.Instance.UserStatus.cardNum);
 			// With a star spent, the charge menu's small star item asks to be used (or, none held, offers the shop); cancel.
 			tap("chargeButton");
 			tap("miniButton");

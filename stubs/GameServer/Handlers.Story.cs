@@ -558,15 +558,16 @@ namespace GameServer
 			return state.Find(id) ?? rivals().FirstOrDefault(x => x.Id == id);
 		}
 
-		// stage/battle/select (ResUserBattleSelectPlayer): the other players and the computer opponents to battle, and
-		// the item battled for.
+		// stage/battle/select (ResUserBattleSelectPlayer): the other players who hold the item battled for (what a win
+		// takes from them) and the computer opponents to battle, and the item.
 		JsonObject battleSelect(ApiRequest r)
 		{
 			PlayerState p = authenticate(r, r.Pid);
 			normalizeStamina(p);
 			long itemId = r.GetLong("collectionItemId");
 			var enemies = new JsonArray();
-			foreach (PlayerState e in state.Players.Where(x => x.Id != p.Id && x.SetupComplete).Concat(rivals())) {
+			var holders = state.Players.Where(x => x.Id != p.Id && x.SetupComplete && x.CollectionItems.TryGetValue(itemId, out long held) && held > 0);
+			foreach (PlayerState e in holders.Concat(rivals())) {
 				enemies.Add(new JsonObject {
 					["userId"] = e.Id, ["userName"] = e.Name, ["level"] = e.Level, ["userTypeId"] = e.TypeId, ["friendNum"] = 0,
 					["maxFriendNum"] = e.MaxFriendNum, ["winNum"] = e.WinNum, ["loseNum"] = e.LoseNum, ["profileCardId"] = e.ProfileCardId,

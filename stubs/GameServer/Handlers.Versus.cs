@@ -226,7 +226,10 @@ namespace GameServer
 				["getMoney"] = money,
 				["getCardList"] = new JsonArray(),
 				["userCardList"] = new JsonArray(),
-				["userStatus"] = new JsonObject { ["level"] = p.Level, ["exp"] = p.Exp, ["money"] = p.Money, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime },
+				["userStatus"] = new JsonObject {
+					["level"] = p.Level, ["exp"] = p.Exp, ["money"] = p.Money, ["charisma"] = p.Stamina, ["maxCharisma"] = p.MaxStamina, ["charismaRecoveryTime"] = p.StaminaTime,
+					["friendPoint"] = p.FriendPoint, ["cardNum"] = p.Cards.Count, ["maxFriendNum"] = p.MaxFriendNum,
+				},
 				["isNewPlayablePanicTuneDifficultyList"] = new JsonArray(),
 				["rewardPopupList"] = new JsonArray(),
 				["timeLimit"] = PvpTimeLimit,
