@@ -270,6 +270,25 @@ namespace Tests
 			Assert.True(shows("label: " + MessageManager.GetMessage(MessageID.ButtonLabelContinueBattle)));
 			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
 			Assert.True(reaches(Scene.UserBattleCollectSetSelect));
+			// A player listed while holding one, whose one is taken by another before the battle, gives none to a win.
+			var holder = Game.Server.State.CreatePlayer(Donuts.Common.Utility.GetUnixTime(), me.Cards.Select(c => c.CardId).ToList(), id => (1, 1));
+			holder.SetupComplete = true;
+			holder.CollectionItems[1] = 1;
+			long held = me.CollectionItems[1];
+			me.Stamina = me.MaxStamina;
+			Game.Load<UserBattleEnemySelectManager>(Scene.UserBattleEnemySelect, new UserBattleEnemySelectLoadParameter(1));
+			Assert.True(shows("name: " + holder.Name));
+			holder.CollectionItems[1] = 0;
+			Assert.True(Host.Player.Tap("0"));
+			Assert.True(Host.Player.Tap("CommandButton(Clone)#3"));
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.Battle, 300));
+			Game.Server.State.RemovePlayer(holder);
+			Assert.True(me.BattleLog[0].Won);
+			Assert.Equal(0, me.BattleLog[0].CollectionItemId);
+			Assert.Equal(held, me.CollectionItems[1]);
+			tapToTheEnd();
+			Assert.True(reaches(Scene.BattleResult));
+			Assert.False(shows("itemDescription: Sea Shell ×1"));
 			afterBattleToMyPage();
 		}
 

@@ -602,17 +602,19 @@ namespace GameServer
 				enemy.WinNum++;
 			}
 			// A guard the opponent set on the item keeps it from a win, and is used up; else a win takes the opponent's one.
+			// A player who holds none (taken by another since the select listed it) gives none; a computer rival gives one.
 			long guards = enemy.CollectionGuards.TryGetValue(itemId, out long g) ? g : 0;
 			bool guarded = fought.Won && itemId != 0 && guards > 0;
 			bool taken = fought.Won && itemId != 0 && !guarded && enemy.CollectionItems.TryGetValue(itemId, out long held) && held > 0;
+			long wonItemId = fought.Won && !guarded && !taken && state.Find(enemy.Id) != null ? 0 : itemId;
 			if (guarded) {
 				enemy.CollectionGuards[itemId] = guards - 1;
 			}
 			if (taken) {
 				enemy.CollectionItems[itemId]--;
 			}
-			var result = battleResult(p, fought.Won, itemId, guarded);
-			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? itemId : 0, Money = fought.Won ? BattleRewardMoney : 0, Guarded = guarded });
+			var result = battleResult(p, fought.Won, wonItemId, guarded);
+			p.BattleLog.Insert(0, new BattleLogState { EnemyId = enemy.Id, Won = fought.Won, Time = now, CollectionItemId = fought.Won ? wonItemId : 0, Money = fought.Won ? BattleRewardMoney : 0, Guarded = guarded });
 			enemy.BattleLog.Insert(0, new BattleLogState { EnemyId = p.Id, Won = !fought.Won, Time = now, BattleType = 2, CollectionItemId = guarded || taken ? itemId : 0, Guarded = guarded });
 			return new JsonObject {
 				["enemyUserStatus"] = new JsonObject { ["userId"] = enemy.Id },
