@@ -102,7 +102,8 @@ public class AdvChara : MonoBehaviour {
             // The body is already loaded. Bumping again makes any face load still pending from an
             // earlier call stale.
             ++loadId;
-            loadFace(bodyFileName, faceFileName);
+            if (hasFace) loadFace(bodyFileName, faceFileName);
+            else onLoadFinish(bodyFileName, faceFileName, hasFace: false);
         }
     }
 
