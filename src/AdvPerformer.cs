@@ -333,10 +333,16 @@ public class AdvPerformer : MonoBehaviour
 	/// <param name="callback">コールバック</param>
 	public void Choice(List<KeyValuePair<string, string>> choices, Action<string, string> callback)
 	{
-		// The loop runs over every button, so choices must hold at least choiceButtons.Length
-		// entries, and choiceTexts must be at least as long.
+		// The loop runs over every button; buttons beyond the number of choices are hidden, and
+		// choiceTexts must be at least as long as the shown choices.
 		for (int i = 0; i < choiceButtons.Length; i++)
 		{
+			if (i >= choices.Count)
+			{
+				choiceButtons[i].gameObject.SetActive(false);
+				continue;
+			}
+
 			choiceButtons[i].gameObject.SetActive(true);
 
 			string text = choices[i].Key;
@@ -344,12 +350,13 @@ public class AdvPerformer : MonoBehaviour
 
 			string tag = choices[i].Value;
 
+			choiceButtons[i].onClick.RemoveAllListeners();
+
 			// ボタンにタップ時の効果音(CRI)を追加
 			choiceButtons[i].AddTapSE();
 
-			// AddListener adds to the listeners already on the button. A button used in an earlier
-			// Choice call still has its old handler, so one click runs every callback registered
-			// so far.
+			// Listeners from an earlier Choice call are removed above, so one click runs only the
+			// callback registered in this call.
 			choiceButtons[i].onClick.AddListener(
 				() =>
 				{
