@@ -294,8 +294,9 @@ public class AdvPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads "&lt;fileName&gt;.enc" and builds the player. Ticker is disabled here and only
-    /// re-enabled in finishPlayer, so a script that is never played keeps it off. Input stays
+    /// Loads "&lt;fileName&gt;.enc" and builds the player. Ticker is disabled here and re-enabled
+    /// in finishPlayer, or here when the text comes back empty; a loaded script that is never
+    /// played keeps it off. Input stays
     /// blocked until the prefab callback runs or the text comes back empty.
     /// </summary>
     public static void CreateInstance(string fileName, Action<AdvPlayer> callback, Action onNoText = null, Func<string, string> textConverter = null)
@@ -306,6 +307,7 @@ public class AdvPlayer : MonoBehaviour
         {
             if (string.IsNullOrEmpty(text))
             {
+                Ticker.IsEnabled = true;
                 InputBlocker.Instance.Release();
                 if (onNoText != null)
                 {
@@ -553,7 +555,12 @@ public class AdvPlayer : MonoBehaviour
         this.playVoice();
         this.playSE();
         this.playItem();
+        AdvPage moviePage = this.currentPage;
         this.playMovie();
+        if (moviePage.Movie != null)
+        {
+            return;
+        }
         this.playMusic();
 
         // A title takes precedence over a subtitle. Either one defers the text phase to the title
