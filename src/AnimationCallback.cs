@@ -41,10 +41,10 @@ public class AnimationCallback : MonoBehaviour
 
     public void PlaySE()
     {
-        // Each call plays the next SE in the list; the index is never reset, so calls past the
-        // list's end overrun it.
+        // Each call plays the next SE in the list; after the last entry the index wraps back
+        // to the first.
         SoundManager.Instance.PlaySE( seList[seIndex] );
-        seIndex++;
+        seIndex = ( seIndex + 1 ) % seList.Length;
     }
     #endregion
 }
