@@ -17,6 +17,8 @@ public class ButtonWithEvent : Button
     /// </summary>
     public override void OnPointerClick(PointerEventData eventData)
     {
+        if (!IsActive() || !IsInteractable())
+            return;
         // The world position is recorded before onClick so that listeners can read
         // PressedPosition.
         PressedPosition = GameUtility.ConvertScreenPosToWorldPos(eventData.pressPosition);
