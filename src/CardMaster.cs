@@ -313,8 +313,15 @@ public class CardMaster : MasterBase<CardMaster>
 	public void PlayVoice(CharacterVoiceType voiceType, System.Action callback = null)
 	{
 		var voice = GetCharacterVoiceMaster(voiceType);
-		// If the character has no voice of this type, voice is null and this call throws
-		// NullReferenceException.
+		// If the character has no voice of this type, nothing plays and the callback runs at once.
+		if (voice == null)
+		{
+			if (callback != null)
+			{
+				callback();
+			}
+			return;
+		}
 		voice.PlayVoice(callback);
 	}
 

@@ -127,9 +127,10 @@ public class LiveStageResultScore : LiveStageResultPart
             voiceType = CharacterVoiceType.LiveStageResultS;
         }
         var voiceMaster = data.Leader.Master.GetCharacterVoiceMaster(voiceType);
-        message.text = voiceMaster.Message;
+        // A character with no voice of this type shows no message and plays nothing.
+        message.text = voiceMaster != null ? voiceMaster.Message : string.Empty;
         // The message text is shown in the tutorial too; only the voice playback is skipped.
-        if (!TutorialManager.Instance.InTutorial) {
+        if (voiceMaster != null && !TutorialManager.Instance.InTutorial) {
             messageTween.OnShowFinish.AddListener(delegate () {
                 voiceMaster.PlayVoice();
             });

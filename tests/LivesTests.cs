@@ -303,6 +303,50 @@ namespace Tests
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.SongSelect, 300));
 		}
 
+		// A leader whose character has no voice for the live's start nor its result (the master holds character 1's only):
+		// the live starts and its result shows its parts, with no message. The unit is put back after.
+		[Fact]
+		public void ALiveLedByACharacterWithoutItsVoicesIsPlayed()
+		{
+			Download();
+			UserUnit main = global::Player.Instance.UserUnitList.First(u => u.IsMain);
+			UnitCard[] kept = main.unitCardList.ToArray();
+			GameServer.UnitState unit = Me.Units.Single(u => u.Id == main.userUnitId);
+			long first = unit.Slots[(1, 1)], second = unit.Slots[(1, 2)];
+			try
+			{
+				lock (Game.Server.State)
+				{
+					unit.Slots[(1, 1)] = second;
+					unit.Slots[(1, 2)] = first;
+				}
+				for (int i = 0; i < kept.Length; i++)
+				{
+					long position = kept[i].group != 1 || kept[i].position > 2 ? kept[i].position : 3 - kept[i].position;
+					main.unitCardList[i] = Donuts.Datas.Json.Parse<UnitCard>("{\"group\":" + kept[i].group + ",\"position\":" + position + ",\"userCardId\":" + kept[i].userCardId + "}");
+				}
+				Assert.NotEqual(1, main.GetLeader().Master.CharacterId);
+				ToUnitSelect(2);
+				StartLive();
+				Until<LiveStageResultManager>();
+				Assert.True(Me.Lives.Last().Finished);
+				for (int i = 0; i < 3; i++)
+				{
+					TapToNext();
+				}
+				Assert.True(Host.Player.StepUntil(() => Shown("Cancel"), 300));
+			}
+			finally
+			{
+				lock (Game.Server.State)
+				{
+					unit.Slots[(1, 1)] = first;
+					unit.Slots[(1, 2)] = second;
+				}
+				kept.CopyTo(main.unitCardList, 0);
+			}
+		}
+
 		// The card-limited live takes units of one to three cards (m_exlive_limit_condition): with the starter unit's four
 		// its start is off; the unit editor (the top's unit button) takes a card out, and back on the top the start opens
 		// song select on the card-limited charts, whose live is played through its own paths (exlive/limit/*). The unit is
