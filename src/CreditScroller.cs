@@ -44,10 +44,12 @@ public class CreditScroller : MonoBehaviour, IEndDragHandler, IPointerDownHandle
   }
 
   public void OnPointerUp(PointerEventData eventData) {
+    StopAllCoroutines();
     StartCoroutine(checkElastic());
   }
 
   public void OnEndDrag(PointerEventData eventData) {
+    StopAllCoroutines();
     StartCoroutine(checkElastic());
   }
 
@@ -60,8 +62,8 @@ public class CreditScroller : MonoBehaviour, IEndDragHandler, IPointerDownHandle
       yield return null;
     }
 
-    // Both pointer-up and end-drag start this, so two coroutines can run and each restart the
-    // slide.
+    // Both pointer-up and end-drag start this; each stops any running one first, so only one
+    // restarts the slide.
     scrollRect.StopMovement();
 
     // 自動スワイプを再開させる
