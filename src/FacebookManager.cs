@@ -181,7 +181,16 @@ public class FacebookManager : MonoBehaviour
 
         Credential fbCredential = FacebookAuthProvider.GetCredential(aToken.TokenString);
 
-        InputBlocker.Instance.Release();
+        FirebaseAuth.DefaultInstance.CurrentUser.LinkWithCredentialAsync(fbCredential).ContinueWith(task => SingletonMonoBehaviour<FirebaseManager>.Instance.RunOnMainThread(() => {
+          InputBlocker.Instance.Release();
+          if (task.IsCanceled || task.IsFaulted)
+          {
+            Debug.Log(task.Exception);
+            return;
+          }
+          if (fbCallBack != null)
+            fbCallBack();
+        }));
       }
     }
   }
