@@ -126,11 +126,11 @@ public class GachaResultManager : GachaResultManagerBase
 			}
 			else if (index % 2 == 0)
 			{
-				card.transform.SetParent(lowerCardContainer);
+				card.transform.SetParent(lowerCardContainer, false);
 			}
 			else
 			{
-				card.transform.SetParent(upperCardContainer);
+				card.transform.SetParent(upperCardContainer, false);
 			}
 			return card;
 		}).ToList();
