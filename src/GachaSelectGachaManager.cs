@@ -11,6 +11,7 @@ public class GachaSelectGachaManager : ConditionalGachaManagerBase
 {
 	public List<NetworkModel.Gacha> GachaList { get; private set; }
 	protected override Vector2 nodePadding { get { return new Vector2(31, 0); } }
+	private UnityEngine.Events.UnityAction decideAction;
 
 	public void Initialize(NetworkModel.Gacha[] gachaList, NetworkModel.Gacha selectedGacha)
 	{
@@ -47,7 +48,11 @@ public class GachaSelectGachaManager : ConditionalGachaManagerBase
 			transform.position = Vector3.zero; 
 			Activate();
 		});
-		decideButton.onClick.AddListener(() =>
+		if(decideAction != null)
+		{
+			decideButton.onClick.RemoveListener(decideAction);
+		}
+		decideAction = () =>
 		{
 			var gacha = GachaList[carousel.PickupIndex];
 			// Checks expiry again at decide time, since the draw may have ended while the carousel
@@ -68,7 +73,8 @@ public class GachaSelectGachaManager : ConditionalGachaManagerBase
 					popup.Show();
 				});
 			}
-		});
+		};
+		decideButton.onClick.AddListener(decideAction);
 	}
 
 	public override void Activate()
