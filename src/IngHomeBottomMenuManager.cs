@@ -671,9 +671,11 @@ public class IngHomeBottomMenuManager : MonoBehaviour,
         nodeList.Remove(target);
         target.DisableNode(() =>
         {
-            // Assumes the target has a detail node; DetailNode is dereferenced without a null
-            // check.
-            Destroy(target.DetailNode.gameObject);
+            // A node without a detail node has none to destroy.
+            if (target.DetailNode != null)
+            {
+                Destroy(target.DetailNode.gameObject);
+            }
             Destroy(target.gameObject);
             StartCoroutine(GameUtility.WaitFrame(() =>
             {

@@ -387,8 +387,11 @@ public class IngHomeBottomMenuNodeBase : MonoBehaviour
 
         resetAction();
 
-        // Assumes a detail node exists; nodes without one would fail here.
-        detailNode.HideDetailPanel();
+        // Hides the detail node only when one exists.
+        if (detailNode != null)
+        {
+            detailNode.HideDetailPanel();
+        }
 
         deleteTween.FadeOut();
 
