@@ -176,11 +176,10 @@ public class IngMailListManager : VerticalListManager<IngMailNode, IngMailListDa
             // while All stays the single non-character entry created first in
             // initializeMenuSetting.
             var category = (FilterCategory)Mathf.Min(menuButtonCount, 1);
-            // charMenuButtonCount walks characterIds in step with the character nodes. It relies
-            // on characterIds being re-sorted by EpisodeSortId each call; a newly added id that
-            // sorts ahead of existing ones shifts the list, so the character passed here can
-            // differ from the one the node was built for.
-            setFilter(menuNodeList[menuButtonCount], category, characterIds.Count <= 0 ? 0 : characterIds[charMenuButtonCount]);
+            // charMenuButtonCount counts the character nodes. The node's own CharacterId is
+            // passed, so the filter always matches the character the node was built for, even
+            // when characterIds is re-sorted by EpisodeSortId.
+            setFilter(menuNodeList[menuButtonCount], category, menuNodeList[menuButtonCount].CharacterId);
             if (category == FilterCategory.Character)
                 charMenuButtonCount++;
             menuButtonCount++;

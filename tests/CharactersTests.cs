@@ -167,7 +167,7 @@ namespace Tests
 		}
 
 		// A character at full tension asks for a lesson: the home's schedule and sticky show it, and its mail sits in
-		// the mail menu, where opening it marks it read on the server.
+		// the mail menu, where opening it marks it read on the server; a character's tab lists its mails.
 		[Fact]
 		public void IngHomeShowsTheAskedLessonAndReadsItsMail()
 		{
@@ -186,6 +186,12 @@ namespace Tests
 			// A level-up mail, which only its character's tab lists.
 			var levelUp = new GameServer.IngMailState { MailId = 1001, CharacterId = c.CharacterId, Type = 3, Subject = "Level 2", Body = "Thanks!", ReceiveTime = now };
 			player.IngMails.Add(levelUp);
+			// Mails of two more characters (episode_sort_id as the id): character 4's from the start, character 3's, which
+			// sorts before it, once the menu has shown.
+			Assert.True(c.CharacterId < 3);
+			var later = new GameServer.IngMailState { MailId = 1002, CharacterId = 4, Type = 3, Subject = "From Sora", Body = "Hi", ReceiveTime = now };
+			var earlier = new GameServer.IngMailState { MailId = 1003, CharacterId = 3, Type = 3, Subject = "From Rin", Body = "Hi", ReceiveTime = now };
+			player.IngMails.Add(later);
 			try
 			{
 				openHome();
@@ -203,12 +209,23 @@ namespace Tests
 				Assert.DoesNotContain("title: Level 2", Host.Player.Texts());
 				Assert.True(tap("Character" + c.CharacterId + "MailMenu"));
 				Assert.True(Host.Player.StepUntil(() => shows("title: Level 2"), 120));
+				// Opened again, the menu gives the new character a tab, which lists that character's mail.
+				player.IngMails.Add(earlier);
+				Assert.True(tap("outside"));
+				Assert.True(tap("menuButton"));
+				Host.Player.Step(30);
+				Assert.True(tap("mailMenu/button"));
+				Assert.True(tap("Character3MailMenu"));
+				Assert.True(Host.Player.StepUntil(() => shows("title: From Rin"), 120));
+				Assert.DoesNotContain("title: From Sora", Host.Player.Texts());
 			}
 			finally
 			{
 				c.SelfishEnd = 0;
 				player.IngMails.Remove(mail);
 				player.IngMails.Remove(levelUp);
+				player.IngMails.Remove(later);
+				player.IngMails.Remove(earlier);
 			}
 		}
 
