@@ -16,10 +16,10 @@ public class IngPrivateLessonMaster : MasterBase<IngPrivateLessonMaster>
     public int RuleNum { get; private set; }
 
     /// <summary>
-    /// Matches on TypeId rather than LessonId, so it returns the first lesson of that type.
+    /// Matches on LessonId, the primary key, and returns the lesson with that id.
     /// </summary>
     public static IngPrivateLessonMaster GetByPK(long value)
     {
-        return Load().FirstOrDefault(d => d.TypeId == value);
+        return Load().FirstOrDefault(d => d.LessonId == value);
     }
 }
