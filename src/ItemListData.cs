@@ -67,7 +67,7 @@ public abstract class ItemListData : IListData
         {
             // With none owned, the button leads to the shop only if a shop entry that is not
             // deleted sells this item; otherwise a disabled "use" label is shown.
-            var shopItemMasters = ShopItemMaster.FindAll(m => m.ShopItemId == Master.ItemId && m.DeleteFlg == 0);
+            var shopItemMasters = ShopItemMaster.FindAll(m => m.ItemId == Master.ItemId && m.DeleteFlg == 0);
             if (shopItemMasters.Any())
             {
                 button.Enable();

@@ -57,7 +57,7 @@ public class LessonTicketNode : MonoBehaviour
         maxItemNumer.text = master.MaxNum.ToString();
 
         // An item counts as buyable when a shop item with the same ID and DeleteFlg 0 exists.
-        canBuyItem = MasterBase<ShopItemMaster>.Find(m => m.ShopItemId == master.ItemId && m.DeleteFlg == 0) != null;
+        canBuyItem = MasterBase<ShopItemMaster>.Find(m => m.ItemId == master.ItemId && m.DeleteFlg == 0) != null;
 
         #region ITEMS_BUTTON_EVENTS
 

@@ -68,7 +68,7 @@ public class PopupItemNode : ListNodeBase<ItemListData, PopupItemListManager, Po
         this.IsSelectable = true;
 
         // An item can be bought only if an active shop item (DeleteFlg 0) has the same id.
-        this.canBuyItem = MasterBase<ShopItemMaster>.Find(m => m.ShopItemId == this.Data.Master.ItemId && m.DeleteFlg == 0) != null;
+        this.canBuyItem = MasterBase<ShopItemMaster>.Find(m => m.ItemId == this.Data.Master.ItemId && m.DeleteFlg == 0) != null;
 
         ButtonExtension.AddTapSE(this.buyButton);
         this.buyButton.onClick.AddListener(() =>

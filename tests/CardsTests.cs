@@ -421,6 +421,23 @@ namespace Tests
 			Assert.Equal(card.cardId, Me.ProfileCardId);
 		}
 
+		// Item's ticket tab lists the lesson ticket, none held, as the shop sells it (m_shop_item's item_id): its button
+		// leads to the shop.
+		[Fact]
+		public void ItemOffersTheShopForAnItemNoneHeldThatItSells()
+		{
+			Game.Start();
+			OnMyPage();
+			Assert.Equal(0, Player.Instance.GetItemNum(401));
+			Open<ItemManager>("buttons[6]");
+			Tap("menuButton", o => o.GetComponentInParent<ItemMenuNode>().Data != null && o.GetComponentInParent<ItemMenuNode>().Category == ItemCategory.Ticket);
+			string name = ItemMaster.GetByPK(401).ItemName.ToNonBreakingSpace();
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("itemName: " + name), 300));
+			Tap("button", Showing(name));
+			Assert.Equal(Scene.Shop, SceneManager.Instance.LoadingScene);
+			Game.ToMyPage();
+		}
+
 		// Item (MyPage's item button) -> ItemProduceCardSelect -> ItemProduceItemSelect -> ItemProduceResult: the produce
 		// tab lists the held trait item; its use button leads to the cards it can raise; a card is picked and decided; the
 		// item is chosen, its number confirmed and used (produce/item/result); the result shows the card's line and
