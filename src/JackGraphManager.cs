@@ -51,18 +51,19 @@ public class JackGraphManager : MonoBehaviour
         var popular = data.popularList.OrderByDescending(p => p.value).ToArray();
         if (popular.Length == 0) return;
         var maxValue = popular.First().value;
+        var scale = maxValue > 0 ? maxValue : 1;
         // Gives the base line's power of ten: with a max of 4500, digits is 3, the line sits at
         // 126 * 1000 / 4500 = 28, and the label reads "1k".
         var digits = maxValue.ToString().Length - 1;
         baseLine.SetActive(true);
-        baseLine.transform.AddLocalPositionY(BaseLineMaxY * Mathf.Pow(10, digits) / maxValue);
+        baseLine.transform.AddLocalPositionY(BaseLineMaxY * Mathf.Pow(10, digits) / scale);
         baseLineText.text = Mathf.Pow(10, digits % 3) + SIPrefixes[digits / 3].ToString();
         for (var i = 0; i < popular.Length; i++)
         {
             // The top half of the ranking counts as happy; with 4 teams, ranks 0 and 1 are happy.
             var isHappy = i * 2 < popular.Length;
             var id = popular[i].teamId;
-            teams[id].SetData(task, (float)popular[i].value / maxValue, i, isHappy);
+            teams[id].SetData(task, (float)popular[i].value / scale, i, isHappy);
             // Only the player's own team plays a reaction animation: happy for first place, a
             // little happy for the rest of the top half, and sad otherwise.
             if (id == data.teamId) 
