@@ -519,7 +519,9 @@ public class LiveBattlePlayer : MonoBehaviour {
         if (Random.value > skillCondtion[i].rateList[j] || this.skillGauge.Point < 1f) {
           return;
         }
-        this.invokeSpecialSkill(j);
+        if (this.specialSkills[j] == SpecialSkillType.None) {
+          this.invokeSpecialSkill(j);
+        }
       }
     }
   }
