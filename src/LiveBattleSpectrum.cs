@@ -68,7 +68,7 @@ public class LiveBattleSpectrum : MonoBehaviour
 		for (int i = 0; i < BandWidth; i++)
 		{
 			// Maps level 10^-1.5 to 0 height and 10^1.5 to full 250.
-			float h = (Mathf.Log10(data[i]) + 1.5f) / 3 * Height;
+			float h = data[i] > 0 ? (Mathf.Log10(data[i]) + 1.5f) / 3 * Height : 0;
 			objects[i].SetSizeDeltaY(h);
 		}
 	}
