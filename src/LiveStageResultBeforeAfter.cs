@@ -60,7 +60,8 @@ public class LiveStageResultBeforeAfter : MonoBehaviour
             diff.transform.parent.gameObject.SetActive(false);
             if (isMaxMode)
             {
-                before.transform.parent.gameObject.SetActive(false);
+                if (before != null)
+                    before.transform.parent.gameObject.SetActive(false);
                 maxAfter.gameObject.SetActive(true);
                 maxIcon.SetActive(true);
             }
