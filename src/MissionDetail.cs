@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,8 +12,8 @@ public class MissionDetail : MonoBehaviour
 	{
 		this.commonUISetter.SetData(mission);
 		// Only the first reward's count is shown, paired with the mission's reward name; an empty
-		// rewards array throws.
-		this.rewardText.text = string.Format("{0} × {1}", mission.RewardData.Name, mission.rewards[0].reward_num);
+		// rewards array leaves the text blank.
+		this.rewardText.text = mission.rewards.Any() ? string.Format("{0} × {1}", mission.RewardData.Name, mission.rewards[0].reward_num) : string.Empty;
 
 		this.closeButton.AddCancelSE();
 		this.closeButton.onClick.AddListener(base.GetComponentInParent<MissionDetailPopup>().Hide);
