@@ -18,6 +18,7 @@ namespace NetworkModel
         [SerializeField]
         ImageString time;
         const int TimeTextWidth = 30;
+        bool isTimeWidthApplied;
 
         [SerializeField]
         IngMailListManager listManager;
@@ -170,8 +171,12 @@ namespace NetworkModel
         IEnumerator startTimer()
         {
             var currentTime = Donuts.Common.Utility.GetUnixTime();
-            // The width shrinks on every SetData call, not only once.
-            this.time.Width -= TimeTextWidth;
+            // The width shrinks only once, on the first SetData call.
+            if (!this.isTimeWidthApplied)
+            {
+                this.time.Width -= TimeTextWidth;
+                this.isTimeWidthApplied = true;
+            }
 
             while (true)
             {
