@@ -87,9 +87,10 @@ public class OptionManager : MonoBehaviour {
 		backButton.onClick.AddListener(() => onClose());
 		backButton.AddCancelSE();
 		saveButton.onClick.AddListener(() => {
-			save();
 			if (isPopup) {
-				onClose();
+				save(onClose);
+			} else {
+				save();
 			}
 		});
 		saveButton.AddTapSE();
