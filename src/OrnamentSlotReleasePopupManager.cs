@@ -16,7 +16,7 @@ public class OrnamentSlotReleasePopupManager : MonoBehaviour
 			var component2 = Object.Instantiate<OrnamentSlotReleaseNode>(this.nodeBase);
 			component2.SetData(characterId);
 			component2.gameObject.SetActive(true);
-			component2.transform.SetParent(this.scrollRect.content);
+			component2.transform.SetParent(this.scrollRect.content, false);
 		}
 		var component = base.GetComponentInParent<OrnamentSlotReleasePopup>();
 		this.okButton.AddTapSE();
