@@ -53,6 +53,10 @@ public class PotentialNode : ListNodeBase<PotentialListData, PotentialListManage
     public override void ChangeData(int dataId, IListData listData)
     {
         IsSelectable = false;
+        if (Data != null)
+        {
+            typeChangeButton.ButtonTapped -= Data.TypeChangeCallback;
+        }
         Data = (PotentialListData)listData;
         leaderSkillName.text = Data.LeaderSkillName;
         leaderSkillDescription.text = Data.LeaderSkillDescription;
@@ -73,8 +77,8 @@ public class PotentialNode : ListNodeBase<PotentialListData, PotentialListManage
         gaugePointSkillGet.sprite = gaugePointSkillGetSprites[Data.CardTypeId];
         UpdateData();
         typeChangeButton.SetType(MessageID.ButtonLabelTypeChange);
-        // The handler is added on every ChangeData call and never removed, so reusing this node
-        // adds another callback each time.
+        // The previous data's handler is removed above, so a reused node keeps only the current
+        // entry's callback.
         typeChangeButton.ButtonTapped += Data.TypeChangeCallback;
     }
 
