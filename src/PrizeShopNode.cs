@@ -99,8 +99,8 @@ public class PrizeShopNode : ListNodeBase<PrizeShopListData, PrizeShopListManage
 		// left are that time minus now.
 		var isTimeNoLimit = Data.PrizeItem.tradeTimeLimit == 0;
 		timer.gameObject.SetActive(!isTimeNoLimit);
+		timeOver.gameObject.SetActive(false);
 		if (!isTimeNoLimit) {
-			timeOver.gameObject.SetActive(false);
 			var limit = Data.PrizeItem.tradeTimeLimit - Donuts.Common.Utility.GetUnixTime();
 			// When the countdown ends, the row switches to the "time over" state and disables
 			// trading without a reload.
