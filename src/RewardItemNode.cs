@@ -39,8 +39,13 @@ public class RewardItemNode : ListNodeBase<RewardItemListData, RewardItemListMan
 		this.autoSell.SetActive(this.Data.IsAutoSell);
 
 		// 画像の読み込み
-		SingletonMonoBehaviour<ResourceManager>.Instance.LoadTexture(this.Data.RewardData.IconFileName, tex =>
+		var iconFileName = this.Data.RewardData.IconFileName;
+		SingletonMonoBehaviour<ResourceManager>.Instance.LoadTexture(iconFileName, tex =>
 		{
+			if (this.Data.RewardData.IconFileName != iconFileName)
+			{
+				return;
+			}
 			this.itemImage.texture = tex;
 		});
 	}
