@@ -277,9 +277,10 @@ public class ScreenEffecter : MonoBehaviour {
 
 	void onFinish()
 	{
-		if( Callback != null ) {
-			Callback();
-		}
+		var _callback = Callback;
 		Callback = null;
+		if( _callback != null ) {
+			_callback();
+		}
 	}
 }
