@@ -419,7 +419,7 @@ public class ScrollListBase<T> : UIBehaviour where T : IListData
 			posX -= (float)(this.NodeScale * pickupId);
 			x = this.canScroll ? this.NodeScale * (float)this.maxData - this.maskSize.x : 0f;
 		}
-		var posX1 = Mathf.Clamp(posX, 0f, x);
+		var posX1 = this.ScrollRect.vertical ? Mathf.Clamp(posX, 0f, x) : Mathf.Clamp(posX, -x, 0f);
 		var posY1 = Mathf.Clamp(posY, 0f, y) + this.paddingTop;
 		RectTrans.anchoredPosition = new Vector2(posX1, posY1);
 	}
