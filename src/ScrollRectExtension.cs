@@ -8,8 +8,8 @@ public static class ScrollRectExtension {
     /// <returns>true:コンテンツ サイズがビュー要素よりも大きい</returns>
     public static bool IsContentSizeOverViewPort(this ScrollRect self) {
         if (self.content == null || self.viewport == null) return false;
-        var isContentOnWidth = self.content.sizeDelta.x > self.viewport.sizeDelta.x;
-        var isContentOnHeight = self.content.sizeDelta.y > self.viewport.sizeDelta.y;
+        var isContentOnWidth = self.content.rect.width > self.viewport.rect.width;
+        var isContentOnHeight = self.content.rect.height > self.viewport.rect.height;
         return self.horizontal ? isContentOnWidth : isContentOnHeight;
     }
 }
