@@ -54,8 +54,10 @@ public class SelectablePanicTuneMenu : PanelDisplayer
     {
         transform.parent.gameObject.SetActive(true);
         var currentEffectId = Player.Instance.GetSession<NetworkModel.PanicTune>(SessionKey.LiveStagePanicTune).effectId;
-        // Every node, including unused ones, is refreshed against the session tune's effectId.
-        nodes.ForEach(n => n.UpdateSelectState(currentEffectId));
+        // Every used node is refreshed against the session tune's effectId.
+        for (int i = 0; i < selectableCount; i++) {
+            nodes[i].UpdateSelectState(currentEffectId);
+        }
 
         expandPanel(showFrameDiffScaleY, moveTime, null);
     }
