@@ -146,9 +146,6 @@ public class SimplePopup : BasePopUp<SimplePopup> {
 
 			inputField.onEndEdit.AddListener((finishVal) => {
 				updateInputText(counter, finishVal, maxLength);
-				// Runs on every end of edit, so the same field can end up in inputFields more than
-				// once and InputTexts then holds repeated entries.
-				inputFields.Add(inputField);
 			});
 
 			inputField.onValueChange.AddListener((changeVal) => {
