@@ -628,15 +628,13 @@ public class ScrollListBase<T> : UIBehaviour where T : IListData
 
 	private IEnumerator moveTo(Vector2 delta)
 	{
-		// Moves in world space by a local-unit delta, which matches only when the content's world
-		// scale is 1.
-		var from = (Vector2)transform.position;
+		var from = this.RectTrans.anchoredPosition;
 		var to = from + delta;
 		this.isMoving = true;
 
 		return GameUtility.Easing(ScrollListBase<T>.AnimationTime, val =>
 		{
-			transform.position = Vector2.Lerp(from, to, val);
+			this.RectTrans.anchoredPosition = Vector2.Lerp(from, to, val);
 		}, () =>
 		{
 			this.isMoving = false;

@@ -215,13 +215,13 @@ public class TabListMenu : MonoBehaviour {
   /// </summary>
   IEnumerator moveTo(Vector2 delta)
   {
-    Vector2 from = viewRectTransform.transform.position;
+    Vector2 from = viewRectTransform.anchoredPosition;
     Vector2 to = from + delta;
     // Blocks OnScroll pickups while the animated move changes the position.
     isMoving = true;
 
     return GameUtility.Easing(AnimationTime, v => {
-      viewRectTransform.transform.position = Vector2.Lerp(from, to, v);
+      viewRectTransform.anchoredPosition = Vector2.Lerp(from, to, v);
     }, () => {
       isMoving = false;
     });
