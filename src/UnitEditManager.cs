@@ -347,6 +347,9 @@ public class UnitEditManager : TabListSceneBase
 			this.unitList.Find(u => u.userUnitId == res.mainUnitId).SetFlag(UnitFlag.Main);
 			this.unitList.Find(u => u.userUnitId == res.appealUnitId).SetFlag(UnitFlag.Appeal);
 			this.unitList.Find(u => u.userUnitId == res.defenseUnitId).SetFlag(UnitFlag.Defense);
+			prevFlagUnitDic[UnitFlag.Main] = unitList.First(u => u.IsMain);
+			prevFlagUnitDic[UnitFlag.Appeal] = unitList.First(u => u.IsAppeal);
+			prevFlagUnitDic[UnitFlag.Defense] = unitList.First(u => u.IsDefense);
 			// 保存後セッションを削除する
 			SingletonBase<Player>.Instance.DeleteSession(SessionKey.SpecialLessonPartner);
 
