@@ -45,7 +45,7 @@ public class UserBattleEnemySelectManager : SceneBase {
 
   private UserBattleEnemySelectLoadParameter param;
 
-  private List<Enemy> enemyList = new List<Enemy>();
+  private List<Enemy> enemyList;
 
   protected override Title title {
     get {
