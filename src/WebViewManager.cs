@@ -90,10 +90,13 @@ public class WebViewManager : SingletonMonoBehaviour<WebViewManager>
     {
         // These Android Java calls work only on an Android device; other platforms have no such
         // class.
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaClass keyboardExtension = new AndroidJavaClass("jp.ne.donuts.keyboardextension.KeyboardExtension");
-        keyboardExtension.CallStatic("closeKeyboard",currentActivity);
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass keyboardExtension = new AndroidJavaClass("jp.ne.donuts.keyboardextension.KeyboardExtension");
+            keyboardExtension.CallStatic("closeKeyboard",currentActivity);
+        }
         // 入力可能
         InputBlocker.Instance.Release();
         //ゲームの一時停止開放
