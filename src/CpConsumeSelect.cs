@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using Donuts;
 
-// Token: 0x020004F3 RID: 1267
 public class CpConsumeSelect : MonoBehaviour
 {
 	/// <summary>
@@ -13,7 +12,6 @@ public class CpConsumeSelect : MonoBehaviour
 
 	public CpConsumeSelect.Type ConsumeType { get; private set; }
 
-	// Token: 0x06001B94 RID: 7060 RVA: 0x000E7170 File Offset: 0x000E5770
 	public void SetType(CpConsumeSelect.Type type, string itemName, long[] rates)
 	{
 		ConsumeType = type;
@@ -49,7 +47,6 @@ public class CpConsumeSelect : MonoBehaviour
 		addChoices(rates);
 	}
 
-	// Token: 0x06001B95 RID: 7061 RVA: 0x000E6ACC File Offset: 0x000E4ECC
 	public void SetData(long consumeNum, long currentPoint, System.Action<int> callback)
 	{
 		this.consumeNum = consumeNum;
@@ -75,13 +72,11 @@ public class CpConsumeSelect : MonoBehaviour
 		closeButon.onClick.AddListener(GetComponentInParent<CpConsumeSelectPopup>().Hide);
 	}
 
-	// Token: 0x06001B98 RID: 7064 RVA: 0x000E6BE0 File Offset: 0x000E4FE0
 	public void UpdatePoint(long currentPoint)
 	{
 		totalPoint.text = currentPoint.ToString();
 	}
 
-	// Token: 0x06001B99 RID: 7065 RVA: 0x000E71F8 File Offset: 0x000E55F8
 	private void addChoices(long[] rates)
 	{
 		// Each rate gets a copy of the template toggle. Only the first copy starts on, because the
@@ -114,73 +109,54 @@ public class CpConsumeSelect : MonoBehaviour
 		}
 	}
 
-	// Token: 0x04001F9B RID: 8091
 	[SerializeField]
 	private Text title;
 
-	// Token: 0x04001F9C RID: 8092
 	[SerializeField]
 	private RawImage totalPointIcon;
 
-	// Token: 0x04001F9D RID: 8093
 	[SerializeField]
 	private Text totalPoint;
 
-	// Token: 0x04001F9E RID: 8094
 	[SerializeField]
 	private Text totalPointSuffix;
 
-	// Token: 0x04001F9F RID: 8095
 	[SerializeField]
 	private RawImage consumePointIcon;
 
-	// Token: 0x04001FA0 RID: 8096
 	[SerializeField]
 	private Text consumePoint;
 
-	// Token: 0x04001FA1 RID: 8097
 	[SerializeField]
 	private Text consumePointSuffix;
 
-	// Token: 0x04001FA2 RID: 8098
 	[SerializeField]
 	private ToggleGroup toggleGroup;
 
-	// Token: 0x04001FA3 RID: 8099
 	[SerializeField]
 	private Toggle toggleBase;
 
-	// Token: 0x04001FA4 RID: 8100
 	[SerializeField]
 	private Text attention;
 
-	// Token: 0x04001FA5 RID: 8101
 	[SerializeField]
 	private Button okButton;
 
-	// Token: 0x04001FA6 RID: 8102
 	[SerializeField]
 	private Button cancelButton;
 
-	// Token: 0x04001FA7 RID: 8103
 	[SerializeField]
 	private Button closeButon;
 
-	// Token: 0x04001FAA RID: 8106
 	private long consumeNum;
 
-	// Token: 0x04001FAC RID: 8108
 	private int selectedRate;
 
-	// Token: 0x04001FB0 RID: 8112
 	private string rateSuffix;
 
-	// Token: 0x020004F4 RID: 1268
 	public enum Type
 	{
-		// Token: 0x04001FB2 RID: 8114
 		CP,
-		// Token: 0x04001FB3 RID: 8115
 		Point
 	}
 }

@@ -4,10 +4,8 @@ using UnityEngine.UI;
 
 using Donuts;
 
-// Token: 0x0200081A RID: 2074
 public class FriendRequestPopup : FlatPopup<FriendRequestPopup>
 {
-	// Token: 0x060033E3 RID: 13283 RVA: 0x001052A9 File Offset: 0x001036A9
 	public void SetData(NetworkModel.Guest guest)
 	{
 		// Only the first leader of the guest's group is shown; an empty list throws here.
@@ -31,7 +29,6 @@ public class FriendRequestPopup : FlatPopup<FriendRequestPopup>
 		}
 	}
 
-	// Token: 0x060033E4 RID: 13284 RVA: 0x001052E0 File Offset: 0x001036E0
 	private void request(long userId)
 	{
 		// The user ID is sent as a one-element list parameter.

@@ -4,10 +4,8 @@ using UnityEngine.UI;
 
 using Donuts;
 
-// Token: 0x0200069E RID: 1694
 public class MissionDetail : MonoBehaviour
 {
-	// Token: 0x06002A05 RID: 10757 RVA: 0x000CE494 File Offset: 0x000CC894
 	public void SetData(NetworkModel.UserMission mission)
 	{
 		this.commonUISetter.SetData(mission);
@@ -30,19 +28,15 @@ public class MissionDetail : MonoBehaviour
 		this.okButton.gameObject.SetActive(false);
 	}
 
-	// Token: 0x040026E3 RID: 9955
 	[SerializeField]
 	private MissionDetailCommonUI commonUISetter;
 
-	// Token: 0x040026E4 RID: 9956
 	[SerializeField]
 	private Text rewardText;
 
-	// Token: 0x040026E5 RID: 9957
 	[SerializeField]
 	private Button okButton;
 
-	// Token: 0x040026E6 RID: 9958
 	[SerializeField]
 	private Button closeButton;
 }

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using Donuts;
 
-// Token: 0x0200097B RID: 2427
 public class NewInformationPopup : BasePopUp<NewInformationPopup>
 {
 	public enum Type
@@ -30,7 +29,6 @@ public class NewInformationPopup : BasePopUp<NewInformationPopup>
 		SeeMore
 	}
 
-	// Token: 0x060041F5 RID: 16885 RVA: 0x0011394C File Offset: 0x00111D4C
 	protected override void initialize()
 	{
 		// Pinned at a fixed high sort order so the list draws above other canvases.
@@ -74,7 +72,6 @@ public class NewInformationPopup : BasePopUp<NewInformationPopup>
 		base.initialize();
 	}
 
-	// Token: 0x060041F6 RID: 16886 RVA: 0x00113958 File Offset: 0x00111D58
 	private void setButton(Button button, NetworkModel.Information info)
 	{
 		button.gameObject.SetActive(true);

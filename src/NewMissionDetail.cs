@@ -5,10 +5,8 @@ using UnityEngine.UI;
 
 using Donuts;
 
-// Token: 0x020006AC RID: 1708
 public class NewMissionDetail : MonoBehaviour
 {
-	// Token: 0x06002A6E RID: 10862 RVA: 0x000D097C File Offset: 0x000CED7C
 	public void SetData(NetworkModel.UserMission mission)
 	{
 		this.missionContents.text = mission.description;
@@ -59,31 +57,24 @@ public class NewMissionDetail : MonoBehaviour
 		}
 	}
 
-	// Token: 0x040027B7 RID: 10167
 	[SerializeField]
 	private Button okButton;
 
-	// Token: 0x040027B8 RID: 10168
 	[SerializeField]
 	private Button closeButton;
 
-	// Token: 0x040027B9 RID: 10169
 	[SerializeField]
 	private Text missionContents;
 
-	// Token: 0x040027BA RID: 10170
 	[SerializeField]
 	private Text progressText;
 
-	// Token: 0x040027BB RID: 10171
 	[SerializeField]
 	private Text percentText;
 
-	// Token: 0x040027BC RID: 10172
 	[SerializeField]
 	private Transform progressGauge;
 
-	// Token: 0x040027BD RID: 10173
 	[SerializeField]
 	private ReceivedPresentListManager listManager;
 }

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 using Donuts;
 
-// Token: 0x020004A0 RID: 1184
 public class OrnamentDetail : MonoBehaviour
 {
 	/// <summary>
@@ -18,7 +17,6 @@ public class OrnamentDetail : MonoBehaviour
 	/// </summary>
 	public event Action<NetworkModel.OrnamentLimitInfomarion> OnSell;
 
-	// Token: 0x0600196D RID: 6509 RVA: 0x000DFF90 File Offset: 0x000DE390
 	public void SetDataForSetting(NetworkModel.OrnamentLimitInfomarion ornament, long targetCharacterId, long slotPos = -1L, long slotUserOrnamentId = -1L, long slotCharacterId = 0L, Action<OrnamentListData> onAttach = null)
 	{
 		this.change.AddTapSE();
@@ -44,7 +42,6 @@ public class OrnamentDetail : MonoBehaviour
 		this.toggleButtons(true);
 	}
 
-	// Token: 0x0600196E RID: 6510 RVA: 0x000DFFE8 File Offset: 0x000DE3E8
 	public void SetDataForSelling(NetworkModel.OrnamentLimitInfomarion ornament, long slotCharacterId)
 	{
 		this.setCommonData((ornament != null) ? ornament.Master : null);
@@ -52,7 +49,6 @@ public class OrnamentDetail : MonoBehaviour
 		this.toggleButtons(false);
 	}
 
-	// Token: 0x0600196F RID: 6511 RVA: 0x000E0004 File Offset: 0x000DE404
 	public void SetDataForOnlyWatching(IngOrnamentMaster master)
 	{
 		this.setCommonData(master);
@@ -61,7 +57,6 @@ public class OrnamentDetail : MonoBehaviour
 		this.unSet.gameObject.SetActive(false);
 	}
 
-	// Token: 0x06001970 RID: 6512 RVA: 0x000E0054 File Offset: 0x000DE454
 	private void setCommonData(IngOrnamentMaster master)
 	{
 		// Close and cancel must sit under an OrnamentDetailPopup, which both hide.
@@ -82,7 +77,6 @@ public class OrnamentDetail : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06001971 RID: 6513 RVA: 0x000E011C File Offset: 0x000DE51C
 	private void setSlotInfo(NetworkModel.OrnamentLimitInfomarion ornament, long slotCharacterId)
 	{
 		// The character icon's parent is hidden when the item is not equipped.
@@ -129,7 +123,6 @@ public class OrnamentDetail : MonoBehaviour
 		this.sell.interactable = (slotCharacterId <= 0L);
 	}
 
-	// Token: 0x06001972 RID: 6514 RVA: 0x000E019F File Offset: 0x000DE59F
 	private void toggleButtons(bool forSetting)
 	{
 		// Selling and setting are exclusive: only sell, or only change and remove, are shown.
@@ -138,7 +131,6 @@ public class OrnamentDetail : MonoBehaviour
 		this.unSet.gameObject.SetActive(forSetting);
 	}
 
-	// Token: 0x06001973 RID: 6515 RVA: 0x000E01D8 File Offset: 0x000DE5D8
 	private void connectDetach(NetworkModel.OrnamentLimitInfomarion ornament, long characterId)
 	{
 		Request<NetworkModel.ResIngCharacterOrnamentTakeoff> request = ApiClient.Instance.MakeRequest<NetworkModel.ResIngCharacterOrnamentTakeoff>(new IParamElement[]
@@ -166,7 +158,6 @@ public class OrnamentDetail : MonoBehaviour
 		base.StartCoroutine(request.Connect());
 	}
 
-	// Token: 0x06001974 RID: 6516 RVA: 0x000E0200 File Offset: 0x000DE600
 	private void connectOrnamentSell(NetworkModel.OrnamentLimitInfomarion ornament)
 	{
 		Request<NetworkModel.ResIngCharacterOrnamentSell> request = ApiClient.Instance.MakeRequest<NetworkModel.ResIngCharacterOrnamentSell>(new IParamElement[]
@@ -197,43 +188,33 @@ public class OrnamentDetail : MonoBehaviour
 		base.StartCoroutine(request.Connect());
 	}
 
-	// Token: 0x04001BAD RID: 7085
 	[SerializeField]
 	private Image image;
 
-	// Token: 0x04001BAE RID: 7086
 	[SerializeField]
 	private Text name;
 
-	// Token: 0x04001BAF RID: 7087
 	[SerializeField]
 	private Text description;
 
-	// Token: 0x04001BB0 RID: 7088
 	[SerializeField]
 	private RawImage charIcon;
 
-	// Token: 0x04001BB1 RID: 7089
 	[SerializeField]
 	private Text effectText;
 
-	// Token: 0x04001BB2 RID: 7090
 	[SerializeField]
 	private Button close;
 
-	// Token: 0x04001BB3 RID: 7091
 	[SerializeField]
 	private Button change;
 
-	// Token: 0x04001BB4 RID: 7092
 	[SerializeField]
 	private Button unSet;
 
-	// Token: 0x04001BB5 RID: 7093
 	[SerializeField]
 	private Button sell;
 
-	// Token: 0x04001BB6 RID: 7094
 	[SerializeField]
 	private Button cancel;
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-// Token: 0x020004A9 RID: 1193
 public class OrnamentSelectPopup : FlatPopup<OrnamentSelectPopup>
 {
 	public void SetDataForSelling(Action onSell = null)

@@ -3,10 +3,8 @@ using UnityEngine.UI;
 
 using Donuts;
 
-// Token: 0x020004AE RID: 1198
 public class OrnamentSlotReleasePopupManager : MonoBehaviour
 {
-	// Token: 0x0600198A RID: 6538 RVA: 0x000E08E4 File Offset: 0x000DECE4
 	public void SetData(long[] characterIds)
 	{
 		foreach (long characterId in characterIds)
@@ -24,11 +22,9 @@ public class OrnamentSlotReleasePopupManager : MonoBehaviour
 		this.okButton.onClick.AddListener(component.Hide);
 	}
 
-	// Token: 0x04001BC1 RID: 7105
 	[SerializeField]
 	private Button okButton;
 
-	// Token: 0x04001BC2 RID: 7106
 	[SerializeField]
 	private ScrollRect scrollRect;
 
