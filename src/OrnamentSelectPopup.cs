@@ -8,11 +8,11 @@ public class OrnamentSelectPopup : FlatPopup<OrnamentSelectPopup>
 	public void SetDataForSelling(Action onSell = null)
 	{
 		var list = this.getChild<OrnamentSelectListManager>("List");
-		var list2 = Player.Instance.UserOrnamentList.Select((p) =>
+		var dataList = Player.Instance.UserOrnamentList.Select((p) =>
 				{
 					return new OrnamentListData(p, list);
 				}).ToList<OrnamentListData>();
-		list.MakeList(list2, this, false, null, onSell);
+		list.MakeList(dataList, this, false, null, onSell);
 		this.setCloseButton(false);
 
 		// Ordered below the scenario player, which may show a first-time guide here.
@@ -27,13 +27,13 @@ public class OrnamentSelectPopup : FlatPopup<OrnamentSelectPopup>
 	public void SetDataForSetting(long targetCharacterId, long slotPos, long slotUserOrnamentId = -1L, long slotCharacterId = 0L, Action<OrnamentListData> onAttach = null)
 	{
         var list = this.getChild<OrnamentSelectListManager>("List");
-		var list2 = Player.Instance.UserOrnamentList.Select((p) =>
+		var dataList = Player.Instance.UserOrnamentList.Select((p) =>
 				{
 					return new OrnamentListData(p, targetCharacterId, slotUserOrnamentId, slotPos, list );
 				}).ToList<OrnamentListData>();
 		// The onAttach callback is forwarded only in this mode; the selling overload passes onSell
 		// instead.
-		list.MakeList(list2, this, true, onAttach);
+		list.MakeList(dataList, this, true, onAttach);
 		this.setCloseButton(false);
 	}
 }

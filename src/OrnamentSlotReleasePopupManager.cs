@@ -11,15 +11,15 @@ public class OrnamentSlotReleasePopupManager : MonoBehaviour
 		{
 			// One node per ID, each a copy of the template. The caller must not repeat calls,
 			// because nodes and OK listeners accumulate.
-			var component2 = Object.Instantiate<OrnamentSlotReleaseNode>(this.nodeBase);
-			component2.SetData(characterId);
-			component2.gameObject.SetActive(true);
-			component2.transform.SetParent(this.scrollRect.content, false);
+			var node = Object.Instantiate<OrnamentSlotReleaseNode>(this.nodeBase);
+			node.SetData(characterId);
+			node.gameObject.SetActive(true);
+			node.transform.SetParent(this.scrollRect.content, false);
 		}
-		var component = base.GetComponentInParent<OrnamentSlotReleasePopup>();
+		var popup = base.GetComponentInParent<OrnamentSlotReleasePopup>();
 		this.okButton.AddTapSE();
 		// The OK button only closes the popup.
-		this.okButton.onClick.AddListener(component.Hide);
+		this.okButton.onClick.AddListener(popup.Hide);
 	}
 
 	[SerializeField]
