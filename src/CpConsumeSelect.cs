@@ -19,9 +19,9 @@ public class CpConsumeSelect : MonoBehaviour
 		// pick adjacent entries, e.g. Point uses messages 206, 208 and 210. New enum members need
 		// matching IDs in each block.
 		int num = (int)type;
-		string message = MessageManager.GetMessage((MessageID)(205 + num));
-		rateSuffix = MessageManager.GetMessage((MessageID)(207 + num));
-		attention.text = MessageManager.GetMessage((MessageID)(209 + num), itemName);
+		string message = MessageManager.GetMessage((MessageID)((int)MessageID.NextNumberPointSuffixCP + num));
+		rateSuffix = MessageManager.GetMessage((MessageID)((int)MessageID.NextNumberRateSuffixCP + num));
+		attention.text = MessageManager.GetMessage((MessageID)((int)MessageID.NextNumberConsumeAttentionCP + num), itemName);
 		totalPointSuffix.text = message;
 		consumePointSuffix.text = message;
 		// Both icons share the one loaded texture and take its native size once it arrives
@@ -39,7 +39,7 @@ public class CpConsumeSelect : MonoBehaviour
 		// selectedRate stays at the 1 set by SetData.
 		if (rates == null || rates.Length <= 1)
 		{
-			attention.text = MessageManager.GetMessage((MessageID)(214 + num), itemName);
+			attention.text = MessageManager.GetMessage((MessageID)((int)MessageID.NextNumberConsumeSingleAttentionCP + num), itemName);
 			title.text = MessageManager.GetMessage(MessageID.ButtonLabelConfirm);
 			GetComponent<RectTransform>().SetSizeDeltaY(SingleHeight);
 			return;

@@ -85,7 +85,7 @@ public class JackSiteMaster : MasterBase<JackSiteMaster>
             // plus Type, and SiteId selects the entry in that block. For example, Type 2 and
             // SiteId 15 read message 602 with argument 15. Adding a site type means adding message
             // IDs at that offset.
-            return MessageManager.GetMessage((MessageID)(600 + Type), SiteId);
+            return MessageManager.GetMessage((MessageID)((int)MessageID.JackHomeSiteName + Type), SiteId);
         }
     }
 

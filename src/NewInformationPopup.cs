@@ -79,7 +79,7 @@ public class NewInformationPopup : BasePopUp<NewInformationPopup>
 		// An infoType of 0 is treated as SeeMore (8). The label message ID is 281 plus the type,
 		// e.g. Battle (6) uses 287.
 		var type = (Type)(info.infoType != 0 ? info.infoType : 8);
-		var text = MessageManager.GetMessage((MessageID)(281 + (int)type), info.infoParam);
+		var text = MessageManager.GetMessage((MessageID)((int)MessageID.NewInformationNotExist + (int)type), info.infoParam);
 		button.GetComponentInChildren<Text>().text = text;
 
 		// ボタンに各お知らせの処理を割り当てる
