@@ -343,7 +343,7 @@ public class TitleManager : SceneBase
         };
         StartCoroutine(req.Connect());
 
-        // so43850 tutorialCharacterを初期化 //
+        // tutorialCharacterを初期化 //
         if (PlayerPrefs.GetInt("tutorialCharacter") == 0)
         {
             PlayerPrefs.SetInt("tutorialCharacter", 40);

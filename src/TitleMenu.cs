@@ -150,7 +150,7 @@ public class TitleMenu : MenuBase
         yield return new WaitForSeconds(1.0f);
         InputBlocker.Instance.Release();
 
-        // so34377. バックグラウンド動画再生時にAPP落ちる //
+        // バックグラウンド動画再生時にAPP落ちる //
         SoundManager.Instance.Pause();
         GameUtility.PlayMovie("movie.mp4");
         yield return new WaitForEndOfFrame();

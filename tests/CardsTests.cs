@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	// The card and item screens (issue 22), each reached as a player reaches it (a MyPage button, or loaded as the
+	// The card and item screens, each reached as a player reaches it (a MyPage button, or loaded as the
 	// button that leads to it does) and played from the screen: taps, typed text and the host's sends.
 	public class CardsTests
 	{
