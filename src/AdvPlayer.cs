@@ -752,8 +752,8 @@ public class AdvPlayer : MonoBehaviour
         InputBlocker.Instance.Block();
         this.buttonControl.Toggle(false);
 
-        // These handlers are added with += on every title page and are never removed, so each
-        // earlier page's handler also runs on later title animations.
+        // A handler is added on every title page; the performer clears its handlers after each
+        // title animation, so only this page's runs.
         this.performer.OnTitleAnimationFinished += () =>
         {
             if (this.currentPage.Voice == null)

@@ -94,8 +94,7 @@ public class DownloadManager : SceneBase
         finishButton.AddTapSE();
         finishButton.onClick.AddListener(() =>
         {
-        // Writing 40 marks that the tutorial pick has been made, so the next Start skips
-        // initializeAsTutorial.
+        // Writing 40 marks that the tutorial pick has been made.
         if (tutorial.Kind == TutorialKind.SelectCharacter && PlayerPrefs.GetInt("tutorialCharacter") == 0)
 						{									
 							PlayerPrefs.SetInt("tutorialCharacter", 40);

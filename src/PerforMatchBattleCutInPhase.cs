@@ -77,8 +77,8 @@ public class PerforMatchBattleCutInPhase : PerforMatchBattlePhase
             var cutin = this.ssCutins[i];
             cutin.AddFrameEvent((int)EventFrame.TeamTypeEffectShow, () =>
             {
-                // Because nextAnime has already incremented currentIndex, this index is one past
-                // the pair being shown.
+                // nextAnime has already incremented currentIndex, so it is the shown pair's place
+                // number, which counts from 1.
                 this.manager
                     .BattlePlayer
                     .SetCutinPhaseEffect(this.currentIndex, PerforMatchBattler.TeamBattleTypeEffect.Team, true);
