@@ -296,8 +296,8 @@ public class AdvPlayer : MonoBehaviour
     /// <summary>
     /// Loads "&lt;fileName&gt;.enc" and builds the player. Ticker is disabled here and re-enabled
     /// in finishPlayer, or here when the text comes back empty; a loaded script that is never
-    /// played keeps it off. Input stays
-    /// blocked until the prefab callback runs or the text comes back empty.
+    /// played keeps it off. Input stays blocked until the prefab callback runs or the text comes
+    /// back empty.
     /// </summary>
     public static void CreateInstance(string fileName, Action<AdvPlayer> callback, Action onNoText = null, Func<string, string> textConverter = null)
     {

@@ -63,7 +63,6 @@ public class IngMailListManager : VerticalListManager<IngMailNode, IngMailListDa
     bool isInitialized;
 
     int menuButtonCount;
-    int charMenuButtonCount;
 
     List<IngMailListData> originalDatas = new List<IngMailListData>();
     List<long> characterIds = new List<long>();
@@ -176,12 +175,9 @@ public class IngMailListManager : VerticalListManager<IngMailNode, IngMailListDa
             // while All stays the single non-character entry created first in
             // initializeMenuSetting.
             var category = (FilterCategory)Mathf.Min(menuButtonCount, 1);
-            // charMenuButtonCount counts the character nodes. The node's own CharacterId is
-            // passed, so the filter always matches the character the node was built for, even
-            // when characterIds is re-sorted by EpisodeSortId.
+            // The node's own CharacterId is passed, so the filter always matches the character
+            // the node was built for, even when characterIds is re-sorted by EpisodeSortId.
             setFilter(menuNodeList[menuButtonCount], category, menuNodeList[menuButtonCount].CharacterId);
-            if (category == FilterCategory.Character)
-                charMenuButtonCount++;
             menuButtonCount++;
         }
 

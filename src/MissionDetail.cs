@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,7 +10,7 @@ public class MissionDetail : MonoBehaviour
 		this.commonUISetter.SetData(mission);
 		// Only the first reward's count is shown, paired with the mission's reward name; an empty
 		// rewards array leaves the text blank.
-		this.rewardText.text = mission.rewards.Any() ? string.Format("{0} × {1}", mission.RewardData.Name, mission.rewards[0].reward_num) : string.Empty;
+		this.rewardText.text = mission.rewards.Length > 0 ? string.Format("{0} × {1}", mission.RewardData.Name, mission.rewards[0].reward_num) : string.Empty;
 
 		this.closeButton.AddCancelSE();
 		this.closeButton.onClick.AddListener(base.GetComponentInParent<MissionDetailPopup>().Hide);
