@@ -691,7 +691,7 @@ public class Battler : MonoBehaviour
             var cardId = teamList[turn.team - 1].cardList[skillEffect.position - 1].cardId;
             var cardMaster = CardMaster.GetByPK(cardId);
 
-            queue.Enqueue(effectSkill(queue, skillEffect, cardMaster));
+            queue.Enqueue(() => effectSkill(queue, skillEffect, cardMaster)());
         }
 
         queue.Enqueue(() =>
@@ -834,8 +834,8 @@ public class Battler : MonoBehaviour
             if (this.ShowConey != null) this.ShowConey(skillDescription);
         };
 
-        // Only the playback is deferred to the queue. The textures and handlers above are set up
-        // when the step is enqueued.
+        // The caller runs this method when the step is dequeued, so the textures and handlers above
+        // belong to this skill alone; the returned action plays it.
         return () =>
         {
             GameUtility.Replay(ssSkillCutin);

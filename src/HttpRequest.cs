@@ -10,7 +10,7 @@ public class HttpRequest : MonoBehaviour
 
         while (!www.isDone)
         {
-            StartCoroutine(SleepSecs(1.0f));
+            System.Threading.Thread.Sleep(1000);
         }
 
         return www;
@@ -23,7 +23,7 @@ public class HttpRequest : MonoBehaviour
 
         while (!www.isDone)
         {
-            StartCoroutine(SleepSecs(1.0f));
+            System.Threading.Thread.Sleep(1000);
         }
 
         return www;

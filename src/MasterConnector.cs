@@ -11,7 +11,7 @@ public static class MasterConnector
 
     /// <summary>
     /// Preloads the most used tables on a background thread. The flag is checked between tables so
-    /// a clear can stop the remaining loads, but not a table already in progress.
+    /// a clear can stop the remaining loads; ClearCache waits for a table already in progress.
     /// </summary>
     public static void LoadAsync()
     {
@@ -38,9 +38,10 @@ public static class MasterConnector
 
     public static void ClearCache()
     {
-        // Set before the caches are emptied so the running preload stops after its current table
-        // instead of refilling them.
+        // Set before the caches are emptied so the running preload stops after its current table,
+        // which it finishes before they are emptied, instead of refilling them.
         loadAbortFlag = true;
+        while (loadThread.IsAlive) ;
         if (Player.Instance.IsLoggedIn)
         {
             // User cards and items hold their own master references, which are dropped here too so
@@ -103,7 +104,6 @@ public static class MasterConnector
 		MasterBase<JackLineMaster>.ClearCache();
         MasterBase<MissionBeginnerMaster>.ClearCache();
         
-        while (loadThread.IsAlive) ;
         LoadAsync();
     }
 }

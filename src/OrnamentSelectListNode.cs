@@ -141,7 +141,7 @@ public class OrnamentSelectListNode : LayoutGroupListNode<OrnamentListData>
                 // character 0) before the new one is recorded.
                 if (this.ornament.SlotUserOrnamentId != -1)
                 {
-                    Player.Instance.UpdateOrnament(this.ornament.SlotUserOrnamentId, this.ornament.Data.equipmentCount, -1, 0);
+                    Player.Instance.DetachOrnaments(new[] { this.ornament.SlotUserOrnamentId });
                 }
 
                 Player.Instance.UpdateOrnament(data.userOrnamentId, data.equipmentCount, data.slotPosition, this.ornament.TargetCharacterId);

@@ -175,11 +175,10 @@ public class PresentManager : TabListSceneBase
 		// 「すべて選択」
 		checkAll.AddTapSE();
 		checkAll.interactable = false;
-		// Worked out once from the scene type at setup; it is not re-read when the scene is
-		// switched later.
-		int maxNum = Status.SceneType == PresentBoxSceneType.Normal ? MaxPresent : int.MaxValue;
 		CheckAll.onClick.AddListener(() =>
 		{
+			// Worked out at each tap from the box on screen.
+			int maxNum = Status.SceneType == PresentBoxSceneType.Normal ? MaxPresent : int.MaxValue;
 			checkAll.gameObject.SetActive(false);
 
 			// 上限数まで選択（取得可能なもの）.

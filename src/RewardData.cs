@@ -97,7 +97,7 @@ public class RewardData {
 			case RewardType.Item:			return Player.Instance.GetItemNum(Id);
 			case RewardType.Money:			return Player.Instance.UserStatus.money;
 			case RewardType.Exp:			return Player.Instance.UserStatus.exp;
-			case RewardType.SeventhCoin:	return Player.Instance.UserStatus.money;
+			case RewardType.SeventhCoin:	return Player.Instance.UserStatus.coin;
 			case RewardType.SeventhPoint:	return Player.Instance.UserStatus.seventhPoint;
 			default:						return -1;
 		}

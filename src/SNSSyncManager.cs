@@ -62,7 +62,7 @@ public class SNSSyncManager : SceneBase
         // Buttons are wired only after Firebase sign-in succeeds, since SetSyncButton reads
         // CurrentUser.
         var req = makeSceneRequest<NetworkModel.ResSNSGetCustomToken>();
-        req.OnFinish += (res) =>
+        req.OnSuccess += (res) =>
         {
             SignInFirebase(
                 token: res.customToken,
@@ -264,7 +264,7 @@ public class SNSSyncManager : SceneBase
         else
         {
             var req = makeSceneRequest<NetworkModel.ResSNSGetCustomToken>();
-            req.OnFinish += (res) =>
+            req.OnSuccess += (res) =>
             {
                 SignInFirebase(
                     token: res.customToken,
@@ -410,8 +410,16 @@ public class SNSSyncManager : SceneBase
         }
         else
         {
-            // Calls itself again with no sign-in step, so it repeats until CurrentUser is set.
-            LinkProviderFirebaseWithCredentialCB(credential);
+            // With no signed-in user, fetches a new token and signs in first, as UnSyncSNS does.
+            var req = makeSceneRequest<NetworkModel.ResSNSGetCustomToken>();
+            req.OnSuccess += (res) =>
+            {
+                SignInFirebase(
+                    token: res.customToken,
+                    Callback: () => { LinkProviderFirebaseWithCredentialCB(credential); }
+                );
+            };
+            StartCoroutine(req.Connect());
         }
     }
 

@@ -326,7 +326,7 @@ public class TitleManager : SceneBase
     public void OnLoginComplete()
     {
         var req = makeSceneRequest<NetworkModel.ResSNSGetCustomToken>();
-        req.OnFinish += res =>
+        req.OnSuccess += res =>
         {
             SingletonMonoBehaviour<FirebaseManager>.Instance.SignInFirebaseWithCustomTokenCB(res.customToken, () => {
                 InputBlocker.Instance.Release();
