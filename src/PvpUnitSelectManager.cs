@@ -165,8 +165,8 @@ public class PvpUnitSelectManager : SceneBase
 			this.chartData.PlayBGM();
 		});
 
-		// This runs before the queued carousel setup, so it reads Nodes as they stand at that
-		// moment.
+		// startTask runs the queued carousel setup first and at once, so Nodes holds the units
+		// here.
 		if (this.carousel.Nodes.Length <= 1)
 		{
 			this.rightArrow.gameObject.SetActive(false);
