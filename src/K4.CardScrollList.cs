@@ -69,8 +69,8 @@ public class CardScrollList : ScrollListBase<CardListData>
                 if(n.DataId >= 0 && n.DataId < data.Count)
                 {
                     n.gameObject.SetActive(true);
-                    ((CardNode)n).BackDefaultPosition();
                     n.ChangeData(n.DataId, data[n.DataId]);
+                    ((CardNode)n).BackDefaultPosition();
                 }
                 else
                 {

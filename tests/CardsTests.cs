@@ -564,5 +564,29 @@ namespace Tests
 			Tap("backButton");
 			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600));
 		}
+
+		// Present's carried-over box (presents with a deadline): opened on the normal box, switched to the carried-over
+		// one, select-all takes all its presents (the normal box's cap, 999, is not its own) and all are received.
+		[Fact]
+		public void PresentReceivesTheWholeCarriedOverBox()
+		{
+			Game.Start();
+			for (int i = 0; i < 1000; i++)
+			{
+				Game.Server.State.AddPresent(Me, 3, 0, 1, "carried over", Game.Server.Now() + 86400);
+			}
+			Open<PresentManager>("present");
+			Tap("interimButton");
+			Assert.True(Host.Player.StepUntil(() => Host.Player.Texts().Contains("presentNumText: 1000"), 300));
+			Tap("checkAll");
+			Tap("receive");
+			Tap("okButton");
+			Assert.Contains("presentNumText: 0", Host.Player.Texts());
+			Assert.DoesNotContain(Me.Presents, p => p.ReceiveDeadline != 0);
+			// Back on the normal box, which the next opening restores.
+			Tap("normalButton");
+			Tap("backButton");
+			Assert.True(Host.Player.StepUntil(() => SceneManager.Instance.currentScene == Scene.MyPage, 600));
+		}
 	}
 }

@@ -345,6 +345,26 @@ namespace Tests
 			Assert.True(tap("OrnamentSlot0"));
 			Assert.True(tap("unSet"));
 			Assert.True(Host.Player.StepUntil(() => player.Ornaments.All(o => o.CharacterId != 2), 120));
+			// With a second ornament (a lesson the character asks for, free of a ticket), the change puts the newest in
+			// the slot, a second change the next in its place: the one replaced keeps its count, as the server holds it.
+			player.IngCharacters.First(c => c.CharacterId == 1).SelfishEnd = Donuts.Common.Utility.GetUnixTime() + 3600;
+			long count = player.Ornaments.Count;
+			openDetail(1);
+			Assert.True(tap("lessonButton"));
+			playLesson<PrivateLessonGame03Manager>(3, PrivateLessonDifficulty.Easy);
+			flickMarks(0);
+			Assert.True(Host.Player.StepUntil(() => global::Player.Instance.UserOrnamentList.Length > count, 600));
+			openDetail(2);
+			foreach (string node in new[] { "nodeBase(Clone)/button", "nodeBase(Clone)/button#2" })
+			{
+				Assert.True(tap("OrnamentSlot0"));
+				Assert.True(tap("change"));
+				Assert.True(tap(node));
+				Assert.True(Host.Player.StepUntil(() => !Host.Player.Buttons().Contains("change"), 120));
+			}
+			var replaced = player.Ornaments.Last();
+			Assert.NotEqual(2, replaced.CharacterId);
+			Assert.Equal(replaced.EquipmentCount, global::Player.Instance.UserOrnamentList.Single(o => o.userOrnamentId == replaced.UserOrnamentId).equipmentCount);
 		}
 
 		// The select screen's attach-all puts the free ornaments on the listed characters, its detach-all takes them off.

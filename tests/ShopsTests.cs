@@ -235,6 +235,22 @@ namespace Tests
 			Assert.True(player.Money == money + 3000 || player.FriendPoint == friendPoints + 300 || player.Items.Where(i => i.ItemId == 1).Sum(i => i.Num) == drinks + 2);
 		}
 
+		// The seventh coin prize's trade popup shows the coins held (not the money) and those after the trade.
+		[Fact]
+		public void PrizeShopCoinPrizeShowsTheCoinsHeld()
+		{
+			player.SeventhPoint = 30;
+			coins(77);
+			Game.ToMyPage();
+			tapTo<PrizeShopManager>("buttons[7]");
+			see("10 Seventh Coins");
+			// Its row (the fourth) takes taps from the frame after the one that showed it.
+			Host.Player.Step();
+			Assert.True(Host.Player.Tap("3/tradeButton"));
+			see(MessageManager.GetMessage(MessageID.PrizeShopTradeSelect, "10 Seventh Coins"));
+			see("77", "87");
+		}
+
 		// The draw's last card hovers until its end (`send finish` stands for it); then GachaResult loads.
 		static GachaResultManagerBase finishDraw()
 		{

@@ -202,6 +202,16 @@ namespace Tests
 			// The starter unit's Aoi and Mika make "Team One" (10% of its HP); a side's combos and marks count in the fight.
 			Assert.Equal(battle.Battle.playerUnit.baseHp / 10, battle.Battle.combo.playerComboList.Single(c => c.comboId == 1).effectHp);
 			Assert.Equal(battle.Battle.enemyUnit.baseHp + battle.Battle.combo.enemyComboList.Sum(c => c.effectHp) + battle.Battle.cardTypeEffect.enemyTypeEffectList.Sum(t => t.effectHp), battle.Battle.turn[0].beforeHp);
+			// The first turn's three Cheers (team 1's cards' member skills) play one after another, a cut-in with its name each.
+			int cheers = 0;
+			bool named = false;
+			Host.Player.StepUntil(() =>
+			{
+				cheers += !named && shows("memberSkillName: Cheer") ? 1 : 0;
+				named = shows("memberSkillName: Cheer");
+				return cheers == 3;
+			}, 300);
+			Assert.Equal(3, cheers);
 			tapToTheEnd();
 			Assert.True(reaches(Scene.BattleResult));
 			Assert.True(shows("rewardExp: +" + result.reward.rewardExp));
