@@ -38,8 +38,8 @@ public static class MasterConnector
 
     public static void ClearCache()
     {
-        // Set before the caches are emptied so the running preload stops after its current table,
-        // which it finishes before they are emptied, instead of refilling them.
+        // Set first so the running preload stops after its current table; the wait lets that table
+        // finish before the caches are emptied, so it can't refill them.
         loadAbortFlag = true;
         while (loadThread.IsAlive) ;
         if (Player.Instance.IsLoggedIn)
